@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using Scripts.Data;
+
+namespace Scripts.JsonModels.Operacion
+{
+    /// <summary>
+    /// Request for the cities; it works the same way as the district request, with a different list
+    /// field.
+    /// </summary>
+    public class RequestObtenerCiudadesDTH : RequestOperacion
+    {
+        public RequestObtenerCiudadesDTH(string uri, Action callback, string loadingLabel) : 
+            base(uri, callback, loadingLabel)
+        {
+            conReintentos = true;
+            init<RootObject>();
+        }
+
+        public override void webRequestParsedCallback()
+        {
+
+            RootObject root = (RootObject)this.rootObject;
+
+            // When root or mensaje is missing, the result goes out with null fields and
+            // OperationType.None.
+            if (root != null && root.mensaje != null)
+            {
+                genericHandler(new GenericRootObject
+                    (
+                        null, //Setearlo en null o le quedará la misma del request anterior.
+                        root.mensaje.codResultado,
+                        root.mensaje.mostrar,
+                        root.mensaje.descripcion,
+                        this.operationType
+                    ), callback);
+            }
+            else
+            {
+                genericHandler(new GenericRootObject
+                    (
+                        null,
+                        null,
+                        null,
+                        null,
+                        DataModels.CacheModel.OperationType.None
+                    ), callback);
+            }
+
+            // The callback is cleared so it runs only once.
+            callback = null;
+        }
+
+        public class Mensaje
+        {
+            public string codResultado { get; set; }
+            public string mostrar { get; set; }
+            public string descripcion { get; set; }
+            public string origen { get; set; }
+            public string clase { get; set; }
+            public string metodo { get; set; }
+            public string modulo { get; set; }
+            public string excepcion { get; set; }
+            public string tuxedoEjecutado { get; set; }
+            public string tuxedoRespuesta { get; set; }
+            public string estadoRecarga { get; set; }
+            public string tipoExcepcion { get; set; }
+        }
+
+        public class Ciudad
+        {
+            public string codCiudad { get; set; }
+            public string descripcion { get; set; }
+        }
+
+        /// <summary>
+        /// There is no token in this response, so null is passed on to the handler.
+        /// </summary>
+        public class RootObject
+        {
+            public Mensaje mensaje { get; set; }
+            public List<Ciudad> ciudades { get; set; }
+        }
+    }
+}

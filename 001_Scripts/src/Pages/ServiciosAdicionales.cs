@@ -1,0 +1,288 @@
+using Gui3D.Base;
+using Gui3D.Controls;
+using Scripts.Controls;
+using Scripts.DataModels;
+using Scripts.JsonModels.Operacion.RequestServiciosAdicionales;
+using Scripts.MyLibs;
+using Scripts.MyLibs.MyStyle;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+namespace Scripts.Pages
+{
+	public class ServiciosAdicionales : MyPage
+	{
+		private class graficas
+		{
+			public string nombre
+			{
+				get;
+				set;
+			}
+
+			public float cantidadInicial
+			{
+				get;
+				set;
+			}
+
+			public float cantidadConsumida
+			{
+				get;
+				set;
+			}
+
+			public float cantidadExcedente
+			{
+				get;
+				set;
+			}
+
+			public string formatoCantidadInicial
+			{
+				get;
+				set;
+			}
+
+			public string formatoCantidadConsumida
+			{
+				get;
+				set;
+			}
+
+			public string formatoCantidadExcedente
+			{
+				get;
+				set;
+			}
+		}
+
+		private class consumosNormales
+		{
+			public string nombre
+			{
+				get;
+				set;
+			}
+		}
+
+		private readonly GameObject background;
+
+		private PantallaModel p;
+
+		public ServiciosAdicionales()
+		{
+		}
+
+		public override void correctCenter(bool animated = false)
+		{
+			base.correctCenter(animated);
+			if (this.background != null)
+			{
+				// Keeps x and y but pushes the background to z 25 after base centering.
+				this.background.transform.localPosition = new Vector3(this.background.transform.localPosition.x, this.background.transform.localPosition.y, 25f);
+			}
+		}
+
+		public void create(RootObject rootObject)
+		{
+			this.p = new PantallaModel(CodPantalla.serviciosAdicionales);
+			base.init(new EtiquetasModel(CodPantalla.miCuenta, "botonServicios").valor);
+			Menu menu = MyGameObject.Instantiate<Menu>();
+			menu.ActualDimentions = base.ActualDimentions;
+			VerticalStack verticalStack = MyGameObject.Instantiate<VerticalStack>();
+			verticalStack.MarginProperty.Top = Margins.MARGIN_TOP_FORMS;
+			// The content column is 85% of the menu width. Text widths below use vector.x, which
+			// is this same width.
+			verticalStack.ActualDimentions = new Vector3(menu.ActualDimentions.x * 0.85f, verticalStack.ActualDimentions.y, verticalStack.ActualDimentions.z);
+			verticalStack.VerticalAligment = VerticalStack.VerticalAligmentOption.CENTER;
+			verticalStack.HorizontalAligment = VerticalStack.HorizontalAligmentOption.JUSTIFY;
+			Vector3 vector = new Vector3(verticalStack.ActualDimentions.x, 0.2f, 0f);
+			// Only a non-blank token replaces the session token, so an empty one keeps the
+			// previous session.
+			if (rootObject.token.Trim().Length > 0)
+			{
+				Session.token = rootObject.token;
+			}
+			List<ServiciosAdicionales.graficas> list = new List<ServiciosAdicionales.graficas>();
+			List<ServiciosAdicionales.consumosNormales> list2 = new List<ServiciosAdicionales.consumosNormales>();
+			if (rootObject.listado != null && rootObject.listado.Count > 0)
+			{
+				foreach (Listado current in rootObject.listado)
+				{
+					float num = 0f;
+					float num2 = 0f;
+					float num3 = 0f;
+					// Entries with a blank or null tipoConsumo are dropped entirely and appear in
+					// neither list.
+					if (current.tipoConsumo != null && current.tipoConsumo.Trim().Length > 0)
+					{
+						// The three amounts are parsed only when cantidadInicial is non-blank. A
+						// value that fails to parse stays 0 instead of aborting the screen.
+						// float.Parse follows the current culture's decimal separator.
+						if (current.cantidadInicial != null && current.cantidadInicial.Trim().Length > 0)
+						{
+							try
+							{
+								num = float.Parse(current.cantidadInicial);
+							}
+							catch (Exception)
+							{
+							}
+							try
+							{
+								num2 = float.Parse(current.cantidadConsumida);
+							}
+							catch (Exception)
+							{
+							}
+							try
+							{
+								num3 = float.Parse(current.cantidadExcedente);
+							}
+							catch (Exception)
+							{
+							}
+						}
+						// An entry becomes a metered chart only with a positive included amount
+						// and both display formats. Otherwise it falls back to a plain name in the
+						// "other services" list.
+						if (num > 0f && current.formatoCantidadConsumida != null && current.formatoCantidadConsumida.Trim().Length > 0 && current.formatoCantidadInicial != null && current.formatoCantidadInicial.Trim().Length > 0)
+						{
+							ServiciosAdicionales.graficas graficas = new ServiciosAdicionales.graficas();
+							graficas.nombre = current.tipoConsumo;
+							graficas.cantidadInicial = num;
+							graficas.cantidadExcedente = num3;
+							graficas.cantidadConsumida = num2;
+							graficas.formatoCantidadInicial = current.formatoCantidadInicial;
+							graficas.formatoCantidadConsumida = current.formatoCantidadConsumida;
+							graficas.formatoCantidadExcedente = current.formatoCantidadExcedente;
+							list.Add(graficas);
+						}
+						else
+						{
+							ServiciosAdicionales.consumosNormales item = new ServiciosAdicionales.consumosNormales
+							{
+								nombre = current.tipoConsumo
+							};
+							list2.Add(item);
+						}
+					}
+				}
+			}
+			// The "no services" notice appears only when both lists are empty.
+			if (list.Count == 0 && list2.Count == 0)
+			{
+				CybenoBlackTextBox cybenoBlackTextBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
+				((TextBox)cybenoBlackTextBox).create(this.p.getEtiqueta("noServicios").valor, base.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
+				((TextBox)cybenoBlackTextBox).AligmentMode = CCText.AlignmentMode.CENTER;
+				((TextBox)cybenoBlackTextBox).FontColor = MyColors.grayText;
+				cybenoBlackTextBox.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
+				verticalStack.AddChildren(cybenoBlackTextBox);
+			}
+			else
+			{
+				foreach (ServiciosAdicionales.graficas current2 in list)
+				{
+					// cantidadInicial is always above zero here, because line 141 only admits
+					// entries with num > 0, so the division cannot be by zero. For example, 750
+					// consumed of 1000 gives 75. Consumption above the included amount gives more
+					// than 100. Math.Round uses banker's rounding, so 2.5 becomes 2.
+					int percentage = (int)Math.Round((double)(current2.cantidadConsumida / current2.cantidadInicial * 100f), 0);
+					CybenoBlackTextBox cybenoBlackTextBox2 = MyGameObject.Instantiate<CybenoBlackTextBox>();
+					((TextBox)cybenoBlackTextBox2).create(current2.nombre, vector.x, 0f, 0f);
+					cybenoBlackTextBox2.MarginProperty.Top = 0.05f;
+					cybenoBlackTextBox2.MarginProperty.Bottom = 0.05f;
+					verticalStack.AddChildren(cybenoBlackTextBox2);
+					CybenoBlackTextBox cybenoBlackTextBox3 = MyGameObject.Instantiate<CybenoBlackTextBox>();
+					((TextBox)cybenoBlackTextBox3).create(this.p.getEtiqueta("consumidosLabel").valor.Trim(), verticalStack.ActualDimentions.x, 0f, 0f);
+					((TextBox)cybenoBlackTextBox3).AligmentMode = CCText.AlignmentMode.CENTER;
+					((TextBox)cybenoBlackTextBox3).FontColor = MyColors.grayText;
+					verticalStack.AddChildren(cybenoBlackTextBox3);
+					cybenoBlackTextBox3 = MyGameObject.Instantiate<CybenoBlackTextBox>();
+					((TextBox)cybenoBlackTextBox3).create(current2.formatoCantidadConsumida + "/" + current2.formatoCantidadInicial, verticalStack.ActualDimentions.x, 0f, 0f);
+					((TextBox)cybenoBlackTextBox3).AligmentMode = CCText.AlignmentMode.CENTER;
+					cybenoBlackTextBox3.MarginProperty.Top = 0.005f;
+					((TextBox)cybenoBlackTextBox3).FontSize = 0.075f;
+					((TextBox)cybenoBlackTextBox3).FontColor = MyColors.blue;
+					verticalStack.AddChildren(cybenoBlackTextBox3);
+					PercentageBarELREVAN percentageBarELREVAN = MyGameObject.Instantiate<PercentageBarELREVAN>();
+					percentageBarELREVAN.create(percentage, MyColors.greenText, MyColors.barGray, true, true, true, true);
+					((TextBox)percentageBarELREVAN.label).FontColor = Color.white;
+					percentageBarELREVAN.MarginProperty.Top = 0.025f;
+					verticalStack.AddChildren(percentageBarELREVAN);
+					// Overage is shown only when the amount is positive and a display format
+					// exists.
+					if (current2.cantidadExcedente > 0f && !string.IsNullOrEmpty(current2.formatoCantidadExcedente))
+					{
+						CybenoBlackBoldTextBox cybenoBlackBoldTextBox = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
+						((TextBox)cybenoBlackBoldTextBox).create(this.p.getEtiqueta("excedentesLabel").valor.Trim() + " " + current2.formatoCantidadExcedente, base.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
+						cybenoBlackBoldTextBox.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
+						((TextBox)cybenoBlackBoldTextBox).AligmentMode = CCText.AlignmentMode.RIGHT;
+						((TextBox)cybenoBlackBoldTextBox).FontColor = MyColors.grayText;
+						verticalStack.AddChildren(cybenoBlackBoldTextBox);
+					}
+				}
+				// This heading sits inside the else branch, which always runs when list2 has
+				// items, so the heading always precedes the plain items.
+				if (list2.Count > 0)
+				{
+					CybenoBlackTextBox cybenoBlackTextBox4 = MyGameObject.Instantiate<CybenoBlackTextBox>();
+					((TextBox)cybenoBlackTextBox4).create(this.p.getEtiqueta("otrosServicios").valor, vector.x, 0f, 0f);
+					cybenoBlackTextBox4.MarginProperty.Bottom = 0.07f;
+					verticalStack.AddChildren(cybenoBlackTextBox4);
+				}
+			}
+			// This loop sits outside the branch above. When the notice was shown, list2 is empty
+			// and nothing is added.
+			foreach (ServiciosAdicionales.consumosNormales current3 in list2)
+			{
+				ServicioAdicionalItem servicioAdicionalItem = MyGameObject.Instantiate<ServicioAdicionalItem>();
+				servicioAdicionalItem.create(current3.nombre);
+				CybenoBlackTextBox componentInChildren = servicioAdicionalItem.gameObject.GetComponentInChildren<CybenoBlackTextBox>();
+				if (componentInChildren != null)
+				{
+					componentInChildren.MarginProperty.Left = 0.08f;
+					((TextBox)componentInChildren).FontColor = MyColors.blue;
+				}
+				// The item takes 90% of its width and gets a 0.1 left margin, so it sits indented
+				// under the heading.
+				servicioAdicionalItem.ActualDimentions = new Vector3(servicioAdicionalItem.ActualDimentions.x * 0.9f, servicioAdicionalItem.ActualDimentions.y, servicioAdicionalItem.ActualDimentions.z);
+				servicioAdicionalItem.MarginProperty.Left = 0.1f;
+				verticalStack.AddChildren(servicioAdicionalItem);
+			}
+			menu.Add(verticalStack);
+			base.AddChildren(menu);
+			// Centering runs after all children are added so that it measures the final layout.
+			this.correctCenter(false);
+		}
+
+		private void HandleOnAnimationCompleteEvent(DonutChart sender)
+		{
+			// menuPlaceHolder must hold a graficas instance, or the cast throws.
+			ServiciosAdicionales.graficas graficas = (ServiciosAdicionales.graficas)sender.menuPlaceHolder;
+			sender.label.Text = this.p.getEtiqueta("consumidosLabel").valor.Trim() + " " + graficas.formatoCantidadConsumida;
+		}
+
+		private void HandleDonutAnimationStepEvent(DonutChart sender, float percentage)
+		{
+			if (sender != null && sender.menuPlaceHolder != null)
+			{
+				ServiciosAdicionales.graficas graficas = (ServiciosAdicionales.graficas)sender.menuPlaceHolder;
+				// text is the numeric part of the included format and oldValue is what remains,
+				// used as the unit suffix.
+				string text = MyHelpers.obtenerNumeroRegExp(graficas.formatoCantidadInicial);
+				string oldValue = graficas.formatoCantidadInicial.Replace(text, string.Empty);
+				float num = 0f;
+				if (float.TryParse(text, out num))
+				{
+					// This scales the included amount by the animation percentage. For example,
+					// 40% of 500 labels "200.00" followed by the unit. If the number fails to
+					// parse, the label is left unchanged for this step.
+					float num2 = percentage * num / 100f;
+					sender.label.Text = this.p.getEtiqueta("consumidosLabel").valor.Trim() + " " + num2.ToString("#0.00") + " " + oldValue;
+				}
+			}
+		}
+	}
+}
