@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public static class MyColors
+public static partial class MyColors
 {
     public static readonly Color Blue = Helpers.RGBColor(0, 92, 132);
     public static readonly Color BlueHighlight = Helpers.RGBColor(255, 255, 255, 60);

@@ -223,7 +223,7 @@ namespace Gui3D.Base
 			newPage.initializePage();
 			
 			// Earlier pages go at the front of the stack, so stack order follows PageNumber.
-			stack.AddChildrenAtFirst(newPage);
+			stack.AddChildrenFirst(newPage);
 			correctCenter(false);
 			scrollable.stopSpeed();
 		}

@@ -304,7 +304,7 @@ namespace Gui3D.Base
 		/// Fixed width minus both margins becomes the text width, then the height is set to the
 		/// rendered text height.
 		/// </summary>
-		public void create(string label, float fixedWidth, float leftMargin, float rightMargin){
+		public void create(string label, float fixedWidth, float leftMargin, float rightMargin = 0){
 			Text = label;
 			MarginProperty.Left = leftMargin;
 			MarginProperty.Right = rightMargin;

@@ -18,7 +18,7 @@ namespace Gui3D.Controls
             GameObject pressedState = Button.LoadImage("Textures/refresh", dimentions.x, dimentions.y);
             // The text starts empty; the images are copied by the base button, so the loaded
             // originals are destroyed afterwards.
-            base.create("", Color.white, 0.06f, normalState, pressedState);
+            base.create("", Color.white, 0.06f, normalState, pressedState, 1f);
             Destroy(pressedState.gameObject);
             Destroy(normalState.gameObject);
             //Correct the texts position

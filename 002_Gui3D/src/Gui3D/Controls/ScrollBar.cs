@@ -1,5 +1,4 @@
 using System;
-using Gui3D.Modifiers;
 using UnityEngine;
 
 namespace Gui3D.Controls
