@@ -9,7 +9,6 @@ using Scripts.MyLibs.MyStyle;
 using UnityEngine;
 using Scripts.Data;
 using Scripts.Controls;
-using Scripts.MyLibs.Log;
 
 namespace Scripts.Pages
 {
@@ -29,7 +28,7 @@ namespace Scripts.Pages
 						menu.ActualDimentions = this.ActualDimentions;
 
 						VerticalStack vstack = MyGameObject.Instantiate <VerticalStack>();
-						vstack.VerticalAligment = VerticalStack.VerticalAligmentOption.top;
+						vstack.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
 						/// LOGO
 						Images logo = MyGameObject.Instantiate <Images>();
@@ -44,7 +43,7 @@ namespace Scripts.Pages
 						// follows the phone's date rather than a fixed release year.
 						copyright.create ("© " + DateTime.Now.ToString ("yyyy") , Helpers.getScreenWorldDimentions().x, 0.05f, 0.05f);
 						copyright.MarginProperty.Top = padTop;
-						copyright.AligmentMode = CCText.AlignmentMode.alignCenter;
+						copyright.AligmentMode = CCText.AlignmentMode.Center;
 						copyright.FontColor = MyColors.grayInput;
 						copyright.MarginProperty.Top = 0.1f;
 						vstack.AddChildren (copyright);
@@ -52,21 +51,21 @@ namespace Scripts.Pages
 						CybenoBlackTextBox cybeno = MyGameObject.Instantiate<CybenoBlackTextBox>();
 						cybeno.create ("Ralvenor Moviles Centroamerica", Helpers.getScreenWorldDimentions().x, 0.05f, 0.05f);
 						cybeno.MarginProperty.Top = padTop;
-						cybeno.AligmentMode = CCText.AlignmentMode.alignCenter;
+						cybeno.AligmentMode = CCText.AlignmentMode.Center;
 						cybeno.FontColor = MyColors.grayInput;
 						vstack.AddChildren (cybeno);
 
 						CybenoBlackTextBox copyright2 = MyGameObject.Instantiate<CybenoBlackTextBox> ();
 						copyright2.create ("Derechos Reservados.", Helpers.getScreenWorldDimentions().x, 0.05f, 0.05f);
 						copyright2.MarginProperty.Top = padTop;
-						copyright2.AligmentMode = CCText.AlignmentMode.alignCenter;
+						copyright2.AligmentMode = CCText.AlignmentMode.Center;
 						copyright2.FontColor = MyColors.grayInput;
 						vstack.AddChildren (copyright2);
 
 						CybenoBlackTextBox version = MyGameObject.Instantiate<CybenoBlackTextBox>();
 						version.create ("Version " + MyHelpers.versionApp, Helpers.getScreenWorldDimentions().x, 0.05f, 0.05f);
 						version.MarginProperty.Top = padTop;
-						version.AligmentMode = CCText.AlignmentMode.alignCenter;
+						version.AligmentMode = CCText.AlignmentMode.Center;
 						version.FontColor = MyColors.grayInput;
 						vstack.AddChildren(version);
 						#endregion

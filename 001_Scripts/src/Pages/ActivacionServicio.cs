@@ -41,7 +41,7 @@ namespace Scripts.Pages
 
             CybenoBlackTextBox titleUser = MyGameObject.Instantiate<CybenoBlackTextBox>();
             titleUser.create(servicio.nombre, buttonDim.x, 0, 0);
-            titleUser.AligmentMode = CCText.AlignmentMode.alignCenter;
+            titleUser.AligmentMode = CCText.AlignmentMode.Center;
             titleUser.FontColor = UnityEngine.Color.white;
 
             titleSection.AddChildren(titleUser);
@@ -56,7 +56,7 @@ namespace Scripts.Pages
 
             /// SEPARACION DE 15f PARA ESTILOS
             titleSection = MyGameObject.Instantiate<HorizontalStack>();
-            titleSection.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.center;
+            titleSection.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
             titleSection.ActualDimentions = new Vector3(buttonDim.x * 0.85f, titleSection.ActualDimentions.y, titleSection.ActualDimentions.z);
 
 
@@ -110,7 +110,7 @@ namespace Scripts.Pages
                 iconInfo.ActualDimentions = new Vector3(titleSection.ActualDimentions.x * 0.3f, iconInfo.ActualDimentions.y, iconInfo.ActualDimentions.z);
                 descripcion = MyGameObject.Instantiate<CybenoBlackTextBox>();
                 descripcion.create(servicio.esMth == false ? p.getEtiqueta("avisoLabel").valor : p.getEtiqueta("labelTerminos").valor, titleSection.ActualDimentions.x * 0.6f, 0, 0);
-                descripcion.AligmentMode = CCText.AlignmentMode.alignLeft;
+                descripcion.AligmentMode = CCText.AlignmentMode.Left;
                 descripcion.FontColor = MyColors.barGray;
                 titleSection.AddChildren(descripcion);
             }

@@ -1,7 +1,6 @@
 using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.DataModels;
-using Scripts.Tools;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +9,6 @@ using Scripts.Controls;
 using Scripts.JsonModels.Operacion;
 using Scripts.Data;
 using Scripts.MyLibs.MyStyle;
-using Scripts.Loaders;
 using Scripts.MyLibs;
 
 namespace Scripts.Pages
@@ -52,7 +50,7 @@ namespace Scripts.Pages
             StaticGrid container = MyGameObject.Instantiate<StaticGrid>();
 
             StaticGrid.ChildrenSetting nextLineHorizontalStack = new StaticGrid.ChildrenSetting();
-            nextLineHorizontalStack.VerticalAligment = StaticGrid.ChildrenSetting.VerticalAligmentOption.top;
+            nextLineHorizontalStack.VerticalAligment = StaticGrid.ChildrenSetting.VerticalAligmentOption.Top;
 
             // Rows are ceil(count / 2) over all listed apps; entries with an empty bundle id are
             // not placed, so trailing cells can stay empty. Example: 5 apps give 3 rows.
@@ -70,7 +68,7 @@ namespace Scripts.Pages
             if (app != null)
             {
                 VerticalStack vstackApp = MyGameObject.Instantiate<VerticalStack>();
-                vstackApp.VerticalAligment = VerticalStack.VerticalAligmentOption.top;
+                vstackApp.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
                 /// IMAGEN
                 PortalAplicacionesMenu imgContenido = MyGameObject.Instantiate<PortalAplicacionesMenu>();
@@ -82,7 +80,7 @@ namespace Scripts.Pages
                 CybenoBlackTextBox labelApp = MyGameObject.Instantiate<CybenoBlackTextBox>();
                 labelApp.create(app.nombre, imgContenido.ActualDimentions.x, 0.1f, 0.1f);
                 labelApp.FontColor = MyColors.grayText;
-                labelApp.AligmentMode = CCText.AlignmentMode.alignCenter;
+                labelApp.AligmentMode = CCText.AlignmentMode.Center;
                 vstackApp.AddChildren(labelApp);
 
                 vstackApp.createColiderBackground();
@@ -95,7 +93,7 @@ namespace Scripts.Pages
 					if (Session.logueado == false) {
 						LoginPaisPredeterminado nextI = MyGameObject.Instantiate<LoginPaisPredeterminado> ();
 						nextI.create();
-						Navigation.navigateForwardTo (nextI, Navigation.Effect.move_left);
+						Navigation.navigateForwardTo (nextI, Navigation.Effect.HorizontalSlide);
 					}
                     else if (Session.esCybenoTv == esCybenoTvState.ordenServicio)
                     {
@@ -150,7 +148,7 @@ namespace Scripts.Pages
                         /// Menu Principal
                         MenuPrincipalMain f = MyGameObject.Instantiate<MenuPrincipalMain>();
 
-                        Navigation.navigateForwardTo(f, Navigation.Effect.move_left);
+                        Navigation.navigateForwardTo(f, Navigation.Effect.HorizontalSlide);
                     }
 
 
@@ -187,7 +185,7 @@ namespace Scripts.Pages
 
                 /// ELEMENTO
                 VerticalStack vstack1 = MyGameObject.Instantiate<VerticalStack>();
-                vstack1.VerticalAligment = VerticalStack.VerticalAligmentOption.top;
+                vstack1.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
                 /// IMAGEN
                 PortalAplicacionesMenu imgContenido1 = MyGameObject.Instantiate<PortalAplicacionesMenu>();
@@ -200,7 +198,7 @@ namespace Scripts.Pages
                 CybenoBlackTextBox label = MyGameObject.Instantiate<CybenoBlackTextBox>();
                 label.create(appModel.nombre, imgContenido1.ActualDimentions.x, 0.1f, 0.1f);
                 label.FontColor = MyColors.grayText;
-                label.AligmentMode = CCText.AlignmentMode.alignCenter;
+                label.AligmentMode = CCText.AlignmentMode.Center;
                 vstack1.AddChildren(label);
 
                 vstack1.createColiderBackground();

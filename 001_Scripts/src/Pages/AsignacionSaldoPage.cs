@@ -1,14 +1,10 @@
 using Gui3D;
 using Gui3D.Base;
-using Gui3D.Bootstrap;
 using Gui3D.Controls;
-using Gui3D.Styles;
-using Scripts.Actualizacion;
-using Scripts.Bootstrap;
+using static Bootstrap;
 using Scripts.Controls;
 using Scripts.DataModels;
 using Scripts.JsonModels.Operacion;
-using Scripts.Model;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using System;
@@ -50,7 +46,7 @@ namespace Scripts.Pages
             CybenoBlackTextBox informacionAsignacion = MyGameObject.Instantiate<CybenoBlackTextBox>();
             informacionAsignacion.create(p.getEtiqueta("informacionAsignacion").valor, this.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES * 0.5f, Margins.MARGIN_RIGHT_PAGES * 0.5f);
             informacionAsignacion.FontSize = 0.065f;
-            informacionAsignacion.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentJustified;
+            informacionAsignacion.AligmentMode = CCText.AlignmentMode.Justify;
             informacionAsignacion.FontColor = MyColors.grayText;
             informacionAsignacion.MarginProperty.Top = Margins.MARGIN_TOP_FORMS_FIRST;
             informacionAsignacion.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS_LARGE;
@@ -62,7 +58,7 @@ namespace Scripts.Pages
             CybenoBlackBoldTextBox labelInfoSaldo = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
             labelInfoSaldo.create(p.getEtiqueta("labelSaldoActual").valor, this.ActualDimentions.x *0.5f, Margins.MARGIN_LEFT_PAGES * 0.35f, Margins.MARGIN_RIGHT_PAGES * 0.5f);
             labelInfoSaldo.FontSize = 0.065f;
-            labelInfoSaldo.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+            labelInfoSaldo.AligmentMode = CCText.AlignmentMode.Left;
             labelInfoSaldo.FontColor = MyColors.grayText;
             labelInfoSaldo.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS_LARGE;
             hsGridcell.AddChildren(labelInfoSaldo);
@@ -72,7 +68,7 @@ namespace Scripts.Pages
             // always has a two-decimal amount.
             infoSaldo.create("$" + (rootObject.saldoDisponibleAsignacionSaldos.HasValue ? rootObject.saldoDisponibleAsignacionSaldos.Value.ToString("#0.00") : "0.00"), this.ActualDimentions.x * 0.5f, Margins.MARGIN_LEFT_PAGES * 0.5f, Margins.MARGIN_RIGHT_PAGES * 0.45f);
             infoSaldo.FontSize = 0.065f;
-            infoSaldo.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentRight;
+            infoSaldo.AligmentMode = CCText.AlignmentMode.Right;
             infoSaldo.FontColor = MyColors.grayText;
             infoSaldo.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS_LARGE;
             hsGridcell.AddChildren(infoSaldo);
@@ -86,14 +82,14 @@ namespace Scripts.Pages
             labelInfoSaldo = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
             labelInfoSaldo.create(p.getEtiqueta("labelLinea").valor, this.ActualDimentions.x * 0.4f, Margins.MARGIN_LEFT_PAGES * 0.25f, Margins.MARGIN_RIGHT_PAGES * 0.15f);
             labelInfoSaldo.FontSize = 0.065f;
-            labelInfoSaldo.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+            labelInfoSaldo.AligmentMode = CCText.AlignmentMode.Left;
             labelInfoSaldo.FontColor = MyColors.grayText;
             labelInfoSaldo.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS_LARGE;
             hsGridcell.AddChildren(labelInfoSaldo);
 
             MyCybenoTextInput lineasDisponibles = MyGameObject.Instantiate<MyCybenoTextInput>();
             lineasDisponibles.create(MyCybenoTextInput.BackgroundColor.Gray);
-            lineasDisponibles.InputTypeProperty = Gui3D.Base.TextInput.InputType.Number;
+            lineasDisponibles.InputTypeProperty = Gui3D.Base.TextInput.InputType.Numeric;
             lineasDisponibles.MarginProperty.Right = Margins.MARGIN_RIGHT_PAGES * 0.25f;
             lineasDisponibles.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS_LARGE;
 
@@ -132,18 +128,18 @@ namespace Scripts.Pages
             labelInfoSaldo = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
             labelInfoSaldo.create(p.getEtiqueta("labelSaldoaAsignar").valor, this.ActualDimentions.x * 0.4f, Margins.MARGIN_LEFT_PAGES * 0.25f, Margins.MARGIN_RIGHT_PAGES * 0.15f);
             labelInfoSaldo.FontSize = 0.065f;
-            labelInfoSaldo.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+            labelInfoSaldo.AligmentMode = CCText.AlignmentMode.Left;
             labelInfoSaldo.FontColor = MyColors.grayText;
             labelInfoSaldo.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS_LARGE;
             fieldStack.AddChildren(labelInfoSaldo);
 
             MyCybenoTextInput input = MyGameObject.Instantiate<MyCybenoTextInput>();
             input.create(MyCybenoTextInput.BackgroundColor.Gray);
-            input.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+            input.AligmentMode = CCText.AlignmentMode.Center;
             input.FontColor = MyColors.grayText;
             input.MarginProperty.Right = Margins.MARGIN_RIGHT_PAGES * 0.25f;
             input.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS_LARGE;
-            input.InputTypeProperty = Gui3D.Base.TextInput.InputType.Decimal;
+            input.InputTypeProperty = Gui3D.Base.TextInput.InputType.Numeric;
             // On losing focus the text is normalized to two decimals; unparseable text becomes
             // "0.00", e.g. "12.5" turns into "12.50" and "abc" into "0.00".
             input.LostFocus += (Gui3D.Base.TextInput sender) =>

@@ -1,8 +1,6 @@
 using Gui3D;
-using Gui3D.Bootstrap;
 using Gui3D.Controls;
-using Scripts.Actualizacion;
-using Scripts.Bootstrap;
+using static Bootstrap;
 using Scripts.Controls;
 using Scripts.DataModels;
 using Scripts.JsonModels.Actualizacion;
@@ -45,7 +43,7 @@ namespace Scripts.Pages
             CybenoBlackBoldTextBox labelOferta = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
             labelOferta.create(Session.codEquipo == 2 ? p.getEtiqueta("tituloPostpago").valor : Session.codEquipo == 3 ? p.getEtiqueta("tituloPrepago").valor : p.getEtiqueta("tituloHibrido").valor, 0.08f);
             labelOferta.FontColor = MyColors.grayText;
-            labelOferta.AligmentMode = MyLibs.CCText.AlignmentMode.kCCTextAlignmentLeft;
+            labelOferta.AligmentMode = CCText.AlignmentMode.Left;
             labelOferta.MarginProperty.Left = Margins.SEPARACION_CAMPOS_FORMULARIOS * 3;
             labelOferta.MarginProperty.Top = Margins.MARGIN_TOP_FORMS_FIRST;
             vsContainer.AddChildren(labelOferta);
@@ -53,7 +51,7 @@ namespace Scripts.Pages
             CybenoBlackTextBox labelOfertaIndicada = MyGameObject.Instantiate<CybenoBlackTextBox>();
             labelOfertaIndicada.create(Session.codEquipo == 2 ? p.getEtiqueta("ofertaPostpago").valor : Session.codEquipo == 3 ? p.getEtiqueta("ofertaPrepago").valor : p.getEtiqueta("ofertaHibrido").valor, menu.ActualDimentions.x * 0.95f, Margins.SEPARACION_CAMPOS_FORMULARIOS * 3, 0);
             labelOfertaIndicada.FontSize = 0.08f;
-            labelOfertaIndicada.AligmentMode = MyLibs.CCText.AlignmentMode.kCCTextAlignmentLeft;
+            labelOfertaIndicada.AligmentMode = CCText.AlignmentMode.Left;
             labelOfertaIndicada.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS * 3;
             labelOfertaIndicada.FontColor = MyColors.grayText;
             vsContainer.AddChildren(labelOfertaIndicada);
@@ -142,7 +140,7 @@ namespace Scripts.Pages
 
             HorizontalStack hsHorizontal = MyGameObject.Instantiate<HorizontalStack>();
             hsHorizontal.ActualDimentions = new Vector3(menu.ActualDimentions.x, myColorButton.ActualDimentions.y, 0.01f);
-            hsHorizontal.VerticalAligment = HorizontalStack.VerticalAligmentOption.Middle;
+            hsHorizontal.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
             hsHorizontal.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
             hsHorizontal.AddChildren(myColorButton);
             vsContainer.AddChildren(hsHorizontal);

@@ -1,15 +1,13 @@
 using Gui3D;
-using Gui3D.Bootstrap;
 using Gui3D.Controls;
 using Scripts.DataModels;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using System;
 using Scripts.JsonModels.Actualizacion;
-using Scripts.Interfaces;
 using UnityEngine;
 using Scripts.Controls;
-using Scripts.Bootstrap;
+using static Bootstrap;
 using Scripts.JsonModels.Operacion;
 
 namespace Scripts.Pages

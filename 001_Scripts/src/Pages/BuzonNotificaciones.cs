@@ -6,12 +6,10 @@ using Scripts.JsonModels.Actualizacion;
 using Gui3D.Controls;
 using UnityEngine;
 using Gui3D.Base;
-using Gui3D.Bootstrap;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.Bootstrap;
 
 namespace Scripts.Pages
 {
@@ -120,7 +118,7 @@ namespace Scripts.Pages
                 else
                 {
                     // An invalid reload leaves the inbox instead of showing stale data.
-                    Navigation.navigateBackward(Navigation.Effect.Left);
+                    Navigation.navigateBackward(Navigation.Effect.HorizontalSlide);
                 }
             }
         }
@@ -241,7 +239,7 @@ namespace Scripts.Pages
                     {
                         DetalleNotificacion p = MyGameObject.Instantiate<DetalleNotificacion>();
                         p.create(rootObject);
-                        Navigation.navigateForwardTo(p, Navigation.Effect.Left);
+                        Navigation.navigateForwardTo(p, Navigation.Effect.HorizontalSlide);
                     }
 
                 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
-using Scripts.Pages.Components;
 using System.Collections;
 using Scripts.Controls;
 using Gui3D.Controls;
@@ -88,7 +87,7 @@ namespace Scripts.Pages
 
             Gui3D.Controls.CybenoBlackTextBox label = MyGameObject.Instantiate<Gui3D.Controls.CybenoBlackTextBox>();
             label.create(message, (ActualDimentions.x), Margins.MARGIN_LEFT_FORMS, Margins.MARGIN_LEFT_FORMS);
-            label.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+            label.AligmentMode = CCText.AlignmentMode.Left;
             label.FontSize = 0.06f;
             label.MarginProperty.Top = Margins.MARGIN_TOP_FORMS;
             label.FontColor = MyColors.grayText;
@@ -101,7 +100,7 @@ namespace Scripts.Pages
             input.create(5, 7);
 
             Gui3D.Controls.StaticGrid.ChildrenSetting setting = new Gui3D.Controls.StaticGrid.ChildrenSetting();
-            setting.HorizontalAligment = Gui3D.Controls.StaticGrid.ChildrenSetting.HorizontalAligmentOption.LEFT;
+            setting.HorizontalAligment = Gui3D.Controls.StaticGrid.ChildrenSetting.HorizontalAligmentOption.Left;
 
             Vector3 inputMargin = new Vector3(0.05f, 0, 0);
             Vector3 emptyMargin = new Vector3(0, 0, 0);
@@ -168,7 +167,7 @@ namespace Scripts.Pages
 
                 actualInput = MyGameObject.Instantiate<MyCybenoPlaceholderTextInput>();
                 actualInput.create(string.Empty, MyColors.grayInput, MyColors.grayInput);
-                actualInput.InputTypeProperty = Gui3D.Base.TextInput.InputType.PASSWORD;
+                actualInput.InputTypeProperty = Gui3D.Base.TextInput.InputType.Password;
 
                 EmptySpace emptyG = MyGameObject.Instantiate<EmptySpace>();
                 emptyG.ActualDimentions = emptyMargin;
@@ -200,7 +199,7 @@ namespace Scripts.Pages
 
                 nuevaInput = MyGameObject.Instantiate<MyCybenoPlaceholderTextInput>();
                 nuevaInput.create(string.Empty, MyColors.grayInput, MyColors.grayInput);
-                nuevaInput.InputTypeProperty = Gui3D.Base.TextInput.InputType.PASSWORD;
+                nuevaInput.InputTypeProperty = Gui3D.Base.TextInput.InputType.Password;
 
                 EmptySpace emptyK = MyGameObject.Instantiate<EmptySpace>();
                 emptyK.ActualDimentions = emptyMargin;
@@ -232,7 +231,7 @@ namespace Scripts.Pages
 
                 repetirInput = MyGameObject.Instantiate<MyCybenoPlaceholderTextInput>();
                 repetirInput.create(string.Empty, MyColors.grayInput, MyColors.grayInput);
-                repetirInput.InputTypeProperty = Gui3D.Base.TextInput.InputType.PASSWORD;
+                repetirInput.InputTypeProperty = Gui3D.Base.TextInput.InputType.Password;
 
                 EmptySpace emptyO = MyGameObject.Instantiate<EmptySpace>();
                 emptyO.ActualDimentions = emptyMargin;

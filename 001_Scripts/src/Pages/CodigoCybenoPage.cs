@@ -33,7 +33,7 @@ namespace Scripts.Pages
             menu.Add(empty);
 
             label.create(string.IsNullOrEmpty(codigo.codigoCybeno) ? new EtiquetasModel(CodPantalla.codigoCybenoPage, "labelInformacionSolicitar").valor : new EtiquetasModel(CodPantalla.codigoCybenoPage, "labelInformacionModificar").valor, (menu.ActualDimentions.x * 0.9f), labelMargin, labelMargin);
-            label.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+            label.AligmentMode = CCText.AlignmentMode.Center;
             label.FontColor = MyColors.grayText;
             label.MarginProperty.Top = margin * 0.5f;
             label.MarginProperty.Bottom = margin;
@@ -53,7 +53,7 @@ namespace Scripts.Pages
 
                 CybenoBlackBoldTextBox labelCodigoCybeno = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                 labelCodigoCybeno.create(new EtiquetasModel(CodPantalla.codigoCybenoPage, "labelCodigoCybeno").valor, (menu.ActualDimentions.x * 0.6f), labelMargin, labelMargin);
-                labelCodigoCybeno.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+                labelCodigoCybeno.AligmentMode = CCText.AlignmentMode.Center;
                 labelCodigoCybeno.FontColor = MyColors.grayText;
                 labelCodigoCybeno.MarginProperty.Top = margin * 0.5f;
                 labelCodigoCybeno.MarginProperty.Bottom = margin;
@@ -62,7 +62,7 @@ namespace Scripts.Pages
 
                 CybenoBlackTextBox labelCodigoCybenoDato = MyGameObject.Instantiate<CybenoBlackTextBox>();
                 labelCodigoCybenoDato.create(codigo.codigoCybeno, (menu.ActualDimentions.x * 0.3f), labelMargin, labelMargin);
-                labelCodigoCybenoDato.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+                labelCodigoCybenoDato.AligmentMode = CCText.AlignmentMode.Left;
                 labelCodigoCybenoDato.FontColor = MyColors.grayText;
                 labelCodigoCybenoDato.MarginProperty.Top = margin * 0.5f;
                 labelCodigoCybenoDato.MarginProperty.Bottom = margin;

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using LitJson;
 using Scripts.Controls;
-using Scripts.Controls.BaseDropDown;
+using static Scripts.Controls.BaseDropDown;
 using Scripts.DataModels;
 using Scripts.JsonModels.Operacion;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
-using Scripts.MyLibs.MyStyle.ConstantObjects;
 
 namespace Scripts.Pages
 {

@@ -10,7 +10,6 @@ using LitJson;
 using System;
 using System.Linq;
 using System.Text;
-using Bootstrap;
 
 namespace Scripts.Pages
 {
@@ -179,7 +178,7 @@ namespace Scripts.Pages
 
 			HorizontalStack tableWrapper = null;
 			tableWrapper = MyGameObject.Instantiate<HorizontalStack> ();
-			tableWrapper.VerticalAligment = HorizontalStack.VerticalAligmentOption.Upward;
+			tableWrapper.VerticalAligment = HorizontalStack.VerticalAligmentOption.Top;
 			tableWrapper.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 				
 			tabbedController = MyGameObject.Instantiate<TabbedController>();
@@ -209,7 +208,7 @@ namespace Scripts.Pages
 						if (response) {
 							RegistroUsuario registroUsuarioPage = MyGameObject.Instantiate<RegistroUsuario> ();
 							registroUsuarioPage.create (Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-							Navigation.navigateForwardTo (registroUsuarioPage, Navigation.Effect.SlideToLeft);
+							Navigation.navigateForwardTo (registroUsuarioPage, Navigation.Effect.HorizontalSlide);
 						}
 					};
 				};
@@ -222,7 +221,7 @@ namespace Scripts.Pages
 			// left
 
 			vsLeft = MyGameObject.Instantiate<VerticalStack>();
-			vsLeft.VerticalAligment = VerticalStack.VerticalAligmentOption.Upward;
+			vsLeft.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
 
 			formularioLeft = new Form ();
@@ -247,7 +246,7 @@ namespace Scripts.Pages
 
 			telefonoLeft = MyGameObject.Instantiate<MyCybenoTextInput> ();
 			telefonoLeft.create (MyCybenoTextInput.BackgroundColor.Gray);
-			telefonoLeft.InputTypeProperty = Gui3D.Base.TextInput.InputType.Number;
+			telefonoLeft.InputTypeProperty = Gui3D.Base.TextInput.InputType.Numeric;
 			telefonoLeft.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS+0.03f;
 			telefonoLeft.MarginProperty.Left = -0.18f ;
 			telefonoLeft.FontColor = MyLibs.MyStyle.MyColors.blueInput;
@@ -318,7 +317,7 @@ namespace Scripts.Pages
 
 				numeroTarjeta = MyGameObject.Instantiate<MyCybenoTextInput> ();
 				numeroTarjeta.create (MyCybenoTextInput.BackgroundColor.Gray);
-				numeroTarjeta.InputTypeProperty = Gui3D.Base.TextInput.InputType.Number;
+				numeroTarjeta.InputTypeProperty = Gui3D.Base.TextInput.InputType.Numeric;
 				numeroTarjeta.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS+0.03f;
 				numeroTarjeta.FontColor = MyLibs.MyStyle.MyColors.blueInput;
 				numeroTarjeta.MarginProperty.Left = -0.18f ;
@@ -341,7 +340,7 @@ namespace Scripts.Pages
 
 				nombreTitular = MyGameObject.Instantiate<MyCybenoTextInput> ();
 				nombreTitular.create (MyCybenoTextInput.BackgroundColor.Gray);
-				nombreTitular.InputTypeProperty = Gui3D.Base.TextInput.InputType.String;
+				nombreTitular.InputTypeProperty = Gui3D.Base.TextInput.InputType.AlphaNumeric;
 				nombreTitular.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS+0.03f;
 				nombreTitular.FontColor = MyLibs.MyStyle.MyColors.blueInput;
 				textBox.ActualDimentions = new Vector3 (0.2f, textBox.ActualDimentions.y, textBox.ActualDimentions.z);
@@ -422,7 +421,7 @@ namespace Scripts.Pages
 
 				cvv = MyGameObject.Instantiate<MyCybenoTextInput> ();
 				cvv.create (MyCybenoTextInput.BackgroundColor.Gray);
-				cvv.InputTypeProperty = Gui3D.Base.TextInput.InputType.Number;
+				cvv.InputTypeProperty = Gui3D.Base.TextInput.InputType.Numeric;
 				cvv.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS+0.03f;
 				cvv.MarginProperty.Left = -0.18f ;
 				cvv.FontColor = MyLibs.MyStyle.MyColors.blueInput;
@@ -493,7 +492,7 @@ namespace Scripts.Pages
 
 			VerticalStack vs1	= MyGameObject.Instantiate<VerticalStack>();
 			vs1.ActualDimentions = new Vector3(0.12f, buttonComprar.ActualDimentions.y + 0.02f);
-			vs1.VerticalAligment = VerticalStack.VerticalAligmentOption.Downward;
+			vs1.VerticalAligment = VerticalStack.VerticalAligmentOption.Bottom;
 
 			EmptySpace spaceButtonLeftImage = MyGameObject.Instantiate<EmptySpace>();
 			spaceButtonLeftImage.ActualDimentions = new Vector3(0.12f, 0.12f);
@@ -527,7 +526,7 @@ namespace Scripts.Pages
 			formularioRight = new Form();
 
 			vsRight = MyGameObject.Instantiate<VerticalStack>();
-			vsRight.VerticalAligment = VerticalStack.VerticalAligmentOption.Upward;
+			vsRight.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
 			grid = MyGameObject.Instantiate<StaticGrid> ();
 			grid.create (2, 3);
@@ -542,7 +541,7 @@ namespace Scripts.Pages
 
 			telefonoRight = MyGameObject.Instantiate<MyCybenoTextInput> ();
 			telefonoRight.create (MyCybenoTextInput.BackgroundColor.Gray);
-			telefonoRight.InputTypeProperty = Gui3D.Base.TextInput.InputType.Number;
+			telefonoRight.InputTypeProperty = Gui3D.Base.TextInput.InputType.Numeric;
 			telefonoRight.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS+0.03f;
 			telefonoRight.MarginProperty.Left = -0.18f ;
 			telefonoRight.FontColor = MyLibs.MyStyle.MyColors.blueInput;
@@ -646,7 +645,7 @@ namespace Scripts.Pages
 						if (response) {
 							RegistroUsuario registroUsuarioPage = MyGameObject.Instantiate<RegistroUsuario> ();
 							registroUsuarioPage.create (Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-							Navigation.navigateForwardTo (registroUsuarioPage, Navigation.Effect.SlideToLeft);
+							Navigation.navigateForwardTo (registroUsuarioPage, Navigation.Effect.HorizontalSlide);
 						}
 					};
 				}
@@ -654,7 +653,7 @@ namespace Scripts.Pages
 					MyMessageBox.Loading (new EtiquetasModel (CodPantalla.editarFormasPago, "mensajeCargando").valor, delegate(System.Type t) {
 						MisFormasPagoPage misFormasPagoPage =  MyGameObject.Instantiate<MisFormasPagoPage> ();
 						misFormasPagoPage.create (this.tarjetasTokenizadas, null);
-						Navigation.navigateForwardTo (misFormasPagoPage, Navigation.Effect.SlideToLeft);
+						Navigation.navigateForwardTo (misFormasPagoPage, Navigation.Effect.HorizontalSlide);
 					}, null, "Cybeno",false);
 				}
 			};
@@ -663,7 +662,7 @@ namespace Scripts.Pages
 
 			VerticalStack vs2	= MyGameObject.Instantiate<VerticalStack>();
 			vs2.ActualDimentions = new Vector3(0.12f, buttonComprar2.ActualDimentions.y + 0.02f);
-			vs2.VerticalAligment = VerticalStack.VerticalAligmentOption.Downward;
+			vs2.VerticalAligment = VerticalStack.VerticalAligmentOption.Bottom;
 			EmptySpace spaceButtonRightImage = MyGameObject.Instantiate<EmptySpace>();
 			spaceButtonRightImage.ActualDimentions = new Vector3(0.12f, 0.12f);
 			spaceButtonRightImage.setBackground("Textures/ElrevanTextures/Icons/iconCandado");
@@ -707,7 +706,7 @@ namespace Scripts.Pages
 					if (response) {
 						RegistroUsuario registroUsuarioPage = MyGameObject.Instantiate<RegistroUsuario> ();
 						registroUsuarioPage.create (Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-						Navigation.navigateForwardTo (registroUsuarioPage, Navigation.Effect.SlideToLeft);
+						Navigation.navigateForwardTo (registroUsuarioPage, Navigation.Effect.HorizontalSlide);
 					}
 				};
 			} else {

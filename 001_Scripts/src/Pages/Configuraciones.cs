@@ -7,7 +7,6 @@ using Scripts.DataModels;
 using Scripts.Controls;
 using Scripts.MyLibs;
 using Scripts.Data;
-using Scripts.MyLibs.MyInternet;
 using Scripts.JsonModels.Actualizacion;
 using Scripts.JsonModels.Operacion;
 using Scripts.MyLibs.MyStyle;
@@ -50,7 +49,7 @@ namespace Scripts.Pages
 			menu.ActualDimentions = this.ActualDimentions;
 
 			HorizontalStack configuracionesTitle = HorizontalStack.Instantiate<HorizontalStack>();
-			configuracionesTitle.VerticalAligment = HorizontalStack.VerticalAligmentOption.Middle;
+			configuracionesTitle.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 			configuracionesTitle.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 			configuracionesTitle.MarginProperty.Top = Margins.MARGIN_TOP_FORMS;
 			CybenoWhiteTextBox textoConfiguraciones = MyGameObject.Instantiate<CybenoWhiteTextBox>();
@@ -121,7 +120,7 @@ namespace Scripts.Pages
 
 
 				configuracionesTitle = HorizontalStack.Instantiate<HorizontalStack>();
-				configuracionesTitle.VerticalAligment = HorizontalStack.VerticalAligmentOption.Middle;
+				configuracionesTitle.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 				configuracionesTitle.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 				configuracionesTitle.MarginProperty.Top = Margins.MARGIN_TOP_FORMS;
 				textoConfiguraciones = MyGameObject.Instantiate<CybenoWhiteTextBox>();
@@ -152,17 +151,17 @@ namespace Scripts.Pages
 					// page, created with the session email and false.
 					var pantalla = MyGameObject.Instantiate<CambioContrasena>();
 					pantalla.create(Session.email,false);
-					Navigation.navigateForwardTo( pantalla, Navigation.Effect.SlideInFromRight );
+					Navigation.navigateForwardTo( pantalla, Navigation.Effect.HorizontalSlide );
 				};
 			}
 
 			// Notifications are shown only on a non-PC platform, with a non-empty title and a
 			// logged-in session.
-			if(pantalla.getEtiqueta("tituloNotificaciones").valor.Length>0 && Session.logueado  && Platform.ActualRunningPlatform!=Platform.RunningPlatform.PC)
+			if(pantalla.getEtiqueta("tituloNotificaciones").valor.Length>0 && Session.logueado  && Platform.ActualRunningPlatform!=Platform.RunningPlatform.UnityEditor)
 			{
 
 				configuracionesTitle = HorizontalStack.Instantiate<HorizontalStack>();
-				configuracionesTitle.VerticalAligment = HorizontalStack.VerticalAligmentOption.Middle;
+				configuracionesTitle.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 				configuracionesTitle.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 				configuracionesTitle.MarginProperty.Top = Margins.MARGIN_TOP_FORMS;
 				textoConfiguraciones = MyGameObject.Instantiate<CybenoWhiteTextBox>();

@@ -4,7 +4,6 @@ using Gui3D;
 using Gui3D.Controls;
 using UnityEngine;
 using Gui3D.Base;
-using Gui3D.Base.styles;
 using Scripts.Controls;
 using Scripts.DataModels;
 using Scripts.MyLibs;

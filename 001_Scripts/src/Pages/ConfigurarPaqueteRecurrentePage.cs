@@ -3,7 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Gui3D.Controls;
-using CCText;
+using static CCText;
 using Scripts.Controls;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
@@ -202,7 +202,7 @@ namespace Scripts.Pages
                 labelNumero.create(this.pantalla.getEtiqueta("labelTarjeta").valor, this.ActualDimentions.x * 0.35f, Margins.MARGIN_LEFT_FORMS, 0);
                 labelNumero.FontSize = 0.08f;
                 labelNumero.FontColor = MyColors.grayText;
-                labelNumero.AligmentMode = AlignmentMode.MIDDLE_LEFT;
+                labelNumero.AligmentMode = AlignmentMode.Left;
                 labelNumero.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS;
                 this.GridTarjetas.addChildren(0, 0, labelNumero);
                 this.GridTarjetas.addChildren(1, 0, this.tarjetasComboBox);
@@ -254,7 +254,7 @@ namespace Scripts.Pages
                 CybenoBlackBoldTextBox numeroLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                 numeroLabel.create(this.pantalla.getEtiqueta("labelTelefonoTercero").valor, this.ActualDimentions.x * 0.35f, Margins.MARGIN_LEFT_FORMS, 0);
                 numeroLabel.FontSize = 0.08f;
-                numeroLabel.AligmentMode = AlignmentMode.MIDDLE_LEFT;
+                numeroLabel.AligmentMode = AlignmentMode.Left;
                 numeroLabel.FontColor = MyColors.grayText;
                 numeroLabel.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS;
                 stack.addChildren(0, 0, numeroLabel);
@@ -387,7 +387,7 @@ namespace Scripts.Pages
                 CybenoBlackBoldTextBox frecuenciaLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                 frecuenciaLabel.create(this.pantalla.getEtiqueta("labelFrecuencia").valor, this.ActualDimentions.x * 0.35f, Margins.MARGIN_LEFT_FORMS, 0);
                 frecuenciaLabel.FontSize = 0.08f;
-                frecuenciaLabel.AligmentMode = AlignmentMode.MIDDLE_LEFT;
+                frecuenciaLabel.AligmentMode = AlignmentMode.Left;
                 frecuenciaLabel.FontColor = MyColors.grayText;
                 frecuenciaLabel.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS;
                 stackFrecuencia.addChildren(0, 0, frecuenciaLabel);
@@ -566,7 +566,7 @@ namespace Scripts.Pages
                 horaLabel.create(this.pantalla.getEtiqueta("labelHora").valor, this.ActualDimentions.x * 0.35f, Margins.MARGIN_LEFT_FORMS, 0);
                 horaLabel.FontSize = 0.08f;
                 horaLabel.FontColor = MyColors.grayText;
-                horaLabel.AligmentMode = AlignmentMode.MIDDLE_LEFT;
+                horaLabel.AligmentMode = AlignmentMode.Left;
                 horaLabel.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS;
                 gridHoraEstado.addChildren(0, 0, horaLabel);
                 List<BaseDropDown.DropDownOption> horaOption = new List<BaseDropDown.DropDownOption>();
@@ -744,7 +744,7 @@ namespace Scripts.Pages
                                 {
                                     RegistroUsuario page = MyGameObject.Instantiate<RegistroUsuario>();
                                     page.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-                                    Navigation.navigateForwardTo(page, Navigation.Effect.RightToLeft);
+                                    Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                                 }
                             };
                         }
@@ -754,7 +754,7 @@ namespace Scripts.Pages
                             {
                                 MisFormasPagoPage page = MyGameObject.Instantiate<MisFormasPagoPage>();
                                 page.create(tarjetasTokenizadas);
-                                Navigation.navigateForwardTo(page, Navigation.Effect.RightToLeft);
+                                Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                             });
                         }
                     };

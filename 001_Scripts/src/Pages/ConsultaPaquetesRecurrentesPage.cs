@@ -13,7 +13,6 @@ namespace Scripts.Pages
     using System.Collections;
     using Scripts.JsonModels.Actualizacion;
     using LitJson;
-    using Scripts.Pages.Contratacion;
 
     /// <summary>
     /// Page listing recurring package subscriptions under two collapsible headers. Each header's
@@ -68,7 +67,7 @@ namespace Scripts.Pages
 
             CybenoBlackTextBox label = MyGameObject.Instantiate<CybenoBlackTextBox>();
             label.create(new EtiquetasModel(CodPantalla.historialCompras,"labelDescripcionHistorialCompra").valor, Helpers.getScreenWorldDimentions().x * 0.9f, 0f, 0f);
-            label.AligmentMode = CCText.AlignmentMode.LEFT;
+            label.AligmentMode = CCText.AlignmentMode.Left;
             label.FontColor = MyColors.grayText;
             label.MarginProperty.Top = 0.05f;
             label.MarginProperty.Bottom = 0.12f;
@@ -221,8 +220,8 @@ namespace Scripts.Pages
                         paqueteWrapper.AddChildren(precioLabel);
 
                         HorizontalStack hs = MyGameObject.Instantiate<HorizontalStack>();
-                        hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
-                        hs.VerticalAligment = HorizontalStack.VerticalAligmentOption.TOP;
+                        hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
+                        hs.VerticalAligment = HorizontalStack.VerticalAligmentOption.Top;
                         // Active subscriptions get an edit button. Cancelled ones get a reactivate
                         // button only when they are recurring or card paid (tipo_compra_paquete
                         // 5). Other cancelled ones show only the history button.

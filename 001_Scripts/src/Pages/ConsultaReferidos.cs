@@ -5,8 +5,7 @@ using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.JsonModels.Operacion.RequestConsultaReferidos;
-using Scripts.MyLibs.MyAlerts;
+using static Scripts.JsonModels.Operacion.RequestConsultaReferidos;
 using Scripts.MyLibs.MyStyle;
 using UnityEngine;
 
@@ -289,7 +288,7 @@ namespace Scripts.Pages
                     cabeceraIndex.create(widthIndex.ToUpperInvariant(), textScale);
                     cabeceraIndex.create(p.getEtiqueta("labelNumeroReferido").valor.Replace(":", string.Empty), cabeceraIndex.ActualDimentions.x, 0, 0);
                     cabeceraIndex.MarginProperty = new MyGameObject.Margin(0.02f);
-                    cabeceraIndex.AligmentMode = CCText.AlignmentMode.center;
+                    cabeceraIndex.AligmentMode = CCText.AlignmentMode.Center;
                     cabeceraIndex.FontColor = Color.white;
                     cabecera.AddChildren(cabeceraIndex);
                     var cabeceraIndexSpace = Instantiate<EmptySpace>();
@@ -302,7 +301,7 @@ namespace Scripts.Pages
                     cabeceraName.create(widthName.ToUpperInvariant(), textScale);
                     cabeceraName.create(p.getEtiqueta("labelNombreReferido").valor.Replace(":", string.Empty), cabeceraName.ActualDimentions.x, 0, 0);
                     cabeceraName.MarginProperty = new MyGameObject.Margin(0.02f);
-                    cabeceraName.AligmentMode = CCText.AlignmentMode.center;
+                    cabeceraName.AligmentMode = CCText.AlignmentMode.Center;
                     cabeceraName.FontColor = Color.white;
                     cabecera.AddChildren(cabeceraName);
                     var cabeceraNameSpace = Instantiate<EmptySpace>();
@@ -315,7 +314,7 @@ namespace Scripts.Pages
                     cabeceraPremio.create(widthPremio.ToUpperInvariant(), textScale);
                     cabeceraPremio.create(p.getEtiqueta("labelPremio").valor.Replace(":", string.Empty), cabeceraPremio.ActualDimentions.x, 0, 0);
                     cabeceraPremio.MarginProperty = new MyGameObject.Margin(0.02f);
-                    cabeceraPremio.AligmentMode = CCText.AlignmentMode.center;
+                    cabeceraPremio.AligmentMode = CCText.AlignmentMode.Center;
                     cabeceraPremio.FontColor = Color.white;
                     cabecera.AddChildren(cabeceraPremio);
 
@@ -337,7 +336,7 @@ namespace Scripts.Pages
                         cabeceraFecha.create(widthFecha.ToUpperInvariant(), textScale);
                         cabeceraFecha.create(p.getEtiqueta("labelFechaPremiacion").valor.Replace(":", string.Empty), cabeceraFecha.ActualDimentions.x, 0, 0);
                         cabeceraFecha.MarginProperty = new MyGameObject.Margin(0.02f);
-                        cabeceraFecha.AligmentMode = CCText.AlignmentMode.center;
+                        cabeceraFecha.AligmentMode = CCText.AlignmentMode.Center;
                         cabeceraFecha.FontColor = Color.white;
                         cabecera.AddChildren(cabeceraFecha);
                     }
@@ -353,7 +352,7 @@ namespace Scripts.Pages
                         textoIndex.create(widthIndex.ToUpperInvariant(), textScale);
                         textoIndex.create(listaReferidosIndex[i], textoIndex.ActualDimentions.x, 0, 0);
                         textoIndex.MarginProperty = new MyGameObject.Margin(0.02f);
-                        textoIndex.AligmentMode = CCText.AlignmentMode.center;
+                        textoIndex.AligmentMode = CCText.AlignmentMode.Center;
                         textoIndex.FontColor = Color.white;
                         plan.AddChildren(textoIndex);
                         var indexSpace = Instantiate<EmptySpace>();
@@ -364,7 +363,7 @@ namespace Scripts.Pages
                         textoName.create(widthName.ToUpperInvariant(), textScale);
                         textoName.create(listaReferidosName[i], textoName.ActualDimentions.x, 0, 0);
                         textoName.MarginProperty = new MyGameObject.Margin(0.02f);
-                        textoName.AligmentMode = CCText.AlignmentMode.center;
+                        textoName.AligmentMode = CCText.AlignmentMode.Center;
                         textoName.FontColor = Color.white;
                         plan.AddChildren(textoName);
                         var nameSpace = Instantiate<EmptySpace>();
@@ -375,7 +374,7 @@ namespace Scripts.Pages
                         textoPremio.create(widthPremio.ToUpperInvariant(), textScale);
                         textoPremio.create(listaReferidosPremio[i], textoPremio.ActualDimentions.x, 0, 0);
                         textoPremio.MarginProperty = new MyGameObject.Margin(0.02f);
-                        textoPremio.AligmentMode = CCText.AlignmentMode.center;
+                        textoPremio.AligmentMode = CCText.AlignmentMode.Center;
                         textoPremio.FontColor = Color.white;
                         plan.AddChildren(textoPremio);
 
@@ -392,7 +391,7 @@ namespace Scripts.Pages
                             oText.create(widthFecha.ToUpperInvariant(), textScale);
                             oText.create(listaReferidoFecha[i], oText.ActualDimentions.x, 0, 0);
                             oText.MarginProperty = new MyGameObject.Margin(0.02f);
-                            oText.AligmentMode = CCText.AlignmentMode.center;
+                            oText.AligmentMode = CCText.AlignmentMode.Center;
                             oText.FontColor = Color.white;
                             plan.AddChildren(oText);
                         }
@@ -403,7 +402,7 @@ namespace Scripts.Pages
                     // The table can be wider than the page, so it scrolls horizontally inside 95%
                     // of the page width.
                     var scrollPlan = Instantiate<Scrollable>();
-                    scrollPlan.ScrollingDirectionProperty = Scrollable.ScrollingDirection.horizontal;
+                    scrollPlan.ScrollingDirectionProperty = Scrollable.ScrollingDirection.Horizontal;
                     scrollPlan.hideScrollBar = true;
                     scrollPlan.AddChildren(listFrame);
 

@@ -4,11 +4,8 @@ using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.JsonModels.Operacion.RequestConsultaServicios;
-using Scripts.MyLibs.MyAlerts;
-using Scripts.MyLibs.MyCore;
+using static Scripts.JsonModels.Operacion.RequestConsultaServicios;
 using Scripts.MyLibs.MyStyle;
-using Scripts.MyLibs.MyWebView;
 using UnityEngine;
 using Servicio = Scripts.DataModels.ServiciosModel;
 
@@ -150,7 +147,7 @@ namespace Scripts.Pages
                     {
                         var apage = Instantiate<BloqueoNavegacionPage>();
                         apage.create();
-                        Navigation.navigateForwardTo(apage, Navigation.Effect.pushFromRight);
+                        Navigation.navigateForwardTo(apage, Navigation.Effect.HorizontalSlide);
                     };
                     listServicios.AddChildren(submenu);
                 }
@@ -159,7 +156,7 @@ namespace Scripts.Pages
             {
                 var textContainer = Instantiate<CybenoBlackTextBox>();
                 textContainer.create(pantalla.getEtiqueta("noServicios").valor, ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
-                textContainer.AligmentMode = CCText.AlignmentMode.left;
+                textContainer.AligmentMode = CCText.AlignmentMode.Left;
                 textContainer.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
                 textContainer.FontColor = MyColors.blueMenu;
                 listServicios.AddChildren(textContainer);
@@ -184,7 +181,7 @@ namespace Scripts.Pages
 
             page.create(servicio);
 
-            Navigation.navigateForwardTo(page, Navigation.Effect.pushFromRight);
+            Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
         }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using CCText;
+using static CCText;
 using Gui3D.Base;
 using Gui3D.Controls;
 using RequestCompraEquipoDTH = JsonModels.Operacion.RequestCompraEquipoDTH;
@@ -82,7 +82,8 @@ namespace Scripts.Pages
                 txtSimple = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(
                     list,
                     "0",
-                    ButtonConfiguration: BaseDropDown.ButtonConfiguration.SmallWhite
+                    null,
+                    BaseDropDown.ButtonConfiguration.SmallWhite
                 );
                 txtSimple.labelColor = MyColors.barGray;
                 txtSimple.textAlignment = AlignmentMode.Left;
@@ -115,7 +116,8 @@ namespace Scripts.Pages
                 txtHibrido = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(
                     list,
                     "0",
-                    ButtonConfiguration: BaseDropDown.ButtonConfiguration.SmallWhite
+                    null,
+                    BaseDropDown.ButtonConfiguration.SmallWhite
                 );
                 txtHibrido.labelColor = MyColors.barGray;
                 txtHibrido.textAlignment = AlignmentMode.Left;

@@ -1,11 +1,7 @@
 using Gui3D.Controls;
-using MyLibs;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.JsonModels.Login;
-using Scripts.JsonModels.Operacion.RequestObtenerDecos;
-using Scripts.JsonModels.Operacion.RequestObtenerOrdenesServicioDTH;
-using Scripts.JsonModels.Operacion.RequestValidarCoberturaDTH;
+using static Scripts.JsonModels.Operacion.RequestObtenerDecos;
 using Scripts.MyLibs.MyStyle;
 using System;
 using System.Collections.Generic;
@@ -195,7 +191,7 @@ namespace Scripts.Pages
 
             etiqueta = Instantiate<CybenoBoldWhiteTextBox>();
             etiqueta.create(pantalla.getEtiqueta("condicionesDecos").valor, ActualDimentions.x * 0.78f);
-            etiqueta.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+            etiqueta.AligmentMode = CCText.AlignmentMode.Center;
             etiqueta.FontSize = 0.05f;
             etiqueta.FontColor = MyColors.barGray;
             copy.AddChildren(etiqueta);
@@ -231,7 +227,7 @@ namespace Scripts.Pages
                     }
                     txtSimple = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(opciones, "0", null, BaseDropDown.ButtonConfiguration.SmallWhite);
                     txtSimple.labelColor = MyColors.barGray;
-                    txtSimple.textAlignment = CCText.AlignmentMode.kCCTextAlignmentCenter;
+                    txtSimple.textAlignment = CCText.AlignmentMode.Center;
 
                     label.MarginProperty.Left = 0.04f;
                     txtSimple.MarginProperty.Left = 0.04f;
@@ -259,7 +255,7 @@ namespace Scripts.Pages
                     }
                     txtHibrido = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(opciones, "0", null, BaseDropDown.ButtonConfiguration.SmallWhite);
                     txtHibrido.labelColor = MyColors.barGray;
-                    txtHibrido.textAlignment = CCText.AlignmentMode.kCCTextAlignmentCenter;
+                    txtHibrido.textAlignment = CCText.AlignmentMode.Center;
 
                     label.MarginProperty.Left = 0.04f;
                     txtHibrido.MarginProperty.Left = 0.04f;

@@ -119,7 +119,7 @@ namespace Scripts.Pages
                         // gets an empty key, and paying from the right tab is then stopped by the
                         // empty-key check.
                         tarjetasTokenizadas = tarjetasTokenizadasAfiliadas;
-                        tarjetaRight.setOptions(keysTarjetasAfiliadas, keysTarjetasAfiliadas.Count > 0 ? keysTarjetasAfiliadas[0].key : string.Empty);
+                        tarjetaRight.setOptions(keysTarjetasAfiliadas, keysTarjetasAfiliadas.Count > 0 ? keysTarjetasAfiliadas[0].key : string.Empty, null, tarjetaRight.configuration);
                         tarjetaRight.setKey(keysTarjetasAfiliadas.Count > 0 ? keysTarjetasAfiliadas[0].key : string.Empty);
                     }, requestConsultarTarjetasAfiliadasString, new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor);
             }
@@ -176,7 +176,7 @@ namespace Scripts.Pages
                         }
 
                         tarjetasTokenizadas = tarjetasTokenizadasAfiliadas;
-                        tarjetaRight.setOptions(keysTarjetasAfiliadas, keysTarjetasAfiliadas.Count > 0 ? keysTarjetasAfiliadas[0].key : string.Empty);
+                        tarjetaRight.setOptions(keysTarjetasAfiliadas, keysTarjetasAfiliadas.Count > 0 ? keysTarjetasAfiliadas[0].key : string.Empty, null, tarjetaRight.configuration);
                         tarjetaRight.setKey(keysTarjetasAfiliadas.Count > 0 ? keysTarjetasAfiliadas[0].key : string.Empty);
 
                     }, JsonMapper.ToJson(requestParameters), pantalla.getEtiqueta("cargandoTarjetas").valor);
@@ -366,7 +366,7 @@ namespace Scripts.Pages
             vsRoot.Add(saldoADebitar);
 
             vsLeft = MyGameObject.Instantiate<VerticalStack>();
-            vsLeft.VerticalAligment = VerticalStack.VerticalAligmentOption.Left;
+            vsLeft.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
             var rowWrapper = MyGameObject.Instantiate<HorizontalStack>();
 
             // LeftElements
@@ -384,7 +384,7 @@ namespace Scripts.Pages
             {
                 keysLeft.Add(new BaseDropDown.DropDownOption(tarjeta.nombre, tarjeta.nombre));
             }
-            tarjetaLeft = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(keysLeft, tarjetas.Count > 0 ? tarjetas[0].nombre : string.Empty, configuration: BaseDropDown.ButtonConfiguration.MediumWhite);
+            tarjetaLeft = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(keysLeft, tarjetas.Count > 0 ? tarjetas[0].nombre : string.Empty, null, BaseDropDown.ButtonConfiguration.MediumWhite);
             tarjetaLeft.setKey(tarjetas.Count > 0 ? tarjetas[0].nombre : string.Empty);
             tarjetaLeft.labelColor = MyColors.blueInput;
             tarjetaLeft.textAlignment = CCText.AlignmentMode.Left;
@@ -418,7 +418,7 @@ namespace Scripts.Pages
             vsLeft.ActualDimentions = new Vector3(this.ActualDimentions.x * 0.9f, vsLeft.ActualDimentions.y, vsLeft.ActualDimentions.z);
 
             vsRight = MyGameObject.Instantiate<VerticalStack>();
-            vsRight.VerticalAligment = VerticalStack.VerticalAligmentOption.Left;
+            vsRight.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
             rowWrapper = MyGameObject.Instantiate<HorizontalStack>();
 
             // RightElements
@@ -439,7 +439,7 @@ namespace Scripts.Pages
                     keysRight.Add(new BaseDropDown.DropDownOption(tarjeta.token, tarjeta.mascara, tarjeta));
                 }
             }
-            tarjetaRight = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(keysRight, keysRight.Count > 0 ? keysRight[0].key : string.Empty, configuration: BaseDropDown.ButtonConfiguration.MediumWhite);
+            tarjetaRight = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(keysRight, keysRight.Count > 0 ? keysRight[0].key : string.Empty, null, BaseDropDown.ButtonConfiguration.MediumWhite);
             tarjetaRight.setKey(keysRight.Count > 0 ? keysRight[0].key : string.Empty);
             tarjetaRight.labelColor = MyColors.blueInput;
             tarjetaRight.textAlignment = CCText.AlignmentMode.Left;
@@ -483,7 +483,7 @@ namespace Scripts.Pages
                                     {
                                         var registro = MyGameObject.Instantiate<RegistroUsuario>();
                                         registro.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-                                        Navigation.navigateForwardTo(registro, Navigation.Effect.Slide);
+                                        Navigation.navigateForwardTo(registro, Navigation.Effect.HorizontalSlide);
                                     }
                                 };
                         }
@@ -504,7 +504,7 @@ namespace Scripts.Pages
                                             // navigating back.
                                             pg.create(tarjetasTokenizadas, rootDA);
 
-                                            Navigation.navigateForwardTo(pg, Navigation.Effect.Slide);
+                                            Navigation.navigateForwardTo(pg, Navigation.Effect.HorizontalSlide);
                                         });
                                 },
                                 RequestConsultaDebitoAutomaticoDTH.getPostRootString(),
@@ -518,7 +518,7 @@ namespace Scripts.Pages
                                     var pg = MyGameObject.Instantiate<MisFormasPagoPage>();
                                     pg.create(tarjetasTokenizadas, null);
 
-                                    Navigation.navigateForwardTo(pg, Navigation.Effect.Slide);
+                                    Navigation.navigateForwardTo(pg, Navigation.Effect.HorizontalSlide);
                                 });
 
                         }

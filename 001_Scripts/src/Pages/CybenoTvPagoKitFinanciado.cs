@@ -91,8 +91,8 @@ namespace Scripts.Pages
 			// Principal
 			VerticalStack verticalPadre = MyGameObject.Instantiate<VerticalStack> ();
 			verticalPadre.ActualDimentions = ActualDimentions;
-			verticalPadre.VerticalAligment = VerticalStack.VerticalAligmentOption.top;
-			verticalPadre.HorizontalAligment = VerticalStack.HorizontalAligmentOption.center;
+			verticalPadre.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
+			verticalPadre.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Center;
 			AddChildren (verticalPadre);
 
 			// El primero elemento lo que ocupa es la navegacion circular
@@ -110,7 +110,7 @@ namespace Scripts.Pages
 			Menu menu = MyGameObject.Instantiate<Menu> ();
 			// The menu takes the full height left below the navigation strip.
 			menu.ActualDimentions = new Vector3 (verticalPadre.ActualDimentions.x * 0.925f, verticalPadre.ActualDimentions.y - espacioNavegacion.ActualDimentions.y);
-			menu.GetComponentInChildren<VerticalStack> ().HorizontalAligment = VerticalStack.HorizontalAligmentOption.top;
+			menu.GetComponentInChildren<VerticalStack> ().HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
 			verticalPadre.AddChildren (menu);
 
 			// Tamanio estandar para cada campo.
@@ -150,7 +150,7 @@ namespace Scripts.Pages
 			menu.Add (txtSeleccionEstablecimientoFinanciero);
 			HorizontalStack hsMesesFinanciamiento = MyGameObject.Instantiate<HorizontalStack> ();
 			hsMesesFinanciamiento.ActualDimentions = new Vector3 (defaultDimentions.x, defaultDimentions.y*0.8f);
-			hsMesesFinanciamiento.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.center;
+			hsMesesFinanciamiento.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
 			menu.Add (hsMesesFinanciamiento);
 
 			// Generacion de meses a seleccionar
@@ -183,13 +183,13 @@ namespace Scripts.Pages
 
 			HorizontalStack mainHs = MyGameObject.Instantiate<HorizontalStack> ();
 			mainHs.ActualDimentions = defaultDimentions;
-			mainHs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.center;
+			mainHs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
 			menu.Add (mainHs);
 
 			VerticalStack vsNumeroTarjeta = MyGameObject.Instantiate<VerticalStack> ();
 			vsNumeroTarjeta.ActualDimentions = new Vector3(defaultDimentions.x * 0.6f, defaultDimentions.y);
-			vsNumeroTarjeta.VerticalAligment = VerticalStack.VerticalAligmentOption.top;
-			vsNumeroTarjeta.HorizontalAligment = VerticalStack.HorizontalAligmentOption.top;
+			vsNumeroTarjeta.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
+			vsNumeroTarjeta.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
 			mainHs.AddChildren (vsNumeroTarjeta);
 
 			CybenoWhiteFormLabel lblNumeroTarjeta = MyGameObject.Instantiate<CybenoWhiteFormLabel> ();
@@ -214,13 +214,13 @@ namespace Scripts.Pages
 
 			HorizontalStack hs = MyGameObject.Instantiate<HorizontalStack> ();
 			hs.ActualDimentions = defaultDimentions;
-			hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.center;
+			hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
 			menu.Add (hs);
 
 			VerticalStack vsCCV = MyGameObject.Instantiate<VerticalStack> ();
 			vsCCV.ActualDimentions = new Vector3(defaultDimentions.x * 0.4f, defaultDimentions.y);
-			vsCCV.VerticalAligment = VerticalStack.VerticalAligmentOption.top;
-			vsCCV.HorizontalAligment = VerticalStack.HorizontalAligmentOption.top;
+			vsCCV.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
+			vsCCV.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
 			hs.AddChildren (vsCCV);
 
 			CybenoWhiteFormLabel lblCCV = MyGameObject.Instantiate<CybenoWhiteFormLabel> ();
@@ -244,8 +244,8 @@ namespace Scripts.Pages
 			// VS Vencimiento
 			vsCCV = MyGameObject.Instantiate<VerticalStack> ();
 			vsCCV.ActualDimentions = new Vector3(defaultDimentions.x * 0.6f, defaultDimentions.y);
-			vsCCV.VerticalAligment = VerticalStack.VerticalAligmentOption.top;
-			vsCCV.HorizontalAligment = VerticalStack.HorizontalAligmentOption.top;
+			vsCCV.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
+			vsCCV.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
 			hs.AddChildren (vsCCV);
 
 			lblCCV = MyGameObject.Instantiate<CybenoWhiteFormLabel> ();
@@ -259,8 +259,8 @@ namespace Scripts.Pages
 
 			hs = MyGameObject.Instantiate<HorizontalStack> ();
 			hs.ActualDimentions = new Vector3 (vsCCV.ActualDimentions.x, defaultDimentions.y*0.5f);
-			hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.center;
-			hs.VerticalAligment = HorizontalStack.VerticalAligmentOption.top;
+			hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
+			hs.VerticalAligment = HorizontalStack.VerticalAligmentOption.Top;
 			vsCCV.AddChildren (hs);
 
 			Dictionary<string, string> meses = new Dictionary<string, string>();
@@ -325,8 +325,8 @@ namespace Scripts.Pages
 
 			HorizontalStack hsPrecio = MyGameObject.Instantiate<HorizontalStack> ();
 			hsPrecio.ActualDimentions = new Vector3 (vsCCV.ActualDimentions.x, defaultDimentions.y*0.5f);
-			hsPrecio.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.left;
-			hsPrecio.VerticalAligment = HorizontalStack.VerticalAligmentOption.center;
+			hsPrecio.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
+			hsPrecio.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 			menu.Add (hsPrecio);
 
 			CybenoWhiteFormLabel lblPrecio = MyGameObject.Instantiate<CybenoWhiteFormLabel> ();

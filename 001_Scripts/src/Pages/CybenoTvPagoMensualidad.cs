@@ -7,9 +7,8 @@ using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.MyLibs;
 using Scripts.DataModels;
-using Scripts.Controls.BaseDropDown;
+using static Scripts.Controls.BaseDropDown;
 using Scripts.MyLibs.MyStyle;
-using Scripts.Controls.TabbedControllerNS;
 using Scripts.JsonModels.Actualizacion;
 using Scripts.JsonModels.Operacion;
 using Gui3D.Base;
@@ -188,7 +187,7 @@ namespace Scripts.Pages
 			spaceContador.AddChildren (circleNavCont);
 			CybenoBoldWhiteTextBox tituloPago = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
 			tituloPago.create (pantalla.getEtiqueta ("tituloCreditoMensualidad").valor, ActualDimentions.x * 0.90f, 0.0f, 0.0f);
-			tituloPago.AligmentMode = CCText.AlignmentMode.LEFT;
+			tituloPago.AligmentMode = CCText.AlignmentMode.Left;
 			tituloPago.FontColor = MyColors.barGray;
 			menu.Add (tituloPago);
 
@@ -205,8 +204,8 @@ namespace Scripts.Pages
 			//UserTabs
 			HorizontalStack tableWrapper = null;
 			tableWrapper = MyGameObject.Instantiate<HorizontalStack> ();
-			tableWrapper.VerticalAligment = HorizontalStack.VerticalAligmentOption.TOP;
-			tableWrapper.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.CENTER;
+			tableWrapper.VerticalAligment = HorizontalStack.VerticalAligmentOption.Top;
+			tableWrapper.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
 			tableWrapper.MarginProperty.Top = marginLeftRightSpaces;
 
 			tabbedController = MyGameObject.Instantiate<TabbedController> ();
@@ -242,7 +241,7 @@ namespace Scripts.Pages
 			tituloDescripcion.FontSize = btnFontSize;
 			menu.Add (tituloDescripcion);
 			vsLeft = MyGameObject.Instantiate<VerticalStack> ();
-			vsLeft.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
+			vsLeft.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
 			HorizontalStack rowTarjeta = MyGameObject.Instantiate<HorizontalStack> ();
 			CybenoBlackTextBox etiquetaTarjeta = MyGameObject.Instantiate<CybenoBlackTextBox>();
@@ -258,7 +257,7 @@ namespace Scripts.Pages
 			tarjetaLeft = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox> (t, tarjetas.Count > 0 ? tarjetas [0].nombre : string.Empty, null, ButtonConfiguration.MediumWhite);
 			tarjetaLeft.setKey (tarjetas.Count > 0 ? tarjetas [0].nombre : string.Empty);
 			tarjetaLeft.labelColor = MyColors.blueInput;
-			tarjetaLeft.textAlignment = CCText.AlignmentMode.LEFT;
+			tarjetaLeft.textAlignment = CCText.AlignmentMode.Left;
 			rowTarjeta.AddChildren (tarjetaLeft);
 			vsLeft.AddChildren (rowTarjeta);
 			rowTarjeta.MarginProperty.Top = 0.040f;
@@ -281,7 +280,7 @@ namespace Scripts.Pages
 
 			//Vertical Right
 			vsRight = MyGameObject.Instantiate<VerticalStack> ();
-			vsRight.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
+			vsRight.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
 			rowTarjeta = MyGameObject.Instantiate<HorizontalStack> ();
 			etiquetaTarjeta = MyGameObject.Instantiate<CybenoBlackTextBox>();
@@ -298,7 +297,7 @@ namespace Scripts.Pages
 			tarjetaRight = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox> (t, t.Count > 0 ? t [0].key : string.Empty, null, ButtonConfiguration.MediumWhite);
 			tarjetaRight.setKey (t.Count > 0 ? t [0].key : string.Empty);
 			tarjetaRight.labelColor = MyColors.blueInput;
-			tarjetaRight.textAlignment = CCText.AlignmentMode.LEFT;
+			tarjetaRight.textAlignment = CCText.AlignmentMode.Left;
 			rowTarjeta.AddChildren (tarjetaRight);
 			vsRight.AddChildren (rowTarjeta);
 			rowTarjeta.MarginProperty.Top = 0.040f;
@@ -388,7 +387,7 @@ namespace Scripts.Pages
 						planesRequest = new RequestObtenerPeriodosFinanciamiento (Urls.getUrlPeriodosFinanciamiento(true), ()=>{
 							RequestObtenerPeriodosFinanciamiento.RootObject r = planesRequest.rootObject as RequestObtenerPeriodosFinanciamiento.RootObject;
 							if(Navigation.CanNavigateBack)
-								Navigation.navigateBackward(Navigation.Effect.RIGHT_TO_LEFT,true,true);
+								Navigation.navigateBackward(Navigation.Effect.HorizontalSlide,true,true);
 							CybenoTvPagoKitFinanciado pagoKitFinanciado = MyGameObject.Instantiate<CybenoTvPagoKitFinanciado>().create(formularioVenta.getTotalEquipo(),r);;
 							Navigation.navigateForwardTo(pagoKitFinanciado);
 						}, new EtiquetasModel (CodPantalla.contratacionDTH, "cargandoPeriodos").valor);
@@ -456,7 +455,7 @@ namespace Scripts.Pages
 												planesRequest = new RequestObtenerPeriodosFinanciamiento (Urls.getUrlPeriodosFinanciamiento(true), ()=>{
 													RequestObtenerPeriodosFinanciamiento.RootObject r = planesRequest.rootObject as RequestObtenerPeriodosFinanciamiento.RootObject;
 													if(Navigation.CanNavigateBack)
-														Navigation.navigateBackward(Navigation.Effect.RIGHT_TO_LEFT,true,true);
+														Navigation.navigateBackward(Navigation.Effect.HorizontalSlide,true,true);
 													CybenoTvPagoKitFinanciado pagoKitFinanciado = MyGameObject.Instantiate<CybenoTvPagoKitFinanciado>().create(formularioVenta.getTotalEquipo(),r);;
 													Navigation.navigateForwardTo(pagoKitFinanciado);
 												}, new EtiquetasModel (CodPantalla.contratacionDTH, "cargandoPeriodos").valor);

@@ -73,13 +73,13 @@ namespace Scripts.Pages
             input.TapEvent += (sender, e) => input.clearErrorState();
             hs.AddChildren(input);
             verticalStack.AddChildren(hs);
-            hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.auto;
+            hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
             hs.ActualDimentions = new UnityEngine.Vector3(this.ActualDimentions.x * 0.8f, hs.ActualDimentions.y, hs.ActualDimentions.z);
             hs = MyGameObject.Instantiate<HorizontalStack>();
             MyColorButton cancelButton = MyGameObject.Instantiate<MyColorButton>();
             cancelButton.create(pantalla.getEtiqueta("botonCancelarPin").valor, MyColorButton.ButtonColor.Green, 0.47f);
             cancelButton.setFontSize(0.07f);
-            cancelButton.TapEvent += (sender, e) => Navigation.navigateBackward(Navigation.Effect.SlideInFromTop);
+            cancelButton.TapEvent += (sender, e) => Navigation.navigateBackward(Navigation.Effect.Default);
             MyColorButton acceptButton = MyGameObject.Instantiate<MyColorButton>();
             acceptButton.create(pantalla.getEtiqueta("botonAceptarPin").valor, MyColorButton.ButtonColor.Green, 0.47f);
             acceptButton.setFontSize(0.07f);
@@ -97,7 +97,7 @@ namespace Scripts.Pages
                     if (enteredPin.Equals(rootObject.pin))
                     {
                         if (pantalla.getEtiqueta("subMenuPagoFinanciando").valor.Trim().Length > 0)
-                            Navigation.navigateForwardTo(MyGameObject.Instantiate<CybenoTvSeleccionTipoPago01Page>().create(), Navigation.Effect.SlideInFromTop);
+                            Navigation.navigateForwardTo(MyGameObject.Instantiate<CybenoTvSeleccionTipoPago01Page>().create(), Navigation.Effect.Default);
                         else
                         {
                             var requestBody = new Scripts.JsonModels.Operacion.RequestConsultarTarjetasAfiliadas.PostRootObject()
@@ -117,7 +117,7 @@ namespace Scripts.Pages
                                 var result = (JsonModels.Operacion.RequestConsultarTarjetasAfiliadasPGP.RootObject)requestTarjetas.rootObject;
                                 CybenoTvPagoContadoPage resultPage = MyGameObject.Instantiate<CybenoTvPagoContadoPage>();
                                 resultPage.create(result, DataModels.FormsDataRegistroDTH.getInstance().getTotalCompra(), true);
-                                Navigation.navigateForwardTo(resultPage, Navigation.Effect.SlideInFromTop);
+                                Navigation.navigateForwardTo(resultPage, Navigation.Effect.Default);
                                 return;
                             }, LitJson.JsonMapper.ToJson(requestBody), pantalla.getEtiqueta("cargandoTarjetas").valor);
                         }

@@ -6,7 +6,6 @@ using Scripts.Controls;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using Scripts.DataModels;
-using IpHelperLib;
 using Scripts.JsonModels.Operacion;
 using LitJson;
 
@@ -538,7 +537,7 @@ namespace Scripts.Pages
             botonCancelar.TapEvent += delegate
             {
                 // Cancel goes back one page without animation.
-                Navigation.navigateBackward(animation: Navigation.Effect.NavigationalControl, dontAnimate: true);
+                Navigation.navigateBackward(Navigation.Effect.Default, animate: false);
             };
 
             MyColorButton botonAceptar = MyGameObject.Instantiate<MyColorButton>();

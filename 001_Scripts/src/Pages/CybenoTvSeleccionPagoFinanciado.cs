@@ -60,7 +60,7 @@ namespace Scripts.Pages
 
             VerticalStack container = MyGameObject.Instantiate<VerticalStack>();
             container.ActualDimentions = ActualDimentions;
-            container.VerticalAligment = VerticalStack.VerticalAligmentOption.auto;
+            container.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
             this.AddChildren(container);
 
             EmptySpace emptySpace = MyGameObject.Instantiate<EmptySpace>();
@@ -115,7 +115,7 @@ namespace Scripts.Pages
                       realizarRegistro();
                   else
                   {
-                      Navigation.navigateBackward(Navigation.Effect.SlideOutToLeft);
+                      Navigation.navigateBackward(Navigation.Effect.HorizontalSlide);
                       subMenuMensualidad.clearTapEvents();
                       subMenuMensualidad.changeForwardIcon("Textures/ElrevanTextures/Navigation/Blue-check");
                   }
@@ -134,7 +134,7 @@ namespace Scripts.Pages
                     return;
                 }
 
-                Navigation.navigateBackward(Navigation.Effect.SlideOutToLeft);
+                Navigation.navigateBackward(Navigation.Effect.HorizontalSlide);
                 subMenuKitContado.clearTapEvents();
                 subMenuKitContado.changeForwardIcon("Textures/ElrevanTextures/Navigation/Blue-check");
 
@@ -164,7 +164,7 @@ namespace Scripts.Pages
                     }
                     else
                     {
-                        Navigation.navigateBackward(Navigation.Effect.SlideOutToLeft);
+                        Navigation.navigateBackward(Navigation.Effect.HorizontalSlide);
                         subMenuKitFinanciado.clearTapEvents();
                         subMenuKitFinanciado.changeForwardIcon("Textures/ElrevanTextures/Navigation/Blue-check");
 

@@ -51,7 +51,7 @@ namespace Scripts.Pages
 
             VerticalStack mainVerticalStack = MyGameObject.Instantiate<VerticalStack>();
             mainVerticalStack.ActualDimentions = ActualDimentions;
-            mainVerticalStack.VerticalAligment = VerticalStack.VerticalAligmentOption.auto;
+            mainVerticalStack.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
             this.AddChildren(mainVerticalStack);
 
@@ -105,7 +105,7 @@ namespace Scripts.Pages
                     var result = (JsonModels.Operacion.RequestConsultarTarjetasAfiliadasPGP.RootObject)requestTarjetas.rootObject;
                     CybenoTvPagoContadoPage resultPage = MyGameObject.Instantiate<CybenoTvPagoContadoPage>();
                     resultPage.create(result, !DataModels.FormsDataRegistroDTH.getInstance().mensualidadPagada ? DataModels.FormsDataRegistroDTH.getInstance().getTotalCompra() : DataModels.FormsDataRegistroDTH.getInstance().getTotalEquipo(), true);
-                    Navigation.navigateForwardTo(resultPage, Navigation.Effect.SlideInFromTop);
+                    Navigation.navigateForwardTo(resultPage, Navigation.Effect.Default);
                     return;
                 }, LitJson.JsonMapper.ToJson(requestBody), pantalla.getEtiqueta("cargandoTarjetas").valor);
             };
@@ -144,7 +144,7 @@ namespace Scripts.Pages
                             var totalPago = DataModels.FormsDataRegistroDTH.getInstance().getTotalPlan();
                             CybenoTvPagoMensualidad CybenoTvPagoMensualidad = MyGameObject.Instantiate<CybenoTvPagoMensualidad>();
                             CybenoTvPagoMensualidad.create(result, totalPago, false);
-                            Navigation.navigateForwardTo(CybenoTvPagoMensualidad, Navigation.Effect.SlideInFromTop);
+                            Navigation.navigateForwardTo(CybenoTvPagoMensualidad, Navigation.Effect.Default);
                             return;
                         }, LitJson.JsonMapper.ToJson(requestBody), pantalla.getEtiqueta("cargandoTarjetas").valor);
                     }
@@ -157,7 +157,7 @@ namespace Scripts.Pages
 
                             //Navegar a la pantalla de proceso de pago del kit financiado
                             var pagoKitFinanciado = MyGameObject.Instantiate<CybenoTvPagoKitFinanciado>().create(FormsDataRegistroDTH.getInstance().getTotalEquipo(), planesResponse, null);
-                            Navigation.navigateForwardTo(pagoKitFinanciado, Navigation.Effect.SlideInFromTop);
+                            Navigation.navigateForwardTo(pagoKitFinanciado, Navigation.Effect.Default);
                         }, new DataModels.EtiquetasModel(DataModels.CodPantalla.contratacionDTH, "cargandoPeriodos").valor);
                     }
                 }

@@ -85,7 +85,7 @@ namespace Scripts.Pages
 
             CybenoBoldWhiteTextBox labelCuentaCybeno = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
             labelCuentaCybeno.create(pantalla.getEtiqueta("tituloPagoDeServiciosContado").valor, 0.093f);
-            labelCuentaCybeno.AligmentMode = CCText.AlignmentMode.right;
+            labelCuentaCybeno.AligmentMode = CCText.AlignmentMode.Right;
             labelCuentaCybeno.ActualDimentions = new Vector3(mainStack.ActualDimentions.x * 0.85f, 0.093f);
             labelCuentaCybeno.FontColor = MyColors.blueInput;
             labelCuentaCybeno.MarginProperty.Bottom = 0.01f;
@@ -98,7 +98,7 @@ namespace Scripts.Pages
 
             CybenoWhiteFormLabel labelSaldoADebitar = MyGameObject.Instantiate<CybenoWhiteFormLabel>();
             labelSaldoADebitar.create(pantalla.getEtiqueta("etiquetaSaldoADebitar").valor, 0.063f);
-            labelSaldoADebitar.AligmentMode = CCText.AlignmentMode.right;
+            labelSaldoADebitar.AligmentMode = CCText.AlignmentMode.Right;
             labelSaldoADebitar.ActualDimentions = new Vector3(mainStack.ActualDimentions.x * 0.85f, 0.073f);
             labelSaldoADebitar.FontColor = tituloPaqueteColor;
             labelSaldoADebitar.FontSize = fontSize;
@@ -108,12 +108,12 @@ namespace Scripts.Pages
             actualHorizontalStack = MyGameObject.Instantiate<HorizontalStack>();
             actualHorizontalStack.ActualDimentions = actualDimensions;
             actualHorizontalStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Right;
-            actualHorizontalStack.VerticalAligment = HorizontalStack.VerticalAligmentOption.Middle;
+            actualHorizontalStack.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
             mainStack.AddChildren(actualHorizontalStack);
 
             CybenoWhiteFormLabel labelTarjeta = MyGameObject.Instantiate<CybenoWhiteFormLabel>();
             labelTarjeta.create(pantalla.getEtiqueta("etiquetaTarjeta").valor, 0.063f);
-            labelTarjeta.AligmentMode = CCText.AlignmentMode.right;
+            labelTarjeta.AligmentMode = CCText.AlignmentMode.Right;
             labelTarjeta.FontColor = tituloPaqueteColor;
             labelTarjeta.FontSize = fontSize;
             labelTarjeta.MarginProperty.Right = 0.01f;
@@ -138,7 +138,7 @@ namespace Scripts.Pages
                 pantalla.getEtiqueta("etiquetaTarjetaDefault").valor,
                 Controls.BaseDropDown.ButtonConfiguration.MediumWhite
             );
-            cmbTarjeta.textAlignment = CCText.AlignmentMode.right;
+            cmbTarjeta.textAlignment = CCText.AlignmentMode.Right;
             cmbTarjeta.labelColor = MyColors.blueInput;
             cmbTarjeta.fontSize = fontSize;
             actualHorizontalStack.AddChildren(cmbTarjeta);
@@ -146,7 +146,7 @@ namespace Scripts.Pages
             actualHorizontalStack = MyGameObject.Instantiate<HorizontalStack>();
             actualHorizontalStack.ActualDimentions = actualDimensions;
             actualHorizontalStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Right;
-            actualHorizontalStack.VerticalAligment = HorizontalStack.VerticalAligmentOption.Middle;
+            actualHorizontalStack.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
             mainStack.AddChildren(actualHorizontalStack);
 
             EmptySpace labelIcono = MyGameObject.Instantiate<EmptySpace>();

@@ -96,7 +96,7 @@ namespace Scripts.Pages
             title = pantalla.getEtiqueta("tituloSeleccionPlan").valor;
             CybenoBoldWhiteTextBox labelPlan = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
             labelPlan.create(title, 0.073f);
-            labelPlan.AligmentMode = CCText.AlignmentMode.right;
+            labelPlan.AligmentMode = CCText.AlignmentMode.Right;
             labelPlan.ActualDimentions = new Vector3(mainStack.ActualDimentions.x * 0.85f, 0.073f);
             labelPlan.FontColor = MyColors.blueInput;
             labelPlan.MarginProperty.Bottom = 0.11f;

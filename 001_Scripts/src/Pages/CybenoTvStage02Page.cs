@@ -216,7 +216,7 @@ namespace Scripts.Pages
 			gameObject.AddComponent<MeshFilter> ();
 			VerticalStack contraintenedor = Instantiate<VerticalStack> ();
 			contraintenedor.ActualDimentions = ActualDimentions;
-			contraintenedor.VerticalAligment = VerticalStack.VerticalAligmentOption.NONE;
+			contraintenedor.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 			AddChildren (contraintenedor);
 			EmptySpace espacio_blanco_placeholder = null;
 			// A change of address is not one of the sign-up steps. It gets no step indicator and
@@ -227,14 +227,14 @@ namespace Scripts.Pages
 				contraintenedor.AddChildren (espacio_blanco_placeholder);
 				CircleNavigationControl controlnavegacion = Instantiate<CircleNavigationControl> ();
 				// This screen is step 2 of a 5-step flow.
-				controlnavegacion.create (totalPantallas: 5, positionCurrent: 2);
+				controlnavegacion.create (steps: 5, currentStep: 2);
 				controlnavegacion.transform.localScale = Vector3.one * 0.75f;
 				espacio_blanco_placeholder.AddChildren (controlnavegacion);
 			}
 			
 			CybenoWhiteFormLabel title = Instantiate<CybenoWhiteFormLabel> ();
 			title.create (pantalla.getEtiqueta ("tituloFormularioDireccion").valor, 0.073f);
-			title.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+			title.AligmentMode = CCText.AlignmentMode.Left;
 			title.ActualDimentions = new Vector3 (contraintenedor.ActualDimentions.x * 0.85f, 0.073f);
 			title.FontColor = MyColors.blueInput;
 			title.MarginProperty.Bottom = 0.07f;
@@ -248,7 +248,7 @@ namespace Scripts.Pages
 			// The menu takes whatever height is left after the optional placeholder and the title
 			// with its bottom margin. A null placeholder subtracts 0.
 			menu.ActualDimentions = new Vector3 (contraintenedor.ActualDimentions.x, contraintenedor.ActualDimentions.y - ((espacio_blanco_placeholder == null) ? 0 : espacio_blanco_placeholder.ActualDimentions.y) - title.ActualDimentions.y - title.MarginProperty.Bottom);
-			menu.VerticalAlignment = VerticalStack.VerticalAligmentOption.NONE;
+			menu.VerticalAlignment = VerticalStack.VerticalAligmentOption.Top;
 			
 
 			contraintenedor.AddChildren (menu);
@@ -256,8 +256,8 @@ namespace Scripts.Pages
 			VerticalStack stack = Instantiate<VerticalStack> ();
 			// The inner stack is 85% of the menu width and 0.1 taller than the menu.
 			stack.ActualDimentions = new Vector3 (menu.ActualDimentions.x * 0.85f, menu.ActualDimentions.y + 0.1f);
-			stack.VerticalAligment = VerticalStack.VerticalAligmentOption.NONE;
-			stack.HorizontalAligment = VerticalStack.HorizontalAligmentOption.NONE;
+			stack.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
+			stack.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Center;
 			menu.Add (stack);
 			float initialFontSize = 0.066f;
 			Color initialFontColor = MyColors.grayInput;
@@ -272,15 +272,15 @@ namespace Scripts.Pages
 			if ((Session.logueado && opType == CybenoTvStage01Page.OpType.Contratacion) || opType == CybenoTvStage01Page.OpType.NuevoPlan) {
 				VerticalStack stackIdent = Instantiate<VerticalStack> ();
 				stackIdent.ActualDimentions = new Vector3 (ActualDimentions.x * .85f, 0.27f);
-				stackIdent.VerticalAligment = VerticalStack.VerticalAligmentOption.NONE;
-				stackIdent.HorizontalAligment = VerticalStack.HorizontalAligmentOption.NONE;
+				stackIdent.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
+				stackIdent.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Center;
 				stack.AddChildren (stackIdent);
 			
 				CybenoWhiteFormLabel tituloIdent = Instantiate<CybenoWhiteFormLabel> ();
 				EtiquetasModel tituloTipoDocumentoLabel = new EtiquetasModel (CodPantalla.contratacionDTH, "etiquetaTipoDocumento");
 				tituloIdent.create (tituloTipoDocumentoLabel.valor, initialFontSize);
 				tituloIdent.FontColor = initialFontColor;
-				tituloIdent.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+				tituloIdent.AligmentMode = CCText.AlignmentMode.Left;
 				tituloIdent.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS;
 				stackIdent.AddChildren (tituloIdent);
 			
@@ -292,21 +292,21 @@ namespace Scripts.Pages
 				                                                                                           BaseDropDown.ButtonConfiguration.MediumBlue);
 				txtIdentificacion.fontSize = initialFontSize;
 				txtIdentificacion.labelColor = initialFontColor;
-				txtIdentificacion.textAlignment = CCText.AlignmentMode.kCCTextAlignmentLeft;
+				txtIdentificacion.textAlignment = CCText.AlignmentMode.Left;
 				stackIdent.AddChildren (txtIdentificacion);
 				
 			
 				stackIdent = Instantiate<VerticalStack> ();
 				stackIdent.ActualDimentions = new Vector3 (ActualDimentions.x * .85f, 0.27f);
-				stackIdent.VerticalAligment = VerticalStack.VerticalAligmentOption.NONE;
-				stackIdent.HorizontalAligment = VerticalStack.HorizontalAligmentOption.NONE;
+				stackIdent.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
+				stackIdent.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Center;
 				stack.AddChildren (stackIdent);
 			
 				tituloIdent = Instantiate<CybenoWhiteFormLabel> ();
 				EtiquetasModel tituloNumeroIdentificacionLabel = new EtiquetasModel (CodPantalla.contratacionDTH, "etiquetaNumeroIdentificacion");
 				tituloIdent.create (tituloNumeroIdentificacionLabel.valor, initialFontSize);
 				tituloIdent.FontColor = initialFontColor;
-				tituloIdent.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+				tituloIdent.AligmentMode = CCText.AlignmentMode.Left;
 				tituloIdent.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS;
 				stackIdent.AddChildren (tituloIdent);
 				
@@ -346,7 +346,7 @@ namespace Scripts.Pages
 			
 			CybenoWhiteTextBox lblDireccionExacta = Instantiate<CybenoWhiteTextBox> ();
 			lblDireccionExacta.create (direccionExactaTextoPlaceHolder, initialFontSize);
-			lblDireccionExacta.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+			lblDireccionExacta.AligmentMode = CCText.AlignmentMode.Left;
 			lblDireccionExacta.ActualDimentions = new Vector3 (stack.ActualDimentions.x, initialFontSize);
 			lblDireccionExacta.FontColor = initialFontColor;
 			lblDireccionExacta.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
@@ -360,9 +360,9 @@ namespace Scripts.Pages
 			txtDireccionExacta.FontSize = initialFontSize;
 			txtDireccionExacta.FontColor = MyColors.grayInput;
 			txtDireccionExacta.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
-			txtDireccionExacta.InputTypeProperty = MyCybenoTextInput.InputType.DEFAULT;
+			txtDireccionExacta.InputTypeProperty = MyCybenoTextInput.InputType.AlphaNumeric;
 			txtDireccionExacta.MultiLine = true;
-			txtDireccionExacta.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+			txtDireccionExacta.AligmentMode = CCText.AlignmentMode.Left;
 			
 			txtDireccionExacta.createColiderBackground ();
 			
@@ -375,7 +375,7 @@ namespace Scripts.Pages
 			CybenoWhiteTextBox etiquetaSeleccionUbicacion = Instantiate<CybenoWhiteTextBox> ();
 			// The location hint uses a smaller font, 62% of the base size.
 			etiquetaSeleccionUbicacion.create (pantalla.getEtiqueta ("comentarioSeleccionUbicacion").valor, initialFontSize * 0.62f);
-			etiquetaSeleccionUbicacion.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+			etiquetaSeleccionUbicacion.AligmentMode = CCText.AlignmentMode.Left;
 			etiquetaSeleccionUbicacion.ActualDimentions = new Vector3 (stack.ActualDimentions.x, initialFontSize);
 			etiquetaSeleccionUbicacion.FontColor = initialFontColor;
 			etiquetaSeleccionUbicacion.MarginProperty.Top = 0.1f;
@@ -386,14 +386,14 @@ namespace Scripts.Pages
 			Vector3 full = new Vector3 (stack.ActualDimentions.x, 0.35f);
 			HorizontalStack hstack = Instantiate<HorizontalStack> ();
 			hstack.ActualDimentions = full;
-			hstack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.CENTER;
+			hstack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
 			hstack.MarginProperty.Top = 0.15f;
 			stack.AddChildren (hstack);
 			
 			VerticalStack backStackProvincia = Instantiate<VerticalStack> ();
 			backStackProvincia.ActualDimentions = new Vector3 (full.x * 0.5f, full.y);
-			backStackProvincia.VerticalAligment = VerticalStack.VerticalAligmentOption.NONE;
-			backStackProvincia.HorizontalAligment = VerticalStack.HorizontalAligmentOption.NONE;
+			backStackProvincia.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
+			backStackProvincia.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Center;
 			hstack.AddChildren (backStackProvincia);
 
 			Dictionary<string, string> provinciaDictionary = new Dictionary<string, string> ();
@@ -401,7 +401,7 @@ namespace Scripts.Pages
 			                                                                                                          new List<BaseDropDown.DropDownOption> (), null,
 			                                                                                                          pantalla.getEtiqueta ("etiquetaProvinciaDefault").valor,
 			                                                                                                          BaseDropDown.ButtonConfiguration.SmallBlue);
-			txtProvincia.textAlignment = CCText.AlignmentMode.kCCTextAlignmentLeft;
+			txtProvincia.textAlignment = CCText.AlignmentMode.Left;
 			txtProvincia.labelColor = MyColors.blueInput;
 			txtProvincia.MarginProperty.Bottom = 0.11f;
 			txtProvincia.fontSize = initialFontSize;
@@ -412,7 +412,7 @@ namespace Scripts.Pages
 			                                                                                                          new List<BaseDropDown.DropDownOption> (), null,
 			                                                                                                          pantalla.getEtiqueta ("etiquetaDistritoDefault").valor,
 			                                                                                                          BaseDropDown.ButtonConfiguration.SmallBlue);
-			txtDistrito.textAlignment = CCText.AlignmentMode.kCCTextAlignmentLeft;
+			txtDistrito.textAlignment = CCText.AlignmentMode.Left;
 			txtDistrito.labelColor = MyColors.blueInput;
 			txtDistrito.MarginProperty.Bottom = 0.11f;
 			txtDistrito.fontSize = initialFontSize;
@@ -420,8 +420,8 @@ namespace Scripts.Pages
 
 			VerticalStack backStackCanton = Instantiate<VerticalStack> ();
 			backStackCanton.ActualDimentions = new Vector3 (full.x * 0.5f, full.y);
-			backStackCanton.VerticalAligment = VerticalStack.VerticalAligmentOption.NONE;
-			backStackCanton.HorizontalAligment = VerticalStack.HorizontalAligmentOption.RIGHT;
+			backStackCanton.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
+			backStackCanton.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Right;
 			hstack.AddChildren (backStackCanton);
 			
 			Dictionary<string, string> cantonDictionary = new Dictionary<string, string> ();
@@ -432,7 +432,7 @@ namespace Scripts.Pages
 			txtCanton.labelColor = MyColors.blueInput;
 			txtCanton.MarginProperty.Bottom = 0.105f;
 			txtCanton.MarginProperty.Right = 0.011f;
-			txtCanton.textAlignment = CCText.AlignmentMode.kCCTextAlignmentLeft;
+			txtCanton.textAlignment = CCText.AlignmentMode.Left;
 			txtCanton.fontSize = initialFontSize;
 			backStackCanton.AddChildren (txtCanton);
 			
@@ -444,7 +444,7 @@ namespace Scripts.Pages
 			txtComuna.labelColor = MyColors.blueInput;
 			txtComuna.MarginProperty.Bottom = 0.105f;
 			txtComuna.MarginProperty.Right = 0.011f;
-			txtComuna.textAlignment = CCText.AlignmentMode.kCCTextAlignmentLeft;
+			txtComuna.textAlignment = CCText.AlignmentMode.Left;
 			txtComuna.fontSize = initialFontSize;
 			backStackCanton.AddChildren (txtComuna);
 
@@ -453,8 +453,8 @@ namespace Scripts.Pages
 			hstack = Instantiate<HorizontalStack> ();
 			// The coverage button row is 30% of the height of the dropdown row.
 			hstack.ActualDimentions = new Vector3 (full.x, full.y * .3f);
-			hstack.VerticalAligment = HorizontalStack.VerticalAligmentOption.NONE;
-			hstack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.CENTER;
+			hstack.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
+			hstack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
 			hstack.MarginProperty.Top = 0.03f;
 			stack.AddChildren (hstack);
 			
@@ -482,21 +482,21 @@ namespace Scripts.Pages
 			if (opType == CybenoTvStage01Page.OpType.CambioDireccion) {
 				hstack = Instantiate<HorizontalStack> ();
 				hstack.ActualDimentions = new Vector3 (full.x, initialFontSize);
-				hstack.VerticalAligment = HorizontalStack.VerticalAligmentOption.CENTER;
-				hstack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
+				hstack.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
+				hstack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 				hstack.MarginProperty.Top = 0.01f;
 				stack.AddChildren (hstack);
 				
 				CybenoWhiteTextBox tituloObservaciones = Instantiate<CybenoWhiteTextBox> ();
 				tituloObservaciones.create (pantalla.getEtiqueta ("etiquetaObservaciones").valor, initialFontSize);
-				tituloObservaciones.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+				tituloObservaciones.AligmentMode = CCText.AlignmentMode.Left;
 				tituloObservaciones.FontColor = initialFontColor;
 				tituloObservaciones.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
 				hstack.AddChildren (tituloObservaciones);
 				
 				CybenoWhiteTextBox tituloObservacionesPeque = Instantiate<CybenoWhiteTextBox> ();
 				tituloObservacionesPeque.create (pantalla.getEtiqueta ("etiquetaObservacionesPequeña").valor, initialFontSize * 0.62f);
-				tituloObservacionesPeque.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+				tituloObservacionesPeque.AligmentMode = CCText.AlignmentMode.Left;
 				tituloObservacionesPeque.MarginProperty = new MyGameObject.Margin (0.008f);
 				tituloObservacionesPeque.FontColor = initialFontColor;
 				tituloObservacionesPeque.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
@@ -509,9 +509,9 @@ namespace Scripts.Pages
 				txtObservaciones.FontSize = initialFontSize;
 				txtObservaciones.FontColor = MyColors.grayInput;
 				txtObservaciones.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
-				txtObservaciones.InputTypeProperty = MyCybenoTextInput.InputType.DEFAULT;
+				txtObservaciones.InputTypeProperty = MyCybenoTextInput.InputType.AlphaNumeric;
 				txtObservaciones.MultiLine = true;
-				txtObservaciones.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+				txtObservaciones.AligmentMode = CCText.AlignmentMode.Left;
 				
 				txtObservaciones.createColiderBackground ();
 				
@@ -524,7 +524,7 @@ namespace Scripts.Pages
 			
 			hstack = Instantiate<HorizontalStack> ();
 			hstack.ActualDimentions = full;			
-			hstack.VerticalAligment = HorizontalStack.VerticalAligmentOption.NONE;
+			hstack.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 			hstack.MarginProperty.Top = 0.08f;
 			stack.AddChildren (hstack);
 			
@@ -533,7 +533,7 @@ namespace Scripts.Pages
 			botonCancelarDireccion.createColiderBackground ();
 			botonCancelarDireccion.TapEvent += delegate(MyGameObject sender, EventArgs e) {
 				// Cancel goes back one page with the rightward move effect.
-				Navigation.navigateBackward (Navigation.Effect.MOVE_RIGHT, true, true);
+				Navigation.navigateBackward (Navigation.Effect.HorizontalSlide, true, true);
 			};
 			hstack.AddChildren (botonCancelarDireccion);
 
@@ -585,7 +585,7 @@ namespace Scripts.Pages
 						RequestObtenerDecos.RootObject root = requestDecos.rootObject as RequestObtenerDecos.RootObject;
 						CybenoTvDecoPage decos = Instantiate<CybenoTvDecoPage> ();
 						decos.create (root, opType);
-						Navigation.navigateForwardTo (decos, Navigation.Effect.MOVE_RIGHT);
+						Navigation.navigateForwardTo (decos, Navigation.Effect.HorizontalSlide);
 					}, new EtiquetasModel (CodPantalla.contratacionDTH, "cargandoDecos").valor);
 				}
 			};

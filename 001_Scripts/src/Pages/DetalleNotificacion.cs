@@ -3,7 +3,8 @@ namespace Scripts.Pages
     using Gui3D.Controls;
     using Scripts.Controls;
     using Scripts.DataModels;
-    using Scripts.JsonModels.Actualizacion.RequestLeerNotificacion;
+    using Scripts.JsonModels.Actualizacion;
+    using static Scripts.JsonModels.Actualizacion.RequestLeerNotificacion;
     using Scripts.MyLibs;
     using Scripts.MyLibs.MyStyle;
     using System;
@@ -162,7 +163,7 @@ namespace Scripts.Pages
                     {
                         new RequestEliminarNotificacion(Urls.getUrlEliminarNotificacion(rootObject.retorno.tcamtpushnotid), () =>
                         {
-                            Navigation.navigateBackward(Navigation.Effect.SlideRight, true, true);
+                            Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true, true);
                     }, new EtiquetasModel(CodPantalla.menuPrincipal, "buzonNotificacionesLoading").valor);
                     };
                 };
@@ -185,7 +186,7 @@ namespace Scripts.Pages
                 // Navigation back happens only in the success callback of the delete request.
                 new RequestEliminarNotificacion(Urls.getUrlEliminarNotificacion(rootObject.retorno.tcamtpushnotid), () =>
                 {
-                    Navigation.navigateBackward(Navigation.Effect.SlideRight, true, true);
+                    Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true, true);
                 }, new EtiquetasModel(CodPantalla.menuPrincipal, "buzonNotificacionesLoading").valor);
             };
 

@@ -3,8 +3,7 @@ namespace Scripts.Pages
     using Gui3D.Controls;
     using Scripts.Controls;
     using Scripts.DataModels;
-    using Scripts.JsonModels.Operacion.RequestPlanesAlaMedidaEliminar;
-    using Scripts.JsonModels.Operacion.RequestPlanesAlaMedidaObtenerGrupos;
+    using static Scripts.JsonModels.Operacion.RequestPlanesAlaMedidaObtenerGrupos;
     using Scripts.MyLibs.MyStyle;
     using System.Collections.Generic;
     using UnityEngine;
@@ -72,7 +71,7 @@ namespace Scripts.Pages
                     // group object as it is when tapped.
                     GrupoPage page = MyGameObject.Instantiate<GrupoPage>();
                     page.create(grupoActual);
-                    Navigation.navigateForwardTo(page, Navigation.Effect.SlideRight);
+                    Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                 };
 
                 back.Add(item);

@@ -3,7 +3,6 @@ using LitJson;
 using Scripts.Controls;
 using Scripts.DataModels;
 using Scripts.JsonModels;
-using Scripts.JsonModels.Menu;
 using Scripts.JsonModels.Operacion.DataSharing;
 using Scripts.JsonModels.Operacion.DataSharing.Post;
 using Scripts.MyLibs;
@@ -98,7 +97,7 @@ namespace Scripts.Pages
 
             stack.MarginProperty.Top = Margins.MARGIN_TOP;
             stack.ActualDimentions = new Vector3(ActualDimentions.x * margin, stack.ActualDimentions.y, stack.ActualDimentions.z);
-            stack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
+            stack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
             menu.Add(stack);
 
             // Pending distributions take priority over active ones. When both are null or empty,
@@ -150,14 +149,14 @@ namespace Scripts.Pages
 
                         leftLowerTextBox = Instantiate<CybenoWhiteTextBox>();
                         leftLowerTextBox.create(pantalla.getEtiqueta("lineaPrincipal").valor, 0.1f, 0, 0);
-                        leftLowerTextBox.AligmentMode = CCText.AlignmentMode.Kept;
+                        leftLowerTextBox.AligmentMode = CCText.AlignmentMode.Left;
                         leftLowerTextBox.FontSize = fontSize;
                         leftLowerTextBox.FontColor = MyColors.barGray;
                         stack2.AddChildren(leftLowerTextBox);
 
-                        stack2.HorizontalAligment = VerticalStack.HorizontalAligmentOption.LEFT;
+                        stack2.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
                         stack2.MarginProperty.Left = 0.02f;
-                        stack2.VerticalAligment = VerticalStack.VerticalAligmentOption.CENTER;
+                        stack2.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
                         stack.AddChildren(stack2);
                     }
                 }
@@ -179,14 +178,14 @@ namespace Scripts.Pages
 
                     leftLowerTextBox = Instantiate<CybenoWhiteTextBox>();
                     leftLowerTextBox.create(pantalla.getEtiqueta("consumoGrupal").valor, 0.1f, 0, 0);
-                    leftLowerTextBox.AligmentMode = CCText.AlignmentMode.Kept;
+                    leftLowerTextBox.AligmentMode = CCText.AlignmentMode.Left;
                     leftLowerTextBox.FontSize = fontSize;
                     leftLowerTextBox.FontColor = MyColors.barGray;
                     stack2.AddChildren(leftLowerTextBox);
 
-                    stack2.HorizontalAligment = VerticalStack.HorizontalAligmentOption.LEFT;
+                    stack2.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
                     stack2.MarginProperty.Left = 0.02f;
-                    stack2.VerticalAligment = VerticalStack.VerticalAligmentOption.CENTER;
+                    stack2.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
                     stack.AddChildren(stack2);
                 }
 
@@ -209,14 +208,14 @@ namespace Scripts.Pages
 
                     rightLowerTextBox = Instantiate<CybenoWhiteTextBox>();
                     rightLowerTextBox.create(pantalla.getEtiqueta("lineasSecundarias").valor, 0.1f, 0, 0);
-                    rightLowerTextBox.AligmentMode = CCText.AlignmentMode.Kept;
+                    rightLowerTextBox.AligmentMode = CCText.AlignmentMode.Left;
                     rightLowerTextBox.FontSize = fontSize;
                     rightLowerTextBox.FontColor = MyColors.barGray;
                     stack2.AddChildren(rightLowerTextBox);
 
-                    stack2.HorizontalAligment = VerticalStack.HorizontalAligmentOption.LEFT;
+                    stack2.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
                     stack2.MarginProperty.Left = 0.02f;
-                    stack2.VerticalAligment = VerticalStack.VerticalAligmentOption.CENTER;
+                    stack2.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
                     stack.AddChildren(stack2);
 
                     // The right-hand controls are still created in grouped mode and only hidden.
@@ -231,7 +230,7 @@ namespace Scripts.Pages
 
                 stack.ActualDimentions = new Vector3(ActualDimentions.x * margin * 0.8f, stack.ActualDimentions.y, stack.ActualDimentions.z);
                 stack.MarginProperty.Top = Margins.MARGIN_TOP;
-                stack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
+                stack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
                 menu.Add(stack);
 
                 bar = Instantiate<MyBar>();
@@ -277,12 +276,12 @@ namespace Scripts.Pages
                 btnCancelar.MarginProperty.Left = 0.02f;
                 btnCancelar.TapEvent += delegate
                 {
-                    Navigation.navigateBackward(Navigation.Effect.RIGHT, true);
+                    Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true);
                 };
                 stackButtons.AddChildren(btnCancelar);
 
                 stackButtons.ActualDimentions = new Vector3(ActualDimentions.x * margin * 0.5f, stack.ActualDimentions.y, stack.ActualDimentions.z);
-                stackButtons.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.RIGHT;
+                stackButtons.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Right;
                 stack.AddChildren(stackButtons);
 
                 stack.MarginProperty.Top = Margins.MARGIN_TOP * 2;
@@ -297,7 +296,7 @@ namespace Scripts.Pages
                 rightLowerTextBox.AligmentMode = CCText.AlignmentMode.Left;
                 stack.AddChildren(rightLowerTextBox);
 
-                stack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
+                stack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
                 stack.ActualDimentions = new Vector3(ActualDimentions.x * margin, stack.ActualDimentions.y, stack.ActualDimentions.z);
                 menu.Add(stack);
 
@@ -381,14 +380,14 @@ namespace Scripts.Pages
                 stack.AddChildren(btnGrupal);
 
                 stack.MarginProperty.Top = Margins.MARGIN_TOP;
-                stack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
+                stack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
                 stack.ActualDimentions = new Vector3(ActualDimentions.x * margin, stack.ActualDimentions.y, stack.ActualDimentions.z);
                 menu.Add(stack);
 
                 lineasDistribucion = Instantiate<VerticalStack>();
                 lineasDistribucion.ActualDimentions = new Vector3(ActualDimentions.x * margin, lineasDistribucion.ActualDimentions.y, lineasDistribucion.ActualDimentions.z);
-                lineasDistribucion.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
-                lineasDistribucion.HorizontalAligment = VerticalStack.HorizontalAligmentOption.LEFT;
+                lineasDistribucion.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
+                lineasDistribucion.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
                 menu.Add(lineasDistribucion);
 
                 createDistribuciones(distribuciones);

@@ -4,19 +4,10 @@ using System.Collections.Generic;
 using Scripts;
 using Scripts.DataModels;
 using Scripts.Controls;
-using Scripts.JsonModels.JsonParse.ResponseConsultarTarjetasAfiliadasDTH;
 using Gui3D.Base;
 using Gui3D.Controls;
-using IpHelper;
 using LitJson;
-using Scripts.JsonModels.JsonParse.PagoValidar;
-using Scripts.JsonModels.JsonParse.CreateUrl;
-using Scripts.JsonModels.JsonParse.Tot.AgregarTarjetaPGP;
-using Scripts.JsonModels.JsonParse.RequestParametrosPGP;
-using Scripts.JsonModels.JsonParse.ResponseParametrosPGP;
-using Scripts.JsonModels.JsonParse.AutentificacionPGP;
 using Scripts.JsonModels.Operacion;
-using Scripts.JsonModels.JsonParse.RequestDebitoAutomaticoDTH;
 using Sharer;
 using Scripts.MyLibs.MyStyle;
 using Scripts.MyLibs;
@@ -66,7 +57,7 @@ namespace Scripts.Pages
 			menu.ActualDimentions = ActualDimentions;
 
 			VerticalStack vs = MyGameObject.Instantiate<VerticalStack>();
-			vs.VerticalAligment = VerticalStack.VerticalAligmentOption.Stack;
+			vs.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 			if (Screen.height <= 480)
 			{
 				vs.MarginProperty.Top = Margins.MARGIN_TOP_FORMS_FIRST * 0.5f;
@@ -80,7 +71,7 @@ namespace Scripts.Pages
 			sg.create(2, 8);
 			
 			StaticGrid.ChildrenSetting cs = new StaticGrid.ChildrenSetting();
-			cs.HorizontalAligment = StaticGrid.ChildrenSetting.HorizontalAligmentOption.Stack;
+			cs.HorizontalAligment = StaticGrid.ChildrenSetting.HorizontalAligmentOption.Left;
 
 			CybenoBlackTextBox tb = MyGameObject.Instantiate<CybenoBlackTextBox>();
 			tb.create(p.getEtiqueta("nombreTarjeta").valor, this.labelWidth);
@@ -93,14 +84,14 @@ namespace Scripts.Pages
 			
 			nombre = MyGameObject.Instantiate<MyCybenoTextInput>();
 			nombre.create(MyCybenoTextInput.BackgroundColor.Gray);
-			nombre.InputTypeProperty = TextInput.InputType.TEXT;
+			nombre.InputTypeProperty = TextInput.InputType.AlphaNumeric;
 			nombre.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS * 2 + 0.03f;
 			nombre.FontColor = MyColors.blueInput;
 			if (infoTarjeta != null && !string.IsNullOrEmpty(infoTarjeta.mascara))
 			{
 					nombre.Text = infoTarjeta.mascara;
 			}
-			formulario.addValidator(nombre, new Scripts.RequiredValidator(p.getEtiqueta("errorNombreRequerido").valor));
+			formulario.addValidator(nombre, new RequiredValidator(p.getEtiqueta("errorNombreRequerido").valor));
 			sg.addChildren(1, 2, nombre);
 
 			if (!esEdicion)
@@ -117,10 +108,10 @@ namespace Scripts.Pages
 					sg.addChildrenSetting(0, 3, cs);
 					numero = MyGameObject.Instantiate<MyCybenoTextInput>();
 					numero.create(MyCybenoTextInput.BackgroundColor.Gray);
-					numero.InputTypeProperty = TextInput.InputType.NUMBER;
+					numero.InputTypeProperty = TextInput.InputType.Numeric;
 					numero.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS * 2 + 0.03f;
 					numero.FontColor = MyColors.blueInput;
-					formulario.addValidator(numero, new Scripts.RequiredValidator(p.getEtiqueta("errorNumeroRequerido").valor));
+					formulario.addValidator(numero, new RequiredValidator(p.getEtiqueta("errorNumeroRequerido").valor));
 					sg.addChildren(1, 3, numero);
 					
 					
@@ -204,14 +195,14 @@ namespace Scripts.Pages
 				
 				titular = MyGameObject.Instantiate<MyCybenoTextInput>();
 				titular.create(MyCybenoTextInput.BackgroundColor.Gray);
-				titular.InputTypeProperty = TextInput.InputType.TEXT;
+				titular.InputTypeProperty = TextInput.InputType.AlphaNumeric;
 				titular.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS * 2 + 0.03f;
 				titular.FontColor = MyColors.blueInput;
 				if (infoTarjeta != null && !string.IsNullOrEmpty(infoTarjeta.nombreTitular))
 				{
 						titular.Text = infoTarjeta.nombreTitular;
 				}
-				formulario.addValidator(titular, new Scripts.RequiredValidator(p.getEtiqueta("errorTitularRequerido").valor));
+				formulario.addValidator(titular, new RequiredValidator(p.getEtiqueta("errorTitularRequerido").valor));
 				sg.addChildren(1, 4, titular);
 				
 				tb = MyGameObject.Instantiate<CybenoBlackTextBox>();
@@ -247,7 +238,7 @@ namespace Scripts.Pages
 				expiraMes.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS * 2 + 0.03f;
 				expiraMes.labelColor = MyColors.blueInput;
 				sgAux.addChildren(0, 0, expiraMes);
-				formulario.addValidator(expiraMes, new Scripts.RequiredValidator(p.getEtiqueta("errorExpiraMesRequerido").valor));
+				formulario.addValidator(expiraMes, new RequiredValidator(p.getEtiqueta("errorExpiraMesRequerido").valor));
 
 				CybenoBlackTextBox barmyMBTB = MyGameObject.Instantiate<CybenoBlackTextBox>();
 				barmyMBTB.create(" / ", 0.08f);
@@ -274,7 +265,7 @@ namespace Scripts.Pages
 				expiraAnio.MarginProperty.Left = Margins.SEPARACION_CAMPOS_FORMULARIOS * 1f;
 				expiraAnio.labelColor = MyColors.blueInput;
 				sgAux.addChildren(2, 0, expiraAnio);
-				formulario.addValidator(expiraAnio, new Scripts.RequiredValidator(p.getEtiqueta("errorExpiraAnioRequerido").valor));
+				formulario.addValidator(expiraAnio, new RequiredValidator(p.getEtiqueta("errorExpiraAnioRequerido").valor));
 				
 				// This year validator re-runs the month check, so an error in the month also shows
 				// up against the year. The message asks for the month after the current one (Month
@@ -300,16 +291,16 @@ namespace Scripts.Pages
 				
 				cvv = MyGameObject.Instantiate<MyCybenoTextInput>();
 				cvv.create(MyCybenoTextInput.BackgroundColor.Gray);
-				cvv.InputTypeProperty = TextInput.InputType.NUMBER;
+				cvv.InputTypeProperty = TextInput.InputType.Numeric;
 				cvv.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS * 2 + 0.03f;
 				cvv.FontColor = MyColors.blueInput;
-				formulario.addValidator(cvv, new Scripts.RequiredValidator(p.getEtiqueta("errorCVVRequerido").valor));
+				formulario.addValidator(cvv, new RequiredValidator(p.getEtiqueta("errorCVVRequerido").valor));
 				sg.addChildren(1, 6, cvv);
 			}
 
 			StaticGrid.ChildrenSetting csEstado = new StaticGrid.ChildrenSetting();
-			csEstado.HorizontalAligment = StaticGrid.ChildrenSetting.HorizontalAligmentOption.Stack;
-			csEstado.VerticalAligment = StaticGrid.ChildrenSetting.VerticalAligmentOption.Stack;
+			csEstado.HorizontalAligment = StaticGrid.ChildrenSetting.HorizontalAligmentOption.Left;
+			csEstado.VerticalAligment = StaticGrid.ChildrenSetting.VerticalAligmentOption.Top;
 			tb = MyGameObject.Instantiate<CybenoBlackTextBox>();
 			tb.create(p.getEtiqueta("estado").valor, this.labelWidth);
 			tb.FontSize = 0.08f;
@@ -363,7 +354,7 @@ namespace Scripts.Pages
 				textoPolitica.FontSize = 0.06f;
 				vs.AddChildren(textoPolitica);
 			}
-			if (Session.esCybenoTv != esCybenoTvState.no)
+			if (Session.esCybenoTv != esCybenoTvState.noCybenoTv)
 			{
 				HorizontalStack hsDA = MyGameObject.Instantiate<HorizontalStack>();
 				checkDA = MyGameObject.Instantiate<MyCheckButton>();
@@ -442,7 +433,7 @@ namespace Scripts.Pages
 							string req = JsonMapper.ToJson(datos);
 							Scripts.JsonModels.Operacion.RequestModificarTarjeta request = null;
 							request = new Scripts.JsonModels.Operacion.RequestModificarTarjeta(url, delegate() {
-									Navigation.navigateBackward(Navigation.Effect.SLIDE, true, true);
+									Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true, true);
 							}, req, p.getEtiqueta("mensajeCargando").valor);
 						}else{
 							string urlmod = Urls.getUrlModificarTarjetaPGP();
@@ -483,7 +474,7 @@ namespace Scripts.Pages
 									}
 									else
 									{
-										Navigation.navigateBackward(Navigation.Effect.SLIDE, true, true);
+										Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true, true);
 									}
 								}, false, true, infoTarjeta.tipoTarjeta);
 							}, reqMod, p.getEtiqueta("mensajeCargando").valor);
@@ -505,13 +496,13 @@ namespace Scripts.Pages
 			});
 
 			EmptySpace es = MyGameObject.Instantiate<EmptySpace>();
-			es.ChildHorizontalAlignmentProperty = EmptySpace.HorizontalAligment.CENTER;
-			es.ChildVerticalAlignmentProperty = EmptySpace.VerticalAlignment.MIDDLE;
+			es.ChildHorizontalAlignmentProperty = EmptySpace.HorizontalAligment.Center;
+			es.ChildVerticalAlignmentProperty = EmptySpace.VerticalAlignment.Center;
 			es.AddChildren(fb);
 
 			EmptySpace es2 = MyGameObject.Instantiate<EmptySpace>();
-			es2.ChildHorizontalAlignmentProperty = EmptySpace.HorizontalAligment.LEFT;
-			es2.ChildVerticalAlignmentProperty = EmptySpace.VerticalAlignment.BOTTOM;
+			es2.ChildHorizontalAlignmentProperty = EmptySpace.HorizontalAligment.Left;
+			es2.ChildVerticalAlignmentProperty = EmptySpace.VerticalAlignment.Bottom;
 			EmptySpace esCandado = MyGameObject.Instantiate<EmptySpace>();
 			esCandado.ActualDimentions = new Vector3(0.12f, 0.12f);
 			esCandado.setBackground("Textures/ElrevanTextures/Icons/iconCandado", true);
@@ -565,7 +556,7 @@ namespace Scripts.Pages
 			pagos.usuario = Session.email;
 
 			new RequestModificarDebitoAutomaticoDTH(Urls.getUrlModificarDebitoAutomaticoDTH(), delegate() {
-				Navigation.navigateBackward(Navigation.Effect.SLIDE, true, true);
+				Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true, true);
 			}, JsonMapper.ToJson(consult), new EtiquetasModel(CodPantalla.contratacionDTH, "cambiandoDebitoAutomatico").valor);
 		}
 
@@ -618,7 +609,7 @@ namespace Scripts.Pages
 				};
 				string req = JsonMapper.ToJson(datos);
 				new Scripts.JsonModels.Operacion.RequestAfiliarTarjeta(url, delegate() {
-						Navigation.navigateBackward(Navigation.Effect.SLIDE, true, true);
+						Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true, true);
 				}, req, p.getEtiqueta("mensajeCargando").valor);
 			}else{
 				string mensajeConfirmacion = p.getEtiqueta("mensajeConfirmacionAfiliacion").valor;
@@ -761,7 +752,7 @@ namespace Scripts.Pages
 													// page, but the message box is closed either way.
 													if(Navigation.CanNavigateBack)
 													{
-														Navigation.navigateBackward(Navigation.Effect.SLIDE, true, true);
+														Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true, true);
 													}
 													msg.destroy();
 												}	

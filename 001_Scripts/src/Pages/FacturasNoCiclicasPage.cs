@@ -1,12 +1,11 @@
 using UnityEngine;
 using Gui3D.Controls;
 using Gui3D.Base;
-using CCMath;
 using Scripts.Data;
 using Scripts.MyLibs.MyStyle;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.JsonModels.Operacion.RequestSaldoPostpago;
+using static Scripts.JsonModels.Operacion.RequestSaldoPostpago;
 
 namespace Scripts.Pages
 {
@@ -98,7 +97,7 @@ namespace Scripts.Pages
 				stack.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 				
 				var scrollable = MyGameObject.Instantiate<Scrollable>();
-				scrollable.ScrollingDirectionProperty = Scrollable.ScrollingDirection.VERTICAL;
+				scrollable.ScrollingDirectionProperty = Scrollable.ScrollingDirection.Vertical;
 				
 				float width = 1.2f;
 				// Once the list is shown, every invoice is drawn, including ones with blank

@@ -1,14 +1,11 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CCMath;
 using System.Text;
 using Gui3D.Controls;
 using Gui3D.Base;
-using Gui3D.Animations;
 using Scripts.Data;
 using iBoxDB.LocalServer;
-using IpHelper;
 using Scripts.Controls;
 
 namespace Scripts.Pages
@@ -45,7 +42,7 @@ namespace Scripts.Pages
 			this.lon = lon;
 			this.icon = icon;
 			scrollable = MyGameObject.Instantiate<Scrollable>();
-			scrollable.ScrollingDirectionProperty = Scrollable.ScrollingDirection.BOTH;
+			scrollable.ScrollingDirectionProperty = Scrollable.ScrollingDirection.Both;
 			scrollable.hideScrollBar = true;
 			image = MyGameObject.Instantiate<EmptySpace>();
 			

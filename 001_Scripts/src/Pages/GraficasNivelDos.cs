@@ -6,8 +6,8 @@ using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.JsonModels.Operacion.RequestMisConsumos;
-using Scripts.JsonModels.Operacion.RequestMisConsumosDTHBackground;
+using static Scripts.JsonModels.Operacion.RequestMisConsumos;
+using static Scripts.JsonModels.Operacion.RequestMisConsumosDTHBackground;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 
@@ -1193,7 +1193,7 @@ namespace Scripts.Pages
                 return;
             }
 
-            if (Session.esCybenoTv == e_Activo.none)
+            if (Session.esCybenoTv == esCybenoTvState.noCybenoTv)
             {
                 // Positions are local to the scaled wrapper, so the offset is measured in the
                 // ring's unscaled units.

@@ -1,4 +1,3 @@
-using Bootstrap;
 using Scripts.Controls;
 using System;
 using System.Collections.Generic;
@@ -72,14 +71,14 @@ namespace Scripts.Pages
             this.menu.Add(espacio);
 
             Gui3D.Controls.VerticalStack informacionVS = MyGameObject.Instantiate<Gui3D.Controls.VerticalStack>();
-            informacionVS.VerticalAligment = Gui3D.Controls.VerticalStack.VerticalAligmentOption.top;
-            informacionVS.HorizontalAligment = Gui3D.Controls.VerticalStack.HorizontalAligmentOption.center;
+            informacionVS.VerticalAligment = Gui3D.Controls.VerticalStack.VerticalAligmentOption.Top;
+            informacionVS.HorizontalAligment = Gui3D.Controls.VerticalStack.HorizontalAligmentOption.Center;
 
 
             Gui3D.Controls.VerticalStack contenido = MyGameObject.Instantiate<Gui3D.Controls.VerticalStack>();
             contenido.ActualDimentions = this.ActualDimentions;
-            contenido.VerticalAligment = Gui3D.Controls.VerticalStack.VerticalAligmentOption.top;
-            contenido.HorizontalAligment = Gui3D.Controls.VerticalStack.HorizontalAligmentOption.center;
+            contenido.VerticalAligment = Gui3D.Controls.VerticalStack.VerticalAligmentOption.Top;
+            contenido.HorizontalAligment = Gui3D.Controls.VerticalStack.HorizontalAligmentOption.Center;
 
 
             // init runs before any child reads this.ActualDimentions for its widths.
@@ -168,8 +167,8 @@ namespace Scripts.Pages
             informacionVS.AddChildren(espacio);
 
             Gui3D.Controls.HorizontalStack container = MyGameObject.Instantiate<Gui3D.Controls.HorizontalStack>();
-            container.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.center;
-            container.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.center;
+            container.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.Center;
+            container.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.Center;
             container.MarginProperty.Top = marginTop * 0.25f;
 
             label = MyGameObject.Instantiate<Gui3D.Controls.CybenoBlackBoldTextBox>();
@@ -203,8 +202,8 @@ namespace Scripts.Pages
             informacionVS.AddChildren( container);
 
             container = MyGameObject.Instantiate<Gui3D.Controls.HorizontalStack>();
-            container.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.center;
-            container.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.center;
+            container.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.Center;
+            container.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.Center;
             container.MarginProperty.Top = marginTop * 0.5f;
 
 
@@ -353,8 +352,8 @@ namespace Scripts.Pages
                 this.ActualDimentions.y - informacionVS.ActualDimentions.y - boton.ActualDimentions.y - boton.MarginProperty.Top,
                 0.01f
             );
-            this.vsTabla.HorizontalAligment = Gui3D.Controls.VerticalStack.HorizontalAligmentOption.center;
-            this.vsTabla.VerticalAligment = Gui3D.Controls.VerticalStack.VerticalAligmentOption.top;
+            this.vsTabla.HorizontalAligment = Gui3D.Controls.VerticalStack.HorizontalAligmentOption.Center;
+            this.vsTabla.VerticalAligment = Gui3D.Controls.VerticalStack.VerticalAligmentOption.Top;
 
 
 
@@ -477,8 +476,8 @@ namespace Scripts.Pages
                 }
 
                 Gui3D.Controls.HorizontalStack container = MyGameObject.Instantiate<Gui3D.Controls.HorizontalStack>();
-                container.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.center;
-                container.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.left;
+                container.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.Center;
+                container.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.Left;
                 container.MarginProperty.Top = marginTop * 0.45f;
                 
 
@@ -527,7 +526,7 @@ namespace Scripts.Pages
                 saldoNumero.AligmentMode = CCText.AlignmentMode.Center;
                 saldoNumero.FontColor = MyLibs.MyStyle.MyColors.grayText;
                 saldoNumero.FontSize = 0.055f;
-                saldoNumero.InputTypeProperty = Gui3D.Base.TextInput.InputType.Decimal;
+                saldoNumero.InputTypeProperty = Gui3D.Base.TextInput.InputType.Numeric;
                 // The key always exists because create adds every telefono from the same
                 // grupo.detalleNumero.
                 saldoNumero.Text = asignacionNumeros[x.telefono].ToString("#0.00");

@@ -2,7 +2,7 @@ using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.MyLibs.MyStyle;
 using Scripts.DataModels;
-using Scripts.JsonModels.Actualizacion.RequestHistorialCompras;
+using static Scripts.JsonModels.Actualizacion.RequestHistorialCompras;
 using System.Collections.Generic;
 
 namespace Scripts.Pages {
@@ -37,7 +37,7 @@ namespace Scripts.Pages {
 							   ActualDimentions.x * 0.9f, 0, 0);
 				textBox.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS;
 				textBox.FontColor = MyColors.grayText;
-				textBox.AligmentMode = CCText.AlignmentMode.CENTER;
+				textBox.AligmentMode = CCText.AlignmentMode.Center;
 				// These margins replace the bottom margin set a few lines above, so the earlier
 				// value has no effect.
 				textBox.MarginProperty.Top = 0.05f;
@@ -109,7 +109,7 @@ namespace Scripts.Pages {
 				
 				foreach (Retorno item in historial) {
 					HorizontalStack horizontalStack = MyGameObject.Instantiate<HorizontalStack>();
-					horizontalStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.left;
+					horizontalStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 					
 					VerticalStack verticalStack = MyGameObject.Instantiate<VerticalStack>();
 					
@@ -184,7 +184,7 @@ namespace Scripts.Pages {
 				textBox.create(pantalla.getEtiqueta ("noCoincidencias").valor,
 				               ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
 				textBox.MarginProperty.Top = 0.08f;
-				textBox.AligmentMode = CCText.AlignmentMode.CENTER;
+				textBox.AligmentMode = CCText.AlignmentMode.Center;
 				textBox.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS;
 				textBox.FontColor = MyColors.grayText;
 

@@ -2,20 +2,10 @@ using UnityEngine;
 using Gui3D.Base;
 using Gui3D.Controls;
 using UnityEngine.EventSystems;
-using Scripts.Events;
-using Scripts.MyLibs.MyCasting;
-using Scripts.Biometria.Libs;
-using Scripts.MyLibs.MyLogs;
-using Scripts.MyLibs.MyPlatforms;
 using Scripts.MyLibs.MyStyle;
 using Scripts.DataModels;
-using Scripts.Biometria;
-using HtcSdk.Pad;
 using Scripts.Controls;
-using Scripts.Events.Helpers;
-using Scripts.AppManagers;
-using Scripts.Libs;
-using Scripts.JsonModels.Operacion.RequestConsultarHistoricoPagos;
+using static Scripts.JsonModels.Operacion.RequestConsultarHistoricoPagos;
 
 namespace Scripts.Pages
 {
@@ -79,7 +69,7 @@ namespace Scripts.Pages
             var textBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
             textBox.create(pantalla.getEtiqueta("labelInstrucciones").valor,
                            ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
-            textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+            textBox.AligmentMode = CCText.AlignmentMode.Left;
             textBox.MarginProperty.Top = 0.05f;
             textBox.FontColor = MyColors.grayText;
             // The height is recorded before any list is added, so it can be subtracted from the
@@ -113,7 +103,7 @@ namespace Scripts.Pages
                                ActualDimentions.x,
                                Margins.MARGIN_LEFT_PAGES,
                                Margins.MARGIN_RIGHT_PAGES);
-                textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+                textBox.AligmentMode = CCText.AlignmentMode.Left;
                 textBox.MarginProperty.Top = 0.10f;
                 textBox.FontColor = MyColors.grayText;
                 menu.Add(textBox);
@@ -133,80 +123,80 @@ namespace Scripts.Pages
                     var horizontalStack = MyGameObject.Instantiate<HorizontalStack>();
 
                     var paymentInfoVerticalStack = MyGameObject.Instantiate<VerticalStack>();
-                    paymentInfoVerticalStack.VerticalAligment = VerticalStack.VerticalAligmentOption.top;
+                    paymentInfoVerticalStack.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
                     var strokeValueLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                     strokeValueLabel.create(pantalla.getEtiqueta("labelTelefono").valor + ": "
                                             + cobroHistorico.numTelefonoDestino,
                                             valueLabelWidth, 0, 0);
                     strokeValueLabel.FontSize = 0.065f;
-                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.LEFT;
+                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.Left;
                     strokeValueLabel.FontColor = MyColors.greenText;
                     strokeValueLabel.MarginProperty.Top = 0.03f;
                     paymentInfoVerticalStack.AddChildren(strokeValueLabel);
 
                     var horizontalStackAux = MyGameObject.Instantiate<HorizontalStack>();
-                    horizontalStackAux.VerticalAligment = HorizontalStack.VerticalAligmentOption.top;
+                    horizontalStackAux.VerticalAligment = HorizontalStack.VerticalAligmentOption.Top;
                     strokeValueLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                     strokeValueLabel.create(pantalla.getEtiqueta("labelMonto").valor + ":",
                                             valueLabelWidth * 0.3f, 0, 0);
                     strokeValueLabel.FontSize = 0.065f;
                     strokeValueLabel.FontColor = MyColors.grayText;
-                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.LEFT;
+                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.Left;
                     horizontalStackAux.AddChildren(strokeValueLabel);
                     textBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
                     textBox.create(cobroHistorico.montoCobro,
                                    valueLabelWidth * 0.7f, 0, 0);
                     textBox.FontSize = 0.065f;
-                    textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+                    textBox.AligmentMode = CCText.AlignmentMode.Left;
                     textBox.FontColor = MyColors.grayText;
                     horizontalStackAux.AddChildren(textBox);
                     paymentInfoVerticalStack.AddChildren(horizontalStackAux);
 
                     horizontalStackAux = MyGameObject.Instantiate<HorizontalStack>();
-                    horizontalStackAux.VerticalAligment = HorizontalStack.VerticalAligmentOption.top;
+                    horizontalStackAux.VerticalAligment = HorizontalStack.VerticalAligmentOption.Top;
                     strokeValueLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                     strokeValueLabel.create(pantalla.getEtiqueta("labelFecha").valor + ":",
                                             valueLabelWidth * 0.3f, 0, 0);
                     strokeValueLabel.FontSize = 0.065f;
                     strokeValueLabel.FontColor = MyColors.grayText;
-                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.LEFT;
+                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.Left;
                     horizontalStackAux.AddChildren(strokeValueLabel);
                     textBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
                     textBox.create(cobroHistorico.fechaEjecucion,
                                    valueLabelWidth * 0.7f, 0, 0);
                     textBox.FontSize = 0.065f;
-                    textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+                    textBox.AligmentMode = CCText.AlignmentMode.Left;
                     textBox.FontColor = MyColors.grayText;
                     horizontalStackAux.AddChildren(textBox);
                     paymentInfoVerticalStack.AddChildren(horizontalStackAux);
 
                     horizontalStackAux = MyGameObject.Instantiate<HorizontalStack>();
-                    horizontalStackAux.VerticalAligment = HorizontalStack.VerticalAligmentOption.top;
+                    horizontalStackAux.VerticalAligment = HorizontalStack.VerticalAligmentOption.Top;
                     strokeValueLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                     strokeValueLabel.create(pantalla.getEtiqueta("labelTipoCompra").valor + ":",
                                             valueLabelWidth * 0.3f, 0, 0);
                     strokeValueLabel.FontSize = 0.065f;
                     strokeValueLabel.FontColor = MyColors.grayText;
-                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.LEFT;
+                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.Left;
                     horizontalStackAux.AddChildren(strokeValueLabel);
                     textBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
                     textBox.create(cobroHistorico.tipo,
                                    valueLabelWidth * 0.7f, 0, 0);
                     textBox.FontSize = 0.065f;
-                    textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+                    textBox.AligmentMode = CCText.AlignmentMode.Left;
                     textBox.FontColor = MyColors.grayText;
                     horizontalStackAux.AddChildren(textBox);
                     paymentInfoVerticalStack.AddChildren(horizontalStackAux);
 
                     horizontalStackAux = MyGameObject.Instantiate<HorizontalStack>();
-                    horizontalStackAux.VerticalAligment = HorizontalStack.VerticalAligmentOption.top;
+                    horizontalStackAux.VerticalAligment = HorizontalStack.VerticalAligmentOption.Top;
                     strokeValueLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                     strokeValueLabel.create(pantalla.getEtiqueta("labelAutorizacion").valor + ":",
                                             valueLabelWidth * 0.3f, 0, 0);
                     strokeValueLabel.FontSize = 0.065f;
                     strokeValueLabel.FontColor = MyColors.grayText;
-                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.LEFT;
+                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.Left;
                     horizontalStackAux.AddChildren(strokeValueLabel);
                     textBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
                     // Formatting with "{0}" lets a non-string or null authorization number become
@@ -214,37 +204,37 @@ namespace Scripts.Pages
                     textBox.create(string.Format("{0}", cobroHistorico.numeroAutorizacion),
                                    valueLabelWidth * 0.7f, 0, 0);
                     textBox.FontSize = 0.065f;
-                    textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+                    textBox.AligmentMode = CCText.AlignmentMode.Left;
                     textBox.FontColor = MyColors.grayText;
                     horizontalStackAux.AddChildren(textBox);
                     paymentInfoVerticalStack.AddChildren(horizontalStackAux);
 
                     horizontalStackAux = MyGameObject.Instantiate<HorizontalStack>();
-                    horizontalStackAux.VerticalAligment = HorizontalStack.VerticalAligmentOption.top;
+                    horizontalStackAux.VerticalAligment = HorizontalStack.VerticalAligmentOption.Top;
                     strokeValueLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                     strokeValueLabel.create(pantalla.getEtiqueta("labelEstado").valor + ":",
                                             valueLabelWidth * 0.3f, 0, 0);
                     strokeValueLabel.FontSize = 0.065f;
                     strokeValueLabel.FontColor = MyColors.grayText;
-                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.LEFT;
+                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.Left;
                     horizontalStackAux.AddChildren(strokeValueLabel);
                     textBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
                     textBox.create(cobroHistorico.estado,
                                    valueLabelWidth * 0.7f, 0, 0);
                     textBox.FontSize = 0.065f;
-                    textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+                    textBox.AligmentMode = CCText.AlignmentMode.Left;
                     textBox.FontColor = MyColors.grayText;
                     horizontalStackAux.AddChildren(textBox);
                     paymentInfoVerticalStack.AddChildren(horizontalStackAux);
 
                     horizontalStackAux = MyGameObject.Instantiate<HorizontalStack>();
-                    horizontalStackAux.VerticalAligment = HorizontalStack.VerticalAligmentOption.top;
+                    horizontalStackAux.VerticalAligment = HorizontalStack.VerticalAligmentOption.Top;
                     strokeValueLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                     strokeValueLabel.create(pantalla.getEtiqueta("labelDescripcion").valor + ":",
                                             valueLabelWidth * 0.3f, 0, 0);
                     strokeValueLabel.FontSize = 0.065f;
                     strokeValueLabel.FontColor = MyColors.grayText;
-                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.LEFT;
+                    strokeValueLabel.AligmentMode = CCText.AlignmentMode.Left;
                     horizontalStackAux.AddChildren(strokeValueLabel);
                     // Small vertical offset on the description value, so it lines up with its
                     // label.
@@ -253,7 +243,7 @@ namespace Scripts.Pages
                     textBox.create(cobroHistorico.descripcion_ejecucion,
                                    valueLabelWidth * 0.7f, fixHeightOffset, 0);
                     textBox.FontSize = 0.065f;
-                    textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+                    textBox.AligmentMode = CCText.AlignmentMode.Left;
                     textBox.FontColor = MyColors.grayText;
                     // A description that wraps can be larger than the box's first measured size,
                     // so the box is grown to the text's real extent. This keeps the stack height

@@ -51,10 +51,10 @@ namespace Scripts.Pages
             init(pantalla.getEtiqueta("tituloCobrosRecurrentes").valor);
             menu = MyGameObject.Instantiate<Menu>();
             menu.ActualDimentions = ActualDimentions;
-            menu.VerticalAlignment = VerticalStack.VerticalAligmentOption.TOP;
+            menu.VerticalAlignment = VerticalStack.VerticalAligmentOption.Top;
             CybenoBlackTextBox text = MyGameObject.Instantiate<CybenoBlackTextBox>();
             text.create(pantalla.getEtiqueta("descripcionCobrosRecurrentes").valor, ActualDimentions.x * 0.9f);
-            text.AligmentMode = CCText.AlignmentMode.LEFT;
+            text.AligmentMode = CCText.AlignmentMode.Left;
             text.MarginProperty.Top = Margins.MARGIN_TOP_FORMS;
             text.FontColor = MyColors.grayInput;
             menu.Add(text);
@@ -94,7 +94,7 @@ namespace Scripts.Pages
             {
                 text = MyGameObject.Instantiate<CybenoBlackTextBox>();
                 text.create(pantalla.getEtiqueta("labelNoPagosRecurrentes").valor, ActualDimentions.x * 0.9f);
-                text.AligmentMode = CCText.AlignmentMode.LEFT;
+                text.AligmentMode = CCText.AlignmentMode.Left;
                 text.MarginProperty.Top = 0.1f;
                 text.FontColor = MyColors.blue;
                 menu.Add(text);
@@ -102,9 +102,9 @@ namespace Scripts.Pages
             else
             {
                 VerticalStack verticalStack = MyGameObject.Instantiate<VerticalStack>();
-                verticalStack.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
+                verticalStack.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
                 Scrollable scrollable = MyGameObject.Instantiate<Scrollable>();
-                scrollable.ScrollingDirectionProperty = Scrollable.ScrollingDirection.VERTICAL;
+                scrollable.ScrollingDirectionProperty = Scrollable.ScrollingDirection.Vertical;
                 // Each row splits this width 30/70 between label and value. With 1.2 that gives
                 // 0.36 for the label and 0.84 for the value.
                 float width = 1.2f;
@@ -114,26 +114,26 @@ namespace Scripts.Pages
                 {
                     HorizontalStack collectionLine = MyGameObject.Instantiate<HorizontalStack>();
                     VerticalStack infoStack = MyGameObject.Instantiate<VerticalStack>();
-                    infoStack.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
+                    infoStack.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
                     CybenoBlackBoldTextBox textBox = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                     textBox.create(retorno.fecha, width);
                     textBox.FontSize = 0.065f;
-                    textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+                    textBox.AligmentMode = CCText.AlignmentMode.Left;
                     textBox.FontColor = MyColors.greenText;
                     textBox.MarginProperty.Top = 0.03f;
                     infoStack.AddChildren(textBox);
                     HorizontalStack info = MyGameObject.Instantiate<HorizontalStack>();
-                    info.VerticalAligment = HorizontalStack.VerticalAligmentOption.BOTTOM;
+                    info.VerticalAligment = HorizontalStack.VerticalAligmentOption.Bottom;
                     textBox = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                     textBox.create(pantalla.getEtiqueta("montoTabla").valor, width * .3f);
                     textBox.FontSize = 0.065f;
                     textBox.FontColor = MyColors.grayText;
-                    textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+                    textBox.AligmentMode = CCText.AlignmentMode.Left;
                     info.AddChildren(textBox);
                     text = MyGameObject.Instantiate<CybenoBlackTextBox>();
                     text.create(retorno.montof, width * .7f);
                     text.FontSize = 0.065f;
-                    text.AligmentMode = CCText.AlignmentMode.LEFT;
+                    text.AligmentMode = CCText.AlignmentMode.Left;
                     text.FontColor = MyColors.grayText;
                     // Each dimension grows to at least ccTextYellowDimentions and is never
                     // reduced. Depth (z) is kept unchanged.
@@ -141,53 +141,53 @@ namespace Scripts.Pages
                     info.AddChildren(text);
                     infoStack.AddChildren(info);
                     info = MyGameObject.Instantiate<HorizontalStack>();
-                    info.VerticalAligment = HorizontalStack.VerticalAligmentOption.BOTTOM;
+                    info.VerticalAligment = HorizontalStack.VerticalAligmentOption.Bottom;
                     textBox = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                     textBox.create(pantalla.getEtiqueta("horaTabla").valor, width * .3f);
                     textBox.FontSize = 0.065f;
                     textBox.FontColor = MyColors.grayText;
                     textBox.ActualDimentions = new Vector3(Mathf.Max(textBox.ActualDimentions.x, textBox.ccTextYellowDimentions.x), Mathf.Max(textBox.ActualDimentions.y, textBox.ccTextYellowDimentions.y), textBox.ActualDimentions.z);
-                    textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+                    textBox.AligmentMode = CCText.AlignmentMode.Left;
                     info.AddChildren(textBox);
                     text = MyGameObject.Instantiate<CybenoBlackTextBox>();
                     text.create(retorno.hora, width * .7f);
                     text.FontSize = 0.065f;
-                    text.AligmentMode = CCText.AlignmentMode.LEFT;
+                    text.AligmentMode = CCText.AlignmentMode.Left;
                     text.FontColor = MyColors.grayText;
                     textBox.ActualDimentions = new Vector3(Mathf.Max(textBox.ActualDimentions.x, textBox.ccTextYellowDimentions.x), Mathf.Max(textBox.ActualDimentions.y, textBox.ccTextYellowDimentions.y), textBox.ActualDimentions.z);
                     text.ActualDimentions = new Vector3(Mathf.Max(text.ActualDimentions.x, text.ccTextYellowDimentions.x), Mathf.Max(text.ActualDimentions.y, text.ccTextYellowDimentions.y), text.ActualDimentions.z);
                     info.AddChildren(text);
                     infoStack.AddChildren(info);
                     info = MyGameObject.Instantiate<HorizontalStack>();
-                    info.VerticalAligment = HorizontalStack.VerticalAligmentOption.BOTTOM;
+                    info.VerticalAligment = HorizontalStack.VerticalAligmentOption.Bottom;
                     textBox = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                     textBox.create(pantalla.getEtiqueta("tarjetaTabla").valor, width * .3f);
                     textBox.FontSize = 0.065f;
                     textBox.FontColor = MyColors.grayText;
                     textBox.ActualDimentions = new Vector3(Mathf.Max(textBox.ActualDimentions.x, textBox.ccTextYellowDimentions.x), Mathf.Max(textBox.ActualDimentions.y, textBox.ccTextYellowDimentions.y), textBox.ActualDimentions.z);
-                    textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+                    textBox.AligmentMode = CCText.AlignmentMode.Left;
                     info.AddChildren(textBox);
                     text = MyGameObject.Instantiate<CybenoBlackTextBox>();
                     text.create(retorno.emisor, width * .7f);
                     text.FontSize = 0.065f;
-                    text.AligmentMode = CCText.AlignmentMode.LEFT;
+                    text.AligmentMode = CCText.AlignmentMode.Left;
                     text.FontColor = MyColors.grayText;
                     text.ActualDimentions = new Vector3(Mathf.Max(text.ActualDimentions.x, text.ccTextYellowDimentions.x), Mathf.Max(text.ActualDimentions.y, text.ccTextYellowDimentions.y), text.ActualDimentions.z);
                     info.AddChildren(text);
                     infoStack.AddChildren(info);
                     info = MyGameObject.Instantiate<HorizontalStack>();
-                    info.VerticalAligment = HorizontalStack.VerticalAligmentOption.BOTTOM;
+                    info.VerticalAligment = HorizontalStack.VerticalAligmentOption.Bottom;
                     textBox = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
                     textBox.create(pantalla.getEtiqueta("transaccionTabla").valor, width * .3f);
                     textBox.FontSize = 0.065f;
                     textBox.FontColor = MyColors.grayText;
                     textBox.ActualDimentions = new Vector3(Mathf.Max(textBox.ActualDimentions.x, textBox.ccTextYellowDimentions.x), Mathf.Max(textBox.ActualDimentions.y, textBox.ccTextYellowDimentions.y), textBox.ActualDimentions.z);
-                    textBox.AligmentMode = CCText.AlignmentMode.LEFT;
+                    textBox.AligmentMode = CCText.AlignmentMode.Left;
                     info.AddChildren(textBox);
                     text = MyGameObject.Instantiate<CybenoBlackTextBox>();
                     text.create(retorno.operacion, width * .7f);
                     text.FontSize = 0.065f;
-                    text.AligmentMode = CCText.AlignmentMode.LEFT;
+                    text.AligmentMode = CCText.AlignmentMode.Left;
                     text.FontColor = MyColors.grayText;
                     text.ActualDimentions = new Vector3(Mathf.Max(text.ActualDimentions.x, text.ccTextYellowDimentions.x), Mathf.Max(text.ActualDimentions.y, text.ccTextYellowDimentions.y), text.ActualDimentions.z);
                     info.AddChildren(text);

@@ -1,16 +1,15 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Gui3D.Layout;
 using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.JsonModels.Operacion.RequestConsultaBeneficios;
+using static Scripts.JsonModels.Operacion.RequestConsultaBeneficios;
 using Scripts.JsonModels.Operacion;
-using CCText;
-using Scripts.Controls.BaseDropDown;
+using static CCText;
+using static Scripts.Controls.BaseDropDown;
 
 namespace Scripts.Pages{
     /// <summary>
@@ -134,7 +133,7 @@ namespace Scripts.Pages{
 
             MyCybenoTextInput referido = MyGameObject.Instantiate<MyCybenoTextInput>();
             referido.create(MyCybenoTextInput.BackgroundColor.Gray);
-            referido.InputTypeProperty = TextInput.InputType.Text;
+            referido.InputTypeProperty = TextInput.InputType.AlphaNumeric;
             referido.AligmentMode = AlignmentMode.Left;
             // The referrer field starts with the session name and is required, so clearing it
             // blocks submission.
@@ -142,7 +141,7 @@ namespace Scripts.Pages{
             referido.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
             referido.FontColor = MyColors.blue;
             referido.MarginProperty.Left = 0.02f;
-            CCText.CCText t = referido.transform.GetComponentInChildren<CCText.CCText>();
+            CCText t = referido.transform.GetComponentInChildren<CCText>();
             // This shrinks the inner text area by 2 units so typed text stays inside the input's
             // background. The same adjustment is repeated for each text input.
             t.Width = t.Width - 2.0f;
@@ -167,7 +166,7 @@ namespace Scripts.Pages{
             numReferido.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
             numReferido.FontColor = MyColors.blue;
             numReferido.MarginProperty.Left = 0.02f;
-            t = numReferido.transform.GetComponentInChildren<CCText.CCText>();
+            t = numReferido.transform.GetComponentInChildren<CCText>();
             t.Width = t.Width - 2.0f;
             sg.addChildren(1,2, numReferido);
             sg.addChildrenSetting(1,2,cs);
@@ -191,12 +190,12 @@ namespace Scripts.Pages{
 
             MyCybenoTextInput nomReferido = MyGameObject.Instantiate<MyCybenoTextInput>();
             nomReferido.create(MyCybenoTextInput.BackgroundColor.Gray);
-            nomReferido.InputTypeProperty = TextInput.InputType.Text;
+            nomReferido.InputTypeProperty = TextInput.InputType.AlphaNumeric;
             nomReferido.AligmentMode = AlignmentMode.Left;
             nomReferido.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
             nomReferido.FontColor = MyColors.blue;
             nomReferido.MarginProperty.Left = 0.02f;
-            t = nomReferido.transform.GetComponentInChildren<CCText.CCText>();
+            t = nomReferido.transform.GetComponentInChildren<CCText>();
             t.Width = t.Width - 2.0f;
             sg.addChildren(1,3, nomReferido);
             sg.addChildrenSetting(1,3,cs);
@@ -219,7 +218,7 @@ namespace Scripts.Pages{
             // selection.
             int parity = 0;
             string firstValue = string.Empty;
-            ProductosModel[] prods = ProductosModel.getProductosByCodPais(Session.codPais);
+            ProductosModel[] prods = ProductosModel.getProductosByCodPais(Session.codPais).ToArray();
             foreach (ProductosModel prod in prods)
 	        {
 		        // The product name serves as both the key and the label, so the name itself is

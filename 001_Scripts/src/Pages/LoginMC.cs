@@ -7,6 +7,7 @@ using Scripts.Data;
 using Scripts.DataModels;
 using Scripts.JsonModels.Operacion;
 using Scripts.MyLibs;
+using MyStyle = Scripts.MyLibs.MyStyle;
 using UnityEngine;
 
 namespace Scripts.Pages
@@ -99,7 +100,7 @@ namespace Scripts.Pages
 
 			CybenoWhiteTextBox accesoSeguro = Instantiate<CybenoWhiteTextBox> ();
 			accesoSeguro.create (pantalla.getEtiqueta ("accesoSeguro").valor, ActualDimentions.x * 0.45f, 0, 0);
-			accesoSeguro.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+			accesoSeguro.AligmentMode = CCText.AlignmentMode.Center;
 			accesoSeguro.MarginProperty.Top = 0.011f;
 
 			EmptySpace help = Instantiate<EmptySpace> ();
@@ -188,7 +189,7 @@ namespace Scripts.Pages
 			noMovil = Instantiate<MyCybenoTextInput> ();
 			noMovil.create (MyCybenoTextInput.BackgroundColor.White);
 			noMovil.FontColor = Scripts.MyLibs.MyStyle.MyColors.grayInput;
-			noMovil.InputTypeProperty = TextInput.InputType.Integer;
+			noMovil.InputTypeProperty = TextInput.InputType.Numeric;
 			noMovil.TapEvent += (sender, e) => {
 				noMovil.clearErrorState ();
 			};
@@ -198,7 +199,7 @@ namespace Scripts.Pages
 			CybenoWhiteTextBox smsLabel = Instantiate<CybenoWhiteTextBox> ();
 			smsLabel.create (pantalla.getEtiqueta ("smsLabel").valor, noMovil.ActualDimentions.x, 0, 0);
 			smsLabel.FontSize = 0.05f;
-			smsLabel.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+			smsLabel.AligmentMode = CCText.AlignmentMode.Left;
 			smsLabel.MarginProperty.Top = 0.03f;	
 			numerosWrapper.AddChildren (smsLabel);
 			numeros.addChildren (1, 0, numerosWrapper);
@@ -313,7 +314,7 @@ namespace Scripts.Pages
 					mostrandoToolTip = false;
 					correctCenter ();
 				}
-				Navigation.navigateBackward (Navigation.Effect.Right);
+				Navigation.navigateBackward (Navigation.Effect.HorizontalSlide);
 			};
 			botonUsuarioPasswd.MarginProperty.Top = 0.025f;
 			botonesWrapper.AddChildren (botonUsuarioPasswd);
@@ -394,13 +395,13 @@ namespace Scripts.Pages
 
 				NotificacionesModel notificaciones = NotificacionesModel.numeroRegistrado (codPais + string.Empty);
 				NotificacionesModel remu = new NotificacionesModel ();
-				if (notificaciones.telefono == 0 && remu.notificacion == -1 && Platform.ActualRunningPlatform != Platform.RunningPlatform.iOS) {
+				if (notificaciones.telefono == 0 && remu.notificacion == -1 && Platform.ActualRunningPlatform != Platform.RunningPlatform.Iphone) {
 					MyMessageBox.Question (new EtiquetasModel (CodPantalla.configuracion, codPais, "preguntaNotificacion").valor).Callback += delegate(bool response) {
 						notificaciones.telefono = int.Parse (Session.numeroPiloto);
 						notificaciones.registrado = (response) ? 1 : 0;
 						notificaciones.insertOrUpdate ();
 						if (response) {
-							new RequestEnvioPushToken (Urls.getUrlActivarTokenNotificaciones (Session.codPais + string.Empty, Session.telefono));
+							new RequestEnvioPushToken (Urls.getUrlActivarTokenNotificaciones (Session.codPais + string.Empty, Session.telefono), null, null);
 							
 						}
 					}; 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Gui3D.Controls;
 using Scripts.Controls;
 using UnityEngine;
-using Navigation;
 using Scripts.MyLibs.MyStyle;
 using Scripts.MyLibs;
 using Scripts.DataModels;
@@ -256,7 +255,7 @@ namespace Scripts.Pages
 				if(pais.chosenKey!=null && paisDictionary.ContainsKey(int.Parse(pais.chosenKey))) {
 					Session.codPais=int.Parse(pais.chosenKey);
 					UsuarioNuevoSeleccionDTH page = UsuarioNuevoSeleccionDTH.Instantiate<UsuarioNuevoSeleccionDTH>();
-					Navigation.Navigation.navigateForwardTo(page, Navigation.Navigation.Effect.FlipLeft);
+					Navigation.navigateForwardTo(page, Navigation.Effect.Default);
 				}else{
 					string mensajeAlert = pantalla.getEtiqueta ("debeSeleccionarPais").valor;
 					if (mensajeAlert.Equals (" ")) {

@@ -1,11 +1,9 @@
-using Scripts.Abstract;
 using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.DataModels;
 using Scripts.JsonModels.Actualizacion;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
-using Scripts.Controls.BaseDropDown;
 using System;
 using UnityEngine;
 using System.Collections.Generic;
@@ -65,7 +63,7 @@ namespace Scripts.Pages
             PantallaModel pantalla = new PantallaModel(CodPantalla.loginPais);
             VerticalStack all = MyGameObject.Instantiate<VerticalStack>();
             all.ActualDimentions = Helpers.getScreenWorldDimentions();
-            all.VerticalAligment = VerticalStack.VerticalAligmentOption.Left;
+            all.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
             VerticalStack topPartStack = MyGameObject.Instantiate<VerticalStack>();
             VerticalStack topPartStackImage = MyGameObject.Instantiate<VerticalStack>();
             HorizontalStack topPartStackLogo = MyGameObject.Instantiate<HorizontalStack>();
@@ -263,7 +261,7 @@ namespace Scripts.Pages
                     // selected country.
                     Session.codPais = int.Parse(paisDropDown.chosenKey);
                     UsuarioNuevoSeleccionDTH spage = MyGameObject.Instantiate<UsuarioNuevoSeleccionDTH>();
-                    Navigation.navigateForwardTo(spage, Navigation.Effect.Custom2);
+                    Navigation.navigateForwardTo(spage, Navigation.Effect.Default);
                 }
                 else
                 {

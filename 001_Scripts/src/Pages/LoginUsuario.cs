@@ -4,11 +4,8 @@ using Gui3D.Base;
 using Scripts.Controls;
 using UnityEngine;
 using Gui3D.Controls;
-using MyGameObject = Gui3D.Base.MyGameObject;
 using System.Text;
 using Scripts.MyLibs;
-using Bootstrap = Scripts.MyLibs.Bootstrap;
-using MyColors = Scripts.MyLibs.MyStyle.MyColors;
 using Scripts.Data;
 using Scripts.DataModels;
 using Scripts.JsonModels.Operacion;
@@ -56,7 +53,7 @@ namespace Scripts.Pages {
 
 			var mainStack = MyGameObject.Instantiate<VerticalStack>();
 			mainStack.ActualDimentions = Helpers.getScreenWorldDimentions();
-			mainStack.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
+			mainStack.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
 			var topStack = MyGameObject.Instantiate<VerticalStack>();
 
@@ -122,7 +119,7 @@ namespace Scripts.Pages {
 			identificador.LostFocus += delegate(Gui3D.Base.TextInput sender) {
 				if (identificador.Text.Equals(string.Empty)) {
 					identificador.FontSize = 0.06f;
-					identificador.InputTypeProperty = TextInput.InputType.DEFAULT;
+					identificador.InputTypeProperty = TextInput.InputType.AlphaNumeric;
 					identificador.Text = identificadorPlaceholder;
 					identificador.FontColor = MyColors.grayInput;
 					string caracterN = "ú";
@@ -136,7 +133,7 @@ namespace Scripts.Pages {
 			identificador.FontSize = 0.100f;
 			identificador.Text = string.Empty + identificadorPlaceholder.ToString().Trim();
 			identificador.AligmentMode = CCText.AlignmentMode.Center;
-			identificador.InputTypeProperty = TextInput.InputType.DEFAULT;
+			identificador.InputTypeProperty = TextInput.InputType.AlphaNumeric;
 			identificador.FontColor = MyColors.grayInput;
 			identificador.ActualDimentions = new Vector3(8, 0.17f, 0);
 
@@ -144,7 +141,7 @@ namespace Scripts.Pages {
 				identificador.Text = correoRegistrado;
 			} else if (!Session.email.Equals(null) && !Session.email.Equals(string.Empty) && !Session.email.Equals(" ")) {
 				identificador.FontSize = 0.09f;
-				identificador.InputTypeProperty = TextInput.InputType.DEFAULT;
+				identificador.InputTypeProperty = TextInput.InputType.AlphaNumeric;
 				identificador.FontColor = MyColors.grayInput;
 				identificador.AligmentMode = CCText.AlignmentMode.Center;
 				identificador.FontColor = new Color(0.0f, 0.0f, 0.0f);
@@ -375,7 +372,7 @@ namespace Scripts.Pages {
 				Session.codPais = codPais;
 				RegistroUsuario registroUsuario = MyGameObject.Instantiate<RegistroUsuario>();
 				registroUsuario.create(numTelefono, esMigrado, nombre, apellido, correo);
-				Navigation.navigateForwardTo(registroUsuario, Navigation.Effect.RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(registroUsuario, Navigation.Effect.HorizontalSlide);
 			}
 		}
 		public void loginInfoCliente() {

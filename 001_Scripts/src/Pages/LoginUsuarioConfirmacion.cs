@@ -8,15 +8,12 @@ using Scripts.JsonModels.Actualizacion;
 using Scripts.JsonModels.Operacion;
 using Scripts.JsonModels;
 using UnityEngine.Serialization;
-using Scripts.JsonModels.Crar;
 using Scripts.Data;
+using Scripts.MyLibs;
 using System;
 using System.Collections.Generic;
 using Scripts.MyLibs.MyStyle;
 using iBoxDB.LocalServer;
-using Scripts.Data.GrantoPop.Inicializacion.Usuario;
-using Scripts.Data.GrantoPop;
-using Scripts.Data.GrantoPop.Notificaciones;
 using Scripts.Pages;
 
 namespace Scripts.Pages
@@ -75,8 +72,8 @@ namespace Scripts.Pages
 			Form formulario = new Form();
 			
 			VerticalStack verticalStack = MyGameObject.Instantiate<VerticalStack>();
-			verticalStack.ActualDimentions = MyLibs.Helpers.getScreenWorldDimentions();
-			verticalStack.VerticalAligment = VerticalStack.VerticalAligmentOption.alignTop;
+			verticalStack.ActualDimentions = Helpers.getScreenWorldDimentions();
+			verticalStack.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 			
 			VerticalStack verticalStackInterno = MyGameObject.Instantiate<VerticalStack>();
 			
@@ -99,7 +96,7 @@ namespace Scripts.Pages
 			
 			// LOGO CYBENO
 			CybenoWhiteTextBox cybenoWhiteTextBox = MyGameObject.Instantiate<CybenoWhiteTextBox>();
-			cybenoWhiteTextBox.create(string.Empty, MyLibs.Helpers.getScreenWorldDimentions().x - menuIcon.ActualDimentions.x - menuIcon.MarginProperty.Left - menuIcon.MarginProperty.Right, 0.05f);
+			cybenoWhiteTextBox.create(string.Empty, Helpers.getScreenWorldDimentions().x - menuIcon.ActualDimentions.x - menuIcon.MarginProperty.Left - menuIcon.MarginProperty.Right, 0.05f);
 
 			barraDeArriba.AddChildren (cybenoWhiteTextBox);
 			barraDeArriba.AddChildren (menuIcon);
@@ -122,7 +119,7 @@ namespace Scripts.Pages
 			cybenoTitulo.create(encabezado, verticalStackInterno.ActualDimentions.x);
 			cybenoTitulo.FontColor = new Color(255 , 255 , 255);
 
-			cybenoTitulo.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+			cybenoTitulo.AligmentMode = CCText.AlignmentMode.Center;
 			cybenoTitulo.MarginProperty.Bottom = 0.2f;
 			cybenoTitulo.MarginProperty.Top = 0.2f;
 			cybenoTitulo.FontSize = 0.09f;
@@ -142,7 +139,7 @@ namespace Scripts.Pages
 				if(contrasena.Text.Equals(contrasenaPlaceholder))
 				{
 					contrasena.Text = string.Empty;
-					contrasena.InputTypeProperty = TextInput.InputType.password;
+					contrasena.InputTypeProperty = TextInput.InputType.Password;
 					contrasena.FontColor = new Color(0, 0, 0);
 					contrasena.FontSize = 0.1f;
 				}
@@ -151,7 +148,7 @@ namespace Scripts.Pages
 			contrasena.LostFocus += (sender) => {
 				if(contrasena.Text.Equals(string.Empty))
 				{
-					contrasena.InputTypeProperty = TextInput.InputType.normal;
+					contrasena.InputTypeProperty = TextInput.InputType.AlphaNumeric;
 					contrasena.FontSize = 0.06f;
 					contrasena.Text = contrasenaPlaceholder;
 					contrasena.FontColor = MyColors.grayInput;
@@ -161,18 +158,18 @@ namespace Scripts.Pages
 			contrasena.FontColor = MyColors.grayInput;
 			contrasena.ActualDimentions = new Vector3(0.26f, 0.15f, 0f);
 			
-			contrasena.InputTypeProperty = TextInput.InputType.password;
+			contrasena.InputTypeProperty = TextInput.InputType.Password;
 			contrasena.Text = string.Empty;
 			contrasena.FontSize = 0.06f;
 			
 			if(Scripts.DataModels.Session.recordarContrasena && Session.email.Equals(correoRegistrado))
 			{
-				contrasena.InputTypeProperty = TextInput.InputType.password;
+				contrasena.InputTypeProperty = TextInput.InputType.Password;
 				contrasena.Text += Scripts.DataModels.Session.contrasena;
 			}
 			else
 			{
-				contrasena.InputTypeProperty = TextInput.InputType.normal;
+				contrasena.InputTypeProperty = TextInput.InputType.AlphaNumeric;
 				contrasena.Text = contrasenaPlaceholder;
 				
 			}
@@ -196,7 +193,7 @@ namespace Scripts.Pages
 			CybenoWhiteTextBox terminosCondiciones = MyGameObject.Instantiate<CybenoWhiteTextBox>();
 			terminosCondiciones.create(pantalla.getEtiqueta ("terminosCondiciones").valor, 0.65f);
 			terminosCondiciones.FontSize = 0.055f;
-			terminosCondiciones.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+			terminosCondiciones.AligmentMode = CCText.AlignmentMode.Center;
 			terminosCondiciones.setBackground("Textures/ElrevanTextures/Other/subS" , true);
 			terminosCondiciones.MarginProperty.Left = 0.13f;
 			
@@ -234,7 +231,7 @@ namespace Scripts.Pages
 			
 			CybenoWhiteTextBox recordarTexto = MyGameObject.Instantiate<CybenoWhiteTextBox>();
 			recordarTexto.create( pantalla.getEtiqueta ("checkRecordar").valor, 0.6f, 0f, 0.04f);
-			recordarTexto.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentRight;
+			recordarTexto.AligmentMode = CCText.AlignmentMode.Right;
 			
 			recordarTexto.gameObject.AddComponent<BoxCollider>();
 			
@@ -346,7 +343,7 @@ namespace Scripts.Pages
 				{
 					RequestLoginUsuario request = null;
 					string tituloCargando = null;
-					if (MyLibs.Platform.ActualRunningPlatform != MyLibs.Platform.RunningPlatform.IPhone)
+					if (Platform.ActualRunningPlatform != Platform.RunningPlatform.Iphone)
 						tituloCargando = pantalla.getEtiqueta("tituloMensajeCargando").valor;
 					
 					request = new RequestLoginUsuario(Urls.getUrlLogin(Scripts.DataModels.Session.codPais.ToString(),correoRegistrado,contrasena.Text, false), () => {
@@ -382,9 +379,9 @@ namespace Scripts.Pages
 							RequestObtenerTiposIdDTH requestIds = null;
 							requestIds = new RequestObtenerTiposIdDTH(Urls.getUrlTiposId(false),() => {
 								RequestObtenerTiposIdDTH.RootObject rootObj2 = requestIds.rootObject as RequestObtenerTiposIdDTH.RootObject;
-								UsuarioNuevoRegistroDTH registroDTH1 = Container_3D.Instantiate<UsuarioNuevoRegistroDTH>();
+								UsuarioNuevoRegistroDTH registroDTH1 = MyGameObject.Instantiate<UsuarioNuevoRegistroDTH>();
 								registroDTH1.create(rootObj2);
-								Navigation.navigateForwardTo( registroDTH1 , Navigation.Effect.fade );
+								Navigation.navigateForwardTo( registroDTH1 , Navigation.Effect.Default );
 							},
 							                                              new EtiquetasModel(DataModels.CodPantalla.contratacionDTH, "cargandoIdentificaciones").valor);
 							return;
@@ -422,9 +419,9 @@ namespace Scripts.Pages
 								if(PermisosEmpresas.tienePermisoEtiqueta("tituloCambiarContrasena"))
 								{
 									MyMessageBox.Notification(rootObj.descripcionError + " MSJ: " + rootObj.cod_error, "Aceptar" ,"Cybeno").Callback+=(response) => {
-										CambioContrasena cambioContrasena = Container_3D.Instantiate<CambioContrasena>();
+										CambioContrasena cambioContrasena = MyGameObject.Instantiate<CambioContrasena>();
 										cambioContrasena.create(correoRegistrado, true);
-										Navigation.navigateForwardTo( cambioContrasena , Navigation.Effect.slideFromRight );
+										Navigation.navigateForwardTo( cambioContrasena , Navigation.Effect.HorizontalSlide );
 									};
 								}
 							}
@@ -453,9 +450,9 @@ namespace Scripts.Pages
 											DataModels.Session.esUsuarioEmpresas = false;
 										}
 										
-										ValidarPinUsuario validarPin = Container_3D.Instantiate<ValidarPinUsuario>();
+										ValidarPinUsuario validarPin = MyGameObject.Instantiate<ValidarPinUsuario>();
 										validarPin.create(correoRegistrado, string.Empty, Session.codPais, true, false, false, false);
-										Navigation.navigateForwardTo( validarPin , Navigation.Effect.slideFromRight );
+										Navigation.navigateForwardTo( validarPin , Navigation.Effect.HorizontalSlide );
 									}
 								};
 							}
@@ -525,7 +522,7 @@ namespace Scripts.Pages
 							
 							rootObjectRetorno.registros = rootObjectRetorno.retorno.Count;
 							
-							CambiarUsuario cambiarUsuario = Container_3D.Instantiate<CambiarUsuario>();
+							CambiarUsuario cambiarUsuario = MyGameObject.Instantiate<CambiarUsuario>();
 							cambiarUsuario.create(rootObjectRetorno, correoRegistrado, Session.codPais, true);
 							
 						}
@@ -701,7 +698,7 @@ namespace Scripts.Pages
 								//solo si es ELREVAN me tengo que ir a la home
 								
 								
-								MenuPrincipalMain menuPrincipalMain = Container_3D.Instantiate<MenuPrincipalMain>();
+								MenuPrincipalMain menuPrincipalMain = MyGameObject.Instantiate<MenuPrincipalMain>();
 								menuPrincipalMain.correctCenter(false);
 								
 								Bootstrap.Script.navigateMain(menuPrincipalMain);
@@ -709,7 +706,7 @@ namespace Scripts.Pages
 							}
 							else if(DataModels.Session.esCybenoTv == esCybenoTvState.ordenServicio)
 							{
-								CybenoTvEstadoPage estadoPage = Container_3D.Instantiate<CybenoTvEstadoPage>();
+								CybenoTvEstadoPage estadoPage = MyGameObject.Instantiate<CybenoTvEstadoPage>();
 								estadoPage.create(rootObj);
 								estadoPage.correctCenter(false);
 								
@@ -729,7 +726,7 @@ namespace Scripts.Pages
 							
 							Bootstrap.Script.topBar.setBackgroundCybenoLogo();
 							
-							if(numeroRegistrado.telefono == 0 && numeroNotificado.notificacion == -1 && MyLibs.Platform.ActualRunningPlatform != MyLibs.Platform.RunningPlatform.WindowsPhone)
+							if(numeroRegistrado.telefono == 0 && numeroNotificado.notificacion == -1 && Platform.ActualRunningPlatform != Platform.RunningPlatform.WP8)
 							{
 								MyMessageBox.Question(new EtiquetasModel(CodPantalla.configuracion, Scripts.DataModels.Session.codPais, "preguntaNotificacion").valor).Callback+=(response) => {
 									
@@ -752,7 +749,7 @@ namespace Scripts.Pages
 						{
 							MyMessageBox.Notification(new EtiquetasModel(CodPantalla.errores ,"errorResp").valor+" MSJ: "+Scripts.MyLibs.MyHelpers.codResultadoDefault, "Aceptar" ,"Cybeno");
 						}
-					} , pantalla.getEtiqueta("botonEntrarLoading").valor, tituloCargando, MyLibs.Platform.ActualRunningPlatform == MyLibs.Platform.RunningPlatform.WindowsStore);
+					} , pantalla.getEtiqueta("botonEntrarLoading").valor, tituloCargando, Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8);
 					
 				}
 				else
@@ -777,7 +774,7 @@ namespace Scripts.Pages
 			this.AddChildren (verticalStack);
 			correctCenter (false);
 			
-			MyLibs.Helpers.setLayerRecursively(gameObject, "AllOrthCameras");
+			Helpers.setLayerRecursively(gameObject, "AllOrthCameras");
 		}
 		
 		private HorizontalStack generarStackRegistro(int codPais, Dictionary<int, PaisesModel> paisDictionary, PantallaModel pantalla, SingleSpriteDropDown pais)
@@ -810,9 +807,9 @@ namespace Scripts.Pages
 				}
 
 				boton.TapEvent += (sender, e) => {
-					LoginMC paginaLoginMC = Container_3D.Instantiate<LoginMC>();
+					LoginMC paginaLoginMC = MyGameObject.Instantiate<LoginMC>();
 					paginaLoginMC.create(pais.chosenKey);
-					Navigation.navigateForwardTo( paginaLoginMC , Navigation.Effect.slideFromRight );
+					Navigation.navigateForwardTo( paginaLoginMC , Navigation.Effect.HorizontalSlide );
 				};
 				
 				referenciaTextoLogin.AddChildren(boton);
@@ -826,9 +823,9 @@ namespace Scripts.Pages
 			if(codPais != 0)
 			{
 				Session.codPais = codPais;
-				RegistroUsuario paginaRegistroCliente = Container_3D.Instantiate<RegistroUsuario>();
+				RegistroUsuario paginaRegistroCliente = MyGameObject.Instantiate<RegistroUsuario>();
 				paginaRegistroCliente.create(numTelefono , esMigrado , nombre , apellido , correo);
-				Navigation.navigateForwardTo( paginaRegistroCliente , Navigation.Effect.slideFromRight );
+				Navigation.navigateForwardTo( paginaRegistroCliente , Navigation.Effect.HorizontalSlide );
 			}
 		}
 	}

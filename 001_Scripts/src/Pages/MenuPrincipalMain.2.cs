@@ -81,7 +81,7 @@ namespace Scripts.Pages
 				consumosFooter.ActualDimentions = new Vector3(Helpers.getScreenWorldDimentions().x, 0.24f);
 				vstackFooter.ActualDimentions = new Vector3(consumosFooter.ActualDimentions.x * 0.6f, consumosFooter.ActualDimentions.y);
 				footerDescription1.ActualDimentions = new Vector3(vstackFooter.ActualDimentions.x, 0.12f);
-				footerDescription1.VerticalAligment = HorizontalStack.VerticalAligmentOption.Middle;
+				footerDescription1.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 				footerDescription1.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 
 				consumosFooter.AddChildren(vstackFooter);
@@ -214,7 +214,7 @@ namespace Scripts.Pages
 								{
 									RegistroUsuario myPage = MyGameObject.Instantiate<RegistroUsuario>();
 									myPage.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-									Navigation.navigateForwardTo(myPage, Navigation.Effect.SwipeLeft);
+									Navigation.navigateForwardTo(myPage, Navigation.Effect.HorizontalSlide);
 								}
 							};
 						}
@@ -337,7 +337,7 @@ namespace Scripts.Pages
                     //PREPAGADO HiBRIDO 
                     if (Session.codEquipo == 2 || Session.codEquipo == 10)
                     {
-                        if (Session.esPostpagoPrepagado && Session.esCybenoTv == esCybenoTvState.@false)
+                        if (Session.esPostpagoPrepagado && Session.esCybenoTv == esCybenoTvState.noCybenoTv)
                         {
                             saldoPostpagoPrepagadoRootObject = null;
                             Coroutiner.StartCoroutine(updateSaldoPostpagoPrepagado(true));
@@ -463,7 +463,7 @@ namespace Scripts.Pages
 				}
 				else if (selectedTab == tabs.facturas)
 				{
-                    if (Session.esPostpagoPrepagado && Session.esCybenoTv == esCybenoTvState.@false)
+                    if (Session.esPostpagoPrepagado && Session.esCybenoTv == esCybenoTvState.noCybenoTv)
                     {
                         saldoPostpagoPrepagadoRootObject = null;
                         Coroutiner.StartCoroutine(updateSaldoPostpagoPrepagado(true));
@@ -556,7 +556,7 @@ namespace Scripts.Pages
 			CacheModel cache = CacheModel.getCacheModel(CacheModel.OperationType.Usage, telefono);
 
 			//Mientras llega la info del back pinto la info de cache en caso de que exista para mejorar percepción de tiempo de carga en el nuevo server
-			if (cache != null && Session.esCybenoTv == esCybenoTvState.@false)
+			if (cache != null && Session.esCybenoTv == esCybenoTvState.noCybenoTv)
 			{
 				updateLabel.Text = new EtiquetasModel(CodPantalla.menuPrincipal, "fechaActualizacion").valor.Replace("@valor", cache.time.ToString("dd.MMM hh:mm tt", culture));
 				try
@@ -568,7 +568,7 @@ namespace Scripts.Pages
 				catch (Exception)
 				{ }
 			}
-			else if (Session.esCybenoTv == esCybenoTvState.@false)
+			else if (Session.esCybenoTv == esCybenoTvState.noCybenoTv)
 			{
                 actualizarConsumosFooter();
 			}
@@ -602,7 +602,7 @@ namespace Scripts.Pages
 			// each title is about 0.317 wide. Customers who get a third tab must be counted here,
 			// or the titles will overflow the strip.
 			int numTabs = 2;
-			if ((Session.esCybenoTv == esCybenoTvState.@false && Session.codEquipo != 3) ||
+			if ((Session.esCybenoTv == esCybenoTvState.noCybenoTv && Session.codEquipo != 3) ||
 				(Session.esCybenoTv == esCybenoTvState.loginDTH && !Session.tipoClienteDTH.Equals("PREPAGO")))
 			{
 				numTabs = 3;
@@ -662,7 +662,7 @@ namespace Scripts.Pages
 			}
 
             
-            if ((Session.esCybenoTv == esCybenoTvState.@false && (Session.codEquipo == 10 || Session.codEquipo == 2)) ||
+            if ((Session.esCybenoTv == esCybenoTvState.noCybenoTv && (Session.codEquipo == 10 || Session.codEquipo == 2)) ||
                 (Session.esCybenoTv == esCybenoTvState.loginDTH && !Session.tipoClienteDTH.Equals("PREPAGO")))
             {
 				facturasTab = MyGameObject.Instantiate<VerticalStack>();
@@ -691,7 +691,7 @@ namespace Scripts.Pages
 
 			if (Session.codEquipo == 10 || Session.codEquipo == 3)
 			{
-                if (Session.esCybenoTv == esCybenoTvState.@false)
+                if (Session.esCybenoTv == esCybenoTvState.noCybenoTv)
                 {
 					saldosTab = MyGameObject.Instantiate<VerticalStack>();
 					titleConsumos = MyGameObject.Instantiate<CybenoBlackTextBox>();
@@ -718,7 +718,7 @@ namespace Scripts.Pages
 
             // codEquipo 2 reuses the saldosTab field, but with the "operacionesTab" title. The tap
             // handlers and saldosTabTapEvent treat both the same way.
-            if (Session.esCybenoTv == esCybenoTvState.@false && Session.codEquipo == 2)
+            if (Session.esCybenoTv == esCybenoTvState.noCybenoTv && Session.codEquipo == 2)
             {
                 saldosTab = MyGameObject.Instantiate<VerticalStack>();
                 titleConsumos = MyGameObject.Instantiate<CybenoBlackTextBox>();
@@ -777,7 +777,7 @@ namespace Scripts.Pages
 			}
 
 
-			if (Session.esCybenoTv == esCybenoTvState.@false)
+			if (Session.esCybenoTv == esCybenoTvState.noCybenoTv)
 			{
 				menuSaldos = MyGameObject.Instantiate<Menu>();
 				menuSaldos.ActualDimentions = new Vector3(ActualDimentions.x, root.ActualDimentions.y -
@@ -905,7 +905,7 @@ namespace Scripts.Pages
 			correctCenter(false);
 
 			//Actualizo el contenido principal con la info del back
-			if (Session.esCybenoTv == esCybenoTvState.@false)
+			if (Session.esCybenoTv == esCybenoTvState.noCybenoTv)
 			{
 				Coroutiner.StartCoroutine(updateConsumos(true));
 			}
@@ -927,7 +927,7 @@ namespace Scripts.Pages
 			if (menuFacturas != null)
             {
                 //PREPAGADO HÝBRIDO
-                if (Session.esPostpagoPrepagado && Session.esCybenoTv == esCybenoTvState.@false)
+                if (Session.esPostpagoPrepagado && Session.esCybenoTv == esCybenoTvState.noCybenoTv)
                 {
                     RequestSaldoPostpagoPrepagadoBackground request = null;
                     request = new RequestSaldoPostpagoPrepagadoBackground(Urls.getUrlSaldoPostpagoPrepagado(), delegate ()
@@ -1029,7 +1029,7 @@ namespace Scripts.Pages
                 }
             }
 
-			if (Session.esCybenoTv == esCybenoTvState.@false)
+			if (Session.esCybenoTv == esCybenoTvState.noCybenoTv)
 			{
 				actualizarConsumosFooter();
 			}

@@ -5,23 +5,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using Scripts.MyLibs;
-using Helpers = Scripts.MyLibs.Helpers;
 using MyStyle = Scripts.MyLibs.MyStyle;
 using Scripts.JsonModels.Operacion;
 using Scripts.DataModels;
 using Scripts.Controls;
 using Gui3D.Controls;
-using Gui3D.Layout;
 using Gui3D.Base;
 using Scripts.MyLibs.MyStyle;
-using Scripts.DAO;
-using Scripts.DataModels.ITecnologyModels;
 using Scripts.Pages;
 using iBoxDB.LocalServer;
-using Scripts.JsonModels.Operacion.RequestSaldoPrepago;
-using Scripts.Requests;
-using Scripts.MyLibs.MyUnityPlugins;
-using Gui3D.Effects;
+using static Scripts.JsonModels.Operacion.RequestSaldoPrepago;
 using LitJson;
 
 namespace Scripts.Pages
@@ -73,7 +66,7 @@ namespace Scripts.Pages
 				CybenoWhiteTextBox lbl = Instantiate<CybenoWhiteTextBox>();
 				lbl.create(p.getEtiqueta("noBolsas").valor, ActualDimentions.x * 0.85f, 0f, 0f);
 				lbl.FontColor = MyColors.barGray;
-				lbl.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+				lbl.AligmentMode = CCText.AlignmentMode.Center;
 				lbl.MarginProperty.Top = Margins.MARGIN_TOP_FORMS;
 				lbl.FontSize = 0.08f;
 				lbl.ActualDimentions = new Vector3(lbl.ActualDimentions.x, Mathf.Max(lbl.ActualDimentions.y, lbl.ccTextYellowDimentions.y), lbl.ActualDimentions.z);
@@ -101,18 +94,18 @@ namespace Scripts.Pages
 				catch (Exception) { }
 
 				HorizontalStack titulo = Instantiate<HorizontalStack>();
-				titulo.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.TOP;
+				titulo.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 
 				CybenoWhiteTextBox label = Instantiate<CybenoWhiteTextBox>();
 				label.create(p.getEtiqueta("saldoDisponible").valor, menuSaldos.ActualDimentions.x * 0.45f);
 				label.FontSize = 0.08f;
-				label.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+				label.AligmentMode = CCText.AlignmentMode.Left;
 				label.FontColor = MyColors.blue;
 				titulo.AddChildren(label);
 
 				CybenoWhiteTextBox monto = Instantiate<CybenoWhiteTextBox>();
 				monto.create(saldoTotal, menuSaldos.ActualDimentions.x * 0.45f);
-				monto.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+				monto.AligmentMode = CCText.AlignmentMode.Left;
 				monto.FontColor = MyColors.barGray;
 				monto.FontSize = 0.08f;
 				titulo.AddChildren(monto);
@@ -178,7 +171,7 @@ namespace Scripts.Pages
 
 							CybenoBlackTextBox labelText = Instantiate<CybenoBlackTextBox>();
 							labelText.create(p.getEtiqueta("descripcionBolsa").valor, menuSaldos.ActualDimentions.x * 0.45f);
-							labelText.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+							labelText.AligmentMode = CCText.AlignmentMode.Left;
 							labelText.FontColor = MyColors.blue;
 							labelText.FontSize = 0.065f;
 							// Each cell is grown to at least the measured text size, so a long
@@ -188,7 +181,7 @@ namespace Scripts.Pages
 
 							CybenoBlackTextBox valor = Instantiate<CybenoBlackTextBox>();
 							valor.create(bolsa.descBolsa, menuSaldos.ActualDimentions.x * 0.45f);
-							valor.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+							valor.AligmentMode = CCText.AlignmentMode.Left;
 							valor.FontColor = MyColors.barGray;
 							valor.FontSize = 0.065f;
 							valor.ActualDimentions = new Vector3(Mathf.Max(valor.ActualDimentions.x, valor.ccTextYellowDimentions.x), Mathf.Max(valor.ActualDimentions.y, valor.ccTextYellowDimentions.y), 0.1f);
@@ -196,7 +189,7 @@ namespace Scripts.Pages
 
 							labelText = Instantiate<CybenoBlackTextBox>();
 							labelText.create(p.getEtiqueta("saldoBolsa").valor, menuSaldos.ActualDimentions.x * 0.45f);
-							labelText.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+							labelText.AligmentMode = CCText.AlignmentMode.Left;
 							labelText.FontColor = MyColors.blue;
 							labelText.FontSize = 0.065f;
 							labelText.ActualDimentions = new Vector3(Mathf.Max(labelText.ActualDimentions.x, labelText.ccTextYellowDimentions.x), Mathf.Max(labelText.ActualDimentions.y, labelText.ccTextYellowDimentions.y), 0.1f);
@@ -204,7 +197,7 @@ namespace Scripts.Pages
 
 							valor = Instantiate<CybenoBlackTextBox>();
 							valor.create(bolsa.saldo, menuSaldos.ActualDimentions.x * 0.45f);
-							valor.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+							valor.AligmentMode = CCText.AlignmentMode.Left;
 							valor.FontColor = MyColors.barGray;
 							valor.FontSize = 0.065f;
 							valor.ActualDimentions = new Vector3(Mathf.Max(valor.ActualDimentions.x, valor.ccTextYellowDimentions.x), Mathf.Max(valor.ActualDimentions.y, valor.ccTextYellowDimentions.y), 0.1f);
@@ -212,7 +205,7 @@ namespace Scripts.Pages
 
 							labelText = Instantiate<CybenoBlackTextBox>();
 							labelText.create(p.getEtiqueta("vencimientoBolsa").valor, menuSaldos.ActualDimentions.x * 0.45f);
-							labelText.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+							labelText.AligmentMode = CCText.AlignmentMode.Left;
 							labelText.FontColor = MyColors.blue;
 							labelText.FontSize = 0.065f;
 							labelText.ActualDimentions = new Vector3(Mathf.Max(labelText.ActualDimentions.x, labelText.ccTextYellowDimentions.x), Mathf.Max(labelText.ActualDimentions.y, labelText.ccTextYellowDimentions.y), 0.1f);
@@ -220,7 +213,7 @@ namespace Scripts.Pages
 
 							valor = Instantiate<CybenoBlackTextBox>();
 							valor.create(bolsa.fecVencimiento, menuSaldos.ActualDimentions.x * 0.45f);
-							valor.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+							valor.AligmentMode = CCText.AlignmentMode.Left;
 							valor.FontColor = MyColors.barGray;
 							valor.FontSize = 0.065f;
 							valor.ActualDimentions = new Vector3(Mathf.Max(valor.ActualDimentions.x, valor.ccTextYellowDimentions.x), Mathf.Max(valor.ActualDimentions.y, valor.ccTextYellowDimentions.y), 0.1f);

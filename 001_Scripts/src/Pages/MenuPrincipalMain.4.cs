@@ -2,14 +2,10 @@ using System;
 using Gui3D.Base;
 using Gui3D.Controls;
 using UnityEngine;
-using Scripts.JsonModels.Operacion.RequestObtenerInfoClienteBackgroundDTH;
 using Scripts.MyLibs.MyStyle;
 using Scripts.Controls;
-using Gui3D.Controls.MyModalPopUP;
-using Scripts.JsonModels.Operacion.RequestSaldoPostpagoPrepagado;
 using Scripts.DataModels;
 using Scripts.MyLibs;
-using Scripts.ApiCalls.OperacionApi;
 using System.Collections;
 
 namespace Scripts.Pages

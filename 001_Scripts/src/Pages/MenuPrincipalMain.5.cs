@@ -7,7 +7,6 @@ using iBoxDB.LocalServer;
 using Scripts.Controls;
 using Scripts.DataModels;
 using Scripts.JsonModels.Actualizacion;
-using Scripts.JsonModels.Operacion.RequestConsultaRecibo;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using UnityEngine;
@@ -38,7 +37,7 @@ namespace Scripts.Pages
 
             // Clears the container before anything is drawn so that rebuilding never stacks a
             // second copy of the section below the first.
-            menuFacturas.clearMenuChildren();
+            MyHelpers.clearMenuChildren(menuFacturas);
 
             // The flag is reset here and then checked after the yield below. If another path sets
             // it to true during that frame, the children that appeared in the meantime are cleared
@@ -61,7 +60,7 @@ namespace Scripts.Pages
 
             if (forceRedrawFacturas)
             {
-                menuFacturas.clearMenuChildren();
+                MyHelpers.clearMenuChildren(menuFacturas);
             }
 
             // From this point on, a later call to this method clears the container again after its
@@ -80,7 +79,7 @@ namespace Scripts.Pages
             HorizontalStack hs = Instantiate<HorizontalStack>();
             hs.MarginProperty.Top = Margins.MARGIN_TOP_FORMS;
             VerticalStack leftVs = Instantiate<VerticalStack>();
-            leftVs.HorizontalAligment = VerticalStack.HorizontalAligmentOption.LEFT;
+            leftVs.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
             CybenoWhiteTextBox whiteLabel = Instantiate<CybenoWhiteTextBox>();
             whiteLabel.create(p.getEtiqueta("labelSaldo").valor, 0.08f);
             whiteLabel.MarginProperty.Left = 0.08f;
@@ -109,7 +108,7 @@ namespace Scripts.Pages
             VerticalStack rightVs = Instantiate<VerticalStack>();
 
             HorizontalStack topHs = Instantiate<HorizontalStack>();
-            topHs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
+            topHs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
             // Each right-hand row gets half the left column's height minus 0.005. With the 0.01
             // bottom margin of topHs, the two rows together match the left column: 2 × (0.25 −
             // 0.005) + 0.01 = 0.5.
@@ -118,8 +117,8 @@ namespace Scripts.Pages
             topHs.MarginProperty.Bottom = 0.01f;
 
             VerticalStack wrapper = Instantiate<VerticalStack>();
-            wrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.BOTTOM;
-            wrapper.HorizontalAligment = VerticalStack.HorizontalAligmentOption.LEFT;
+            wrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.Bottom;
+            wrapper.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
             whiteLabel = Instantiate<CybenoWhiteTextBox>();
             whiteLabel.create(p.getEtiqueta("labelSaldo").valor, 0.08f);
             whiteLabel.MarginProperty.Left = 0.08f;
@@ -137,8 +136,8 @@ namespace Scripts.Pages
             topHs.AddChildren(wrapper);
 
             wrapper = Instantiate<VerticalStack>();
-            wrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.BOTTOM;
-            wrapper.HorizontalAligment = VerticalStack.HorizontalAligmentOption.RIGHT;
+            wrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.Bottom;
+            wrapper.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Right;
             whiteLabel = Instantiate<CybenoWhiteTextBox>();
             whiteLabel.create(saldoPostpagoRoot.saldoMora, 0.1f);
             whiteLabel.MarginProperty.Left = 0.08f;
@@ -150,13 +149,13 @@ namespace Scripts.Pages
 
 
             HorizontalStack bottomHs = Instantiate<HorizontalStack>();
-            bottomHs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
+            bottomHs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
             bottomHs.ActualDimentions = new Vector3(menuFacturas.ActualDimentions.x * 0.582f, leftVs.ActualDimentions.y / 2f - 0.005f, 0.1f);
             bottomHs.setBackground(MyColors.facturasGray, "Mobile/Particles/Alpha Blended");
 
             wrapper = Instantiate<VerticalStack>();
-            wrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.BOTTOM;
-            wrapper.HorizontalAligment = VerticalStack.HorizontalAligmentOption.LEFT;
+            wrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.Bottom;
+            wrapper.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
             whiteLabel = Instantiate<CybenoWhiteTextBox>();
             whiteLabel.create(p.getEtiqueta("labelSaldo").valor, 0.08f);
             whiteLabel.MarginProperty.Left = 0.08f;
@@ -194,7 +193,7 @@ namespace Scripts.Pages
             }
 
             wrapper = Instantiate<VerticalStack>();
-            wrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.BOTTOM;
+            wrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.Bottom;
             whiteLabel = Instantiate<CybenoWhiteTextBox>();
             whiteLabel.create(string.Format("{0} {1}", moneda, totalPagar.ToString("0.00")), 0.1f);
             whiteLabel.MarginProperty.Left = 0.08f;
@@ -318,7 +317,7 @@ namespace Scripts.Pages
                     // The legend order follows the bar textures: the grey knob stands for paid
                     // (the blue bars), green for unpaid, and purple for overdue.
                     HorizontalStack barLegend = Instantiate<HorizontalStack>();
-                    barLegend.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
+                    barLegend.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
                     barLegend.MarginProperty.Top = 0.04f;
                     barLegend.MarginProperty.Bottom = 0.04f;
 
@@ -363,7 +362,7 @@ namespace Scripts.Pages
             }
 
             hs = Instantiate<HorizontalStack>();
-            hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.CENTER;
+            hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
 
             CybenoBoldWhiteTextBox label = Instantiate<CybenoBoldWhiteTextBox>();
             label.create(p.getEtiqueta("labelAlertaFacturas").valor, 0.55f);
@@ -465,7 +464,7 @@ namespace Scripts.Pages
             EtiquetasModel etiqueta = new EtiquetasModel(CodPantalla.saldoPostpago, "tituloFacturasNoCiclicas");
             // The extra-documents, automatic-debit, recurring-payment and payment-history links
             // are shown only for mobile logins.
-            if (etiqueta.valor.Trim().Length > 0 && PermisosEmpresas.tienePermisoEtiqueta("tituloFacturasNoCiclicas") && Session.esCybenoTv == esCybenoTvState.loginMovil)
+            if (etiqueta.valor.Trim().Length > 0 && PermisosEmpresas.tienePermisoEtiqueta("tituloFacturasNoCiclicas") && Session.esCybenoTv == esCybenoTvState.noCybenoTv)
             {
                 MyColorButton btbOtrosDoc = Instantiate<MyColorButton>();
                 btbOtrosDoc.create(etiqueta.valor, MyColorButton.ButtonColor.Green, 0.74f);
@@ -478,7 +477,7 @@ namespace Scripts.Pages
             }
 
             etiqueta = new EtiquetasModel(CodPantalla.menuPrincipal, "debitoautomatico");
-            if (etiqueta.valor.Trim().Length > 0 && PermisosEmpresas.tienePermisoEtiqueta("debitoautomatico") && Session.esCybenoTv == esCybenoTvState.loginMovil)
+            if (etiqueta.valor.Trim().Length > 0 && PermisosEmpresas.tienePermisoEtiqueta("debitoautomatico") && Session.esCybenoTv == esCybenoTvState.noCybenoTv)
             {
                 SubMenuItem botonSubmenu = Instantiate<SubMenuItem>();
                 botonSubmenu.create(etiqueta.valor, null, SubMenuItem.SubMenuItemColor.White);
@@ -491,7 +490,7 @@ namespace Scripts.Pages
             }
 
             etiqueta = new EtiquetasModel(CodPantalla.subMenuPage, "pagosRecurrentes");
-            if (etiqueta.valor.Trim().Length > 0 && PermisosEmpresas.tienePermisoEtiqueta("pagosRecurrentes") && Session.esCybenoTv == esCybenoTvState.loginMovil)
+            if (etiqueta.valor.Trim().Length > 0 && PermisosEmpresas.tienePermisoEtiqueta("pagosRecurrentes") && Session.esCybenoTv == esCybenoTvState.noCybenoTv)
             {
                 SubMenuItem botonSubmenu = Instantiate<SubMenuItem>();
                 botonSubmenu.create(etiqueta.valor, null, SubMenuItem.SubMenuItemColor.White);
@@ -504,7 +503,7 @@ namespace Scripts.Pages
             }
 
             etiqueta = new EtiquetasModel(CodPantalla.subMenuPage, "historialPagos");
-            if (etiqueta.valor.Trim().Length > 0 && PermisosEmpresas.tienePermisoEtiqueta("historialPagos") && Session.esCybenoTv == esCybenoTvState.loginMovil)
+            if (etiqueta.valor.Trim().Length > 0 && PermisosEmpresas.tienePermisoEtiqueta("historialPagos") && Session.esCybenoTv == esCybenoTvState.noCybenoTv)
             {
                 SubMenuItem botonSubmenu = Instantiate<SubMenuItem>();
                 botonSubmenu.create(etiqueta.valor, null, SubMenuItem.SubMenuItemColor.White);

@@ -1,6 +1,5 @@
 using Gui3D.Base;
 using Gui3D.Controls;
-using Gui3D.MyLibs.Grafico;
 using LitJson;
 using Scripts.Controls;
 using Scripts.DataModels;
@@ -111,7 +110,7 @@ namespace Scripts.Pages
                         // The session phone number is passed so registration starts prefilled for
                         // the current line.
                         p.create(DataModels.Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-                        Navigation.navigateForwardTo(p, Navigation.Effect.Right);
+                        Navigation.navigateForwardTo(p, Navigation.Effect.HorizontalSlide);
                     }
                 };
             }
@@ -159,7 +158,7 @@ namespace Scripts.Pages
                         {
                             MisFormasPagoPage p = MisFormasPagoPage.Instantiate<MisFormasPagoPage>();
                             p.create(tarjetasNuevas, null);
-                            Navigation.navigateForwardTo(p, Navigation.Effect.Right);
+                            Navigation.navigateForwardTo(p, Navigation.Effect.HorizontalSlide);
                         });
 
                     }, postBodyJson, new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor);
@@ -193,7 +192,7 @@ namespace Scripts.Pages
                         {
                             MisFormasPagoPage p = MisFormasPagoPage.Instantiate<MisFormasPagoPage>();
                             p.create(tarjetasNuevas, null);
-                            Navigation.navigateForwardTo(p, Navigation.Effect.Right);
+                            Navigation.navigateForwardTo(p, Navigation.Effect.HorizontalSlide);
                         });
 
                     }, postBodyJson, new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor);
@@ -648,7 +647,7 @@ namespace Scripts.Pages
             {
                 // A prepaid-postpaid account with no TV service reads the prepaid-postpaid
                 // balance. Every other account reads the uncached postpaid balance.
-                if (Session.esPostpagoPrepagado && Session.esCybenoTv == esCybenoTvState.no)
+                if (Session.esPostpagoPrepagado && Session.esCybenoTv == esCybenoTvState.noCybenoTv)
                 {
                     RequestSaldoPostpagoPrepagadoBackground request = null;
                     request = new RequestSaldoPostpagoPrepagadoBackground(Urls.getUrlSaldoPostpagoPrepagado(), () =>

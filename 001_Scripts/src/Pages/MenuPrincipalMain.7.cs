@@ -2,6 +2,7 @@ using Scripts.Data;
 using Scripts.DataModels;
 using Scripts.JsonModels.Operacion;
 using Scripts.MyLibs;
+using MyStyle = Scripts.MyLibs.MyStyle;
 using System;
 using System.Collections;
 using System.Linq;
@@ -130,7 +131,7 @@ namespace Scripts.Pages
 
 
                         this.footerDescription2.Hidden = false;
-                        this.footerDescription1.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.Middle;
+                        this.footerDescription1.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.Center;
                         this.consumosFooter.correctCenter(false);
                     }
                     catch (Exception)
@@ -205,7 +206,7 @@ namespace Scripts.Pages
                     this.desFooter2.Hidden = false;
                     this.footerDescription2.Hidden = false;
 
-                    this.footerDescription1.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.Middle;
+                    this.footerDescription1.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.Center;
                     this.consumosFooter.correctCenter(false);
                 }
             }
@@ -268,8 +269,8 @@ namespace Scripts.Pages
 
             // Each tab sets both Hidden and SetActive, so the inactive menus are also excluded
             // from update and input.
-            facturasTab.menuPlaceHolder.Hidden = false;
-            facturasTab.menuPlaceHolder.gameObject.SetActive(true);
+            ((MyGameObject)facturasTab.menuPlaceHolder).Hidden = false;
+            ((MyGameObject)facturasTab.menuPlaceHolder).gameObject.SetActive(true);
 
             menuFacturas.Hidden = false;
             menuFacturas.gameObject.SetActive(true);
@@ -278,8 +279,8 @@ namespace Scripts.Pages
             // always be present.
             if (saldosTab != null)
             {
-                saldosTab.menuPlaceHolder.Hidden = true;
-                saldosTab.menuPlaceHolder.gameObject.SetActive(false);
+                ((MyGameObject)saldosTab.menuPlaceHolder).Hidden = true;
+                ((MyGameObject)saldosTab.menuPlaceHolder).gameObject.SetActive(false);
 
                 menuSaldos.Hidden = true;
                 menuSaldos.gameObject.SetActive(false);
@@ -287,15 +288,15 @@ namespace Scripts.Pages
             }
             if (cuentaTab != null)
             {
-                cuentaTab.menuPlaceHolder.Hidden = true;
-                cuentaTab.menuPlaceHolder.gameObject.SetActive(false);
+                ((MyGameObject)cuentaTab.menuPlaceHolder).Hidden = true;
+                ((MyGameObject)cuentaTab.menuPlaceHolder).gameObject.SetActive(false);
 
                 menuCuenta.Hidden = true;
                 menuCuenta.gameObject.SetActive(false);
             }
 
-            consumosTab.menuPlaceHolder.Hidden = true;
-            consumosTab.menuPlaceHolder.gameObject.SetActive(false);
+            ((MyGameObject)consumosTab.menuPlaceHolder).Hidden = true;
+            ((MyGameObject)consumosTab.menuPlaceHolder).gameObject.SetActive(false);
 
             menuConsumos.Hidden = true;
             menuConsumos.gameObject.SetActive(false);
@@ -320,8 +321,8 @@ namespace Scripts.Pages
             // runs.
             if (facturasTab != null)
             {
-                facturasTab.menuPlaceHolder.Hidden = true;
-                facturasTab.menuPlaceHolder.gameObject.SetActive(false);
+                ((MyGameObject)facturasTab.menuPlaceHolder).Hidden = true;
+                ((MyGameObject)facturasTab.menuPlaceHolder).gameObject.SetActive(false);
 
                 menuFacturas.Hidden = true;
                 menuFacturas.gameObject.SetActive(false);
@@ -329,20 +330,20 @@ namespace Scripts.Pages
 
             if (cuentaTab != null)
             {
-                cuentaTab.menuPlaceHolder.Hidden = true;
-                cuentaTab.menuPlaceHolder.gameObject.SetActive(false);
+                ((MyGameObject)cuentaTab.menuPlaceHolder).Hidden = true;
+                ((MyGameObject)cuentaTab.menuPlaceHolder).gameObject.SetActive(false);
 
                 menuCuenta.Hidden = true;
                 menuCuenta.gameObject.SetActive(false);
             }
 
-            saldosTab.menuPlaceHolder.Hidden = false;
-            saldosTab.menuPlaceHolder.gameObject.SetActive(true);
+            ((MyGameObject)saldosTab.menuPlaceHolder).Hidden = false;
+            ((MyGameObject)saldosTab.menuPlaceHolder).gameObject.SetActive(true);
 
             menuSaldos.Hidden = false;
             menuSaldos.gameObject.SetActive(true);
-            consumosTab.menuPlaceHolder.Hidden = true;
-            consumosTab.menuPlaceHolder.gameObject.SetActive(false);
+            ((MyGameObject)consumosTab.menuPlaceHolder).Hidden = true;
+            ((MyGameObject)consumosTab.menuPlaceHolder).gameObject.SetActive(false);
 
             menuConsumos.Hidden = true;
             menuConsumos.gameObject.SetActive(false);

@@ -1,6 +1,5 @@
 using System.Globalization;
 using UnityEngine;
-using Scripts.DataLoader;
 using Scripts.JsonModels.Operacion;
 using Scripts.Controls;
 using Gui3D;

@@ -1,19 +1,13 @@
 using System;
 using Gui3D.Controls;
 using UnityEngine;
-using Gui3D.Models;
 using Scripts.MyLibs.MyStyle;
-using CCText;
+using static CCText;
 using Gui3D.Base;
 using Scripts.DataModels;
-using Scripts.Models.UserProperties;
-using Scripts.UserComponents;
 using Scripts.Controls;
-using Drararia;
 using Scripts.JsonModels.Operacion;
 using Scripts.JsonModels.Actualizacion;
-using Scripts.JsonModels.Actualizacion.JsonValues;
-using Scripts.Models.UserOptions;
 using Scripts.MyLibs;
 
 namespace Scripts.Pages{
@@ -113,13 +107,13 @@ namespace Scripts.Pages{
 					necText = MyGameObject.Instantiate<Gui3D.Controls.CybenoWhiteTextBox>();
 					necText.create (rootObject.saldoPendiente, vs.ActualDimentions.x * 0.95f, 0, 0);
 					necText.FontSize = 0.08f;
-					necText.AligmentMode = AlignmentMode.CENTER;
+					necText.AligmentMode = AlignmentMode.Center;
 					necText.ActualDimentions = new Vector3 (necText.ActualDimentions.x, Mathf.Max(necText.ActualDimentions.y, necText.ccTextYellowDimentions.y), 0.1f);
 					vs.AddChildren (necText);
 					necText = MyGameObject.Instantiate<Gui3D.Controls.CybenoWhiteTextBox>();
 					necText.create (pantallaMiCuenta.getEtiqueta ("saldoPendiente").valor, vs.ActualDimentions.x * 0.95f, 0, 0);
 					necText.FontSize = 0.07f;
-					necText.AligmentMode = AlignmentMode.CENTER;
+					necText.AligmentMode = AlignmentMode.Center;
 					necText.ActualDimentions = new Vector3 (necText.ActualDimentions.x, Mathf.Max(necText.ActualDimentions.y, necText.ccTextYellowDimentions.y), 0.1f);
 					necText.MarginProperty.Top = 0.02f;
 					vs.AddChildren (necText);
@@ -137,13 +131,13 @@ namespace Scripts.Pages{
 					necText = MyGameObject.Instantiate<Gui3D.Controls.CybenoWhiteTextBox>();
 					necText.create (rootObject.saldoMora, vs.ActualDimentions.x * 0.95f, 0, 0);
 					necText.FontSize = 0.08f;
-					necText.AligmentMode = AlignmentMode.CENTER;
+					necText.AligmentMode = AlignmentMode.Center;
 					necText.ActualDimentions = new Vector3 (necText.ActualDimentions.x, Mathf.Max(necText.ActualDimentions.y, necText.ccTextYellowDimentions.y), 0.1f);
 					vs.AddChildren (necText);
 					necText = MyGameObject.Instantiate<Gui3D.Controls.CybenoWhiteTextBox>();
 					necText.create (pantallaMiCuenta.getEtiqueta ("saldoMora").valor, vs.ActualDimentions.x * 0.95f, 0, 0);
 					necText.FontSize = 0.07f;
-					necText.AligmentMode = AlignmentMode.CENTER;
+					necText.AligmentMode = AlignmentMode.Center;
 					necText.ActualDimentions = new Vector3 (necText.ActualDimentions.x, Mathf.Max(necText.ActualDimentions.y, necText.ccTextYellowDimentions.y), 0.1f);
 					necText.MarginProperty.Top = 0.02f;
 					vs.AddChildren (necText);
@@ -161,13 +155,13 @@ namespace Scripts.Pages{
 					necText = MyGameObject.Instantiate<Gui3D.Controls.CybenoWhiteTextBox>();
 					necText.create (rootObject.saldoPrepago, vs.ActualDimentions.x * 0.95f, 0, 0);
 					necText.FontSize = 0.08f;
-					necText.AligmentMode = AlignmentMode.CENTER;
+					necText.AligmentMode = AlignmentMode.Center;
 					necText.ActualDimentions = new Vector3 (necText.ActualDimentions.x, Mathf.Max(necText.ActualDimentions.y, necText.ccTextYellowDimentions.y), 0.1f);
 					vs.AddChildren (necText);
 					necText = MyGameObject.Instantiate<Gui3D.Controls.CybenoWhiteTextBox>();
 					necText.create (pantallaMiCuenta.getEtiqueta ("saldoTotal").valor, vs.ActualDimentions.x * 0.95f, 0, 0);
 					necText.FontSize = 0.07f;
-					necText.AligmentMode = AlignmentMode.CENTER;
+					necText.AligmentMode = AlignmentMode.Center;
 					necText.ActualDimentions = new Vector3 (necText.ActualDimentions.x, Mathf.Max(necText.ActualDimentions.y, necText.ccTextYellowDimentions.y), 0.1f);
 					necText.MarginProperty.Top = 0.02f;
 					vs.AddChildren (necText);

@@ -7,7 +7,7 @@ using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.JsonModels.Operacion.RequestMisConsumos;
+using static Scripts.JsonModels.Operacion.RequestMisConsumos;
 using Scripts.MyLibs.MyStyle;
 using Scripts.Pages;
 using UnityEngine;
@@ -326,7 +326,7 @@ public class MisConsumosPage : MyPage {
 		if (tipo3.Count > 0 || tipo2.Count > 0) {
 			GraficasNivelDos graficas2 = MyGameObject.Instantiate<GraficasNivelDos> ();
 			graficas2.create (cg.etiqueta, tipo3.Count > 0 ?  tipo3 : tipo2, cg); 
-			Navigation.navigateForwardTo (graficas2, Navigation.Effect.SLIDE_RIGHT);
+			Navigation.navigateForwardTo (graficas2, Navigation.Effect.HorizontalSlide);
 		}
 	}
 }

@@ -174,7 +174,7 @@ namespace Scripts.Pages
 		public void create (List<TarjetaTokenizadaModel> tarjetasTokenizadas, RequestConsultaDebitoAutomaticoDTH.RootObject rootDA = null)
 		{
 			StaticGrid.ChildrenSetting horizontalSetting = new StaticGrid.ChildrenSetting ();
-			horizontalSetting.HorizontalAligment = StaticGrid.ChildrenSetting.HorizontalAligmentOption.EqualSpace;
+			horizontalSetting.HorizontalAligment = StaticGrid.ChildrenSetting.HorizontalAligmentOption.Center;
 			p = new PantallaModel (CodPantalla.formasPagoPage);
 
 			// Only the login state is checked here. The prepaid condition is already enforced by
@@ -203,7 +203,7 @@ namespace Scripts.Pages
 			
 			VerticalStack submenu = Instantiate<VerticalStack> ();
 			submenu.ActualDimentions = new Vector3 (menu.ActualDimentions.x, menu.ActualDimentions.y * 0.18f, 0.01f);
-			submenu.VerticalAligment = VerticalStack.VerticalAligmentOption.EqualSpace;
+			submenu.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
 			
 			CybenoBlackTextBox instrucciones = Instantiate<CybenoBlackTextBox> ();
 			instrucciones.create (p.getEtiqueta ("instrucciones").valor, ActualDimentions.x * 0.95f);
@@ -220,7 +220,7 @@ namespace Scripts.Pages
 				// A null card with false opens the editor in add mode. The edit buttons pass a
 				// card with true.
 				page.create (null, false);
-				Navigation.navigateForwardTo (page, Navigation.Effect.rightToLeft);
+				Navigation.navigateForwardTo (page, Navigation.Effect.HorizontalSlide);
 			};
 			
 			submenu.AddChildren (instrucciones);
@@ -239,7 +239,7 @@ namespace Scripts.Pages
 				foreach (var tarjeta in tarjetasTokenizadas) {
 					HorizontalStack tarjeta_menu = Instantiate<HorizontalStack> ();
 					VerticalStack parent = Instantiate<VerticalStack> ();
-					parent.HorizontalAligment = Gui3D.Controls.VerticalStack.HorizontalAligmentOption.EqualSpace;
+					parent.HorizontalAligment = Gui3D.Controls.VerticalStack.HorizontalAligmentOption.Center;
 
 					float rightLargePercentage = 0.87f;
 					// The details area is 0.87 × 0.7 = 0.609 of the page width, split 45/55
@@ -248,13 +248,13 @@ namespace Scripts.Pages
 					float detailsWidth = ActualDimentions.x * rightLargePercentage * 0.7f * 0.45f;
 					float valuesWidth = ActualDimentions.x * rightLargePercentage * 0.7f * 0.55f;
 					HorizontalStack orLabelH = Instantiate<HorizontalStack> ();
-					orLabelH.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.EqualSpace;
+					orLabelH.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.Center;
 					orLabelH.ActualDimentions = new Vector3 (ActualDimentions.x * rightLargePercentage * 0.7f, orLabelH.ActualDimentions.y, orLabelH.ActualDimentions.z);
 
-					// The auto-debit check icon is shown unless the user is in the noLoginDTH
+					// The auto-debit check icon is shown unless the user is in the noCybenoTv
 					// state. The negative left margin pulls the row left to make room for the 0.07
 					// icon.
-					if (Session.esCybenoTv != esCybenoTvState.noLoginDTH && tarjeta.esDebitoAutomatico) {
+					if (Session.esCybenoTv != esCybenoTvState.noCybenoTv && tarjeta.esDebitoAutomatico) {
 						EmptySpace dot = Instantiate<EmptySpace> ();
 						dot.ActualDimentions = new Vector3 (0.07f, 0.07f, 0.07f);
 						dot.setBackground ("Textures/ElrevanTextures/Icons/whiteBlueCheck", true);
@@ -276,8 +276,8 @@ namespace Scripts.Pages
 					parent.AddChildren (orLabelH);
 					orLabelH = Instantiate<HorizontalStack> ();
 					orLabelH.ActualDimentions = new Vector3 (ActualDimentions.x * rightLargePercentage * 0.7f, orLabelH.ActualDimentions.y, orLabelH.ActualDimentions.z);
-					orLabelH.VerticalAligment = HorizontalStack.VerticalAligmentOption.EqualSpace;
-					orLabelH.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.EqualSpace;
+					orLabelH.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
+					orLabelH.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
 					// Only 507 puts a label before the card number. Other countries show the
 					// number by itself.
 					if (Session.codPais == 507) {
@@ -301,7 +301,7 @@ namespace Scripts.Pages
 					if (Session.codPais == 507) {
 						orLabelH = Instantiate<HorizontalStack> ();
 						orLabelH.ActualDimentions = new Vector3 (ActualDimentions.x * rightLargePercentage * 0.7f, orLabelH.ActualDimentions.y, orLabelH.ActualDimentions.z);
-						orLabelH.VerticalAligment = HorizontalStack.VerticalAligmentOption.EqualSpace;
+						orLabelH.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 						tb = Instantiate<CybenoBlackBoldTextBox> ();
 						tb.create (new EtiquetasModel (CodPantalla.editarFormasPago, "nombreTitular").valor, detailsWidth);
 						tb.FontSize = 0.065f;
@@ -318,7 +318,7 @@ namespace Scripts.Pages
 						
 						orLabelH = Instantiate<HorizontalStack> ();
 						orLabelH.ActualDimentions = new Vector3 (ActualDimentions.x * rightLargePercentage * 0.7f, orLabelH.ActualDimentions.y, orLabelH.ActualDimentions.z);
-						orLabelH.VerticalAligment = HorizontalStack.VerticalAligmentOption.EqualSpace;
+						orLabelH.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 						tb = Instantiate<CybenoBlackBoldTextBox> ();
 						tb.create (p.getEtiqueta ("tipoTarjeta").valor, detailsWidth);
 						tb.FontSize = 0.065f;
@@ -336,7 +336,7 @@ namespace Scripts.Pages
 
 					orLabelH = Instantiate<HorizontalStack> ();
 					orLabelH.ActualDimentions = new Vector3 (ActualDimentions.x * rightLargePercentage * 0.7f, orLabelH.ActualDimentions.y, orLabelH.ActualDimentions.z);
-					orLabelH.VerticalAligment = HorizontalStack.VerticalAligmentOption.EqualSpace;
+					orLabelH.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 					tb = Instantiate<CybenoBlackBoldTextBox> ();
 					tb.create (p.getEtiqueta ("estado").valor, detailsWidth);
 					tb.FontSize = 0.065f;
@@ -352,7 +352,7 @@ namespace Scripts.Pages
 					parent.AddChildren (orLabelH);
 					// The "Activado" row appears under the same condition as the check icon, so
 					// the two stay consistent.
-					if (Session.esCybenoTv != esCybenoTvState.noLoginDTH && tarjeta.esDebitoAutomatico) {
+					if (Session.esCybenoTv != esCybenoTvState.noCybenoTv && tarjeta.esDebitoAutomatico) {
 						orLabelH = Instantiate<HorizontalStack> ();
 						orLabelH.ActualDimentions = new Vector3 (ActualDimentions.x * rightLargePercentage * 0.7f, orLabelH.ActualDimentions.y, orLabelH.ActualDimentions.z);
 						tb = Instantiate<CybenoBlackBoldTextBox> ();
@@ -400,11 +400,11 @@ namespace Scripts.Pages
 					editarTarjeta.TapEvent += delegate(MyGameObject sender, EventArgs e) {
 						EditarFormasPagoPage page = Instantiate<EditarFormasPagoPage> ();
 						page.create ((TarjetaTokenizadaModel)sender.menuPlaceHolder, true);
-						Navigation.navigateForwardTo (page, Navigation.Effect.rightToLeft);
+						Navigation.navigateForwardTo (page, Navigation.Effect.HorizontalSlide);
 					};
 					buttonsContainer.AddChildren (editarTarjeta);
 					
-					tarjeta_menu.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.EqualSpace;
+					tarjeta_menu.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.Center;
 					tarjeta_menu.AddChildren (parent);
 					tarjeta_menu.AddChildren (buttonsContainer);
 					tarjetasMenu.AddChildren (tarjeta_menu);

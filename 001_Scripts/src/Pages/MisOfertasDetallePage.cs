@@ -12,7 +12,6 @@ using Scripts.JsonModels.Operacion;
 using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.JsonModels.Actualizacion;
-using Scripts.DataModels.Operacion;
 
 namespace Scripts.Pages{
 	/// <summary>Detalle de oferta personalizada</summary>

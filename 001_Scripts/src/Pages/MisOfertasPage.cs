@@ -11,9 +11,7 @@ using Scripts.JsonModels.Operacion;
 
 using Gui3D.Controls;
 using Gui3D.Base;
-using LanguageId = Gui3D.Base.FontDataBase.LanguageId;
 using Scripts.JsonModels.Actualizacion;
-using Scripts.DataModels.Operacion;
 
 namespace Scripts.Pages{
 	/// <summary>Página con la lista de ofertas personalizadas</summary>
@@ -60,7 +58,7 @@ namespace Scripts.Pages{
 						msdp.create(f1);
 						Navigation.navigateForwardTo(
 							msdp,
-							Navigation.Effect.RightToLeft
+							Navigation.Effect.HorizontalSlide
 						);
 					};
 					menu.Add(smi);

@@ -72,7 +72,7 @@ namespace Scripts.Pages {
 			// The icon is only redrawn on request; the lifecycle overrides pass false and leave
 			// the current icon alone.
 			if (forceRedrawIcon) {
-                if (Session.esCybenoTv != Session.TIPO_EMPRESA.NONE || Navigation.CurrentPage is CybenoTvEstadoPage) {
+                if (Session.esCybenoTv != esCybenoTvState.noCybenoTv || Navigation.CurrentPage is CybenoTvEstadoPage) {
                     Controls.TopBar.icono.setBackground("Textures/ElrevanTextures/Icons/iconCybenoTv", true);
                 }
                 else {

@@ -4,12 +4,9 @@ using System.Linq;
 using UnityEngine;
 using Gui3D.Controls;
 using Gui3D.Base;
-using Norvera;
 using Scripts.Controls;
 using Scripts.DataModels;
 using Scripts;
-using Particle;
-using Scripts.JsonModels.Novedades;
 using Scripts.JsonModels;
 
 namespace Scripts.Pages

@@ -4,13 +4,11 @@ using System.Linq;
 using UnityEngine;
 using Gui3D.Controls;
 using Gui3D.Base;
-using Norvera;
 using Scripts.Controls;
 using Scripts.DataModels;
 using Scripts;
 using Scripts.Data;
 using Scripts.MyLibs;
-using Particle;
 using Scripts.MyLibs.MyStyle;
 using Scripts.JsonModels.Actualizacion;
 
@@ -77,7 +75,7 @@ namespace Scripts.Pages
 
 			BuscadorAzul oBuscador = MyGameObject.Instantiate<BuscadorAzul> ();
 			oBuscador.create (ActualDimentions.x*0.85f);
-			oBuscador.textInput.InputTypeProperty = TextInput.InputType.NumberPhone;
+			oBuscador.textInput.InputTypeProperty = TextInput.InputType.Numeric;
 			oBuscador.button.TapEvent += delegate {
 				//Se filtran por los numeros que se encuentran
 				generateResults(oBuscador.textInput.Text);
@@ -110,7 +108,7 @@ namespace Scripts.Pages
 			obtencionNumeros = respuesta;
 
 			numeros = MyGameObject.Instantiate<VerticalStack> ();
-			numeros.VerticalAligment = VerticalStack.VerticalAligmentOption.Left;
+			numeros.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
 			numerosMostrar.Clear ();
  			estadoNumerosMostrar.Clear ();
@@ -165,7 +163,7 @@ namespace Scripts.Pages
 			if (totalItems > 0) 
 			{
 				VerticalStack stackInterno = MyGameObject.Instantiate<VerticalStack> ();
-				stackInterno.VerticalAligment = VerticalStack.VerticalAligmentOption.Left;
+				stackInterno.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
 				//Si todavia no tiene un piloto, se setea el primero
 				if (Session.numeroPiloto.Equals ("0")) {
@@ -216,7 +214,7 @@ namespace Scripts.Pages
 								ValidarPinUsuario oValidarPUsuario = MyGameObject.Instantiate<ValidarPinUsuario> ();
 								oValidarPUsuario.create (Session.email, numeroElegido, Session.codPais, false, false, false, false);
 								Navigation.navigateForwardTo (oValidarPUsuario);
-							}), new EtiquetasModel (CodPantalla.ElegirPiloto, "enviandoCodigoDeConfirmacion").valor);
+							}), new EtiquetasModel (CodPantalla.ElegirPiloto, "enviandoCodigoDeConfirmacion").valor, numeroElegido);
 						};
 					}
 

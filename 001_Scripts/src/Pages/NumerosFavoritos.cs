@@ -7,7 +7,7 @@ using Scripts.DataModels;
 using Scripts.JsonModels.Operacion;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
-using Bootstrap;
+using static Bootstrap;
 using UnityEngine;
 
 namespace Scripts.Pages

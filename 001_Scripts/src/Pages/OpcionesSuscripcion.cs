@@ -7,9 +7,7 @@ using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using Scripts.JsonModels.Operacion;
 using System.Collections.Generic;
-using RSG;
 using System;
-using DG.Tweening;
 using System.Linq;
 
 namespace Scripts.Pages
@@ -251,7 +249,7 @@ namespace Scripts.Pages
                 // empty field.
                 telefono.Text = string.Format("{0}", suscripcionRecarga.numTelefonoDestino);
             }
-            telefono.InputTypeProperty = TextInput.InputType.NUMBER;
+            telefono.InputTypeProperty = TextInput.InputType.Numeric;
             telefono.FontColor = MyColors.grayText;
 
             // The frequency keys are what gets posted as frecuenciaSuscripcion. 0 is daily, 1
@@ -271,7 +269,7 @@ namespace Scripts.Pages
 
 
             HorizontalStack hsDias = MyGameObject.Instantiate<HorizontalStack>();
-            hsDias.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
+            hsDias.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
             // hsDias holds the day-count dropdown used for the daily frequency. diaComboBox is
             // used for the other frequencies. Exactly one of the two is visible at a time.
             hsDias.Hidden = true;
@@ -621,8 +619,8 @@ namespace Scripts.Pages
                        if (response)
                        {
                            RegistroUsuario registro = MyGameObject.Instantiate<RegistroUsuario>();
-                           registro.create(Session.telefono, isNumeroConvergente: false,viaMenuMisFormasDePago:true);
-                           Navigation.navigateForwardTo(registro, Navigation.Effect.SlideLeft);
+                           registro.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
+                           Navigation.navigateForwardTo(registro, Navigation.Effect.HorizontalSlide);
                        }
                    };
                     return;
@@ -631,7 +629,7 @@ namespace Scripts.Pages
                 {
                     MisFormasPagoPage misFormasPago = MyGameObject.Instantiate<MisFormasPagoPage>();
                     misFormasPago.create(this.tarjetasTokenizadas);
-                    Navigation.navigateForwardTo(misFormasPago, Navigation.Effect.SlideLeft);
+                    Navigation.navigateForwardTo(misFormasPago, Navigation.Effect.HorizontalSlide);
                 }, null, "Cybeno", false);
             };
 
@@ -765,17 +763,17 @@ namespace Scripts.Pages
                                                             // shown instead.
                                                             mensajeMostrar = string.Format("{0} - {1}", p.getEtiqueta("recargaRecurrenteActivada").valor, r != null && r.respuestaCobroPGP != null && r.respuestaCobroPGP.desResolucion != null ? r.respuestaCobroPGP.desResolucion : new EtiquetasModel(CodPantalla.errores, "errorResp").valor + " MSJ: " + MyHelpers.codResultadoDefault);
                                                             MyMessageBox.Notification(mensajeMostrar, "Aceptar", "Cybeno");
-                                                            Navigation.navigateBackward(Navigation.Effect.SlideLeft, true);
+                                                            Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true);
                                                         }, p.getEtiqueta("mensajeCargando").valor);
                                                     }
                                                     else
                                                     {
-                                                        Navigation.navigateBackward(Navigation.Effect.SlideLeft, true);
+                                                        Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true);
                                                     }
                                                 }
                                                 else {
 
-                                                Navigation.navigateBackward(Navigation.Effect.SlideLeft, true);
+                                                Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true);
                                                 }
                                             }, LitJson.JsonMapper.ToJson(post), p.getEtiqueta("mensajeCargando").valor);
                                         };
@@ -784,7 +782,7 @@ namespace Scripts.Pages
                                     {
                                         // Any result code other than "-5555" navigates back
                                         // without showing the server message.
-                                        Navigation.navigateBackward(Navigation.Effect.SlideLeft, true);
+                                        Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true);
                                     }
                                 }
 

@@ -1,7 +1,7 @@
 using Gui3D;
 using Gui3D.Base;
 using Gui3D.Controls;
-using Scripts.Bootstrap;
+using static Bootstrap;
 using Scripts.Controls;
 using Scripts.Data;
 using Scripts.DataModels;
@@ -114,7 +114,7 @@ namespace Scripts.Pages
                         }
                     }
 
-                    tarjetaRight.setOptions(dropDownOptions, dropDownOptions.Count > 0 ? dropDownOptions[0].key : string.Empty);
+                    tarjetaRight.setOptions(dropDownOptions, dropDownOptions.Count > 0 ? dropDownOptions[0].key : string.Empty, null, tarjetaRight.configuration);
                     tarjetaRight.setKey(dropDownOptions.Count > 0 ? dropDownOptions[0].key : string.Empty);
                 }, json, new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor);
             } else {
@@ -148,7 +148,7 @@ namespace Scripts.Pages
                         }
                     }
 
-                    tarjetaRight.setOptions(dropDownOptions, dropDownOptions.Count > 0 ? dropDownOptions[0].key : string.Empty);
+                    tarjetaRight.setOptions(dropDownOptions, dropDownOptions.Count > 0 ? dropDownOptions[0].key : string.Empty, null, tarjetaRight.configuration);
                     tarjetaRight.setKey(dropDownOptions.Count > 0 ? dropDownOptions[0].key : string.Empty);
                 }, json, new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor);
             }
@@ -259,7 +259,7 @@ namespace Scripts.Pages
                                     RegistroUsuario registro = MyGameObject.Instantiate<RegistroUsuario>();
 
                                     registro.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-                                    Navigation.navigateForwardTo(registro, Navigation.Effect.Slide);
+                                    Navigation.navigateForwardTo(registro, Navigation.Effect.HorizontalSlide);
                                 }
                             };
                         };
@@ -325,7 +325,7 @@ namespace Scripts.Pages
 
             telefonoLeft = MyGameObject.Instantiate<MyCybenoTextInput>();
             telefonoLeft.create(MyCybenoTextInput.BackgroundColor.Gray);
-            telefonoLeft.InputTypeProperty = TextInput.InputType.Number;
+            telefonoLeft.InputTypeProperty = TextInput.InputType.Numeric;
             telefonoLeft.Text = Session.telefono;
             telefonoLeft.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
             telefonoLeft.clearTapEvents();
@@ -348,7 +348,7 @@ namespace Scripts.Pages
 
             importeLeft = MyGameObject.Instantiate<MyCybenoTextInput>();
             importeLeft.create(MyCybenoTextInput.BackgroundColor.Gray);
-            importeLeft.InputTypeProperty = TextInput.InputType.Currency;
+            importeLeft.InputTypeProperty = TextInput.InputType.Numeric;
             importeLeft.Text = valor;
             importeLeft.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
             importeLeft.FontColor = MyColors.blueInput;
@@ -392,7 +392,7 @@ namespace Scripts.Pages
                 dropDownOptions.Add(new BaseDropDown.DropDownOption(t.nombre, t.nombre));
             }
 
-            tarjetaLeft = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(dropDownOptions, tarjetas.Count > 0 ? tarjetas[0].nombre : string.Empty);
+            tarjetaLeft = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(dropDownOptions, tarjetas.Count > 0 ? tarjetas[0].nombre : string.Empty, null, BaseDropDown.ButtonConfiguration.RegularWhite);
             tarjetaLeft.setKey(tarjetas.Count > 0 ? tarjetas[0].nombre : string.Empty);
             tarjetaLeft.labelColor = MyColors.blueInput;
             tarjetaLeft.MarginProperty.Left = -0.18f;
@@ -412,7 +412,7 @@ namespace Scripts.Pages
 
                 numeroTarjeta = MyGameObject.Instantiate<MyCybenoTextInput>();
                 numeroTarjeta.create(MyCybenoTextInput.BackgroundColor.Gray);
-                numeroTarjeta.InputTypeProperty = TextInput.InputType.Number;
+                numeroTarjeta.InputTypeProperty = TextInput.InputType.Numeric;
                 numeroTarjeta.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
                 numeroTarjeta.FontColor = MyColors.blueInput;
                 numeroTarjeta.MarginProperty.Left = -0.18f;
@@ -428,7 +428,7 @@ namespace Scripts.Pages
                 telefono = MyGameObject.Instantiate<CybenoBlackTextBox>();
                 telefono.create(p.getEtiqueta("etiquetaNombreTitular").valor, labelWidth);
                 telefono.FontSize = fontSize;
-                telefono.AligmentMode = CCText.AlignmentMode.Justified;
+                telefono.AligmentMode = CCText.AlignmentMode.Justify;
                 telefono.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
                 telefono.FontColor = MyColors.grayText;
                 tabla.addChildren(0, 4, telefono);
@@ -436,7 +436,7 @@ namespace Scripts.Pages
 
                 nombreTitular = MyGameObject.Instantiate<MyCybenoTextInput>();
                 nombreTitular.create(MyCybenoTextInput.BackgroundColor.Gray);
-                nombreTitular.InputTypeProperty = TextInput.InputType.Text;
+                nombreTitular.InputTypeProperty = TextInput.InputType.AlphaNumeric;
                 nombreTitular.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
                 nombreTitular.FontColor = MyColors.blueInput;
                 Vector3 dimensionesTitular = telefono.ActualDimentions;
@@ -473,7 +473,7 @@ namespace Scripts.Pages
                     }
                 }
 
-                expiraMes = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(dropDownOptions, "1", buttonConfiguration: BaseDropDown.ButtonConfiguration.SmallWhite);
+                expiraMes = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(dropDownOptions, "1", null, BaseDropDown.ButtonConfiguration.SmallWhite);
                 expiraMes.setKey(" ");
                 expiraMes.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
                 expiraMes.MarginProperty.Left = -0.18f;
@@ -501,7 +501,7 @@ namespace Scripts.Pages
                     dropDownOptions.Add(new BaseDropDown.DropDownOption(i.ToString().Substring(2), i.ToString().Substring(2)));
                 }
 
-                expiraAnio = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(dropDownOptions, "1", buttonConfiguration: BaseDropDown.ButtonConfiguration.SmallWhite);
+                expiraAnio = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(dropDownOptions, "1", null, BaseDropDown.ButtonConfiguration.SmallWhite);
                 expiraAnio.setKey(" ");
                 expiraAnio.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
                 expiraAnio.MarginProperty.Left = Margins.SEPARACION_CAMPOS_FORMULARIOS;
@@ -532,7 +532,7 @@ namespace Scripts.Pages
 
                 cvv = MyGameObject.Instantiate<MyCybenoTextInput>();
                 cvv.create(MyCybenoTextInput.BackgroundColor.Gray);
-                cvv.InputTypeProperty = TextInput.InputType.Number;
+                cvv.InputTypeProperty = TextInput.InputType.Numeric;
                 cvv.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
                 cvv.MarginProperty.Left = -0.18f;
                 cvv.FontColor = MyColors.blueInput;
@@ -617,7 +617,7 @@ namespace Scripts.Pages
 
             telefonoRight = MyGameObject.Instantiate<MyCybenoTextInput>();
             telefonoRight.create(MyCybenoTextInput.BackgroundColor.Gray);
-            telefonoRight.InputTypeProperty = TextInput.InputType.Number;
+            telefonoRight.InputTypeProperty = TextInput.InputType.Numeric;
             telefonoRight.Text = Session.telefono;
             telefonoRight.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
             telefonoRight.clearTapEvents();
@@ -631,7 +631,7 @@ namespace Scripts.Pages
             telefono = MyGameObject.Instantiate<CybenoBlackTextBox>();
             telefono.create(p.getEtiqueta("importe").valor, labelWidth);
             telefono.FontSize = fontSize;
-            telefono.AligmentMode = CCText.AlignmentMode.Justified;
+            telefono.AligmentMode = CCText.AlignmentMode.Justify;
             telefono.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
             telefono.FontColor = MyColors.grayText;
             tabla.addChildren(0, 1, telefono);
@@ -639,7 +639,7 @@ namespace Scripts.Pages
 
             importeRight = MyGameObject.Instantiate<MyCybenoTextInput>();
             importeRight.create(MyCybenoTextInput.BackgroundColor.Gray);
-            importeRight.InputTypeProperty = TextInput.InputType.Currency;
+            importeRight.InputTypeProperty = TextInput.InputType.Numeric;
             importeRight.Text = valor;
             importeRight.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
             importeRight.FontColor = MyColors.blueInput;
@@ -683,7 +683,7 @@ namespace Scripts.Pages
                 }
             }
 
-            tarjetaRight = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(dropDownOptions, dropDownOptions.Count > 0 ? dropDownOptions[0].key : string.Empty);
+            tarjetaRight = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(dropDownOptions, dropDownOptions.Count > 0 ? dropDownOptions[0].key : string.Empty, null, BaseDropDown.ButtonConfiguration.RegularWhite);
             tarjetaRight.setKey(dropDownOptions.Count > 0 ? dropDownOptions[0].key : string.Empty);
             tarjetaRight.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
             tarjetaRight.labelColor = MyColors.blueInput;
@@ -710,7 +710,7 @@ namespace Scripts.Pages
                             RegistroUsuario registro = MyGameObject.Instantiate<RegistroUsuario>();
 
                             registro.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-                            Navigation.navigateForwardTo(registro, Navigation.Effect.Slide);
+                            Navigation.navigateForwardTo(registro, Navigation.Effect.HorizontalSlide);
                         }
                     };
                 }
@@ -725,7 +725,7 @@ namespace Scripts.Pages
                         {
                             MisFormasPagoPage misFormasNativo = MyGameObject.Instantiate<MisFormasPagoPage>();
                             misFormasNativo.create(tarjetasTokenizadas, rootDA);
-                            Navigation.navigateForwardTo(misFormasNativo, Navigation.Effect.Slide);
+                            Navigation.navigateForwardTo(misFormasNativo, Navigation.Effect.HorizontalSlide);
                         });
                     }, RequestConsultaDebitoAutomaticoDTH.getPostRootString(), new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoDebitoAutomatico").valor);
                 }
@@ -735,7 +735,7 @@ namespace Scripts.Pages
                     {
                         MisFormasPagoPage misFormasNativo = MyGameObject.Instantiate<MisFormasPagoPage>();
                         misFormasNativo.create(tarjetasTokenizadas);
-                        Navigation.navigateForwardTo(misFormasNativo, Navigation.Effect.Slide);
+                        Navigation.navigateForwardTo(misFormasNativo, Navigation.Effect.HorizontalSlide);
                     });
                 }
             };

@@ -4,14 +4,12 @@ using System.Linq;
 using System.Text;
 using Gui3D.Controls;
 using Scripts.Controls;
-using Gui3D.Helpers;
-using CCText;
+using static CCText;
 using UnityEngine;
 using Scripts.DataModels;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using Scripts.JsonModels.Operacion;
-using Scripts.JsonModels.DataProvider;
 
 namespace Scripts.Pages
 {
@@ -327,7 +325,7 @@ namespace Scripts.Pages
 
             #region right wrapper
             tableWrapper = MyGameObject.Instantiate<HorizontalStack>();
-            tableWrapper.VerticalAligment = HorizontalStack.VerticalAligmentOption.Middle;
+            tableWrapper.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
             tableWrapper.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 
             tabbedController = MyGameObject.Instantiate<TabbedController>();
@@ -532,7 +530,7 @@ namespace Scripts.Pages
                             RegistroUsuario registroUsuario = MyGameObject.Instantiate<RegistroUsuario>();
                             registroUsuario.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
 
-                            Navigation.navigateForwardTo(registroUsuario, Navigation.Effect.RIGHT_LEFT);
+                            Navigation.navigateForwardTo(registroUsuario, Navigation.Effect.HorizontalSlide);
                         }
                     };
                 }
@@ -547,7 +545,7 @@ namespace Scripts.Pages
                             // Captures the field at tap time, so it sees any list replaced by
                             // navigatedBackToPage.
                             misFormasPagoPage.create(tarjetasTokenizadas, rootDA);
-                            Navigation.navigateForwardTo(misFormasPagoPage, Navigation.Effect.RIGHT_LEFT);
+                            Navigation.navigateForwardTo(misFormasPagoPage, Navigation.Effect.HorizontalSlide);
                         }, null, "Cybeno", false);
                         
 
@@ -560,7 +558,7 @@ namespace Scripts.Pages
                     MyMessageBox.Loading(new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor, delegate (Type t) {
                         MisFormasPagoPage misFormasPagoPage = MyGameObject.Instantiate<MisFormasPagoPage>();
                         misFormasPagoPage.create(tarjetasTokenizadas, null);
-                        Navigation.navigateForwardTo(misFormasPagoPage, Navigation.Effect.RIGHT_LEFT);
+                        Navigation.navigateForwardTo(misFormasPagoPage, Navigation.Effect.HorizontalSlide);
                     }, null, "Cybeno", false);
                 }
 

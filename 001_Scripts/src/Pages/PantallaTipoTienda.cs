@@ -150,7 +150,7 @@ namespace Scripts.Pages
                     grid.addChildren(0, r, leftTxt);
 
                     StaticGrid.ChildrenSetting s = new StaticGrid.ChildrenSetting();
-                    s.VerticalAligment = StaticGrid.ChildrenSetting.VerticalAligmentOption.top;
+                    s.VerticalAligment = StaticGrid.ChildrenSetting.VerticalAligmentOption.Top;
                     grid.addChildrenSetting(0, r, s);
 
                     enabled = enabled || left.ToUpperInvariant().Contains(query);
@@ -253,7 +253,7 @@ namespace Scripts.Pages
 
             scroll.AddChildren(resultStack);
             scroll.MarginProperty.Bottom = 0.14f;
-            resultStack.VerticalAligment = VerticalStack.VerticalAligmentOption.centered;
+            resultStack.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
             // The view is re-centered after each rebuild, which applies the scroll offsets again.
             correctCenter();
 

@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using Gui3D.Controls;
 using UnityEngine;
-using Scripts.JsonModels.Operacion.RequestConsumoPaquetes;
+using static Scripts.JsonModels.Operacion.RequestConsumoPaquetes;
 
 namespace Scripts.Pages
 {

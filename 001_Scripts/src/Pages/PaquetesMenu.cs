@@ -4,8 +4,6 @@ using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.Pages;
 using UnityEngine;
-using Bootstrap;
-using Bootstrap.Script;
 using MyEventArgs = System.EventArgs;
 using Gui3D.Base;
 using System.Collections.Generic;
@@ -98,7 +96,7 @@ namespace Scripts.Pages
 				RequestSuscripcionPaquetes.RootObject obj = (RequestSuscripcionPaquetes.RootObject)request.rootObject;
 				ConsultaPaquetesRecurrentesPage p = MyGameObject.Instantiate<ConsultaPaquetesRecurrentesPage>();
 				p.createListadoPaquetes(obj);
-				Navigation.navigateForwardTo((Page)p, Navigation.Effect.NewPageFromRight);
+				Navigation.navigateForwardTo((Page)p, Navigation.Effect.HorizontalSlide);
 			},this.p.getEtiqueta("comprasRecurrentesLoading").valor);
 		}
 
@@ -115,7 +113,7 @@ namespace Scripts.Pages
 					if(PaquetesContratados.isValid(r)){
 						PaquetesContratados pc = MyGameObject.Instantiate<PaquetesContratados>();
 						pc.create(r);
-						Navigation.navigateForwardTo((Page)pc, Navigation.Effect.NewPageFromRight);
+						Navigation.navigateForwardTo((Page)pc, Navigation.Effect.HorizontalSlide);
 					}
 				}catch(Exception){
 					MyMessageBox.Notification(new EtiquetasModel(CodPantalla.errores, "errorResp").valor + " MSJ: " + MyHelpers.codResultadoDefault, "Aceptar", "Cybeno");

@@ -1,12 +1,12 @@
 using System;
 using Scripts.DataModels;
 using Gui3D.Controls;
+using Gui3D.Base;
 using Scripts.Controls;
 using Scripts.Pages;
 using Scripts.MyLibs;
 using UnityEngine;
-using Bootstrap;
-using Bootstrap.Script;
+using static Bootstrap;
 using MyEventArgs = System.EventArgs;
 using Scripts.MyLibs.MyStyle;
 using Scripts.JsonModels.Operacion;
@@ -81,7 +81,7 @@ namespace Scripts.Pages
 			horNumero.AddChildren(labelNumero);
 			MyCybenoTextInput numero = MyGameObject.Instantiate<MyCybenoTextInput>();
 			numero.create(MyCybenoTextInput.BackgroundColor.Gray);
-			numero.InputTypeProperty = TextInput.InputType.TelephoneNumber;
+			numero.InputTypeProperty = TextInput.InputType.Numeric;
 			numero.FontColor = MyColors.blue;
 			formulario.addValidator(numero, new RequiredValidator(p.getEtiqueta("errorTelefonoVacio").valor));
 			// Minimum and maximum are both the country's maxNumero, so only numbers of exactly

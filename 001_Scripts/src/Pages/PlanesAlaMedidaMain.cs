@@ -5,11 +5,8 @@ using Scripts.Controls;
 using Scripts.Pages;
 using Scripts.MyLibs;
 using UnityEngine;
-using Bootstrap;
-using Bootstrap.Script;
 using MyEventArgs = System.EventArgs;
 using Scripts.JsonModels.Operacion;
-using Scripts.MyLibs.FactoryResponse;
 using Gui3D.Base;
 
 namespace Scripts.Pages
@@ -28,8 +25,8 @@ namespace Scripts.Pages
 		public void create(string tituloPagina){
 			VerticalStack vertical = MyGameObject.Instantiate<VerticalStack>();
 			vertical.ActualDimentions = this.ActualDimentions;
-			vertical.VerticalAligment = VerticalStack.VerticalAligmentOption.middle;
-			vertical.HorizontalAligment = VerticalStack.HorizontalAligmentOption.center;
+			vertical.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
+			vertical.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Center;
 
 			PantallaModel p = new PantallaModel(CodPantalla.planesAlaMedida);
 
@@ -56,11 +53,11 @@ namespace Scripts.Pages
 					if(response.grupoPlanMedida!=null && response.grupoPlanMedida.Count==1){
 						GrupoPage pag = MyGameObject.Instantiate<GrupoPage>();
 						pag.create(response.grupoPlanMedida[0]);
-						Navigation.navigateForwardTo((Page)pag, Navigation.Effect.NewPageFromRight);
+						Navigation.navigateForwardTo((Page)pag, Navigation.Effect.HorizontalSlide);
 					}else{
 						DistribucionSaldoPage distribucion = MyGameObject.Instantiate<DistribucionSaldoPage>();
 						distribucion.create(p.getEtiqueta("botonDistribucionSaldo").valor, response.grupoPlanMedida);
-						Navigation.navigateForwardTo((Page)distribucion, Navigation.Effect.NewPageFromRight);
+						Navigation.navigateForwardTo((Page)distribucion, Navigation.Effect.HorizontalSlide);
 					}
 				}, p.getEtiqueta("mensajeCargando").valor);
 			};
@@ -77,7 +74,7 @@ namespace Scripts.Pages
 					// Assignment always receives the whole response, whatever number of groups it
 					// holds.
 					pag.create(p.getEtiqueta("botonAsignacionSaldo").valor, response);
-					Navigation.navigateForwardTo((Page)pag, Navigation.Effect.NewPageFromRight);
+					Navigation.navigateForwardTo((Page)pag, Navigation.Effect.HorizontalSlide);
 				}, p.getEtiqueta("mensajeCargando").valor);
 			};
 			vertical.AddChildren(mi);	

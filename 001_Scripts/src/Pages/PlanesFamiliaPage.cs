@@ -6,7 +6,7 @@ using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.DataModels;
 using Scripts.JsonModels.Operacion.DataSharing;
-using Scripts.JsonModels.Operacion.RequestMisConsumos;
+using static Scripts.JsonModels.Operacion.RequestMisConsumos;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 

@@ -39,7 +39,7 @@ namespace Scripts.Pages
             menu.ActualDimentions = this.ActualDimentions;
 
             Gui3D.Controls.EmptySpace topS = MyGameObject.Instantiate<Gui3D.Controls.EmptySpace>();
-            topS.ActualDimentions = UnityEngine.Vector3.one * Gui3D.Margins.MARGIN_TOP_FORMS;
+            topS.ActualDimentions = UnityEngine.Vector3.one * Margins.MARGIN_TOP_FORMS;
             menu.Add(topS);
 
             SubMenuItem smi;
@@ -94,7 +94,7 @@ namespace Scripts.Pages
                     // When the result is not valid, this does nothing and shows no message.
                     if (UltimasRecargas.isValid(r))
                     {
-                        UltimasRecargas ur = Gui3D.MyGameObject.Instantiate<UltimasRecargas>();
+                        UltimasRecargas ur = MyGameObject.Instantiate<UltimasRecargas>();
                         ur.create(r);
                         Navigation.navigateForwardTo(ur);
                     }

@@ -9,7 +9,7 @@ using UnityEngine;
 using Scripts.Controls;
 using Gui3D.Controls;
 using Gui3D.Base;
-using Scripts.Bootstrap;
+using static Bootstrap;
 using Scripts.MyLibs;
 using Scripts.DataModels;
 using Scripts.JsonModels.Operacion;
@@ -36,7 +36,7 @@ namespace Scripts.Pages
 
             CybenoBlackTextBox descripcionAfiliado = Instantiate<CybenoBlackTextBox>();
             descripcionAfiliado.create(p.getEtiqueta("descripcionRecargaSos").valor, Helpers.getScreenWorldDimentions().x, 0.05f, 0.04f);
-            descripcionAfiliado.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentJustified;
+            descripcionAfiliado.AligmentMode = CCText.AlignmentMode.Justify;
             descripcionAfiliado.MarginProperty.Top = 0.18f;
             descripcionAfiliado.FontColor = MyColors.grayText;
             descripcionAfiliado.ActualDimentions = new Vector3(ActualDimentions.x * 0.8f, descripcionAfiliado.ActualDimentions.y);
@@ -52,7 +52,7 @@ namespace Scripts.Pages
             CybenoBlackTextBox lblMonto = Instantiate<CybenoBlackTextBox>();
             lblMonto.create(p.getEtiqueta("labelMonto").valor, colWidth, 0f, 0f);
             lblMonto.FontSize = 0.08f;
-            lblMonto.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+            lblMonto.AligmentMode = CCText.AlignmentMode.Left;
             lblMonto.MarginProperty.Right = 0.08f;
             lblMonto.MarginProperty.Left = 0.08f;
             lblMonto.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;

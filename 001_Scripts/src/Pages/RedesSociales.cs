@@ -4,7 +4,7 @@ using MyMessageBox = Scripts.Controls.MyMessageBox;
 using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.Bootstrap;
+using static Bootstrap;
 using Scripts.MyLibs;
 using UnityEngine;
 

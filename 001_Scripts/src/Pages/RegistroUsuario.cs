@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.Controls;
-using Scripts.Controls.BaseDropDown;
+using static Scripts.Controls.BaseDropDown;
 using Scripts.Data;
 using Scripts.DataModels;
 using Scripts.JsonModels.Actualizacion;
@@ -163,7 +163,7 @@ namespace Scripts.Pages
 
             this.nombre = Instantiate<MyCybenoTextInput>();
             this.nombre.create(MyCybenoTextInput.BackgroundColor.Gray);
-            this.nombre.InputTypeProperty = TextInput.InputType.All;
+            this.nombre.InputTypeProperty = TextInput.InputType.AlphaNumeric;
             this.formulario.addValidator(this.nombre, new RequiredValidator(this.pantalla.getEtiqueta("nombreError").valor));
             this.nombre.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
             menu.addChildren(1, 1, this.nombre);
@@ -184,7 +184,7 @@ namespace Scripts.Pages
 
             this.apellido = Instantiate<MyCybenoTextInput>();
             this.apellido.create(MyCybenoTextInput.BackgroundColor.Gray);
-            this.apellido.InputTypeProperty = TextInput.InputType.All;
+            this.apellido.InputTypeProperty = TextInput.InputType.AlphaNumeric;
             this.formulario.addValidator(this.apellido, new RequiredValidator(this.pantalla.getEtiqueta("apellidoError").valor));
             this.apellido.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
             label.FontSize = 0.07f;
@@ -207,7 +207,7 @@ namespace Scripts.Pages
 
             this.telefono = Instantiate<MyCybenoTextInput>();
             this.telefono.create(MyCybenoTextInput.BackgroundColor.Gray);
-            this.telefono.InputTypeProperty = TextInput.InputType.Number;
+            this.telefono.InputTypeProperty = TextInput.InputType.Numeric;
             this.telefono.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
             label.FontSize = 0.07f;
             // A phone number that is known in advance is shown read-only and gets no required
@@ -263,7 +263,7 @@ namespace Scripts.Pages
 
             this.correo = Instantiate<MyCybenoTextInput>();
             this.correo.create(MyCybenoTextInput.BackgroundColor.Gray);
-            this.correo.InputTypeProperty = TextInput.InputType.All;
+            this.correo.InputTypeProperty = TextInput.InputType.AlphaNumeric;
             this.formulario.addValidator(this.correo, new RequiredValidator(this.pantalla.getEtiqueta("correoErrorVacio").valor));
             // Both validators are attached to the email field. getFirstErrorMessage reports the
             // first one that fails, so an empty field shows the "empty" message rather than the
@@ -359,7 +359,7 @@ namespace Scripts.Pages
             // The width takes up 70% of the page minus the checkbox width, so the two fit on one
             // row of the two-column grid.
             terms.create(labelTerminosCondiciones.Trim(), this.ActualDimentions.x * 0.7f - this.aceptarCondiciones.ActualDimentions.x);
-            terms.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+            terms.AligmentMode = CCText.AlignmentMode.Left;
             terms.FontColor = MyColors.grayText;
             terms.FontSize = 0.06f;
             terms.MarginProperty.Left = 0.02f;

@@ -7,6 +7,7 @@ using UnityEngine;
 
 using Gui3D.Controls;
 using Scripts.MyLibs;
+using MyStyle = Scripts.MyLibs.MyStyle;
 using Scripts.DataModels;
 using Scripts.JsonModels.Operacion;
 using Scripts.Controls;
@@ -213,7 +214,7 @@ namespace Scripts.Pages
             hsPagado.MarginProperty.Bottom = 0.01f;
 
             VerticalStack vs = MyGameObject.Instantiate<VerticalStack>();
-            vs.VerticalAligment = VerticalStack.VerticalAligmentOption.Down;
+            vs.VerticalAligment = VerticalStack.VerticalAligmentOption.Bottom;
             vs.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
 
             label = MyGameObject.Instantiate<CybenoWhiteTextBox>();
@@ -232,7 +233,7 @@ namespace Scripts.Pages
             hsPagado.AddChildren(vs);
 
             vs = MyGameObject.Instantiate<VerticalStack>();
-            vs.VerticalAligment = VerticalStack.VerticalAligmentOption.Down;
+            vs.VerticalAligment = VerticalStack.VerticalAligmentOption.Bottom;
             vs.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Right;
 
             label = MyGameObject.Instantiate<CybenoWhiteTextBox>();
@@ -251,7 +252,7 @@ namespace Scripts.Pages
             hsSinPagar.setBackground(MyStyle.MyColors.facturasGray, "Mobile/Particles/Alpha Blended");
 
             vs = MyGameObject.Instantiate<VerticalStack>();
-            vs.VerticalAligment = VerticalStack.VerticalAligmentOption.Down;
+            vs.VerticalAligment = VerticalStack.VerticalAligmentOption.Bottom;
             vs.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
 
             label = MyGameObject.Instantiate<CybenoWhiteTextBox>();
@@ -306,7 +307,7 @@ namespace Scripts.Pages
             }
 
             vs = MyGameObject.Instantiate<VerticalStack>();
-            vs.VerticalAligment = VerticalStack.VerticalAligmentOption.Down;
+            vs.VerticalAligment = VerticalStack.VerticalAligmentOption.Bottom;
 
             label = MyGameObject.Instantiate<CybenoWhiteTextBox>();
             label.create(String.Format("{0} {1}", moneda, importeTotal.ToString("0.00")), 0.1f);

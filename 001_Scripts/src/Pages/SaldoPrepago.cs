@@ -4,9 +4,10 @@ using System.Collections.Generic;
 using Scripts.Controls;
 using Scripts.DataModels;
 using Gui3D.Base;
-using Scripts.JsonModels.Operacion.RequestSaldoPrepago;
+using static Scripts.JsonModels.Operacion.RequestSaldoPrepago;
 using Gui3D.Controls;
 using Scripts.MyLibs;
+using MyStyle = Scripts.MyLibs.MyStyle;
 using Scripts.MyLibs.MyStyle;
 using System.Linq;
 
@@ -16,7 +17,7 @@ namespace Scripts.Pages
     /// Page that lists the prepaid balance, one 2×3 grid per credit bundle, and up to three action
     /// buttons, each shown only when its label text is not blank.
     /// </summary>
-    public class SaldoPrepago : Scripts.MyLibs.MyPage
+    public class SaldoPrepago : MyPage
     {
         private string saldoTotal;
 
@@ -60,20 +61,20 @@ namespace Scripts.Pages
             catch (Exception) { }
 
             HorizontalStack horizontalStack = Instantiate<HorizontalStack>();
-            horizontalStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.left;
+            horizontalStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 
 
             CybenoWhiteTextBox saldoDisponible = Instantiate<CybenoWhiteTextBox>();
             saldoDisponible.create(pantalla.getEtiqueta("saldoDisponible").valor, this.ActualDimentions.x * 0.45f, 0.1f, 0.1f);
             saldoDisponible.FontSize = 0.08f;
-            saldoDisponible.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+            saldoDisponible.AligmentMode = CCText.AlignmentMode.Left;
             saldoDisponible.FontColor = MyStyle.MyColors.blue;
             horizontalStack.AddChildren(saldoDisponible);
 
             CybenoWhiteTextBox saldoAir = Instantiate<CybenoWhiteTextBox>();
 
             saldoAir.create(saldoTotal, this.ActualDimentions.x * 0.45f, 0.1f, 0.1f);
-            saldoAir.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+            saldoAir.AligmentMode = CCText.AlignmentMode.Left;
             saldoAir.FontColor = MyStyle.MyColors.barGray;
             saldoAir.FontSize = 0.08f;
             horizontalStack.AddChildren(saldoAir);
@@ -142,7 +143,7 @@ namespace Scripts.Pages
                         //DESCRIPCION DE BOLSA
                         CybenoBlackTextBox descripLabel = Instantiate<CybenoBlackTextBox>();
                         descripLabel.create(pantalla.getEtiqueta("descripcionBolsa").valor, this.ActualDimentions.x * 0.45f, 0.1f, 0.1f);
-                        descripLabel.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+                        descripLabel.AligmentMode = CCText.AlignmentMode.Left;
                         descripLabel.FontColor = MyStyle.MyColors.blue;
                         descripLabel.FontSize = 0.065f;
                         // The box grows to at least the measured text size so long text is not
@@ -152,7 +153,7 @@ namespace Scripts.Pages
 
                         CybenoBlackTextBox descripcionBolsa=Instantiate<CybenoBlackTextBox>();
                         descripcionBolsa.create(bolsa.descBolsa, this.ActualDimentions.x * 0.45f, 0.1f, 0.1f);
-                        descripcionBolsa.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+                        descripcionBolsa.AligmentMode = CCText.AlignmentMode.Left;
                         descripcionBolsa.FontColor = MyStyle.MyColors.barGray;
                         descripcionBolsa.FontSize = 0.065f;
                         descripcionBolsa.ActualDimentions = new Vector3(Mathf.Max(descripcionBolsa.ActualDimentions.x, descripcionBolsa.ccTextYellowDimentions.x), Mathf.Max(descripcionBolsa.ActualDimentions.y, descripcionBolsa.ccTextYellowDimentions.y), 0.1f);
@@ -161,7 +162,7 @@ namespace Scripts.Pages
                         //LABEL SALDO DE BOLSA
                         CybenoBlackTextBox saldoLabel = Instantiate<CybenoBlackTextBox>();
                         saldoLabel.create(pantalla.getEtiqueta("saldoBolsa").valor, this.ActualDimentions.x * 0.45f, 0.1f, 0.1f);
-                        saldoLabel.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+                        saldoLabel.AligmentMode = CCText.AlignmentMode.Left;
                         saldoLabel.FontColor = MyStyle.MyColors.blue;
                         saldoLabel.FontSize = 0.065f;
                         saldoLabel.ActualDimentions = new Vector3(Mathf.Max(saldoLabel.ActualDimentions.x, saldoLabel.ccTextYellowDimentions.x), Mathf.Max(saldoLabel.ActualDimentions.y, saldoLabel.ccTextYellowDimentions.y), 0.1f);
@@ -170,7 +171,7 @@ namespace Scripts.Pages
                         // Componente del saldo
                         CybenoBlackTextBox saldoBolsa = Instantiate<CybenoBlackTextBox>();
                         saldoBolsa.create(bolsa.saldo, this.ActualDimentions.x * 0.45f, 0.1f, 0.1f);
-                        saldoBolsa.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+                        saldoBolsa.AligmentMode = CCText.AlignmentMode.Left;
                         saldoBolsa.FontColor = MyStyle.MyColors.barGray;
                         saldoBolsa.FontSize = 0.065f;
                         saldoBolsa.ActualDimentions = new Vector3(Mathf.Max(saldoBolsa.ActualDimentions.x, saldoBolsa.ccTextYellowDimentions.x), Mathf.Max(saldoBolsa.ActualDimentions.y, saldoBolsa.ccTextYellowDimentions.y), 0.1f);
@@ -179,7 +180,7 @@ namespace Scripts.Pages
                         // Label de vencimiento de bolsa
                         CybenoBlackTextBox labelVencimientoBolsa = Instantiate<CybenoBlackTextBox>();
                         labelVencimientoBolsa.create(pantalla.getEtiqueta("vencimientoBolsa").valor, this.ActualDimentions.x * 0.45f, 0.1f, 0.1f);
-                        labelVencimientoBolsa.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+                        labelVencimientoBolsa.AligmentMode = CCText.AlignmentMode.Left;
                         labelVencimientoBolsa.FontColor = MyStyle.MyColors.blue;
                         labelVencimientoBolsa.FontSize = 0.065f;
                         labelVencimientoBolsa.ActualDimentions = new Vector3(Mathf.Max(labelVencimientoBolsa.ActualDimentions.x, labelVencimientoBolsa.ccTextYellowDimentions.x), Mathf.Max(labelVencimientoBolsa.ActualDimentions.y, labelVencimientoBolsa.ccTextYellowDimentions.y), 0.1f);
@@ -188,7 +189,7 @@ namespace Scripts.Pages
                         // vencimiento de Bolsa
                         CybenoBlackTextBox vencimientoBolsa = Instantiate<CybenoBlackTextBox>();
                         vencimientoBolsa.create(bolsa.fecVencimiento, this.ActualDimentions.x * 0.45f, 0.1f, 0.1f);
-                        vencimientoBolsa.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+                        vencimientoBolsa.AligmentMode = CCText.AlignmentMode.Left;
                         vencimientoBolsa.FontColor = MyStyle.MyColors.barGray;
                         vencimientoBolsa.FontSize = 0.065f;
                         vencimientoBolsa.ActualDimentions = new Vector3(Mathf.Max(vencimientoBolsa.ActualDimentions.x, vencimientoBolsa.ccTextYellowDimentions.x), Mathf.Max(vencimientoBolsa.ActualDimentions.y, vencimientoBolsa.ccTextYellowDimentions.y), 0.1f);

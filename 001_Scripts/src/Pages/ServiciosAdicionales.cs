@@ -2,7 +2,7 @@ using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.JsonModels.Operacion.RequestServiciosAdicionales;
+using static Scripts.JsonModels.Operacion.RequestServiciosAdicionales;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using System;
@@ -95,8 +95,8 @@ namespace Scripts.Pages
 			// The content column is 85% of the menu width. Text widths below use vector.x, which
 			// is this same width.
 			verticalStack.ActualDimentions = new Vector3(menu.ActualDimentions.x * 0.85f, verticalStack.ActualDimentions.y, verticalStack.ActualDimentions.z);
-			verticalStack.VerticalAligment = VerticalStack.VerticalAligmentOption.CENTER;
-			verticalStack.HorizontalAligment = VerticalStack.HorizontalAligmentOption.JUSTIFY;
+			verticalStack.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
+			verticalStack.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
 			Vector3 vector = new Vector3(verticalStack.ActualDimentions.x, 0.2f, 0f);
 			// Only a non-blank token replaces the session token, so an empty one keeps the
 			// previous session.
@@ -175,7 +175,7 @@ namespace Scripts.Pages
 			{
 				CybenoBlackTextBox cybenoBlackTextBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
 				((TextBox)cybenoBlackTextBox).create(this.p.getEtiqueta("noServicios").valor, base.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
-				((TextBox)cybenoBlackTextBox).AligmentMode = CCText.AlignmentMode.CENTER;
+				((TextBox)cybenoBlackTextBox).AligmentMode = CCText.AlignmentMode.Center;
 				((TextBox)cybenoBlackTextBox).FontColor = MyColors.grayText;
 				cybenoBlackTextBox.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
 				verticalStack.AddChildren(cybenoBlackTextBox);
@@ -196,12 +196,12 @@ namespace Scripts.Pages
 					verticalStack.AddChildren(cybenoBlackTextBox2);
 					CybenoBlackTextBox cybenoBlackTextBox3 = MyGameObject.Instantiate<CybenoBlackTextBox>();
 					((TextBox)cybenoBlackTextBox3).create(this.p.getEtiqueta("consumidosLabel").valor.Trim(), verticalStack.ActualDimentions.x, 0f, 0f);
-					((TextBox)cybenoBlackTextBox3).AligmentMode = CCText.AlignmentMode.CENTER;
+					((TextBox)cybenoBlackTextBox3).AligmentMode = CCText.AlignmentMode.Center;
 					((TextBox)cybenoBlackTextBox3).FontColor = MyColors.grayText;
 					verticalStack.AddChildren(cybenoBlackTextBox3);
 					cybenoBlackTextBox3 = MyGameObject.Instantiate<CybenoBlackTextBox>();
 					((TextBox)cybenoBlackTextBox3).create(current2.formatoCantidadConsumida + "/" + current2.formatoCantidadInicial, verticalStack.ActualDimentions.x, 0f, 0f);
-					((TextBox)cybenoBlackTextBox3).AligmentMode = CCText.AlignmentMode.CENTER;
+					((TextBox)cybenoBlackTextBox3).AligmentMode = CCText.AlignmentMode.Center;
 					cybenoBlackTextBox3.MarginProperty.Top = 0.005f;
 					((TextBox)cybenoBlackTextBox3).FontSize = 0.075f;
 					((TextBox)cybenoBlackTextBox3).FontColor = MyColors.blue;
@@ -218,7 +218,7 @@ namespace Scripts.Pages
 						CybenoBlackBoldTextBox cybenoBlackBoldTextBox = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
 						((TextBox)cybenoBlackBoldTextBox).create(this.p.getEtiqueta("excedentesLabel").valor.Trim() + " " + current2.formatoCantidadExcedente, base.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
 						cybenoBlackBoldTextBox.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
-						((TextBox)cybenoBlackBoldTextBox).AligmentMode = CCText.AlignmentMode.RIGHT;
+						((TextBox)cybenoBlackBoldTextBox).AligmentMode = CCText.AlignmentMode.Right;
 						((TextBox)cybenoBlackBoldTextBox).FontColor = MyColors.grayText;
 						verticalStack.AddChildren(cybenoBlackBoldTextBox);
 					}

@@ -1,4 +1,4 @@
-using Bootstrap;
+using static Bootstrap;
 using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.Controls;
@@ -58,7 +58,7 @@ namespace Scripts.Pages
             this.rootObject = rootObject;
 
             CybenoBlackTextBox label = Instantiate<CybenoBlackTextBox>();
-            label.create(p.getEtiqueta("etiquetaInstrucciones").valor, this.ActualDimentions.x, MyLibs.Margins.MARGIN_LEFT_PAGES, MyLibs.Margins.MARGIN_RIGHT_PAGES);
+            label.create(p.getEtiqueta("etiquetaInstrucciones").valor, this.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
             label.MarginProperty.Bottom = 0.1f;
             label.FontColor = MyColors.blue;
             label.MarginProperty.Top = 0.05f;
@@ -351,7 +351,7 @@ namespace Scripts.Pages
                 
                 this.inputChange = Instantiate<MyCybenoTextInput>();
                 this.inputChange.create(MyCybenoTextInput.BackgroundColor.ExtraSmallGray);
-                this.inputChange.InputTypeProperty = Gui3D.Base.TextInput.InputType.DigitsOnly;
+                this.inputChange.InputTypeProperty = Gui3D.Base.TextInput.InputType.Numeric;
                 this.inputChange.LostFocus += this.inputChangeLostFocus;
                 this.inputChange.FontColor = MyColors.grayInput;
                 hStack.AddChildren(this.inputChange);
@@ -446,7 +446,7 @@ namespace Scripts.Pages
                 hStack = Instantiate<HorizontalStack>();
                 this.inputChange = Instantiate<MyCybenoTextInput>();
                 this.inputChange.create(MyCybenoTextInput.BackgroundColor.ExtraSmallGray);
-                this.inputChange.InputTypeProperty = Gui3D.Base.TextInput.InputType.DigitsOnly;
+                this.inputChange.InputTypeProperty = Gui3D.Base.TextInput.InputType.Numeric;
                 this.inputChange.MarginProperty.Left = this.leftMargin;
                 this.inputChange.LostFocus += this.inputChangeLostFocus;
                 this.inputChange.FontColor = MyColors.grayText;

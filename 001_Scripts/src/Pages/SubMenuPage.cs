@@ -438,7 +438,7 @@ namespace Scripts.Pages
                      
                 PantallaTipoFAQ pagina = MyGameObject.Instantiate<PantallaTipoFAQ>();
                 pagina.create(roaming, PantallaTipoFAQ.tiposFaqs.Roaming);
-                Navigation.navigateForwardTo(pagina, Navigation.Effect.slideLeft);
+                Navigation.navigateForwardTo(pagina, Navigation.Effect.HorizontalSlide);
             }
             else
                 _pagina.GoToPage();

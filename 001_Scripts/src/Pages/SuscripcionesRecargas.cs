@@ -26,7 +26,7 @@ namespace Scripts.Pages
         RequestObtenerListadoSuscripcionesRecargas.RootObject rootObject;
         PantallaModel p;
         public SuscripcionesRecargas()
-            : base(true)
+            : base()
         { }
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace Scripts.Pages
                 MyMessageBox.Loading(p.getEtiqueta("mensajeCargando").valor, (t) =>
                 {
                     this.StartCoroutine(this.expandirOpcion(sender));
-                }, null, background: false);
+                }, null);
             };
             item.MarginProperty.Top = 0.1f;
             menu.Add(item);
@@ -176,7 +176,7 @@ namespace Scripts.Pages
                 MyMessageBox.Loading(p.getEtiqueta("mensajeCargando").valor, (t) =>
                 {
                     StartCoroutine(this.expandirOpcion(sender));
-                }, null, background: false);
+                }, null);
             };
             menu.Add(item);
             groups = MyGameObject.Instantiate<VerticalStack>();
@@ -263,7 +263,7 @@ namespace Scripts.Pages
                         // The grid is five rows by four columns, but only rows 0–3 and columns 0–1
                         // are filled. Row 2, the next run date, is filled only for active
                         // subscriptions.
-                        sg.create(numberOfColumn: 4, numberOfRows: 5);
+                        sg.create(numcols: 4, numrows: 5);
 
                         // propiedades en negro
                         var boldLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
@@ -477,7 +477,7 @@ namespace Scripts.Pages
                 {
                     CybenoBlackTextBox label = MyGameObject.Instantiate<CybenoBlackTextBox>();
                     label.create(p.getEtiqueta("noCoincidencias").valor, Helpers.getScreenWorldDimentions().x * 0.9f, 0f, 0f);
-                    label.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+                    label.AligmentMode = CCText.AlignmentMode.Left;
                     label.MarginProperty.Top = 0.07f;
                     label.FontColor = MyColors.grayText;
                     vs.AddChildren(label);

@@ -9,7 +9,7 @@ namespace Scripts.Pages
     public class TiposPaquetesPage : MyPage
     {
         public TiposPaquetesPage()
-            : base(true)
+            : base()
         { }
         /// <summary>
         /// Lists only the package types for the session country that have packages. If there are
@@ -62,7 +62,7 @@ namespace Scripts.Pages
                 var page = MyGameObject.Instantiate<OpcionesPaquetesPage>();
                 page.create((TiposPaqueteModel)sender.menuPlaceHolder);
                 Navigation.navigateForwardTo(page);
-            }, null, background: false);
+            }, null);
         }
     }
 }

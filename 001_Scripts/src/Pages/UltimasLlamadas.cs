@@ -1,7 +1,7 @@
 using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.JsonModels.Operacion.RequestUltimasLlamadas;
+using static Scripts.JsonModels.Operacion.RequestUltimasLlamadas;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using System;
@@ -30,14 +30,14 @@ namespace Scripts.Pages
             stack.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
             CybenoBlackTextBox descripcion = MyGameObject.Instantiate<CybenoBlackTextBox>();
-            descripcion.create(pantalla.getEtiqueta("descripcion").valor, this.ActualDimentions.x, MyPage.Margins.MARGIN_LEFT_PAGES, MyPage.Margins.MARGIN_RIGHT_PAGES);
+            descripcion.create(pantalla.getEtiqueta("descripcion").valor, this.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
             descripcion.AligmentMode = CCText.AlignmentMode.Left;
             descripcion.MarginProperty.Top = 0.05f;
             descripcion.FontColor = MyColors.grayInput;
             stack.AddChildren(descripcion);
             
             CybenoBlackTextBox fecha = MyGameObject.Instantiate<CybenoBlackTextBox>();
-            fecha.create(pantalla.getEtiqueta("infoMasInformacion").valor, this.ActualDimentions.x, MyPage.Margins.MARGIN_LEFT_PAGES, MyPage.Margins.MARGIN_RIGHT_PAGES);
+            fecha.create(pantalla.getEtiqueta("infoMasInformacion").valor, this.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
             fecha.AligmentMode = CCText.AlignmentMode.Left;
             fecha.FontSize = 0.05f;
             fecha.FontColor = MyColors.grayInput;
@@ -62,7 +62,7 @@ namespace Scripts.Pages
             if (!callsWithRealNumb)
             {
                 fecha = MyGameObject.Instantiate<CybenoBlackTextBox>();
-                fecha.create(pantalla.getEtiqueta("noLlamadas").valor, this.ActualDimentions.x, MyPage.Margins.MARGIN_LEFT_PAGES, MyPage.Margins.MARGIN_RIGHT_PAGES);
+                fecha.create(pantalla.getEtiqueta("noLlamadas").valor, this.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
                 fecha.AligmentMode = CCText.AlignmentMode.Left;
                 fecha.MarginProperty.Top = 0.1f;
                 fecha.FontColor = MyColors.grayText;
@@ -144,9 +144,9 @@ namespace Scripts.Pages
                     // A thin separator line at 90% of the grid width, with equal top and bottom
                     // margins.
                     space.ActualDimentions = new Vector3(grid.ActualDimentions.x*0.9f, 0.003f, 0.1f);
-                    space.setBackground(Gui3D.Base.Helpers.RGBColor(233, 233, 231), "Mobile/Particles/Alpha Blended");
-                    space.MarginProperty.Top = MyPage.Margins.MARGIN_TOP;
-                    space.MarginProperty.Bottom = MyPage.Margins.MARGIN_TOP;
+                    space.setBackground(Helpers.RGBColor(233, 233, 231), "Mobile/Particles/Alpha Blended");
+                    space.MarginProperty.Top = Margins.MARGIN_TOP;
+                    space.MarginProperty.Bottom = Margins.MARGIN_TOP;
 
                     vStack.AddChildren(space);
                     

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine; 
-using Scripts.JsonModels.Operacion.RequestUltimasRecargas;
+using static Scripts.JsonModels.Operacion.RequestUltimasRecargas;
 using Scripts.JsonModels;
 using Gui3D.Controls;
 using Scripts.DataModels;
@@ -8,7 +8,6 @@ using Scripts.MyLibs;
 using Gui3D.Base;
 using Scripts.Controls;
 using Scripts.MyLibs.MyStyle;
-using Scripts.Generators;
 
 namespace Scripts.Pages
 {
@@ -115,7 +114,7 @@ namespace Scripts.Pages
             //titulos
 
             CybenoBlackTextBox descripcion = MyGameObject.Instantiate<CybenoBlackTextBox>();
-            descripcion.create(pantalla.getEtiqueta("descripcion").valor, this.ActualDimentions.x, MyPage.Margins.MARGIN_LEFT_PAGES, MyPage.Margins.MARGIN_RIGHT_PAGES);
+            descripcion.create(pantalla.getEtiqueta("descripcion").valor, this.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
             descripcion.MarginProperty.Top = 0.07f;
             descripcion.MarginProperty.Bottom = 0.07f;
             descripcion.FontColor = MyColors.grayText;
@@ -129,7 +128,7 @@ namespace Scripts.Pages
             {
 
                 descripcion = MyGameObject.Instantiate<CybenoBlackTextBox>();
-                descripcion.create(pantalla.getEtiqueta("infoMasInformacion").valor, this.ActualDimentions.x, MyPage.Margins.MARGIN_LEFT_PAGES, MyPage.Margins.MARGIN_RIGHT_PAGES);
+                descripcion.create(pantalla.getEtiqueta("infoMasInformacion").valor, this.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
                 descripcion.FontSize = 0.05f;
                 descripcion.AligmentMode = CCText.AlignmentMode.Left;
                 descripcion.FontColor = MyColors.grayText;
@@ -154,7 +153,7 @@ namespace Scripts.Pages
             if (!hasValidResponse)
             {
                 CybenoBlackTextBox num = MyGameObject.Instantiate<CybenoBlackTextBox>();
-                num.create(pantalla.getEtiqueta("noRecargas").valor, this.ActualDimentions.x, MyPage.Margins.MARGIN_LEFT_PAGES, MyPage.Margins.MARGIN_RIGHT_PAGES);
+                num.create(pantalla.getEtiqueta("noRecargas").valor, this.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
                 num.AligmentMode = CCText.AlignmentMode.Left;
                 num.FontColor = MyColors.grayText;
                 num.MarginProperty.Top = 0.07f;
@@ -214,9 +213,9 @@ namespace Scripts.Pages
 
                     EmptySpace space = MyGameObject.Instantiate<EmptySpace>();
                     space.ActualDimentions = new Vector3(grid.ActualDimentions.x*0.9f, 0.003f, 0.1f);
-                    space.setBackground(Gui3D.Base.Helpers.RGBColor(233, 233, 231), "Mobile/Particles/Alpha Blended");
-                    space.MarginProperty.Top = MyPage.Margins.MARGIN_TOP;
-                    space.MarginProperty.Bottom = MyPage.Margins.MARGIN_TOP;
+                    space.setBackground(Helpers.RGBColor(233, 233, 231), "Mobile/Particles/Alpha Blended");
+                    space.MarginProperty.Top = Margins.MARGIN_TOP;
+                    space.MarginProperty.Bottom = Margins.MARGIN_TOP;
 
                     vStack.AddChildren(space);
 

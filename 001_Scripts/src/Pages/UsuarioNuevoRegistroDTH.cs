@@ -10,7 +10,7 @@ using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.Controls;
 using Scripts.JsonModels.Operacion;
-using CCText;
+using static CCText;
 
 namespace Scripts.Pages
 {
@@ -90,7 +90,7 @@ namespace Scripts.Pages
             var subtitulo = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
             subtitulo.create(etiquetasCom.valor, 0.073f);
             subtitulo.MarginProperty.Top = 0.11f;
-            subtitulo.AligmentMode = AlignmentMode.CENTER;
+            subtitulo.AligmentMode = AlignmentMode.Center;
             subtitulo.ActualDimentions = new Vector3(pageContent.ActualDimentions.x * 0.85f, 0.073f);
             subtitulo.FontColor = Scripts.MyLibs.MyStyle.MyColors.blueInput;
             subtitulo.MarginProperty.Bottom = 0.07f;
@@ -121,7 +121,7 @@ namespace Scripts.Pages
             etiquetasCom = new EtiquetasModel(CodPantalla.contratacionDTH, "etiquetaNombre");
             labelNombre.create(etiquetasCom.valor, etiquetas);
             labelNombre.FontColor = colorEtiquetas;
-            labelNombre.AligmentMode = AlignmentMode.CENTER;
+            labelNombre.AligmentMode = AlignmentMode.Center;
             labelNombre.MarginProperty.Bottom = separacionInterlinea;
             verticalStackLeft.AddChildren(labelNombre);
 
@@ -149,7 +149,7 @@ namespace Scripts.Pages
             etiquetasCom = new EtiquetasModel(CodPantalla.contratacionDTH, "etiquetaApellido");
             labelApellido.create(etiquetasCom.valor, etiquetas);
             labelApellido.FontColor = colorEtiquetas;
-            labelApellido.AligmentMode = AlignmentMode.CENTER;
+            labelApellido.AligmentMode = AlignmentMode.Center;
             labelApellido.MarginProperty.Left = verticalStackRight.ActualDimentions.x * 0.05f;
             labelApellido.MarginProperty.Bottom = separacionInterlinea;
             verticalStackRight.AddChildren(labelApellido);
@@ -176,7 +176,7 @@ namespace Scripts.Pages
             etiquetasCom = new EtiquetasModel(CodPantalla.contratacionDTH, "etiquetaTipoDocumento");
             labelTipoIdentificacion.create(etiquetasCom.valor, etiquetas);
             labelTipoIdentificacion.FontColor = colorEtiquetas;
-            labelTipoIdentificacion.AligmentMode = AlignmentMode.CENTER;
+            labelTipoIdentificacion.AligmentMode = AlignmentMode.Center;
             labelTipoIdentificacion.MarginProperty.Bottom = separacionInterlinea;
             verticalStack02.AddChildren(labelTipoIdentificacion);
 
@@ -187,7 +187,7 @@ namespace Scripts.Pages
             SingleSpriteDropDown txtIdentificacion = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(new List<BaseDropDown.DropDownOption>(), null, etiquetasCom.valor, Scripts.Controls.BaseDropDown.ButtonConfiguration.MediumBlue);
             txtIdentificacion.fontSize = 0.066f;
             txtIdentificacion.labelColor = Scripts.MyLibs.MyStyle.MyColors.grayInput;
-            txtIdentificacion.textAlignment = AlignmentMode.CENTER;
+            txtIdentificacion.textAlignment = AlignmentMode.Center;
             verticalStack02.AddChildren(txtIdentificacion);
 
             var verticalStackBotom = MyGameObject.Instantiate<VerticalStack>();
@@ -200,7 +200,7 @@ namespace Scripts.Pages
             etiquetasCom = new EtiquetasModel(CodPantalla.contratacionDTH, "etiquetaNumeroIdentificacion");
             labelNumIdentificacion.create(etiquetasCom.valor, etiquetas);
             labelNumIdentificacion.FontColor = colorEtiquetas;
-            labelNumIdentificacion.AligmentMode = AlignmentMode.CENTER;
+            labelNumIdentificacion.AligmentMode = AlignmentMode.Center;
             labelNumIdentificacion.MarginProperty.Bottom = separacionInterlinea;
             verticalStackBotom.AddChildren(labelNumIdentificacion);
 
@@ -227,7 +227,7 @@ namespace Scripts.Pages
             etiquetasCom = new EtiquetasModel(CodPantalla.contratacionDTH, "etiquetaCorreo");
             labelCorreo.create(etiquetasCom.valor, etiquetas);
             labelCorreo.FontColor = colorEtiquetas;
-            labelCorreo.AligmentMode = AlignmentMode.CENTER;
+            labelCorreo.AligmentMode = AlignmentMode.Center;
             labelCorreo.MarginProperty.Bottom = separacionInterlinea;
             verticalStackCorreo.AddChildren(labelCorreo);
 
@@ -251,7 +251,7 @@ namespace Scripts.Pages
             etiquetasCom = new EtiquetasModel(CodPantalla.contratacionDTH, "etiquetaNumeroDeContacto");
             labelNumeroDeContacto.create(etiquetasCom.valor, etiquetas);
             labelNumeroDeContacto.FontColor = colorEtiquetas;
-            labelNumeroDeContacto.AligmentMode = AlignmentMode.CENTER;
+            labelNumeroDeContacto.AligmentMode = AlignmentMode.Center;
             labelNumeroDeContacto.MarginProperty.Bottom = separacionInterlinea;
             verticalStackNumeroDeContacto.AddChildren(labelNumeroDeContacto);
 
@@ -277,7 +277,7 @@ namespace Scripts.Pages
             etiquetasCom = new EtiquetasModel(CodPantalla.contratacionDTH, "etiquetaNumeroCybeno");
             labelNumeroCybeno.create(etiquetasCom.valor, etiquetas);
             labelNumeroCybeno.FontColor = colorEtiquetas;
-            labelNumeroCybeno.AligmentMode = AlignmentMode.CENTER;
+            labelNumeroCybeno.AligmentMode = AlignmentMode.Center;
             labelNumeroCybeno.MarginProperty.Bottom = separacionInterlinea;
             verticalStackCybeno.AddChildren(labelNumeroCybeno);
 
@@ -311,7 +311,7 @@ namespace Scripts.Pages
                 etiquetasCom = new EtiquetasModel(CodPantalla.contratacionDTH, "etiquetaPass");
                 labelPass.create(etiquetasCom.valor, etiquetas);
                 labelPass.FontColor = colorEtiquetas;
-                labelPass.AligmentMode = AlignmentMode.CENTER;
+                labelPass.AligmentMode = AlignmentMode.Center;
                 labelPass.MarginProperty.Bottom = separacionInterlinea;
                 verticalStackPass.AddChildren(labelPass);
 
@@ -338,7 +338,7 @@ namespace Scripts.Pages
                 etiquetasCom = new EtiquetasModel(CodPantalla.contratacionDTH, "etiquetaConfirmarPass");
                 labelConfirmarPass.create(etiquetasCom.valor, etiquetas);
                 labelConfirmarPass.FontColor = colorEtiquetas;
-                labelConfirmarPass.AligmentMode = AlignmentMode.CENTER;
+                labelConfirmarPass.AligmentMode = AlignmentMode.Center;
                 labelConfirmarPass.MarginProperty.Bottom = separacionInterlinea;
                 verticalStackConfirmarPass.AddChildren(labelConfirmarPass);
 
@@ -367,7 +367,7 @@ namespace Scripts.Pages
             buttonCancelar.TapEvent += delegate (MyGameObject sender, EventArgs e)
             {
                 // Cancel goes back without validating or saving anything that was typed.
-                Navigation.navigateBackward(Navigation.Effect.None, destroyFromAnim: true, resume: true);
+                Navigation.navigateBackward(Navigation.Effect.None, true, true);
             };
             
             mainStack.AddChildren(buttonCancelar);
@@ -408,7 +408,7 @@ namespace Scripts.Pages
                 // planesRequest is declared before it is assigned so the success callback can
                 // close over the variable and read rootObject once the response arrives.
                 RequestObtenerTiposPlanDTH planesRequest = null;
-                planesRequest = new RequestObtenerTiposPlanDTH(Urls.getUrlTiposPlanes(), successCallback: delegate () {
+                planesRequest = new RequestObtenerTiposPlanDTH(Urls.getUrlTiposPlanes(), callback: delegate () {
 
                     // The 'as' cast gives null rather than throwing if rootObject has another
                     // type. The null is then passed on to the plan page unchanged.
@@ -418,9 +418,9 @@ namespace Scripts.Pages
                     // formData goes by ref, so the plan page works on the same shared registration
                     // instance this form just filled.
                     scrollPage.create(ref formData, rootObjectPlanesDTH, CybenoTvStage01Page.OpType.Contratacion);
-                    Navigation.navigateForwardTo(scrollPage, Navigation.Effect.FadeInFadeOut);
+                    Navigation.navigateForwardTo(scrollPage, Navigation.Effect.Default);
 
-                }, cargandoMensaje: new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoPlanes").valor);
+                }, loadingLabel: new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoPlanes").valor);
             };
 
             // This dictionary is filled from rootObject near the end of create and only then

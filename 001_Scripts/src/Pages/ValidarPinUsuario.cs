@@ -3,6 +3,7 @@ using Gui3D.Controls;
 using Scripts.DataModels;
 using Scripts.Controls;
 using Scripts.MyLibs;
+using MyStyle = Scripts.MyLibs.MyStyle;
 using Scripts.JsonModels.Actualizacion;
 using Scripts.JsonModels.Operacion;
 using Gui3D.Base;
@@ -327,7 +328,7 @@ namespace Scripts.Pages
 
             codigo = MyGameObject.Instantiate<MyCybenoTextInput>();
             codigo.create(MyCybenoTextInput.BackgroundColor.Gray);
-            codigo.InputTypeProperty = TextInput.InputType.Text;
+            codigo.InputTypeProperty = TextInput.InputType.AlphaNumeric;
             this.form.addValidator( codigo , new RequiredValidator( this.pantalla.getEtiqueta("errorCodigoVacio").valor ) );
             stackCodigo.AddChildren(codigo);
             stackCodigo.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;

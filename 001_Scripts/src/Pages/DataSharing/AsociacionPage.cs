@@ -7,7 +7,6 @@ using Scripts.JsonModels.Operacion.DataSharing;
 using Scripts.JsonModels.Operacion.DataSharing.Post;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
-using Scripts.Pages.Operacion;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -184,14 +183,14 @@ namespace Scripts.Pages.DataSharing
             HorizontalStack botonera = MyGameObject.Instantiate<HorizontalStack>();
 
             MyColorButton anterior = MyGameObject.Instantiate<MyColorButton>();
-            anterior.create(p.getEtiqueta("botonAtras").valor, MyColorButton.ButtonColor.BLUE_OUTLINED, ActualDimentions.x * 0.3f);
+            anterior.create(p.getEtiqueta("botonAtras").valor, MyColorButton.ButtonColor.EmptyBlue, ActualDimentions.x * 0.3f);
             anterior.TapEvent += delegate
             {
-                Navigation.navigateBackward(Navigation.Effect.MOVE, true, true);
+                Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true, true);
             };
             anterior.MarginProperty.Right = 0.05f;
             MyColorButton siguiente = MyGameObject.Instantiate<MyColorButton>();
-            siguiente.create(p.getEtiqueta("botonSiguiente").valor, MyColorButton.ButtonColor.BLUE_OUTLINED, ActualDimentions.x * 0.3f);
+            siguiente.create(p.getEtiqueta("botonSiguiente").valor, MyColorButton.ButtonColor.EmptyBlue, ActualDimentions.x * 0.3f);
             // The server is not called with an empty selection; the user gets a notification
             // instead.
             siguiente.TapEvent += delegate
@@ -234,7 +233,7 @@ namespace Scripts.Pages.DataSharing
 
 
 
-                        Navigation.navigateForwardTo(pantallaSeleccionBolsa, Navigation.Effect.MOVE);
+                        Navigation.navigateForwardTo(pantallaSeleccionBolsa, Navigation.Effect.HorizontalSlide);
                     }
                     , JsonMapper.ToJson(request_data), p.getEtiqueta("mensajeCargando").valor);
                 }
@@ -332,7 +331,7 @@ namespace Scripts.Pages.DataSharing
                 Form formulario = new Form();
                 MyCybenoTextInput telefono = MyGameObject.Instantiate<MyCybenoTextInput>();
                 telefono.create(MyCybenoTextInput.BackgroundColor.Blue);
-                telefono.InputTypeProperty = TextInput.InputType.Phone;
+                telefono.InputTypeProperty = TextInput.InputType.Numeric;
                 telefono.MarginProperty.Left = 0.08f;
 
 
@@ -603,7 +602,7 @@ namespace Scripts.Pages.DataSharing
             telefonoBuscador.Text = telefono;
             telefonoBuscador.FontSize = 0.06f;
             telefonoBuscador.MarginProperty.Right = 0.02f;
-            telefonoBuscador.InputTypeProperty = TextInput.InputType.Phone;
+            telefonoBuscador.InputTypeProperty = TextInput.InputType.Numeric;
 
             rowNumerosDisponibles.AddChildren(telefonoBuscador);
 

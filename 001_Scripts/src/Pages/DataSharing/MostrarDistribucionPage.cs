@@ -6,12 +6,10 @@ using UnityEngine;
 using Gui3D.Base;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
-using CCText;
+using static CCText;
 using Scripts.DataModels;
-using Scripts.Pages.Combos;
 using Scripts.JsonModels.Operacion.DataSharing;
 using Scripts.Controls;
-using Scripts.Pages.Servicios.QuieroMas;
 
 namespace Scripts.Pages.DataSharing
 {
@@ -36,7 +34,7 @@ namespace Scripts.Pages.DataSharing
 			this.rootObject = rootObject;
 			// modalityId "1" selects MULTIDISPOSITIVO. Any other value, including an unexpected
 			// one, selects MULTICUENTA.
-			tipoAsociacion = rootObject.infoDataSharing.modalityId.Equals("1") ? AsociacionPage.TipoAsociacion.MULTIDISPOSITIVO : AsociacionPage.TipoAsociacion.MULTICUENTA;
+			tipoAsociacion = rootObject.infoDataSharing.modalityId.Equals("1") ? AsociacionPage.TipoAsociacion.MULTIDISPOSITIVO : AsociacionPage.TipoAsociacion.MULTIUSUARIO;
 
 			p = new PantallaModel(CodPantalla.dataSharing);
 			init (new EtiquetasModel(CodPantalla.subMenuPage, "botonDataSharing").valor);
@@ -124,7 +122,7 @@ namespace Scripts.Pages.DataSharing
 			// nonzero.
 			if (p.getEtiqueta ("botonPreguntasFrecuentes").valor.Trim ().Length > 0 && faq != null && faq.codTipoOpcion != 0) {
 				SubMenuItem itemFAQ = MyGameObject.Instantiate<SubMenuItem> ();
-				itemFAQ.create (p.getEtiqueta ("botonPreguntasFrecuentes").valor, SubMenuItem.SubMenuItemColor.White);
+				itemFAQ.create (p.getEtiqueta ("botonPreguntasFrecuentes").valor, color: SubMenuItem.SubMenuItemColor.White);
 				itemFAQ.TapEvent += delegate(MyGameObject sender, EventArgs e) {
 					OpcionesModel opcionesModel = new OpcionesModel();
 					opcionesModel.codOpcion = faq.codTipoOpcion;
@@ -251,7 +249,7 @@ namespace Scripts.Pages.DataSharing
 				verticalWrapper.transform.parent = pivot.transform;
 				pivot.transform.localScale = new Vector3(1,0,1);
 				actualExpandido.changeState();
-				LeanTween.scaleY(pivot, 1f, 0.5f).setOnComplete(delegate {
+				LeanTween.scaleY(pivot, 1f, 0.5f).setOnComplete(delegate() {
 					isAnimating = false;
 				});
 			}

@@ -7,14 +7,12 @@ using Gui3D.Controls;
 
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.Examples;
-using Scripts.UIModels;
 using Scripts.JsonModels.Operacion;
 using Scripts.JsonModels.Operacion.DataSharing.Post;
 using Scripts.JsonModels.Operacion.DataSharing;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
-using Scripts.JsonModels.Operacion.DataSharing.RequestDataSharingValidaBolsasAfectadas;
+using static Scripts.JsonModels.Operacion.DataSharing.RequestDataSharingValidaBolsasAfectadas;
 
 namespace Scripts.Pages.DataSharing
 {
@@ -100,7 +98,7 @@ namespace Scripts.Pages.DataSharing
             bAtras.create(p.getEtiqueta("botonAtras").valor, MyColorButton.ButtonColor.Green, this.ActualDimentions.x * 0.3f);
             bAtras.TapEvent += delegate
             {
-                Navigation.navigateBackward(Navigation.Effect.Right, true, true);
+                Navigation.navigateBackward(Navigation.Effect.HorizontalSlide, true, true);
             };
 
             bAtras.MarginProperty.Right = 0.05f;
@@ -205,7 +203,7 @@ namespace Scripts.Pages.DataSharing
                 // The question reuses the summary's intro text as its prompt. Nothing is sent
                 // unless the user answers yes.
                 MyMessageBox mg = MyMessageBox.Question(p.getEtiqueta("informacionConfirmacion").valor);
-                mg.SetmessageBoxFontAlignment(CCText.AlignmentMode.CCTextAlignmentLeft);
+                mg.SetmessageBoxFontAlignment(CCText.AlignmentMode.Left);
                 mg.Callback += delegate(bool resp)
                 {
                     if (resp)
@@ -305,7 +303,7 @@ namespace Scripts.Pages.DataSharing
                             {
                                 MyMessageBox mb = MyMessageBox.Question(p.getEtiqueta("mensajeConfirmacion").valor.Trim()
                                                                         +" "+p.getEtiqueta("mensajeBolsaPendienteDistribucion").valor.Trim()+" "+p.getEtiqueta("mensajePreguntaDistribucion").valor.Trim(), p.getEtiqueta("botonDistribucionAutomatica").valor, p.getEtiqueta("botonDistribucionManual").valor, "Cybeno", false, 0.06f);
-                                mb.SetmessageBoxFontAlignment(CCText.AlignmentMode.CCTextAlignmentLeft);
+                                mb.SetmessageBoxFontAlignment(CCText.AlignmentMode.Left);
                                 mb.Callback += delegate(bool response)
                                 {
                                     if (response)
@@ -326,7 +324,7 @@ namespace Scripts.Pages.DataSharing
                             else
                             {
                                 MyMessageBox mb = MyMessageBox.Notification(p.getEtiqueta("mensajeConfirmacion").valor, "Aceptar", "Cybeno", null);
-                                mb.SetmessageBoxFontAlignment(CCText.AlignmentMode.CCTextAlignmentLeft);
+                                mb.SetmessageBoxFontAlignment(CCText.AlignmentMode.Left);
                                 mb.Callback += delegate(bool response)
                                 {
                                     // With nothing left pending, this returns to the page index
@@ -397,7 +395,7 @@ namespace Scripts.Pages.DataSharing
             new RequestDataSharingRealizarDistribucion(Urls.getUrlDataSharingRealizarDistribucionAutomatica(), delegate()
             {
                 MyMessageBox mb = MyMessageBox.Notification(p.getEtiqueta("mensajeConfirmacion").valor, "Aceptar", "Cybeno", null);
-                mb.SetmessageBoxFontAlignment(CCText.AlignmentMode.CCTextAlignmentLeft);
+                mb.SetmessageBoxFontAlignment(CCText.AlignmentMode.Left);
                 mb.Callback += delegate(bool response)
                 {
                     Navigation.navigateBackwardToPageIndex(Bootstrap.Script.NavigateBackToPageIndex, false);

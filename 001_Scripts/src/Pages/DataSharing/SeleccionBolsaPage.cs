@@ -55,7 +55,7 @@ namespace Scripts.Pages.DataSharing {
             }
 
             pageWrapper = Instantiate<VerticalStack>();
-            pageWrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.Baseline;
+            pageWrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
             pageWrapper.ActualDimentions = new Vector3(ActualDimentions.x, ActualDimentions.y * 0.95f, ActualDimentions.z);
 
             CircleNavigationControl dotsNavig = Instantiate<CircleNavigationControl>();

@@ -4,11 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Gui3D.Base;
-using CCText;
+using static CCText;
 using Scripts.JsonModels.Operacion.DataSharing;
 using Scripts.MyLibs.MyStyle;
 using Scripts.Controls;
-using Scripts.Tracker;
 
 namespace Scripts.Pages.DataSharing
 {
