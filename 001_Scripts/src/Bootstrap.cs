@@ -12,7 +12,6 @@ using Scripts.Data;
 using Scripts.JsonModels.Actualizacion;
 using Scripts.JsonModels.Operacion;
 using Gui3D.Base;
-using Scripts.Plugins;
 
 /*! 
  * \brief
@@ -115,7 +114,7 @@ public class Bootstrap : MonoBehaviour {
 			AppEvents.registroActualizar ();
 		}
 
-		if (Platform.ActualRunningPlatform != Platform.RunningPlatform.WindowsPhone8) {
+		if (Platform.ActualRunningPlatform != Platform.RunningPlatform.WP8) {
 			pushManager = GameObject.Find ("ECPNManager").GetComponent<Scripts.MyLibs.ECPNManager> ();
 			
 			if (pushManager.devToken == null || pushManager.devToken.Trim ().Length == 0) {
@@ -155,7 +154,7 @@ public class Bootstrap : MonoBehaviour {
 			}else if (Navigation.CurrentPage.GetType ().Equals (typeof(MenuPrincipalMain)) && FindObjectOfType (typeof(Encuesta)) == null && FindObjectOfType(typeof(CambiarUsuario)) == null && FindObjectOfType(typeof(PopupSaldoPostpago)) == null && FindObjectOfType(typeof(MyMessageBox)) == null && FindObjectOfType(typeof(BlackTransparentBackground)) == null && FindObjectOfType(typeof(DropDownPopup)) == null && MyLeftMenuBar.Instance != null && !MyLeftMenuBar.Instance.IsShown) {
 				MyLeftMenuBar.Instance.IsShown = true;
 			}else if(Navigation.CanNavigateBack && !Navigation.CurrentPage.GetType().Equals(typeof(NovedadesMain))){
-				onBack (Navigation.Effect.SLIDE);
+				onBack (Navigation.Effect.HorizontalSlide);
 			}
 		}
 	}
@@ -254,7 +253,7 @@ public class Bootstrap : MonoBehaviour {
 	 */
 	public void Update () {
 		if(Input.GetKeyUp(KeyCode.Escape)){
-			onBack(Navigation.Effect.FADE);
+			onBack(Navigation.Effect.Default);
 		}
 	}
 
@@ -274,7 +273,7 @@ public class Bootstrap : MonoBehaviour {
 								if(!rootObj.retorno[0].valor_notificacion.Trim().Equals("10")){
 								popup.create(rootObj.retorno[0].asunto, rootObj.retorno[0].cuerpo, rootObj.retorno[0].img64, rootObj.retorno[0].url, 2, rootObj.retorno[0].valor_notificacion);
 							}else{//bloquear popup de portada sin consulta de facturas
-								if((Session.esCybenoTv == esCybenoTvState.falsleLogin && (Session.codEquipo == 10 || Session.codEquipo == 2)) || (Session.esCybenoTv == esCybenoTvState.loginDTH && !Session.tipoClienteDTH.Equals("PREPAGO"))){
+								if((Session.esCybenoTv == esCybenoTvState.noCybenoTv && (Session.codEquipo == 10 || Session.codEquipo == 2)) || (Session.esCybenoTv == esCybenoTvState.loginDTH && !Session.tipoClienteDTH.Equals("PREPAGO"))){
 									popup.create(rootObj.retorno[0].asunto, rootObj.retorno[0].cuerpo, rootObj.retorno[0].img64, rootObj.retorno[0].url, 2, rootObj.retorno[0].valor_notificacion);
 								}
 							}
@@ -298,7 +297,7 @@ public class Bootstrap : MonoBehaviour {
 			} else if(Navigation.CanNavigateBack){
 				
 				if(FindObjectOfType (typeof(GraficasNivelDos)) != null){
-					Navigation.navigateBackward (Navigation.Effect.SLIDE, true, true);
+					Navigation.navigateBackward (Navigation.Effect.HorizontalSlide, true, true);
 				}else{
 					Navigation.navigateBackward (effect, true, true);
 				}
@@ -501,7 +500,7 @@ public class Bootstrap : MonoBehaviour {
 		PantallaModel pantalla = null;
 		List<MyLeftMenuBarButton> items = new List<MyLeftMenuBarButton>();
 
-		if(Session.esCybenoTv == esCybenoTvState.falsleLogin){
+		if(Session.esCybenoTv == esCybenoTvState.noCybenoTv){
 			pantalla = new PantallaModel(CodPantalla.barraNavegacion);
 			MyLeftMenuBarButton itemCuenta = MyGameObject.Instantiate<MyLeftMenuBarButton>();
 			itemCuenta.create("Textures/ElrevanTextures/Icons/IconMiCuenta", pantalla.getEtiqueta("cuenta").valor, 0);
@@ -785,7 +784,7 @@ public class Bootstrap : MonoBehaviour {
 			Bootstrap.Script.reinitializeMenuBar ();
 			MenuPrincipalMain mainPage = MyGameObject.Instantiate<MenuPrincipalMain> ();
 			mainPage.correctCenter (false);
-			Navigation.navigateForwardTo (mainPage, Navigation.Effect.FADE);
+			Navigation.navigateForwardTo (mainPage, Navigation.Effect.Default);
 			RequestBuzonNotificaciones request = null;
 			request = new RequestBuzonNotificaciones (Urls.getUrlBuzonNotificaciones (), delegate() {
 				try{
@@ -793,7 +792,7 @@ public class Bootstrap : MonoBehaviour {
 						BuzonNotificaciones notificaciones = MyGameObject.Instantiate<BuzonNotificaciones> ();
 						notificaciones.create ((RequestBuzonNotificaciones.RootObject)request.rootObject);
 						notificaciones.correctCenter (false);
-						Navigation.navigateForwardTo (notificaciones, Navigation.Effect.FADE);
+						Navigation.navigateForwardTo (notificaciones, Navigation.Effect.Default);
 					}
 				}catch(Exception){}
 			}, new EtiquetasModel(CodPantalla.menuPrincipal, "buzonNotificacionesLoading").valor);
@@ -854,7 +853,7 @@ public class Bootstrap : MonoBehaviour {
 	}
 	
 	public void cargarTelefonoTitulo(){
-		if(Session.esCybenoTv == esCybenoTvState.falsleLogin){
+		if(Session.esCybenoTv == esCybenoTvState.noCybenoTv){
 			TopBar.telefono.Text = Session.telefono;
 			TopBar.icono.setBackground ("Textures/ElrevanTextures/Icons/iconTelefonoCirculo", true);
 		}else{
@@ -884,7 +883,7 @@ public class Bootstrap : MonoBehaviour {
 			Navigation.navigateToStack(1);
 			//If the asked Page isn't null
 			if(page != null){
-				Navigation.navigateForwardTo (page, Navigation.Effect.FADE);
+				Navigation.navigateForwardTo (page, Navigation.Effect.Default);
 				MyPage myPage = page as MyPage;
 				if(myPage != null){
 					myPage.refreshTopBar(true);
@@ -1030,9 +1029,9 @@ public class Bootstrap : MonoBehaviour {
 		
 		if(TopBar.alert_icon != null && TopBar.labelOfertas != null){
 			TopBar.labelOfertas.Text = string.Empty;
-			TopBar.alert_icon.active = false;
-			TopBar.labelOfertas.active = false;
-			TopBar.gridOfertas.active = false;
+			TopBar.alert_icon.gameObject.SetActive(false);
+			TopBar.labelOfertas.gameObject.SetActive(false);
+			TopBar.gridOfertas.gameObject.SetActive(false);
 		}
 		yield return new WaitForSeconds(0);
 	}
@@ -1069,12 +1068,12 @@ public class Bootstrap : MonoBehaviour {
 							TopBar.hamburgerIcon.setBackground (img_notificacion_path, true);
 							TopBar.hamburgerIcon.setBackgroundRendererSortingOrder (1);
 							TopBar.labelOfertas.Text = ofertas_nuevas.ToString();
-							TopBar.alert_icon.active = true;
+							TopBar.alert_icon.gameObject.SetActive(true);
 							
-							TopBar.labelOfertas.active = true;
+							TopBar.labelOfertas.gameObject.SetActive(true);
 							
 							
-							TopBar.gridOfertas.active = true;
+							TopBar.gridOfertas.gameObject.SetActive(true);
 							
 						}catch(Exception) {
 							

@@ -1,6 +1,6 @@
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.JsonModels.Operacion.RequestObtenerOrdenesServicioDTH;
+using static Scripts.JsonModels.Operacion.RequestObtenerOrdenesServicioDTH;
 using Scripts.MyLibs.MyStyle;
 using Scripts.Pages;
 using System.Collections.Generic;
@@ -29,7 +29,7 @@ public class CybenoTvEstadoPage : MyPage
         base.navigatedBackFromPage(destroy);
         TopBar.icono.setBackground("Textures/ElrevanTextures/Icons/iconTelefonoCirculo");
 
-        if (Session.esCybenoTv == EsCybenoTv.NO && !string.IsNullOrEmpty(Session.telefono))
+        if (Session.esCybenoTv == esCybenoTvState.noCybenoTv && !string.IsNullOrEmpty(Session.telefono))
         {
             TopBar.telefono.Text = Session.telefono;
         }

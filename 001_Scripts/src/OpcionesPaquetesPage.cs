@@ -451,7 +451,7 @@ public class OpcionesPaquetesPage : MyPage
                 // The third-party purchase reuses the recurrent configuration page, with true as
                 // the fourth argument where the recurrent button passes false.
                 page.create(p, false, null, true, null);
-                Navigation.navigateForwardTo(page, Navigation.Effect.SlideFromTopToBottom);
+                Navigation.navigateForwardTo(page, Navigation.Effect.Default);
             };
             buttonWrapper.AddChildren(button);
         }
@@ -501,7 +501,7 @@ public class OpcionesPaquetesPage : MyPage
                                 paqueteSeleccionado.aplicaCompraRecurrenteyTarjetaCredito = 0;
                                 ConfigurarPaqueteRecurrentePage page = Instantiate<ConfigurarPaqueteRecurrentePage>();
                                 page.create(paqueteSeleccionado, false, null, false, null);
-                                Navigation.navigateForwardTo(page, Navigation.Effect.SlideFromTopToBottom);
+                                Navigation.navigateForwardTo(page, Navigation.Effect.Default);
                                 paqueteSeleccionado.aplicaCompraRecurrenteyTarjetaCredito = 1;                                
                             }
                             else
@@ -529,7 +529,7 @@ public class OpcionesPaquetesPage : MyPage
                                         ConfigurarPaqueteRecurrentePage page = Instantiate<ConfigurarPaqueteRecurrentePage>();
                                         page.create(paqueteSeleccionado, false, null, false, 
                                             (RequestConsultarTarjetasAfiliadas.RootObject)tarjetasRegistradasRequest.rootObject);
-                                        Navigation.navigateForwardTo(page, Navigation.Effect.SlideFromTopToBottom);
+                                        Navigation.navigateForwardTo(page, Navigation.Effect.Default);
                                         paqueteSeleccionado.aplicaCompraRecurrente = 1;
                                     }, JsonMapper.ToJson(obj),
                                     new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor);
@@ -562,7 +562,7 @@ public class OpcionesPaquetesPage : MyPage
                                         }
                                         ConfigurarPaqueteRecurrentePage page = Instantiate<ConfigurarPaqueteRecurrentePage>();
                                         page.create(paqueteSeleccionado, tarjetas, false, null, false);
-                                        Navigation.navigateForwardTo(page, Navigation.Effect.SlideFromTopToBottom);
+                                        Navigation.navigateForwardTo(page, Navigation.Effect.Default);
                                         paqueteSeleccionado.aplicaCompraRecurrente = 1;
                                     }, JsonMapper.ToJson(obj),
                                     new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor);
@@ -574,7 +574,7 @@ public class OpcionesPaquetesPage : MyPage
                     {
                         ConfigurarPaqueteRecurrentePage page = Instantiate<ConfigurarPaqueteRecurrentePage>();
                         page.create(paqueteSeleccionado, false, null, false, null);
-                        Navigation.navigateForwardTo(page, Navigation.Effect.SlideFromTopToBottom);
+                        Navigation.navigateForwardTo(page, Navigation.Effect.Default);
                     }
                     else
                     {
@@ -594,7 +594,7 @@ public class OpcionesPaquetesPage : MyPage
                                 ConfigurarPaqueteRecurrentePage page = Instantiate<ConfigurarPaqueteRecurrentePage>();
                                 page.create(paqueteSeleccionado, false, null, false, 
                                     (RequestConsultarTarjetasAfiliadas.RootObject)tarjetasRegistradasRequest.rootObject);
-                                Navigation.navigateForwardTo(page, Navigation.Effect.SlideFromTopToBottom);
+                                Navigation.navigateForwardTo(page, Navigation.Effect.Default);
                             }, JsonMapper.ToJson(obj),
                             new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor);
                         }
@@ -622,7 +622,7 @@ public class OpcionesPaquetesPage : MyPage
                                 }
                                 ConfigurarPaqueteRecurrentePage page = Instantiate<ConfigurarPaqueteRecurrentePage>();
                                 page.create(paqueteSeleccionado, tarjetas, false, null, false);
-                                Navigation.navigateForwardTo(page, Navigation.Effect.SlideFromTopToBottom);
+                                Navigation.navigateForwardTo(page, Navigation.Effect.Default);
                                 paqueteSeleccionado.aplicaCompraRecurrente = 1;
                             }, JsonMapper.ToJson(obj),
                             new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor);
@@ -633,7 +633,7 @@ public class OpcionesPaquetesPage : MyPage
                 {
                     ConfigurarPaqueteRecurrentePage page = Instantiate<ConfigurarPaqueteRecurrentePage>();
                     page.create(paqueteSeleccionado, false, null, false, null);
-                    Navigation.navigateForwardTo(page, Navigation.Effect.SlideFromTopToBottom);
+                    Navigation.navigateForwardTo(page, Navigation.Effect.Default);
                 }
             };
 
@@ -773,7 +773,7 @@ public class OpcionesPaquetesPage : MyPage
             {
                 CompraPaqueteTarjetaCreditoPage page = Instantiate<CompraPaqueteTarjetaCreditoPage>();
                 page.create(paqueteSeleccionado, (RequestConsultarTarjetasAfiliadas.RootObject)tarjetasRegistradasRequest.rootObject);
-                Navigation.navigateForwardTo(page, Navigation.Effect.SlideFromTopToBottom);
+                Navigation.navigateForwardTo(page, Navigation.Effect.Default);
             }, JsonMapper.ToJson(obj),
             new Scripts.DataModels.EtiquetasModel(Scripts.DataModels.CodPantalla.editarFormasPago, "mensajeCargando").valor);
         }
@@ -802,7 +802,7 @@ public class OpcionesPaquetesPage : MyPage
                 }
                 CompraPaqueteTarjetaCreditoPage page = Instantiate<CompraPaqueteTarjetaCreditoPage>();
                 page.create(paqueteSeleccionado, listaTarjetas);
-                Navigation.navigateForwardTo(page, Navigation.Effect.SlideFromTopToBottom);
+                Navigation.navigateForwardTo(page, Navigation.Effect.Default);
             }, JsonMapper.ToJson(obj),
             new Scripts.DataModels.EtiquetasModel(Scripts.DataModels.CodPantalla.editarFormasPago, "mensajeCargando").valor);
         }

@@ -1,4 +1,4 @@
-using Bootstrap;
+using static Bootstrap;
 using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.Controls;
@@ -134,7 +134,7 @@ public class PopupTerminosCodigoCybeno : MyGameObject
         Helpers.setLayerRecursively(encabezadoPopup.gameObject, layer);
 
         resultsWrapper = Instantiate<VerticalStack>();
-        resultsWrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
+        resultsWrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
         resultsWrapper.setBackground(MyColors.TRANSPARENT);
 
         CybenoWhiteTextBox terms = Instantiate<CybenoWhiteTextBox>();
@@ -169,8 +169,8 @@ public class PopupTerminosCodigoCybeno : MyGameObject
 		// Three columns in one row: label, switch, and a filler space.
 		stackCheckboxes.create(3, 1);
 		StaticGrid.ChildrenSetting defaultChkSetting = new StaticGrid.ChildrenSetting();
-		defaultChkSetting.HorizontalAligment = StaticGrid.ChildrenSetting.HorizontalAligmentOption.CENTER;
-		defaultChkSetting.VerticalAligment = StaticGrid.ChildrenSetting.VerticalAligmentOption.CENTER;
+		defaultChkSetting.HorizontalAligment = StaticGrid.ChildrenSetting.HorizontalAligmentOption.Center;
+		defaultChkSetting.VerticalAligment = StaticGrid.ChildrenSetting.VerticalAligmentOption.Center;
 		var labelAceptarTerminos = Instantiate<CybenoWhiteTextBox>();
 		labelAceptarTerminos.create(new EtiquetasModel(CodPantalla.codigoCybenoPage, "labelAceptarTerminos").valor, width * 0.3f, 0, 0);
 		labelAceptarTerminos.AligmentMode = CCText.AlignmentMode.Left;

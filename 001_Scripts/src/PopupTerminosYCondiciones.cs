@@ -2,10 +2,8 @@ using System;
 using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts;
-using Scripts.Bootstrap;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.Details.FormDetail;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using UnityEngine;
@@ -65,7 +63,7 @@ public class PopupTerminosYCondiciones : MyGameObject
         AddChildren(background);
         
         popUp = Instantiate<VerticalStack>();
-        popUp.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
+        popUp.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
         popUp.ActualDimentions = new Vector3(width, maxHeight);
         popUp.setBackground(MyColors.backgroundGray, "Mobile/Particles/Alpha Blended");
         AddChildren(popUp);
@@ -113,7 +111,7 @@ public class PopupTerminosYCondiciones : MyGameObject
         Menu textContainer = Instantiate<Menu>();
         // 0.35 is reserved below the text for the checkbox row (0.15) and the button row (0.2).
         textContainer.ActualDimentions = new Vector3(contenidoPopup.ActualDimentions.x, contenidoPopup.ActualDimentions.y - 0.35f);
-        textContainer.VerticalAlignment = VerticalStack.VerticalAligmentOption.TOP;
+        textContainer.VerticalAlignment = VerticalStack.VerticalAligmentOption.Top;
         contenidoPopup.AddChildren(textContainer);
 
         CybenoBoldWhiteTextBox title = Instantiate<CybenoBoldWhiteTextBox>();
@@ -137,11 +135,11 @@ public class PopupTerminosYCondiciones : MyGameObject
         // because the first page is shown.
         if (splitContent.Length > 1)
         {
-            Button botonNext = null, botonBack = null;
+            MyColorButton botonNext = null, botonBack = null;
 
             HorizontalStack botonesPagina = Instantiate<HorizontalStack>();
             botonesPagina.ActualDimentions = new Vector3(textContainer.ActualDimentions.x, 0.12f);
-            botonesPagina.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.CENTER;
+            botonesPagina.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
             textContainer.Add(botonesPagina);
 
             botonBack = Instantiate<MyColorButton>();
@@ -196,8 +194,8 @@ public class PopupTerminosYCondiciones : MyGameObject
 
         HorizontalStack checkBoxContainer = Instantiate<HorizontalStack>();
         checkBoxContainer.ActualDimentions = new Vector3(contenidoPopup.ActualDimentions.x, 0.15f);
-        checkBoxContainer.VerticalAligment = HorizontalStack.VerticalAligmentOption.Middle;
-        checkBoxContainer.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.CENTER;
+        checkBoxContainer.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
+        checkBoxContainer.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
         contenidoPopup.AddChildren(checkBoxContainer);
 
         chkTerminos = Instantiate<MyCheckbox>();
@@ -216,8 +214,8 @@ public class PopupTerminosYCondiciones : MyGameObject
 
         HorizontalStack botonesContainer = Instantiate<HorizontalStack>();
         botonesContainer.ActualDimentions = new Vector3(contenidoPopup.ActualDimentions.x, 0.2f);
-        botonesContainer.VerticalAligment = HorizontalStack.VerticalAligmentOption.Middle;
-        botonesContainer.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.CENTER;
+        botonesContainer.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
+        botonesContainer.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
         contenidoPopup.AddChildren(botonesContainer);
 
         MyColorButton botonCancelar = Instantiate<MyColorButton>();

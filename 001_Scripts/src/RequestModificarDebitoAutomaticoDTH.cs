@@ -1,6 +1,5 @@
 using System;
 using Scripts.Data;
-using Scripts.Helpers;
 
 /// <summary>
 /// Posts an automatic debit change. Unlike the other handlers, the callback runs only on failure or

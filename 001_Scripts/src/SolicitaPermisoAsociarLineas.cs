@@ -44,7 +44,7 @@ public class SolicitaPermisoAsociarLineas: Scripts.Pages.MyPage
         stack.ActualDimentions = new UnityEngine.Vector3(this.ActualDimentions.x * 0.8f,
            stack.ActualDimentions.y,
            stack.ActualDimentions.z);
-        stack.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.left;
+        stack.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.Left;
         stack.AddChildren(text);
 
         menu.Add(stack);

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using LitJson;
-using Bootstrap;
+using static Bootstrap;
 using Scripts.MyLibs;
 using Scripts.DataModels;
 using Scripts.JsonModels.Operacion;

@@ -3,8 +3,6 @@ using UnityEngine;
 using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.MyLibs.MyStyle;
-using Scripts.Status;
-using Scripts.MyLibs.MyUtils;
 
 namespace Scripts.Controls
 {

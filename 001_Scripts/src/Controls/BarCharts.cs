@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Gui3D.Base;
-using Gui3D.Forms;
 using Gui3D.Controls;
 using Scripts.MyLibs.MyStyle;
 
@@ -61,7 +60,7 @@ namespace Scripts.Controls
             bar.transform.parent = this.transform;
 
             MeshFilter meshFilter = bar.GetComponent<MeshFilter>();
-            meshFilter.mesh = Gui3D.Helpers.CreateMesh(1.0f, 1.0f);
+            meshFilter.mesh = Helpers.CreateMesh(1.0f, 1.0f);
 
             MeshRenderer renderer = bar.GetComponent<MeshRenderer>();
             renderer.material.shader = Shader.Find("Mobile/Particles/Alpha Blended");
@@ -91,7 +90,7 @@ namespace Scripts.Controls
             bar.transform.parent = this.transform;
 
             MeshFilter meshFilter = bar.GetComponent<MeshFilter>();
-            meshFilter.mesh = Gui3D.Helpers.CreateMesh(1.0f, 1.0f);
+            meshFilter.mesh = Helpers.CreateMesh(1.0f, 1.0f);
 
             MeshRenderer renderer = bar.GetComponent<MeshRenderer>();
             renderer.material = Resources.Load<Material>(texture);
@@ -271,7 +270,7 @@ namespace Scripts.Controls
                 }
                 first = false;
 
-                barLabel.AligmentMode = CCText.AlignmentMode.Scale;
+                barLabel.AligmentMode = CCText.AlignmentMode.Center;
                 barLineContainer.AddChildren(barLabel);
             }
 
@@ -409,7 +408,7 @@ namespace Scripts.Controls
                     }
                     first = false;
 
-                    barLabel.AligmentMode = CCText.AlignmentMode.Scale;
+                    barLabel.AligmentMode = CCText.AlignmentMode.Center;
                     barLabelsContainer.AddChildren(barLabel);
                 }
 
@@ -450,7 +449,7 @@ namespace Scripts.Controls
             valueOverlay.setBackground(MyColors.lightGray);
             var item = MyGameObject.Instantiate<CybenoBlackTextBox>();
             item.create(value, valueOverlay.ActualDimentions.x, 0, 0);
-            item.AligmentMode = CCText.AlignmentMode.Scale;
+            item.AligmentMode = CCText.AlignmentMode.Center;
             valueOverlay.AddChildren(item);
             valueOverlay.transform.position = new Vector3(
                 sender.transform.position.x,
@@ -460,7 +459,7 @@ namespace Scripts.Controls
 
             // The popup is built outside the chart's hierarchy, so it needs the chart's layer to
             // be seen by the same camera.
-            Gui3D.Helpers.setLayerRecursively(valueOverlay.gameObject, this.gameObject.layer);
+            Helpers.setLayerRecursively(valueOverlay.gameObject, this.gameObject.layer);
         }
     }
 }

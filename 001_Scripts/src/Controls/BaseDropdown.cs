@@ -278,7 +278,7 @@ namespace Scripts.Controls
             labelSize.x -= 0.1f;
 
             this.label.ActualDimentions = labelSize;
-            this.label.AligmentMode = CCText.AlignmentMode.Scale;
+            this.label.AligmentMode = CCText.AlignmentMode.Left;
             this.label.FontSize = fontScale;
             this.label.FontColor = MyColors.blueMenu;
             // The label has no collider of its own, so taps reach the EmptySpace m collider that

@@ -1,4 +1,4 @@
-using Bootstrap;
+using static Bootstrap;
 using Gui3D;
 using Gui3D.Base;
 using Gui3D.Controls;
@@ -243,7 +243,7 @@ namespace Scripts.Controls
                                                 Destroy(this.gameObject);
                                                 ValidarPinUsuario validarPin = Instantiate<ValidarPinUsuario>();
                                                 validarPin.create(Session.email, num2.num_celular.ToString(), Session.codPais, false, false, true);
-                                                Navigation.navigateForwardTo(validarPin, Navigation.Effect.Right);
+                                                Navigation.navigateForwardTo(validarPin, Navigation.Effect.HorizontalSlide);
                                             },
                                             new EtiquetasModel(CodPantalla.ElegirPiloto, "enviandoCodigoDeConfirmacion").valor, num2.num_celular.ToString()
                                         );
@@ -382,7 +382,7 @@ namespace Scripts.Controls
                                         Destroy(this.gameObject);
                                         ValidarPinUsuario validarPin = Instantiate<ValidarPinUsuario>();
                                         validarPin.create(Session.email, num.num_celular.ToString(), Session.codPais, false, false, true);
-                                        Navigation.navigateForwardTo(validarPin, Navigation.Effect.Right);
+                                        Navigation.navigateForwardTo(validarPin, Navigation.Effect.HorizontalSlide);
                                     },
                                     new EtiquetasModel(CodPantalla.ElegirPiloto, "enviandoCodigoDeConfirmacion").valor, num.num_celular.ToString()
                                 );
@@ -402,7 +402,7 @@ namespace Scripts.Controls
                         registro.telefono = num.num_celular;
                         if (numeroRegistrado.telefono == 0 && registro.notificacion == -1)
                         {
-                            if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone)
+                            if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8)
                             {
                                 new RequestAutenticarInfoClientePermisos(Urls.getUrlPermisosEmpresasMobileConnect(num.num_celular.ToString()), delegate ()
                                 {
@@ -457,7 +457,7 @@ namespace Scripts.Controls
                 {
                     ValidarPinUsuario validarPin = Instantiate<ValidarPinUsuario>();
                     validarPin.create(true);
-                    Navigation.navigateForwardTo(validarPin, Navigation.Effect.Right);
+                    Navigation.navigateForwardTo(validarPin, Navigation.Effect.HorizontalSlide);
                     Destroy(this.gameObject);
                 };
                 addNumber.MarginProperty.Left = 0.03F;

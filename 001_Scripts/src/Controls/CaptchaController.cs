@@ -58,7 +58,7 @@ namespace Scripts.Controls
             // The captcha image row gets this centering setting, while the label and the input
             // keep the grid's default alignment.
             StaticGrid.ChildrenSetting centerActual = new StaticGrid.ChildrenSetting();
-            centerActual.HorizontalAligment = StaticGrid.ChildrenSetting.HorizontalAligmentOption.CENTER;
+            centerActual.HorizontalAligment = StaticGrid.ChildrenSetting.HorizontalAligmentOption.Center;
 
             this.grid = StaticGrid.Instantiate<Gui3D.Controls.StaticGrid>();
             // The 2x2 grid has a blank-text label at (0,0), the image plus refresh button at (1,0)
@@ -75,7 +75,7 @@ namespace Scripts.Controls
             grid.addChildren(0, 0, tbLabelSecurityCheck);
 
             HorizontalStack captchaHs = StaticGrid.Instantiate<Gui3D.Controls.HorizontalStack>();
-            captchaHs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
+            captchaHs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 
             // The challenge image is drawn on this placeholder's background once the server
             // replies, so it starts empty.

@@ -1,7 +1,6 @@
 namespace Scripts.Controls
 {
     using System.Linq;
-    using global::IpHelper;
     using Gui3D;
     using Gui3D.Controls;
     using Scripts.DataModels;

@@ -57,8 +57,8 @@ namespace Scripts.Controls
         public void create(int steps, int currentStep)
         {
             this.hs = MyGameObject.Instantiate<Gui3D.Controls.HorizontalStack>();
-            this.hs.VerticalAligment = HorizontalStack.VerticalAligmentOption.CENTER;
-            this.hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
+            this.hs.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
+            this.hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
             // Steps are numbered from 1, and the circle whose number equals currentStep is the
             // highlighted one. If currentStep is outside 1..steps, every circle looks inactive.
             for (int i = 1; i <= steps; i++)

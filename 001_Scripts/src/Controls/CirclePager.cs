@@ -77,7 +77,7 @@ namespace Scripts.Controls
 			pageContainer = MyGameObject.Instantiate<EmptySpace>();
 			pageContainer.ActualDimentions = new Vector3(mainContainer.ActualDimentions.x, mainContainer.ActualDimentions.y - controlContainer.ActualDimentions.y);
 			// Inserted first so the page area sits above the dot row in the vertical stack.
-			mainContainer.AddChildrenAtFirst(pageContainer);
+			mainContainer.AddChildrenFirst(pageContainer);
 
 			for (int i = 0; i < pages.Length; i++) {
 				TabElement currentLogic = new TabElement();

@@ -50,12 +50,12 @@ namespace Scripts.Controls
 			// The inner row is 93% of this item; the line below is 93% of the screen width, so
 			// both stay inset from the edges.
 			containerInner.ActualDimentions = this.ActualDimentions*0.93f;
-			containerInner.VerticalAligment = HorizontalStack.VerticalAligmentOption.Middle;
+			containerInner.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 
 			VerticalStack  containerInner2 = MyGameObject.Instantiate<VerticalStack >();
 			containerInner2.ActualDimentions = new Vector3(ActualDimentions.x*0.5f,0.48f);
 
-			containerInner2.VerticalAligment = VerticalStack.VerticalAligmentOption.Middle;
+			containerInner2.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
 			containerInner2.MarginProperty.Left = 0.085f;
 
 			EmptySpace  line = MyGameObject.Instantiate<EmptySpace>();
@@ -237,14 +237,14 @@ namespace Scripts.Controls
 					tituloContainer = tituloContainer.Substring(0,tituloContainer.LastIndexOf(" ",StringComparison.InvariantCulture) );
 				}
 				graficaNivelDos.create (tituloContainer, listaConsumoDetalle.Count > 0 ? listaConsumoDetalle : listaConsumoDetalleDos, consumo);
-				Navigation.navigateForwardTo (graficaNivelDos, Navigation.Effect.Slide);
+				Navigation.navigateForwardTo (graficaNivelDos, Navigation.Effect.HorizontalSlide);
 			}
 		}
 
 		void graphTapEventDTH(DonutChart chart){
 			GraficasNivelDos graficaNivelDos = MyGameObject.Instantiate<GraficasNivelDos>();
 			graficaNivelDos.createDTH (chart);
-			Navigation.navigateForwardTo (graficaNivelDos, Navigation.Effect.Slide);
+			Navigation.navigateForwardTo (graficaNivelDos, Navigation.Effect.HorizontalSlide);
 
 		}
 		/// <summary>

@@ -5,11 +5,12 @@ using UnityEngine;
 using Gui3D.Base;
 using Gui3D.Controls;
 using System.Text.RegularExpressions;
-using Scripts.JsonModels.Operacion.RequestMisConsumos;
+using static Scripts.JsonModels.Operacion.RequestMisConsumos;
 using Scripts.DataModels;
 using Scripts.MyLibs.MyStyle;
 using Scripts.MyLibs;
-using Scripts.JsonModels.Operacion.RequestMisConsumosDTHBackground;
+using MyStyle = Scripts.MyLibs.MyStyle;
+using static Scripts.JsonModels.Operacion.RequestMisConsumosDTHBackground;
 
 namespace Scripts.Controls
 {
@@ -198,7 +199,7 @@ namespace Scripts.Controls
                 // ring width. The ring must already exist, because ActualDimentions reads it.
                 txtTittle.ActualDimentions = new Vector3(ActualDimentions.x * (dthChart ? 2.5f:1f), 0.11f);
                 txtTittle.FontColor = MyStyle.MyColors.grayInput;
-                txtTittle.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+                txtTittle.AligmentMode = CCText.AlignmentMode.Left;
                 txtTittle.MarginProperty.Bottom = ActualDimentions.y + 0.03f;
                 txtTittle.MarginProperty.Right = ActualDimentions.x * 0.48f;
 
@@ -296,7 +297,7 @@ namespace Scripts.Controls
                 {
                     chartDetails = Instantiate<VerticalStack>();
                     chartDetails.ActualDimentions = new Vector3(0.356f, 0.28f, 2f);
-                    chartDetails.VerticalAligment = VerticalStack.VerticalAligmentOption.Stretch;
+                    chartDetails.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
                     AddChildren(chartDetails);
 
                     string formatoCantidadInicialEtiqueta = new EtiquetasModel(CodPantalla.menuPrincipal, "consumosGraficaLineaArriba").valor.Trim();
@@ -308,7 +309,7 @@ namespace Scripts.Controls
 
                     lbl.ActualDimentions = new Vector3(chartDetails.ActualDimentions.x, fontSizeDesc);
                     lbl.FontColor = MyStyle.MyColors.grayInput;
-                    lbl.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+                    lbl.AligmentMode = CCText.AlignmentMode.Center;
 
                     chartDetails.AddChildren(lbl);
                     // Shrink the upper caption so its text fits within 0.273 wide. Example: a
@@ -354,7 +355,7 @@ namespace Scripts.Controls
                             lbl.MarginProperty.Left = 0.02f;
                         }
 
-                        lbl.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+                        lbl.AligmentMode = CCText.AlignmentMode.Center;
 
                         horizontal.AddChildren(lbl);
                         isFirst = false;
@@ -378,7 +379,7 @@ namespace Scripts.Controls
 
                         lbl.ActualDimentions = new Vector3(chartDetails.ActualDimentions.x, fontSizeDesc);
                         lbl.FontColor = MyStyle.MyColors.grayInput;
-                        lbl.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+                        lbl.AligmentMode = CCText.AlignmentMode.Center;
 
                         chartDetails.AddChildren(lbl);
                     }                                
@@ -387,7 +388,7 @@ namespace Scripts.Controls
                 {
                     chartDetails = Instantiate<VerticalStack>();
                     chartDetails.ActualDimentions = new Vector3(0.356f, 0.28f, 2f);
-                    chartDetails.VerticalAligment = VerticalStack.VerticalAligmentOption.Stretch;
+                    chartDetails.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
                     AddChildren(chartDetails);
 
                     infiniteLogo = Instantiate<Gui3D.Controls.Images>();
@@ -410,7 +411,7 @@ namespace Scripts.Controls
                         infinityTitle.ActualDimentions = new Vector3(chartDetails.ActualDimentions.x * 2.0f, fontSizeDesc * 1.3f);
                         infinityTitle.MarginProperty.Left = fontSizeDesc * 0.3f;
                         infinityTitle.FontColor = MyStyle.MyColors.grayInput;
-                        infinityTitle.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+                        infinityTitle.AligmentMode = CCText.AlignmentMode.Center;
                         chartDetails.AddChildren(infinityTitle);
                         // Accumulates the height of each badge caption. Calling this again keeps
                         // adding to the existing value.
@@ -453,7 +454,7 @@ namespace Scripts.Controls
                 txtTittle.create(lblTitulo, fontSizeDescBig);
                 txtTittle.ActualDimentions = new Vector3(ActualDimentions.x * (dthChart ? 2.5f : 1f), 0.11f);
                 txtTittle.FontColor = MyStyle.MyColors.grayInput;
-                txtTittle.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+                txtTittle.AligmentMode = CCText.AlignmentMode.Left;
                 txtTittle.MarginProperty.Bottom = ActualDimentions.y + 0.03f;
                 txtTittle.MarginProperty.Right = ActualDimentions.x * 0.48f;
 
@@ -477,7 +478,7 @@ namespace Scripts.Controls
 
             chartDetails = Instantiate<VerticalStack>();
             chartDetails.ActualDimentions = new Vector3(0.38f, 0.28f, 2f);
-            chartDetails.VerticalAligment = VerticalStack.VerticalAligmentOption.Stretch;
+            chartDetails.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
             chartDetails.MarginProperty.Top = -0.065f;
 
             AddChildren(chartDetails);
@@ -495,7 +496,7 @@ namespace Scripts.Controls
 
             lbl.ActualDimentions = new Vector3(chartDetails.ActualDimentions.x, fontSizeDesc);
             lbl.FontColor = MyStyle.MyColors.grayInput;
-            lbl.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+            lbl.AligmentMode = CCText.AlignmentMode.Center;
 
             chartDetails.AddChildren(lbl);
 
@@ -537,7 +538,7 @@ namespace Scripts.Controls
                     lbl.MarginProperty.Left = 0.02f;
                 }
 
-                lbl.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+                lbl.AligmentMode = CCText.AlignmentMode.Center;
 
                 horizontal.AddChildren(lbl);
 
@@ -574,7 +575,7 @@ namespace Scripts.Controls
                 // caption is not clipped.
                 lbl.ActualDimentions = new Vector3(chartDetails.ActualDimentions.x, Mathf.Max(fontSizeDesc, lbl.ccTextYellowDimentions.y));
                 lbl.FontColor = MyStyle.MyColors.grayInput;
-                lbl.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+                lbl.AligmentMode = CCText.AlignmentMode.Center;
 
                 chartDetails.AddChildren(lbl);
             }
@@ -628,7 +629,7 @@ namespace Scripts.Controls
                 txtTittle.create(lblTitulo, fontSizeDescBig);
                 txtTittle.ActualDimentions = new Vector3(ActualDimentions.x * (dthChart ? 2.5f : 1f), 0.11f);
                 txtTittle.FontColor = MyStyle.MyColors.grayInput;
-                txtTittle.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+                txtTittle.AligmentMode = CCText.AlignmentMode.Left;
                 txtTittle.MarginProperty.Bottom = ActualDimentions.y + 0.03f;
                 txtTittle.MarginProperty.Right = ActualDimentions.x * 0.48f;
 
@@ -685,7 +686,7 @@ namespace Scripts.Controls
                 txtTittle.create(consumo.promotion, fontSizeDescBig);
                 txtTittle.ActualDimentions = new Vector3(ActualDimentions.x * 2.5f, 0.11f);
                 txtTittle.FontColor = MyStyle.MyColors.grayInput;
-                txtTittle.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentLeft;
+                txtTittle.AligmentMode = CCText.AlignmentMode.Left;
                 txtTittle.MarginProperty.Bottom = ActualDimentions.y + 0.03f;
                 txtTittle.MarginProperty.Right = ActualDimentions.x * 0.48f;
 
@@ -694,7 +695,7 @@ namespace Scripts.Controls
 
             chartDetails = Instantiate<VerticalStack>();
             chartDetails.ActualDimentions = new Vector3(0.356f, 0.28f, 2f);
-            chartDetails.VerticalAligment = VerticalStack.VerticalAligmentOption.Stretch;
+            chartDetails.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
             AddChildren(chartDetails);
 
             CybenoWhiteFormLabel lbl;
@@ -708,7 +709,7 @@ namespace Scripts.Controls
             lbl.create(lblFormat, 0.1f);
             lbl.FontSize = fontSizeDesc;
             lbl.FontColor = MyStyle.MyColors.grayInput;
-            lbl.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+            lbl.AligmentMode = CCText.AlignmentMode.Center;
 
             chartDetails.AddChildren(lbl);
             if (lbl.ccTextYellowDimentions.x > 0.273f)
@@ -746,7 +747,7 @@ namespace Scripts.Controls
                     lbl.MarginProperty.Left = 0.02f;
                 }
 
-                lbl.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+                lbl.AligmentMode = CCText.AlignmentMode.Center;
 
                 horizontal.AddChildren(lbl);
                 isFirst = false;
@@ -766,7 +767,7 @@ namespace Scripts.Controls
 
                 lbl.ActualDimentions = new Vector3(chartDetails.ActualDimentions.x, fontSizeDesc);
                 lbl.FontColor = MyStyle.MyColors.grayInput;
-                lbl.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+                lbl.AligmentMode = CCText.AlignmentMode.Center;
 
                 chartDetails.AddChildren(lbl);
             }

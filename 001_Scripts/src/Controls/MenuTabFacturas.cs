@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CCText;
+using static CCText;
 using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.DataModels;
@@ -8,7 +8,7 @@ using Scripts.JsonModels.Actualizacion;
 using Scripts.JsonModels.Operacion;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
-using Scripts.Pages.SaldoPostpago;
+using static Scripts.Pages.SaldoPostpago;
 using UnityEngine;
 
 namespace Scripts.Controls

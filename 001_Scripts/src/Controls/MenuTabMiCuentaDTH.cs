@@ -1,17 +1,10 @@
 using Gui3D.Base;
 using Gui3D.Controls;
-using iGotG4.SqliteModels;
-using Mercadeo;
-using CybenoTvMultipantalla;
-using Newtonsoft.Json;
 using Scripts.DataModels;
-using Scripts.DataReaders;
-using Scripts.DataReaders.PreguntasFrecuentesDB;
 using Scripts.JsonModels;
 using Scripts.JsonModels.Operacion;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
-using Scripts.MyObject;
 using Scripts.Pages;
 using System;
 using UnityEngine;
@@ -42,7 +35,7 @@ namespace Scripts.Controls
         title.FontColor = MyColors.barGray;
         title.FontSize = 0.1f;
         title.MarginProperty.Top = Margins.LARGE;
-        title.AligmentMode = CCText.AlignmentMode.center;
+        title.AligmentMode = CCText.AlignmentMode.Center;
         menu.Add(title);
         return;
       }
@@ -56,7 +49,7 @@ namespace Scripts.Controls
 
       float factor = 0.90f;
       HorizontalStack titleHs = MyGameObject.Instantiate<HorizontalStack>();
-      titleHs.VerticalAligment = HorizontalStack.VerticalAligmentOption.Midle;
+      titleHs.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
       EmptySpace editBt = null;
       // The address-change icon is offered only to logged-in prepaid customers outside the
       // service-order mode. Session.tipoClienteDTH must be non-null here or Equals throws.
@@ -85,7 +78,7 @@ namespace Scripts.Controls
               var rootObject2 = (RequestObtenerPrecioCambioViviendaPrepagadoDTH.RootObject)rqPrecioCambio.rootObject;
               page.precioCambio = rootObject2.costoCambioVivienda;
               page.create(ref form, rootObj, null, CybenoTvStage01Page.OpType.CambioDireccion);
-              Navigation.navigateForwardTo(page, Navigation.Effect.toRight);
+              Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }, new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoRegiones").valor);
           }, new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoRegiones").valor);
         };

@@ -4,7 +4,7 @@ using UnityEngine;
 using Gui3D.Controls;
 using Scripts.DataModels;
 using Scripts.Pages;
-using Scripts.JsonModels.Operacion.RequestMisConsumos;
+using static Scripts.JsonModels.Operacion.RequestMisConsumos;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 
@@ -104,7 +104,7 @@ namespace Scripts.Controls
                 var hstack = MyGameObject.Instantiate<HorizontalStack>();
                 var etiqueta = MyGameObject.Instantiate<CybenoWhiteTextBox>();
                 etiqueta.create(pantalla.getEtiqueta("noCoincidencias").valor, menu.ActualDimentions.x, 0.04f, 0.03f);
-                etiqueta.AligmentMode = CCText.AlignmentMode.Middle;
+                etiqueta.AligmentMode = CCText.AlignmentMode.Center;
                 etiqueta.FontColor = MyColors.grayInput;
                 etiqueta.FontSize = 0.065f;
                 etiqueta.MarginProperty.Top = 0.02f;
@@ -262,7 +262,7 @@ namespace Scripts.Controls
                 var hstack = MyGameObject.Instantiate<HorizontalStack>();
                 var etiqueta = MyGameObject.Instantiate<CybenoWhiteTextBox>();
                 etiqueta.create(pantalla.getEtiqueta("noCoincidencias").valor, menu.ActualDimentions.x, 0.04f, 0.03f);
-                etiqueta.AligmentMode = CCText.AlignmentMode.Middle;
+                etiqueta.AligmentMode = CCText.AlignmentMode.Center;
                 etiqueta.FontColor = MyColors.grayInput;
                 etiqueta.FontSize = 0.065f;
                 etiqueta.MarginProperty.Top = 0.02f;

@@ -68,7 +68,7 @@ namespace Scripts.Controls
 			hs = Instantiate<HorizontalStack>();
 			label=Instantiate<CybenoWhiteTextBox>();
 			label.create(text,width,0,0);
-			label.AligmentMode=CCText.AlignmentMode.kCCTextAlignmentCenter;
+			label.AligmentMode=CCText.AlignmentMode.Center;
 			label.FontColor=fontColor;
 			label.FontSize=fontSize;
 
@@ -93,7 +93,7 @@ namespace Scripts.Controls
 			hs = Instantiate<HorizontalStack>();
 			label=Instantiate<CybenoWhiteTextBox>();
 			label.create(text,width,0,0);
-			label.AligmentMode=CCText.AlignmentMode.kCCTextAlignmentCenter;
+			label.AligmentMode=CCText.AlignmentMode.Center;
 			hs.AddChildren(label);
 			hs.ActualDimentions=new Vector3(label.ActualDimentions.x,0.1f,0.1f);
 			hs.setBackground(background,true);
@@ -112,7 +112,7 @@ namespace Scripts.Controls
 			hs = Instantiate<HorizontalStack>();
 			label=Instantiate<CybenoWhiteTextBox>();
 			label.create(text,width,0,0);
-			label.AligmentMode=CCText.AlignmentMode.kCCTextAlignmentCenter;
+			label.AligmentMode=CCText.AlignmentMode.Center;
 			hs.AddChildren(label);
 			hs.ActualDimentions=new Vector3(label.ActualDimentions.x,0.12f,0.1f);
 			switch(buttonColor)

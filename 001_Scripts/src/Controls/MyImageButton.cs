@@ -1,9 +1,8 @@
 using Gui3D.Base;
-using CCText;
+using static CCText;
 using Gui3D.Controls;
 using Scripts.MyLibs.MyStyle;
 using UnityEngine;
-using Text = Gui3D.Controls.Text;
 
 
 namespace Scripts.Controls
@@ -40,7 +39,7 @@ namespace Scripts.Controls
 			txtEmergente.create (text, width * 0.92f, 0,0);
 			txtEmergente.FontColor = MyColors.barGray;
 			txtEmergente.FontSize = 0.06f;
-			txtEmergente.AligmentMode = AlignmentMode.kCCTextAlignmentCenter;
+			txtEmergente.AligmentMode = AlignmentMode.Center;
 
 			container.ActualDimentions= new Vector3(width, height, 0.1f);
 			container.setBackground ("Textures/ElrevanTextures/Button/borderButton", true);

@@ -5,7 +5,6 @@ using UnityEngine;
 using iBoxDB.LocalServer;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
-using Utils = Scripts.MyLibs.Utils;
 using Scripts.Pages;
 using Scripts.DataModels;
 using System.Linq;
@@ -197,7 +196,7 @@ namespace Scripts.Controls
 		{
 			VerticalStack vs = Instantiate<VerticalStack>();
 			horizontalStack = Instantiate<HorizontalStack>();
-			vs.VerticalAligment = VerticalStack.VerticalAligmentOption.Up;
+			vs.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 			vs.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Center;
 			vs.ActualDimentions = new Vector3(Helpers.getScreenWorldDimentions().x*0.75f, Helpers.getScreenWorldDimentions().y,0.01f);
 			

@@ -59,7 +59,7 @@ namespace Scripts.Controls
             // about 0.7 when the right margin is zero.
             label.create(titleStr, width - icon.ActualDimentions.x - icon.MarginProperty.Left - icon.MarginProperty.Right, 0.145f, 0f);
             EmptySpace labelBox = EmptySpace.Instantiate<EmptySpace>();
-            labelBox.ChildVerticalAlignmentProperty = EmptySpace.VerticalAlignment.Middle;
+            labelBox.ChildVerticalAlignmentProperty = EmptySpace.VerticalAlignment.Center;
             // Wrapping the label in a box as tall as the row lets the Middle alignment centre the
             // text vertically.
             labelBox.ActualDimentions = new Vector3(label.ActualDimentions.x, horizontalStack.ActualDimentions.y, 0.01f);
@@ -87,7 +87,7 @@ namespace Scripts.Controls
                 TopBar.alert_icon.MarginProperty.Left = -0.02f;
                 // The badge starts hidden; code elsewhere has to switch it on through
                 // TopBar.alert_icon.
-                TopBar.alert_icon.active = false;
+                TopBar.alert_icon.gameObject.SetActive(false);
                 this.horizontalStack.AddChildren(TopBar.alert_icon);
             }
             this.AddChildren(this.horizontalStack);

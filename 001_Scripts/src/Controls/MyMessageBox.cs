@@ -31,11 +31,11 @@ namespace Scripts.Controls
 
 		private Color borderColor {
 			get {
-				if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.iOS || Platform.ActualRunningPlatform == Platform.RunningPlatform.PC) {
+				if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor) {
 					return Helpers.RGBColor (255, 255, 255);
-				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone8) {
+				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8) {
 					return Helpers.RGBColor (62, 70, 89);
-				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone7) {
+				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8) {
 					return Helpers.RGBColor (90, 90, 91);
 				} else {
 					return Color.black;
@@ -45,10 +45,10 @@ namespace Scripts.Controls
 
 		private CCText.AlignmentMode titleFontAlignment {
 			get {
-				if (Platform.ActualRunningPlatform == Platform.RunningPlatform.iOS || Platform.ActualRunningPlatform == Platform.RunningPlatform.PC) {
-					return CCText.AlignmentMode.CENTERED;
+				if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor) {
+					return CCText.AlignmentMode.Center;
 				} else {
-					return CCText.AlignmentMode.LEFTED;
+					return CCText.AlignmentMode.Left;
 				}
 
 			}
@@ -63,9 +63,9 @@ namespace Scripts.Controls
 			get {
 				if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android) {
 					return Helpers.RGBColor (55, 56, 58);
-				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone8 || Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone7) {
+				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8 || Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8) {
 					return Helpers.RGBColor (255, 255, 255);
-				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.iOS || Platform.ActualRunningPlatform == Platform.RunningPlatform.PC) {
+				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor) {
 					return Helpers.RGBColor (00, 00, 00);
 				} else {
 					return Color.black;
@@ -77,9 +77,9 @@ namespace Scripts.Controls
 			get {
 				if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android) {
 					return Helpers.RGBColor (80, 83, 90);
-				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone8 || Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone7) {
+				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8 || Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8) {
 					return Helpers.RGBColor (255, 255, 255);
-				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.iOS || Platform.ActualRunningPlatform == Platform.RunningPlatform.PC) {
+				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor) {
 					return Helpers.RGBColor (68, 68, 68);
 				} else {
 					return Color.black;
@@ -89,11 +89,11 @@ namespace Scripts.Controls
 
 		private Color backgroundColor {
 			get {
-				if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.iOS || Platform.ActualRunningPlatform == Platform.RunningPlatform.PC) {
+				if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor) {
 					return Helpers.RGBColor (255, 255, 255);
-				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone8) {
+				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8) {
 					return Helpers.RGBColor (62, 70, 89);
-				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone7) {
+				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8) {
 					return Helpers.RGBColor (0, 00, 00);
 				} else {
 					return Color.black;
@@ -109,9 +109,9 @@ namespace Scripts.Controls
 
 		private float fieldSeparation {
 			get {
-				if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone7 || Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone8) {
+				if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8 || Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8) {
 					return 0.04f;
-				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.iOS || Platform.ActualRunningPlatform == Platform.RunningPlatform.PC) {
+				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor) {
 					return 0.02f;
 				} else {
 					return 0.04f;
@@ -121,9 +121,9 @@ namespace Scripts.Controls
 
 		private string messageBoxGradientOverlay {
 			get {
-				if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone8) {
+				if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8) {
 					return "Textures/ElrevanTextures/Other/messageBoxGradientOverlay";
-				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.iOS || Platform.ActualRunningPlatform == Platform.RunningPlatform.PC) {
+				} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor) {
 					return "Textures/ElrevanTextures/Other/messageBoxGradientOverlayiPhone";
 				} else {
 					return "Textures/ElrevanTextures/Other/messageBoxGradientOverlay";
@@ -152,6 +152,14 @@ namespace Scripts.Controls
 			question,
 			notification,
 			actions
+		}
+
+		/// <summary>
+		/// Payment choices of the three-button purchase alert, by the button index it reports.
+		/// </summary>
+		public enum RespuestaCompra{
+			saldo = 1,
+			factura = 2
 		}
 
 		public MessageBoxTypes messageBoxType{
@@ -307,7 +315,7 @@ namespace Scripts.Controls
 			// The text blocks and button rows take 90% of the panel width, and the panel itself
 			// takes 85% of the screen width.
 			float PROPWIDTH = 0.9f;
-			if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone8) {
+			if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8) {
 
 				float width = Helpers.getScreenWorldDimentions ().x * 0.85f;
 
@@ -371,7 +379,7 @@ namespace Scripts.Controls
 					Destroy (gameObject);
 				};
 
-				hs2.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.RIGHTED;
+				hs2.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Right;
 				hs2.ActualDimentions = new Vector3 (width * PROPWIDTH, hs2.ActualDimentions.y, 1f);
 				vs.AddChildren (hs2);
 
@@ -381,7 +389,7 @@ namespace Scripts.Controls
 				// The message alignment and margins are set after the text box is parented. They
 				// are applied again here after the tree is assembled, overriding the values set at
 				// creation.
-				message.AligmentMode = CCText.AlignmentMode.LEFTED;
+				message.AligmentMode = CCText.AlignmentMode.Left;
 				message.MarginProperty.Top = fieldSeparation;
 				message.FontColor = messageFontColor;
 
@@ -429,7 +437,7 @@ namespace Scripts.Controls
 				title.MarginProperty.Top = close ? -close_btn.ActualDimentions.y + 0.01f : fieldSeparation * 2f;
 				title.MarginProperty.Bottom = fieldSeparation;
 				title.FontColor = titleFontColor;
-				title.AligmentMode = CCText.AlignmentMode.CENTERED;
+				title.AligmentMode = CCText.AlignmentMode.Center;
 				vs.AddChildren (title);
 
 				message = MyGameObject.Instantiate<CybenoWhiteTextBox> ();
@@ -485,14 +493,14 @@ namespace Scripts.Controls
 					Destroy (gameObject);
 				};
 
-				hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.CENTER_FILL;
+				hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
 				hs.ActualDimentions = new Vector3 (width * PROPWIDTH, hs.ActualDimentions.y, 1f);
 				vs.AddChildren (hs);
 
 				qwe.AddChildren (vs);
 				AddChildren (qwe);
 
-				message.AligmentMode = CCText.AlignmentMode.CENTERED;
+				message.AligmentMode = CCText.AlignmentMode.Center;
 				message.MarginProperty.Bottom = fieldSeparation * 3f;
 				message.FontColor = titleFontColor;
 				// The Android alert message is centred, uses the title colour and a 0.065 font,
@@ -608,7 +616,7 @@ namespace Scripts.Controls
 					Destroy (gameObject);
 				};
 
-				hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.RIGHTED;
+				hs.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Right;
 				// The row is at least as wide as the stack, so the right-aligned buttons line up
 				// with the panel edge.
 				hs.ActualDimentions = new Vector3 (Mathf.Max(vs.ActualDimentions.x, hs.ActualDimentions.x), hs.ActualDimentions.y, 1f);
@@ -617,7 +625,7 @@ namespace Scripts.Controls
 				qwe.AddChildren (vs);
 				AddChildren (qwe);
 
-				message.AligmentMode = CCText.AlignmentMode.CENTERED;
+				message.AligmentMode = CCText.AlignmentMode.Center;
 				message.MarginProperty.Top = fieldSeparation;
 				message.FontColor = messageFontColor;
 
@@ -636,7 +644,7 @@ namespace Scripts.Controls
 		private void createLoading (string message_str, string titleLabel, bool forceHideIcon)
 		{
 			float PROPWIDTH = 0.9f;
-			if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone8) {
+			if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8) {
 
 				float width = Helpers.getScreenWorldDimentions ().x * 0.85f;
 
@@ -681,13 +689,13 @@ namespace Scripts.Controls
 					title.FontSize = 0.075f;
 					title.MarginProperty.Top = fieldSeparation * 2f;
 					title.FontColor = titleFontColor;
-					title.AligmentMode = CCText.AlignmentMode.CENTERED;
+					title.AligmentMode = CCText.AlignmentMode.Center;
 
-					vs.HorizontalAligment = VerticalStack.HorizontalAligmentOption.CENTERED;
+					vs.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Center;
 					vs.AddChildren (title);
 
 					message = MyGameObject.Instantiate<CybenoWhiteTextBox> ();
-					message.AligmentMode = CCText.AlignmentMode.CENTERED;
+					message.AligmentMode = CCText.AlignmentMode.Center;
 					message.create (message_str, (width - hs.ActualDimentions.x) * 0.85f, 0, 0);
 					message.FontColor = messageFontColor;
 					vs.AddChildren (message);
@@ -696,7 +704,7 @@ namespace Scripts.Controls
 					qwe.AddChildren (hs);
 					AddChildren (qwe);
 
-					message.AligmentMode = CCText.AlignmentMode.CENTERED;
+					message.AligmentMode = CCText.AlignmentMode.Center;
 					message.MarginProperty.Top = fieldSeparation;
 					message.MarginProperty.Bottom = fieldSeparation * 2f;
 
@@ -723,7 +731,7 @@ namespace Scripts.Controls
 					qwe.AddChildren (hs);
 					AddChildren (qwe);
 
-					message.AligmentMode = CCText.AlignmentMode.LEFTED;
+					message.AligmentMode = CCText.AlignmentMode.Left;
 					message.MarginProperty.Top = fieldSeparation;
 					message.MarginProperty.Bottom = fieldSeparation * 2f;
 
@@ -777,7 +785,7 @@ namespace Scripts.Controls
 				qwe.AddChildren (hs);
 				AddChildren (qwe);
 
-				message.AligmentMode = CCText.AlignmentMode.LEFTED;
+				message.AligmentMode = CCText.AlignmentMode.Left;
 				message.MarginProperty.Top = fieldSeparation;
 				message.MarginProperty.Bottom = fieldSeparation * 2f;
 
@@ -787,7 +795,7 @@ namespace Scripts.Controls
 				hs.setBackground (backgroundColor, DEFAULT_MATERIAL);
 
 
-			} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.iOS || Platform.ActualRunningPlatform == Platform.RunningPlatform.PC) {
+			} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor) {
 
 				float width = Helpers.getScreenWorldDimentions ().x * 0.85f;
 
@@ -839,7 +847,7 @@ namespace Scripts.Controls
 				qwe.AddChildren (vs);
 				AddChildren (qwe);
 
-				message.AligmentMode = CCText.AlignmentMode.CENTERED;
+				message.AligmentMode = CCText.AlignmentMode.Center;
 				message.MarginProperty.Top = fieldSeparation;
 
 
@@ -909,7 +917,7 @@ namespace Scripts.Controls
 				qwe.AddChildren (vs);
 				AddChildren (qwe);
 
-				message.AligmentMode = CCText.AlignmentMode.CENTERED;
+				message.AligmentMode = CCText.AlignmentMode.Center;
 				message.MarginProperty.Top = fieldSeparation;
 				message.MarginProperty.Bottom = fieldSeparation;
 
@@ -928,7 +936,7 @@ namespace Scripts.Controls
 		private void createQuestion (string question, string trueLabel, string falseLabel, string titleLabel, bool close, float buttonFontSize = 0.07f)
 		{
 			float PROPWIDTH = 0.9f;
-			if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WindowsPhone8) {
+			if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WP8) {
 				float width_ = 0f;
 				// Notifications are narrower, at 75% of the screen width against 85%. This relies
 				// on _type having been set before this call.
@@ -987,14 +995,14 @@ namespace Scripts.Controls
 				}
 
 
-				hs2.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.RIGHTED;
+				hs2.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Right;
 				hs2.ActualDimentions = new Vector3 (width_ * PROPWIDTH, hs2.ActualDimentions.y, 1f);
 				vs.AddChildren (hs2);
 
 				qwe.AddChildren (vs);
 				AddChildren (qwe);
 
-				message.AligmentMode = CCText.AlignmentMode.LEFTED;
+				message.AligmentMode = CCText.AlignmentMode.Left;
 				message.MarginProperty.Top = fieldSeparation;
 				message.FontColor = messageFontColor;
 
@@ -1086,14 +1094,14 @@ namespace Scripts.Controls
 				btn2.MarginProperty.Bottom = fieldSeparation;
 				hs2.AddChildren (btn2);
 
-				hs2.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.CENTER_FILL;
+				hs2.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
 				hs2.ActualDimentions = new Vector3 (width_ * PROPWIDTH, hs2.ActualDimentions.y, 1f);
 				vs.AddChildren (hs2);
 
 				qwe.AddChildren (vs);
 				AddChildren (qwe);
 
-				message.AligmentMode = CCText.AlignmentMode.LEFTED;
+				message.AligmentMode = CCText.AlignmentMode.Left;
 				message.MarginProperty.Top = fieldSeparation;
 				message.FontColor = messageFontColor;
 
@@ -1113,7 +1121,7 @@ namespace Scripts.Controls
 						Destroy (gameObject);
 					};
 				}
-			} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.iOS || Platform.ActualRunningPlatform == Platform.RunningPlatform.PC) {
+			} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor) {
 				float width_ = 0f;
 				if (_type == MessageBoxTypes.notification) {
 					width_ = Helpers.getScreenWorldDimentions ().x * 0.75f;
@@ -1198,14 +1206,14 @@ namespace Scripts.Controls
 					hs2.AddChildren (btn2);
 
 
-				hs2.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.RIGHTED;
+				hs2.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Right;
 				hs2.ActualDimentions = new Vector3 (Mathf.Max(vs.ActualDimentions.x, hs2.ActualDimentions.x), hs2.ActualDimentions.y, 1f);
 				vs.AddChildren (hs2);
 
 				qwe.AddChildren (vs);
 				AddChildren (qwe);
 
-				message.AligmentMode = CCText.AlignmentMode.CENTERED;
+				message.AligmentMode = CCText.AlignmentMode.Center;
 				message.MarginProperty.Top = fieldSeparation;
 				message.FontColor = messageFontColor;
 
@@ -1288,7 +1296,7 @@ namespace Scripts.Controls
 					bcold.size = new Vector3 (bcold.size.x, 0.2f, bcold.size.z);
 
 					// The divider between the buttons is drawn only on iPhone or PC.
-					if (Platform.isIPhone || Platform.ActualRunningPlatform == Platform.RunningPlatform.PC) {
+					if (Platform.isIPhone || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor) {
 						separator = MyGameObject.Instantiate<EmptySpace> ();
 						separator.ActualDimentions = new Vector3 (0.0015f, btn2.ActualDimentions.y, 1f);
 						separator.setBackground (Helpers.RGBColor (210, 214, 214));
@@ -1304,7 +1312,7 @@ namespace Scripts.Controls
 				hs2.ActualDimentions = new Vector3 (Mathf.Max(vs.ActualDimentions.x, hs2.ActualDimentions.x), hs2.ActualDimentions.y, 1f);
 				// The button row sits on a gradient texture that is chosen per platform.
 				hs2.setBackground (messageBoxGradientOverlay, false);
-				if (Platform.isIPhone || Platform.ActualRunningPlatform == Platform.RunningPlatform.PC) {
+				if (Platform.isIPhone || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor) {
 					separator = MyGameObject.Instantiate<EmptySpace> ();
 					separator.ActualDimentions = new Vector3 (vs.ActualDimentions.x, 0.0015f, 1f);
 					separator.setBackground (Helpers.RGBColor (210, 214, 214));
@@ -1318,7 +1326,7 @@ namespace Scripts.Controls
 				qwe.AddChildren (vs);
 				AddChildren (qwe);
 
-				message.AligmentMode = CCText.AlignmentMode.CENTERED;
+				message.AligmentMode = CCText.AlignmentMode.Center;
 				message.MarginProperty.Top = fieldSeparation;
 				message.FontColor = messageFontColor;
 

@@ -5,7 +5,6 @@ using Gui3D.Base;
 using Scripts.Controls;
 using Scripts.MyLibs.MyStyle;
 using Scripts;
-using CCText = Gui3D.Base.CCText;
 
 namespace Scripts.Controls
 {

@@ -168,7 +168,7 @@ namespace Scripts.Controls
 			// within the requested width.
 			this.container.ActualDimentions = new Vector3 (width - controlDim * height, height);
 			container.setBackground (background);
-			container.HorizontalAligment = VerticalStack.HorizontalAligmentOption.left;
+			container.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
 
 			bar = MyGameObject.Instantiate<HorizontalStack> ();
 			bar.ActualDimentions = new Vector3 (container.ActualDimentions.x * (percentage / 100f), height);
@@ -191,20 +191,20 @@ namespace Scripts.Controls
 				minLabel.create (minLbl, this.control.ActualDimentions.x * 1.5f, 0, 0);
 				minLabel.FontSize = fontSize;
 				minLabel.FontColor = Scripts.MyLibs.MyStyle.MyColors.barGray;
-				minLabel.AligmentMode = CCText.AlignmentMode.left;
+				minLabel.AligmentMode = CCText.AlignmentMode.Left;
 			}
 			if (!String.IsNullOrEmpty (maxLbl)) {
 				maxLabel = MyGameObject.Instantiate<CybenoBoldWhiteTextBox> ();
 				maxLabel.create (maxLbl, this.control.ActualDimentions.x * 1.5f, 0, 0);
 				maxLabel.FontSize = fontSize;
 				maxLabel.FontColor = Scripts.MyLibs.MyStyle.MyColors.barGray;
-				maxLabel.AligmentMode = CCText.AlignmentMode.right;
+				maxLabel.AligmentMode = CCText.AlignmentMode.Right;
 			}
 			if (!String.IsNullOrEmpty (actualLbl)) {
 				actualLabel = MyGameObject.Instantiate<CybenoBoldWhiteTextBox> ();
 				actualLabel.create (actualLbl, this.control.ActualDimentions.x * 1.5f, 0, 0);
 				actualLabel.FontColor = Scripts.MyLibs.MyStyle.MyColors.barGray;
-				actualLabel.AligmentMode = CCText.AlignmentMode.left;
+				actualLabel.AligmentMode = CCText.AlignmentMode.Left;
 			}
 			
 			// A read-only slider shows neither handle nor labels.

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Gui3D.Base;
 using Gui3D.Controls;
-using CCText;
 using Scripts.MyLibs.MyStyle;
 
 namespace Scripts.Controls

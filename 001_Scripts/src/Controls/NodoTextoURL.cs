@@ -121,7 +121,7 @@ namespace Scripts.Controls
             // The width is set to the space inside the margins first, so the text wraps and its
             // height is measured before the box takes the measured size.
             textLink.ActualDimentions = textLink.ccTextYellowDimentions;
-            textLink.AligmentMode = CCText.AlignmentMode.center;
+            textLink.AligmentMode = CCText.AlignmentMode.Center;
             textLink.FontColor = MyColors.grayText;
 
 
@@ -177,7 +177,7 @@ namespace Scripts.Controls
             text.ActualDimentions = tmpText;
             // Width is set inside the margins first so the measured height fits the wrapped text.
             text.ActualDimentions = text.ccTextYellowDimentions;
-            text.AligmentMode = CCText.AlignmentMode.left;
+            text.AligmentMode = CCText.AlignmentMode.Left;
             text.FontColor = MyColors.grayText;
 
 

@@ -36,7 +36,7 @@ namespace Scripts.Controls
         }
         public void create(string title, float height, Color backgroundColor) {
             this.wrapper = Instantiate<HorizontalStack>();
-            this.wrapper.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.left;
+            this.wrapper.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
             // Width is the whole screen in world units. The icon is a square of 40% of the row
             // height.
             this.wrapper.ActualDimentions = new Vector3(Helpers.getScreenWorldDimentions().x, height, 1);

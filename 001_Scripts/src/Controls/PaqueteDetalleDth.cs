@@ -8,6 +8,7 @@ using Gui3D.Controls;
 using Scripts.DataModels;
 using Scripts.JsonModels.Operacion;
 using Scripts.MyLibs;
+using MyStyle = Scripts.MyLibs.MyStyle;
 using Scripts.Pages;
 namespace Scripts.Controls
 {
@@ -40,7 +41,7 @@ namespace Scripts.Controls
                 }                
             }
         }
-        public void create(float fontSize,Color fontColor,string txtLabelTittle,string txtLabelDescription,string txtLabelPrice,string txtLabelSubPrice,string txtLabelBoton,string txtLabelEsquina,RequestObtenerTiposPlanDTH.Paquete paquete, ref FormsDataRegistroDTH formData,Scripts.Pages.CybenoTvStage01Page.OpType opType = Scripts.Pages.CybenoTvStage01Page.OpType.CompraNormal,string codPaqueteActual="")
+        public void create(float fontSize,Color fontColor,string txtLabelTittle,string txtLabelDescription,string txtLabelPrice,string txtLabelSubPrice,string txtLabelBoton,string txtLabelEsquina,RequestObtenerTiposPlanDTH.Paquete paquete, ref FormsDataRegistroDTH formData,Scripts.Pages.CybenoTvStage01Page.OpType opType = Scripts.Pages.CybenoTvStage01Page.OpType.Contratacion,string codPaqueteActual="")
         {
             this.formData = formData;
             this.ActualDimentions = new Vector3(0.6f,1);
@@ -53,7 +54,7 @@ namespace Scripts.Controls
             this.itemDataContainer = VerticalStack.Instantiate<VerticalStack>();
             this.itemDataContainer.ActualDimentions = emptyContainer.ActualDimentions;
             this.itemDataContainer.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
-            this.itemDataContainer.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Middle;
+            this.itemDataContainer.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Center;
 
             EmptySpace imgTVDTH = EmptySpace.Instantiate<EmptySpace>();
             imgTVDTH.ActualDimentions = new Vector3(1.55f, 1f) * 0.16f;
@@ -284,7 +285,7 @@ namespace Scripts.Controls
                         RequestObtenerRegionesDTH.RootObject rootObject = regionesRequest.rootObject as RequestObtenerRegionesDTH.RootObject;
                         // Identification types are loaded only for a logged-in normal purchase or
                         // a new plan; otherwise the next page gets null for them.
-                        if ((Session.logueado && opType == Scripts.Pages.CybenoTvStage01Page.OpType.CompraNormal) || opType == Scripts.Pages.CybenoTvStage01Page.OpType.NuevoPlan)
+                        if ((Session.logueado && opType == Scripts.Pages.CybenoTvStage01Page.OpType.Contratacion) || opType == Scripts.Pages.CybenoTvStage01Page.OpType.NuevoPlan)
                         {
                             RequestObtenerTiposIdDTH idsRequest = null;
                             idsRequest = new RequestObtenerTiposIdDTH(Urls.getUrlTiposId(true), delegate()
@@ -296,7 +297,7 @@ namespace Scripts.Controls
                                 // the registered package.
                                 this.formData.registrarPaquete(txtLabelTittle, txtLabelPrice, paquete);
                                 page.create(ref this.formData, rootObject, lt, opType);
-                                Navigation.navigateForwardTo(page, Navigation.Effect.SlideFromBottom);
+                                Navigation.navigateForwardTo(page, Navigation.Effect.Default);
                             }, new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoIdentificaciones").valor);
                         }
                         else
@@ -304,7 +305,7 @@ namespace Scripts.Controls
                             CybenoTvStage02Page page = CybenoTvStage02Page.Instantiate<CybenoTvStage02Page>();
                             page.create(ref this.formData, rootObject, null, opType);
                             this.formData.registrarPaquete(txtLabelTittle, txtLabelPrice, paquete);
-                            Navigation.navigateForwardTo(page, Navigation.Effect.SlideFromBottom);
+                            Navigation.navigateForwardTo(page, Navigation.Effect.Default);
                         }
                     }, new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoRegiones").valor);
                 }
@@ -427,7 +428,7 @@ namespace Scripts.Controls
             // The currency comes from the package stored in create, while the amount comes from
             // the argument.
             pagoGenericoPage.createForDTH(rootTarjetasPGP, paquete.moneda, precio_paquete);
-            Navigation.navigateForwardTo(pagoGenericoPage, Navigation.Effect.SlideFromRight);
+            Navigation.navigateForwardTo(pagoGenericoPage, Navigation.Effect.HorizontalSlide);
         }
     }
 }

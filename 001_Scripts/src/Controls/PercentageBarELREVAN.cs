@@ -287,7 +287,7 @@ namespace Scripts.Controls{
 					label = CybenoBlackTextBox.Instantiate<CybenoBlackTextBox>();
 					label.create("" + percentage + "%", border.ActualDimentions.x, 0f, 0f);
 					label.FontColor = Color.white;	
-					label.AligmentMode = CCText.AlignmentMode.RIGHT;
+					label.AligmentMode = CCText.AlignmentMode.Right;
 					border.AddChildren(label);
 				}
 			}

@@ -89,7 +89,7 @@ namespace Scripts.Controls
 			AddChildren(background);
 
 			var horizontalStack = MyGameObject.Instantiate<VerticalStack> ();
-			horizontalStack.VerticalAligment = Gui3D.Controls.VerticalStack.VerticalAligmentOption.right;
+			horizontalStack.VerticalAligment = Gui3D.Controls.VerticalStack.VerticalAligmentOption.Top;
 
 
 			formulario = new Form ();
@@ -97,7 +97,7 @@ namespace Scripts.Controls
 			//----------------------------Button close
 			EmptySpace closeButton = MyGameObject.Instantiate<EmptySpace>();
 			closeButton.ActualDimentions = new Vector3 (0.1f,0.1f,0.1f);
-			closeButton.setBackground("Textures/ElrevanTextures/Button/popupNovedadesCerrarButton", ColorChange: true);
+			closeButton.setBackground("Textures/ElrevanTextures/Button/popupNovedadesCerrarButton", true);
 			closeButton.createColiderBackground();
 			closeButton.TapEvent += delegate(MyGameObject sender, EventArgs e) {
 				GameObject.Destroy(gameObject);
@@ -112,7 +112,7 @@ namespace Scripts.Controls
 			CybenoWhiteTextBox titulo = MyGameObject.Instantiate<CybenoWhiteTextBox>();
 			titulo.create(pantalla.getEtiqueta("titulo").valor, width*0.9f);
 			titulo.FontSize = fontSize;
-			titulo.AligmentMode = CCText.AlignmentMode.AlignCenter;
+			titulo.AligmentMode = CCText.AlignmentMode.Center;
 			titulo.MarginProperty.Bottom = marginBottom;
 			titulo.FontColor = MyColors.darkGrayText;
 
@@ -122,8 +122,8 @@ namespace Scripts.Controls
 
 			//----------------------------Botones nuevo y cancelar
 			HorizontalStack horizontalButtonsStack = MyGameObject.Instantiate<HorizontalStack> ();
-			horizontalButtonsStack.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.bottom;
-			horizontalButtonsStack.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.center;
+			horizontalButtonsStack.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.Bottom;
+			horizontalButtonsStack.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.Center;
 
 			MyColorButton buttonMisFormasDePago = MyGameObject.Instantiate<MyColorButton>();
 			buttonMisFormasDePago.create(pantalla.getEtiqueta("botonMisFormasDePago").valor, MyColorButton.ButtonColor.Green, width*0.4f);
@@ -138,8 +138,8 @@ namespace Scripts.Controls
 						if(response)
 						{
 							RegistroUsuario registroUsuario = MyGameObject.Instantiate<RegistroUsuario>();
-							registroUsuario.create(Session.telefono, false, "", "", "", hasCuentaEnElrevan:true);
-							Navigation.navigateForwardTo(registroUsuario, Navigation.Effect.FadeInFadeOut);
+							registroUsuario.create(Session.telefono, false, "", "", "", registroMC:true);
+							Navigation.navigateForwardTo(registroUsuario, Navigation.Effect.Default);
 						}
 					};
 
@@ -158,7 +158,7 @@ namespace Scripts.Controls
 						// payment methods page.
 						closeButton.OnTap();//super hack
 						
-						Navigation.navigateForwardTo(misFormasPagoPage, Navigation.Effect.FadeInFadeOut);
+						Navigation.navigateForwardTo(misFormasPagoPage, Navigation.Effect.Default);
 
 					},RequestConsultaDebitoAutomaticoDTH.getPostRootString(),(new EtiquetasModel(CodPantalla.contratacionDTH,"cargandoDebitoAutomatico")).valor );
 				}
@@ -169,7 +169,7 @@ namespace Scripts.Controls
 					closeButton.OnTap();//super hack
 
 					
-					Navigation.navigateForwardTo(misFormasPagoPage, Navigation.Effect.FadeInFadeOut);
+					Navigation.navigateForwardTo(misFormasPagoPage, Navigation.Effect.Default);
 				}
 			};
 			buttonMisFormasDePago.MarginProperty.Right = 0.05f;
@@ -186,20 +186,20 @@ namespace Scripts.Controls
 
 			//----------------------------header del formulario
 			var innerFormStackEnd = MyGameObject.Instantiate<VerticalStack> ();
-			innerFormStackEnd.VerticalAligment = Gui3D.Controls.VerticalStack.VerticalAligmentOption.right;
+			innerFormStackEnd.VerticalAligment = Gui3D.Controls.VerticalStack.VerticalAligmentOption.Top;
 
 			var grillaDelFormulario = MyGameObject.Instantiate<StaticGrid>();
 			grillaDelFormulario.create(2,4);
 
 			StaticGrid.ChildrenSetting primeraColumna = new StaticGrid.ChildrenSetting();
-			primeraColumna.HorizontalAligment = StaticGrid.ChildrenSetting.HorizontalAligmentOption.left;
+			primeraColumna.HorizontalAligment = StaticGrid.ChildrenSetting.HorizontalAligmentOption.Left;
 
 			float widthLabel = 0.28f;
 
 			CybenoWhiteTextBox labelHeaderTarjeta = MyGameObject.Instantiate<CybenoWhiteTextBox>();
 			labelHeaderTarjeta.create(pantalla.getEtiqueta("labelTarjeta").valor, width*widthLabel);
 			labelHeaderTarjeta.FontSize = fontSize*0.8f;
-			labelHeaderTarjeta.AligmentMode = CCText.AlignmentMode.AlignLeft;
+			labelHeaderTarjeta.AligmentMode = CCText.AlignmentMode.Left;
 
 			labelHeaderTarjeta.MarginProperty.Top = marginTop;
 			labelHeaderTarjeta.MarginProperty.Bottom = marginBottom;
@@ -237,14 +237,14 @@ namespace Scripts.Controls
 			tarjetasDropDown.setKey(chosenTarjetaKey);
 			tarjetasDropDown.MarginProperty.Top = marginTop;
 			tarjetasDropDown.labelColor = MyColors.blue;
-			tarjetasDropDown.textAlignment = CCText.AlignmentMode.AlignLeft;
+			tarjetasDropDown.textAlignment = CCText.AlignmentMode.Left;
 			formulario.addValidator(tarjetasDropDown, new RequiredValidator(pantalla.getEtiqueta("errorTarjetaRequerida").valor));
 			grillaDelFormulario.addChildren(1,0,tarjetasDropDown);
 
 			labelHeaderTarjeta = MyGameObject.Instantiate<CybenoWhiteTextBox>();
 			labelHeaderTarjeta.create(pantalla.getEtiqueta("labelDias").valor, width*widthLabel);
 			labelHeaderTarjeta.FontSize = fontSize*0.8f;
-			labelHeaderTarjeta.AligmentMode = CCText.AlignmentMode.AlignLeft;
+			labelHeaderTarjeta.AligmentMode = CCText.AlignmentMode.Left;
 
 			labelHeaderTarjeta.MarginProperty.Top = marginTop;
 			labelHeaderTarjeta.MarginProperty.Bottom = marginBottom;
@@ -273,7 +273,7 @@ namespace Scripts.Controls
 			diasDropDown.setKey(isNew? options[0].key : string.Format("{0:00}",suscripcion.dia_recurrencia));
 			diasDropDown.MarginProperty.Top = marginTop;
 			diasDropDown.labelColor = MyColors.blue;
-			diasDropDown.textAlignment = CCText.AlignmentMode.AlignLeft;
+			diasDropDown.textAlignment = CCText.AlignmentMode.Left;
 			grillaDelFormulario.addChildren(1,1,diasDropDown);
 
 			grillaDelFormulario.addChildrenSetting(1,1,primeraColumna);
@@ -281,7 +281,7 @@ namespace Scripts.Controls
 			labelHeaderTarjeta = MyGameObject.Instantiate<CybenoWhiteTextBox>();
 			labelHeaderTarjeta.create(pantalla.getEtiqueta("labelHora").valor, width*widthLabel);
 			labelHeaderTarjeta.FontSize = fontSize*0.8f;
-			labelHeaderTarjeta.AligmentMode = CCText.AlignmentMode.AlignLeft;
+			labelHeaderTarjeta.AligmentMode = CCText.AlignmentMode.Left;
 			labelHeaderTarjeta.MarginProperty.Top = marginTop;
 			labelHeaderTarjeta.MarginProperty.Bottom = marginBottom;
 			labelHeaderTarjeta.FontColor = MyColors.darkGrayText;
@@ -301,7 +301,7 @@ namespace Scripts.Controls
 			horaDropDown.setKey(isNew? options[0].key : string.Format("{0:00}",suscripcion.hora_recurrencia));
 			horaDropDown.MarginProperty.Top = marginTop;
 			horaDropDown.labelColor = MyColors.blue;
-			horaDropDown.textAlignment = CCText.AlignmentMode.AlignLeft;
+			horaDropDown.textAlignment = CCText.AlignmentMode.Left;
 			grillaDelFormulario.addChildren(1,2,horaDropDown);
 
 
@@ -314,7 +314,7 @@ namespace Scripts.Controls
 				labelHeaderTarjeta = MyGameObject.Instantiate<CybenoWhiteTextBox>();
 				labelHeaderTarjeta.create(pantalla.getEtiqueta("labelEstado").valor, width*widthLabel);
 				labelHeaderTarjeta.FontSize = fontSize*0.8f;
-				labelHeaderTarjeta.AligmentMode = CCText.AlignmentMode.AlignLeft;
+				labelHeaderTarjeta.AligmentMode = CCText.AlignmentMode.Left;
 				labelHeaderTarjeta.MarginProperty.Top = marginTop;
 				labelHeaderTarjeta.MarginProperty.Bottom = marginBottom;
 				labelHeaderTarjeta.FontColor = MyColors.darkGrayText;
@@ -331,7 +331,7 @@ namespace Scripts.Controls
 				estadoDropDown.setKey(suscripcion.descripcionEstado.Equals("ACTIVO") ? "1" : "0");
 				estadoDropDown.MarginProperty.Top = marginTop;
 				estadoDropDown.labelColor = MyColors.blue;
-				estadoDropDown.textAlignment = CCText.AlignmentMode.AlignLeft;
+				estadoDropDown.textAlignment = CCText.AlignmentMode.Left;
 				grillaDelFormulario.addChildren(1,3,estadoDropDown);
 			}
 	
@@ -420,7 +420,7 @@ namespace Scripts.Controls
 																MyMessageBox.Notification(msg);
 																// Unlike the other outcomes, this path goes back one
 																// page and does not destroy the popup itself first.
-																Navigation.navigateBackward(Navigation.Effect.FadeInFadeOut, back:true);
+																Navigation.navigateBackward(Navigation.Effect.Default);
 
 															},(new EtiquetasModel (CodPantalla.suscripcionRecargas,"mensajeCargando")).valor);
 

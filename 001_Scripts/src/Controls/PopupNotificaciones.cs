@@ -2,13 +2,9 @@ using System;
 using UnityEngine;
 using Gui3D.Controls;
 using Gui3D.Base;
-using MyLibs;
-using Anima2D;
 using Scripts.DataModels;
 using Scripts.Pages;
-using Dpi3D;
 using Scripts.MyLibs.MyStyle;
-using Scripts.MyLibs.Controls;
 
 namespace Scripts.Controls {
 
@@ -91,7 +87,7 @@ namespace Scripts.Controls {
 			Gui3D.Controls.CybenoWhiteTextBox textbox = MyGameObject.Instantiate<Gui3D.Controls.CybenoWhiteTextBox>();
             textbox.create(string.Empty, width, 0, 0);
 			textbox.FontSize = fontSize;
-			textbox.AligmentMode = CCText.AlignmentMode.CENTER;
+			textbox.AligmentMode = CCText.AlignmentMode.Center;
 			textbox.MarginProperty.Top = marginTop;
 			textbox.MarginProperty.Bottom = marginBottom;
 			textbox.FontColor = Scripts.MyLibs.MyStyle.MyColors.blue;
@@ -130,7 +126,7 @@ namespace Scripts.Controls {
 			// Asunto
 			Gui3D.Controls.CybenoBlackBoldTextBox tbAsunto = MyGameObject.Instantiate<Gui3D.Controls.CybenoBlackBoldTextBox>();
 			tbAsunto.create(asunto, width, 0.05f, 0.04f);
-			tbAsunto.AligmentMode = CCText.AlignmentMode.LEFT;
+			tbAsunto.AligmentMode = CCText.AlignmentMode.Left;
 			tbAsunto.FontSize = 0.09f;
 			tbAsunto.MarginProperty.Bottom = 0.04f;
 			tbAsunto.FontColor = Scripts.MyLibs.MyStyle.MyColors.blue;
@@ -184,12 +180,12 @@ namespace Scripts.Controls {
 
             // Mensaje
             VerticalStack wrapperCuerpo = MyGameObject.Instantiate<VerticalStack>();
-            wrapperCuerpo.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
+            wrapperCuerpo.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
             
 
             Gui3D.Controls.CybenoBlackTextBox tbMensaje = MyGameObject.Instantiate<Gui3D.Controls.CybenoBlackTextBox>();
 			tbMensaje.create(cuerpo, cuerpoWidth, 0.05f, 0.04f);
-			tbMensaje.AligmentMode = CCText.AlignmentMode.LEFT;
+			tbMensaje.AligmentMode = CCText.AlignmentMode.Left;
 			tbMensaje.FontColor = Scripts.MyLibs.MyStyle.MyColors.blue;
 
 			wrapperCuerpo.AddChildren (tbMensaje);
@@ -298,20 +294,20 @@ namespace Scripts.Controls {
                     // value was set before.
                     tabSeleccionado = 1;
                     MenuPrincipalMain menu = MyGameObject.Instantiate<MenuPrincipalMain>();
-                    Navigation.navigateForwardTo(menu, Navigation.Effect.MOVE_FROM_RIGHT);
+                    Navigation.navigateForwardTo(menu, Navigation.Effect.HorizontalSlide);
                     break;
 
                 //Boton factura
                 case 88:
                     tabSeleccionado = 2;
                     MenuPrincipalMain menu1 = MyGameObject.Instantiate<MenuPrincipalMain>();
-                    Navigation.navigateForwardTo(menu1, Navigation.Effect.MOVE_FROM_RIGHT);
+                    Navigation.navigateForwardTo(menu1, Navigation.Effect.HorizontalSlide);
                     break;
                 
                 //Boton administrar contratos
                 case 89:
                     MenuPrincipalMain menu2 = MyGameObject.Instantiate<MenuPrincipalMain>();
-                    Navigation.navigateForwardTo(menu2, Navigation.Effect.MOVE_FROM_RIGHT);
+                    Navigation.navigateForwardTo(menu2, Navigation.Effect.HorizontalSlide);
                     break;
                 default:
                     break;

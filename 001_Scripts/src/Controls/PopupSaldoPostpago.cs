@@ -2,9 +2,8 @@ using System;
 using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.DataModels;
-using Scripts.Pages.SaldoPostpago;
+using static Scripts.Pages.SaldoPostpago;
 using Scripts.MyLibs;
-using Scripts.MyLibs.MyCc;
 using Scripts.JsonModels.Operacion;
 using UnityEngine;
 using Scripts.MyLibs.MyStyle;
@@ -112,8 +111,8 @@ namespace Scripts.Controls
 			title.AddChildren (tituloPopup);
 			closeButton = Instantiate<EmptySpace> ();
 			closeButton.ActualDimentions = new Vector3 (0.104f, 0.104f, 0.1f);
-			closeButton.ChildHorizontalAlignmentProperty = Gui3D.Controls.EmptySpace.HorizontalAligment.RIGHT;
-			closeButton.ChildVerticalAlignmentProperty = Gui3D.Controls.EmptySpace.VerticalAlignment.TOP;
+			closeButton.ChildHorizontalAlignmentProperty = Gui3D.Controls.EmptySpace.HorizontalAligment.Right;
+			closeButton.ChildVerticalAlignmentProperty = Gui3D.Controls.EmptySpace.VerticalAlignment.Top;
 			closeButton.setBackground ("Textures/ElrevanTextures/Button/popupNovedadesCerrarButton", true);
 			closeButton.createColiderBackground();
 			// The popup is destroyed before the callback runs. A null callback is skipped.
@@ -141,17 +140,17 @@ namespace Scripts.Controls
 			// 6.5, that is about 5.5 and 4.9. The content scrolls when the list of charges is
 			// longer.
 			scrollable.ActualDimentions = new Vector3 (width, maxHeight * 0.85f);
-			scrollable.ScrollingDirectionProperty = Gui3D.Controls.Scrollable.ScrollingDirection.UP_DOWN;
+			scrollable.ScrollingDirectionProperty = Gui3D.Controls.Scrollable.ScrollingDirection.Vertical;
 
             resultsWrapper = Instantiate<VerticalStack>();
             resultsWrapper.ActualDimentions = new Vector3(width, maxHeight * 0.75f);
-            resultsWrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
+            resultsWrapper.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 			resultsWrapper.setBackground (MyColors.TRANSPARENT);
 
 			HorizontalStack subtitlesHorizontal = MyGameObject.Instantiate<HorizontalStack> ();
 			VerticalStack stackLabels = MyGameObject.Instantiate<VerticalStack> ();
-			stackLabels.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
-			stackLabels.HorizontalAligment = VerticalStack.HorizontalAligmentOption.LEFT;
+			stackLabels.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
+			stackLabels.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
 
 			tituloPopup = Instantiate<CybenoBlackBoldTextBox> ();
             tituloPopup.create(new EtiquetasModel(CodPantalla.saldoPostpago, "labelSaldo").valor, 0.08f);
@@ -177,8 +176,8 @@ namespace Scripts.Controls
 
 
 			VerticalStack valoresLabels = MyGameObject.Instantiate<VerticalStack> ();
-			valoresLabels.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
-			valoresLabels.HorizontalAligment = VerticalStack.HorizontalAligmentOption.RIGHT;
+			valoresLabels.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
+			valoresLabels.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Right;
 
             if (PermisosEmpresas.tienePermisoEtiqueta("labelPendiente"))
             {
@@ -276,11 +275,11 @@ namespace Scripts.Controls
             if (rootObject.cargos != null  && rootObject.cargos.cargo != null && rootObject.cargos.cargo.Count > 0)
             {
 				HorizontalStack cargosWrapper = Instantiate<HorizontalStack>();
-				cargosWrapper.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.LEFT;
-				cargosWrapper.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.CENTER;
+				cargosWrapper.HorizontalAligment = Gui3D.Controls.HorizontalStack.HorizontalAligmentOption.Left;
+				cargosWrapper.VerticalAligment = Gui3D.Controls.HorizontalStack.VerticalAligmentOption.Center;
 
 				VerticalStack wrapperStack = Instantiate<VerticalStack>();
-				wrapperStack.VerticalAligment = VerticalStack.VerticalAligmentOption.TOP;
+				wrapperStack.VerticalAligment = VerticalStack.VerticalAligmentOption.Top;
 
 				if (PermisosEmpresas.tienePermisoEtiqueta("botonEnviarEmail"))
 				{
@@ -303,7 +302,7 @@ namespace Scripts.Controls
 						this.correoElectronico = MyGameObject.Instantiate<MyCybenoTextInput>();
 						this.correoElectronico.create(MyCybenoTextInput.BackgroundColor.Gray);
 						this.correoElectronico.FontColor = MyColors.grayInput;
-						this.correoElectronico.InputTypeProperty = TextInput.InputType.Email;
+						this.correoElectronico.InputTypeProperty = TextInput.InputType.AlphaNumeric;
 						// Tapping the field clears its error highlight so the user can retype.
 						this.correoElectronico.TapEvent += delegate(MyGameObject sender, EventArgs e) {
 							this.correoElectronico.clearErrorState ();
@@ -381,12 +380,12 @@ namespace Scripts.Controls
 				foreach (RequestConsultaCargos.Cargo cargo in rootObject.cargos.cargo)
 				{
 					VerticalStack stackContenido = Instantiate<VerticalStack>();
-					stackContenido.HorizontalAligment = VerticalStack.HorizontalAligmentOption.LEFT;
+					stackContenido.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
 					stackContenido.MarginProperty.Bottom = 0.02f;
 
 					HorizontalStack tap = Instantiate<HorizontalStack>();
-					tap.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.LEFT;
-					tap.VerticalAligment = HorizontalStack.VerticalAligmentOption.CENTER;
+					tap.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
+					tap.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 
 					EmptySpace imageBullet = Instantiate<EmptySpace>();
 					imageBullet.ActualDimentions = new Vector3(0.07f, 0.07f, 0.07f);

@@ -1,6 +1,6 @@
 using Gui3D.Base;
 using Gui3D.Controls;
-using Scripts.JsonModels.Operacion.RequestObtenerZonasCoberturaDTH;
+using static Scripts.JsonModels.Operacion.RequestObtenerZonasCoberturaDTH;
 using Scripts.MyLibs.MyStyle;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System;
-using Gui2D.Controls;
 using UnityEngine;
 
 namespace Scripts.Controls

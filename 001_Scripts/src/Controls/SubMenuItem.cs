@@ -69,7 +69,7 @@ namespace Scripts.Controls
             this.wrapper = Instantiate<VerticalStack>();
             var hStack = Instantiate<HorizontalStack>();
             hStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
-            hStack.VerticalAligment = HorizontalStack.VerticalAligmentOption.Middle;
+            hStack.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 
             var width = Helpers.getScreenWorldDimentions().x;
             hStack.ActualDimentions = new Vector3(width, 0.4f, 0.1f);

@@ -3,7 +3,6 @@ using Gui3D.Base;
 using Gui3D.Controls;
 using Scripts.DataModels;
 using Scripts.MyLibs.MyStyle;
-using Scripts.MyLibs.Traduction;
 using UnityEngine;
 
 namespace Scripts.Controls
@@ -61,8 +60,8 @@ namespace Scripts.Controls
 			this.baseHeight = baseHeight;
 			wrapper = Instantiate<VerticalStack> ();
 			horizontalStack = Instantiate<HorizontalStack> ();
-			horizontalStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.left;
-			horizontalStack.VerticalAligment = HorizontalStack.VerticalAligmentOption.center;
+			horizontalStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
+			horizontalStack.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 			float width = Helpers.getScreenWorldDimentions ().x;
 			horizontalStack.ActualDimentions = new Vector3 (width, baseHeight, 0.1f);
 

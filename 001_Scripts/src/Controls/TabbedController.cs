@@ -61,7 +61,7 @@ namespace Scripts.Controls
 			left.TapEvent += toggle;
 			CybenoWhiteTextBox leftLabel = Instantiate<CybenoWhiteTextBox> ();
 			leftLabel.create (leftLabelStr, left.ActualDimentions.x);
-			leftLabel.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+			leftLabel.AligmentMode = CCText.AlignmentMode.Center;
 
 			left.AddChildren (leftLabel);
 			if (activeTab == ActiveTab.Left)
@@ -76,7 +76,7 @@ namespace Scripts.Controls
 			right.TapEvent += toggle;
 			CybenoWhiteTextBox rightLabel = Instantiate<CybenoWhiteTextBox> ();
 			rightLabel.create (rightLabelStr, left.ActualDimentions.x);
-			rightLabel.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+			rightLabel.AligmentMode = CCText.AlignmentMode.Center;
 			right.AddChildren (rightLabel);
 			if (activeTab == ActiveTab.Left)
 				right.setBackground (Helpers.RGBColor (91f, 197f, 0f), "Mobile/Particles/Alpha Blended");

@@ -5,13 +5,9 @@ using Scripts.DataModels;
 using Scripts.JsonModels;
 using Scripts.JsonModels.Actualizacion;
 using Scripts.JsonModels.Operacion;
-using Scripts.Jsons;
-using Scripts.Lib.NotificationManagement;
 using Scripts.MyLibs;
-using Scripts.MyLibs.Dispositivo;
 using Scripts.MyLibs.MyStyle;
 using Scripts.Pages;
-using Scripts.Prefabs;
 using UnityEngine;
 
 namespace Scripts.Controls
@@ -77,8 +73,8 @@ namespace Scripts.Controls
 		override public void AwakeContent ()
 		{
 			horizontalStack = Instantiate<HorizontalStack> ();
-			horizontalStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.center;
-			horizontalStack.VerticalAligment = HorizontalStack.VerticalAligmentOption.center;
+			horizontalStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
+			horizontalStack.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 
 
 			backIcon = Instantiate<EmptySpace> ();
@@ -108,7 +104,7 @@ namespace Scripts.Controls
 			// A single space keeps the label measurable before a number is set.
 			telefono.create (" ", .4f);
 			telefono.FontSize = 0.08f;
-			telefono.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+			telefono.AligmentMode = CCText.AlignmentMode.Center;
 
 			numberHorizontalStack.AddChildren (telefono);
 			icono = Instantiate<EmptySpace>();
@@ -120,19 +116,19 @@ namespace Scripts.Controls
 			numberHorizontalStack.TapEvent += editarTelefono;
 
 			VerticalStack labelAndNumber = Instantiate<VerticalStack> ();
-			labelAndNumber.VerticalAligment = VerticalStack.VerticalAligmentOption.center;
-			labelAndNumber.HorizontalAligment = VerticalStack.HorizontalAligmentOption.center;
+			labelAndNumber.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
+			labelAndNumber.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Center;
 
 			HorizontalStack labelAndNumberHorizontalStack = Instantiate<HorizontalStack> ();
-			labelAndNumberHorizontalStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.left;
-			labelAndNumberHorizontalStack.VerticalAligment = HorizontalStack.VerticalAligmentOption.center;
+			labelAndNumberHorizontalStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
+			labelAndNumberHorizontalStack.VerticalAligment = HorizontalStack.VerticalAligmentOption.Center;
 
 			pageTitleTextBox = Instantiate<CybenoWhiteTextBox> ();
 			// Title width is what remains of the screen after the back and hamburger icons and
 			// their margins.
 			pageTitleTextBox.create (" ", Helpers.getScreenWorldDimentions ().x - backIcon.ActualDimentions.x - backIcon.MarginProperty.Left - backIcon.MarginProperty.Right - hamburgerIcon.ActualDimentions.x - hamburgerIcon.MarginProperty.Left - hamburgerIcon.MarginProperty.Right);
 			pageTitleTextBox.FontSize = telefono.FontSize;
-			pageTitleTextBox.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+			pageTitleTextBox.AligmentMode = CCText.AlignmentMode.Center;
 			pageTitleTextBox.ActualDimentions = new Vector3 (pageTitleTextBox.ActualDimentions.x, backIcon.ActualDimentions.y, pageTitleTextBox.ActualDimentions.z);
 			labelAndNumberHorizontalStack.AddChildren (pageTitleTextBox);
 
@@ -188,7 +184,7 @@ namespace Scripts.Controls
 					}
 				};
 			} else if (FindObjectOfType (typeof(GraficasNivelDos)) != null) {
-				Navigation.navigateBackward (Navigation.Effect.movingVertical);
+				Navigation.navigateBackward (Navigation.Effect.Default);
 			} else {
 				Navigation.navigateBackward ();
 			}

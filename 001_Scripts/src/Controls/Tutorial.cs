@@ -84,7 +84,7 @@ namespace Scripts.Controls
 			textBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
 			textBox.create(string.Empty, 1, 0, 0);
 			textBox.FontColor = Color.white;
-			textBox.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+			textBox.AligmentMode = CCText.AlignmentMode.Center;
 			AddChildren(textBox);
 
 			// Centering and layer assignment must happen before the first window, which sets local
@@ -138,7 +138,7 @@ namespace Scripts.Controls
 			textBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
 			textBox.create(textDescription, target.ActualDimentions.x, 0, 0);
 			textBox.FontColor = Color.white;
-			textBox.AligmentMode = CCText.AlignmentMode.kCCTextAlignmentCenter;
+			textBox.AligmentMode = CCText.AlignmentMode.Center;
 			
 			AddChildren(textBox);
 			

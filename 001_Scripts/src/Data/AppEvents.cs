@@ -8,7 +8,6 @@ namespace Scripts.Data
 	using System;
 	using System.Collections;
 
-	using Scripts.Plugins;
 
 	/// <summary>
 	/// AppsFlyer event names and helpers; each helper queues a send and returns whether the name is

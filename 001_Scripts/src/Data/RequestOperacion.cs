@@ -3,10 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Net;
-using Bootstrap;
+using static Bootstrap;
 using Scripts.Controls;
 using Scripts.DataModels;
-using Scripts.JsonModels.Operacion.RequestLoginUsuario;
+using static Scripts.JsonModels.Operacion.RequestLoginUsuario;
 using Scripts.MyLibs;
 using UnityEngine;
 using Info = Scripts.JsonModels.Operacion.RequestLoginUsuario.Info;
@@ -409,7 +409,7 @@ namespace Scripts.Data
         /// Copies the login reply into Session and rebuilds the stored business permissions. Past
         /// the first checks, info is read without a null check, so it must not be null.
         /// </summary>
-        protected void performLogin(Info info, List<Permiso> permisos, bool cambioDeNumero)
+        protected void performLogin(Info info, List<Permiso> permisos, bool cambioDeNumero = false)
         {
             if (info != null && info.usuario != null && info.usuario.nombre != null && info.usuario.apellido != null)
             {

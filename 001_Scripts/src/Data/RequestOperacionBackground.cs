@@ -117,7 +117,7 @@ namespace Scripts.Data
 
 		public class GenericRootObject
 		{
-			public GenericRootObject (string token, string codResultado, string mostrar, string descripccion,CacheModel.OperationType operationType = CacheModel.OperationType.defaultOp)
+			public GenericRootObject (string token, string codResultado, string mostrar, string descripccion,CacheModel.OperationType operationType = CacheModel.OperationType.None)
 			{
 				this.token = token;
 

@@ -111,7 +111,7 @@ namespace Scripts.Data
 			}
 
 			if (rootObject != null && rootObject.mensaje != null && rootObject.mensaje.codResultado != null && rootObject.mensaje.codResultado.Equals (CODIGO_RESULTADO_SESSION_EXPIRADA)) {
-				global::Coroutiner.StartCoroutine (global::Bootstrap.Script.logout ());
+				Coroutiner.StartCoroutine (global::Bootstrap.Script.logout ());
 			}
 		}
 
@@ -156,10 +156,10 @@ namespace Scripts.Data
 					}
 				}
 				// Wait for download to complete
-				global::Coroutiner.StartCoroutine (waitRequestOperacion<T>(webClient, headersMC));
+				Coroutiner.StartCoroutine (waitRequestOperacion<T>(webClient, headersMC));
 			} else {
 				this.dialogo = Scripts.Controls.MyMessageBox.Loading (loadingLabel, null, null, "Cybeno", false);
-				global::Coroutiner.StartCoroutine (waitRequestOperacion<T>(null, headersMC));
+				Coroutiner.StartCoroutine (waitRequestOperacion<T>(null, headersMC));
 			}
 		}
 
@@ -207,7 +207,7 @@ namespace Scripts.Data
 							webClient = new WWW (uri, postDataBytes, headers);
 						}
 						// Wait for download again to complete
-						global::Coroutiner.StartCoroutine (waitRequestOperacion<T>(webClient, headersMC));
+						Coroutiner.StartCoroutine (waitRequestOperacion<T>(webClient, headersMC));
 					}
 				}  else {
 					numReintento = global::Bootstrap.Script.maxReintentosOperacion + 1;

@@ -97,7 +97,7 @@ namespace Scripts.Data
 			}
 
 			if (rootObject != null && rootObject.mensaje != null && rootObject.mensaje.codResultado != null && rootObject.mensaje.codResultado.Equals (CODIGO_RESULTADO_SESSION_EXPIRADA)) {
-				global::Coroutiner.StartCoroutine (global::Bootstrap.Script.logout ());
+				Coroutiner.StartCoroutine (global::Bootstrap.Script.logout ());
 			}
 		}
 
@@ -149,10 +149,10 @@ namespace Scripts.Data
 					webClient = new WWW(uri, postDataBytes, this.headers);
 				}
 				// Wait for download to complete
-				global::Coroutiner.StartCoroutine (waitRequestOperacion<T>(webClient, headersMC));
+				Coroutiner.StartCoroutine (waitRequestOperacion<T>(webClient, headersMC));
 			} else {
 				this.dialogo = Scripts.Controls.MyMessageBox.Loading (loadingLabel, null, null, "Cybeno", false);
-				global::Coroutiner.StartCoroutine (waitRequestOperacion<T>(null, headersMC));
+				Coroutiner.StartCoroutine (waitRequestOperacion<T>(null, headersMC));
 			}
 		}
 		/// <summary>
@@ -189,7 +189,7 @@ namespace Scripts.Data
 							webClient = new WWW (uri, postDataBytes, this.headers);
 						}
 						// Wait for download again to complete
-						global::Coroutiner.StartCoroutine (waitRequestOperacion<T>(webClient, headersMC));
+						Coroutiner.StartCoroutine (waitRequestOperacion<T>(webClient, headersMC));
 					}
 				} else {
 					// With retries off, numReintento is forced past the limit so the callback

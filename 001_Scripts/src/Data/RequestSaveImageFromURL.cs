@@ -32,7 +32,7 @@ namespace Scripts.Data
 		public void init() {
 			webClient = new WWW(this.url);
 
-			global::Coroutiner.StartCoroutine (waitRequest(webClient));
+			Coroutiner.StartCoroutine (waitRequest(webClient));
 		}
 
 		IEnumerator waitRequest(WWW www) {

@@ -56,7 +56,7 @@ namespace Scripts.Data
 
 			// Re-copies the seed database, overwriting, so the permission inserts below have a
 			// store to write into.
-			if(global::Platform.ActualRunningPlatform != Platform.RunningPlatform.GUI) {
+			if(global::Platform.ActualRunningPlatform != Platform.RunningPlatform.UnityEditor) {
 				iBoxConnector.copyFiles (true);
 			}
 

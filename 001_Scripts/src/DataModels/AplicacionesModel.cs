@@ -1,5 +1,5 @@
 using System;
-using iBoxDB.LocalServer;
+using static iBoxDB.LocalServer.DB;
 using System.Collections.Generic;
 using System.Linq;
 using Scripts.Data;

@@ -1,6 +1,6 @@
 using System;
 
-using iBoxDB.LocalServer;
+using static iBoxDB.LocalServer.DB;
 using System.Linq;
 using Scripts.Data;
 

@@ -1,6 +1,5 @@
 using System;
 using Scripts.Data;
-using iBoxDB.LocalServer.DB;
 using LitJson;
 
 namespace Scripts.DataModels

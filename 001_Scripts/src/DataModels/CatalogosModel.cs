@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Scripts.Data;
 
-using iBoxDB.LocalServer.DB;
 
 namespace Scripts.DataModels
 {

@@ -429,7 +429,7 @@ namespace Scripts.DataModels
                     {
                         MiCuenta page = MyGameObject.Instantiate<MiCuenta>();
                         page.create(request.rootObject as JsonModels.Operacion.RequestMiCuenta.RootObject);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
 					new EtiquetasModel(CodPantalla.menuPrincipal, "miCuentaLoading").valor
 				);
@@ -438,7 +438,7 @@ namespace Scripts.DataModels
 			{
 				SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
 				page.create(SubMenuPage.SubMenusItems.ReferidosMenu, this.valor);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 			}
             else if (nombre.Equals("buzonNotificaciones"))
             {
@@ -449,7 +449,7 @@ namespace Scripts.DataModels
                     {
                         BuzonNotificaciones page = MyGameObject.Instantiate<BuzonNotificaciones>();
                         page.create(request.rootObject as JsonModels.Actualizacion.RequestBuzonNotificaciones.RootObject);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
 					new EtiquetasModel(CodPantalla.menuPrincipal, "buzonNotificacionesLoading").valor
 				);
@@ -465,7 +465,7 @@ namespace Scripts.DataModels
                         // The two flags passed to this request are particular to it; keep them
                         // when moving the call.
                         page.create(request.rootObject as RequestMisConsumos.RootObject);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
 					new EtiquetasModel(CodPantalla.menuPrincipal, "misConsumosLoading").valor,
 				    true,
@@ -476,7 +476,7 @@ namespace Scripts.DataModels
             {
                 SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
                 page.create(SubMenuPage.SubMenusItems.ConsultaServicios, this.valor);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if(nombre.Equals("misOfertas"))
             {
@@ -496,7 +496,7 @@ namespace Scripts.DataModels
                             Bootstrap.almacenarOfertasEnCache(rootO);
                             MisOfertasDetallePage page = MyGameObject.Instantiate<MisOfertasDetallePage>();
                             page.create(rootO.retorno.FirstOrDefault());
-							Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+							Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                         }
                         else
                         {
@@ -505,7 +505,7 @@ namespace Scripts.DataModels
                             Bootstrap.almacenarOfertasEnCache(rootO);
                             MisOfertasPage page = MyGameObject.Instantiate<MisOfertasPage>();
                             page.create(rootO);
-							Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+							Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                         }
                     },
 					new EtiquetasModel(CodPantalla.menuPrincipal, "misOfertasCargando").valor
@@ -515,25 +515,25 @@ namespace Scripts.DataModels
             {
                 NovedadesMain page = MyGameObject.Instantiate<NovedadesMain>();
                 page.create();
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if(nombre.Equals("roaming"))
             {
                 SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
                 page.create(SubMenuPage.SubMenusItems.RoamingMain, this.valor);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if(nombre.Equals("ayuda"))
             {
                 SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
                 page.create(SubMenuPage.SubMenusItems.AyudaMain, this.valor);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("misComprasYPagos"))
             {
                 SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
                 page.create(SubMenuPage.SubMenusItems.RecargasYPagos, this.valor);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("botonServicios"))
             {
@@ -546,7 +546,7 @@ namespace Scripts.DataModels
                             (RequestServiciosAdicionales.RootObject)requestServicios.rootObject;
                         ServiciosAdicionales page = MyGameObject.Instantiate<ServiciosAdicionales>();
                         page.create(rootObj);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
 					new EtiquetasModel(CodPantalla.miCuenta, "botonServiciosLoading").valor
 				);
@@ -562,7 +562,7 @@ namespace Scripts.DataModels
                             (RequestConsultaServicios.RootObject)requestOperacion.rootObject;
                         ConsultaServicios page = MyGameObject.Instantiate<ConsultaServicios>();
                         page.create(rootObj);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
 					new EtiquetasModel(CodPantalla.menuPrincipal, "consultaServiciosLoading").valor
 				);
@@ -578,7 +578,7 @@ namespace Scripts.DataModels
                             (RequestNumerosFavoritos.RootObject)requestOperacion.rootObject;
                         NumerosFavoritos page = MyGameObject.Instantiate<NumerosFavoritos>();
                         page.create(rootObj);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
 					new EtiquetasModel(CodPantalla.menuPrincipal, "numerosFavoritosLoading").valor
 				);
@@ -594,7 +594,7 @@ namespace Scripts.DataModels
                             (RequestUltimasLlamadas.RootObject)requestOperacion.rootObject;
                         UltimasLlamadas page = MyGameObject.Instantiate<UltimasLlamadas>();
                         page.create(rootObj);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
 					new EtiquetasModel(CodPantalla.menuPrincipal, "ultimasLlamadasLoading").valor
 				);
@@ -603,7 +603,7 @@ namespace Scripts.DataModels
             {
                 SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
                 page.create(SubMenuPage.SubMenusItems.MisSaldosYFacturas, this.valor);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("tituloFacturasNoCiclicas"))
             {
@@ -616,7 +616,7 @@ namespace Scripts.DataModels
                             (RequestSaldoPostpago.RootObject)request.rootObject;
                         FacturasNoCiclicasPage page = MyGameObject.Instantiate<FacturasNoCiclicasPage>();
                         page.create(rootObj);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     }, 
 					new EtiquetasModel(CodPantalla.menuPrincipal, "miCuentaLoading").valor,
 				    true
@@ -637,7 +637,7 @@ namespace Scripts.DataModels
                                 (RequestSaldoPostpagoPrepagado.RootObject)requestOperacion.rootObject;
                             SaldoPostpago page = MyGameObject.Instantiate<SaldoPostpago>();
                             page.create(rootObj);
-							Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+							Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                         },
 						new EtiquetasModel(CodPantalla.menuPrincipal, "saldoPostpagoLoading").valor,
 					    true
@@ -654,7 +654,7 @@ namespace Scripts.DataModels
                                 (RequestSaldoPostpago.RootObject)requestOperacion.rootObject;
                             SaldoPostpago page = MyGameObject.Instantiate<SaldoPostpago>();
                             page.create(rootObj);
-							Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+							Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                         },
 						new EtiquetasModel(CodPantalla.menuPrincipal, "saldoPostpagoLoading").valor,
 					    true
@@ -672,7 +672,7 @@ namespace Scripts.DataModels
                             (RequestSaldoPrepago.RootObject)requestOperacion.rootObject;
                         SaldoPrepago page = MyGameObject.Instantiate<SaldoPrepago>();
                         page.create(rootObj);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     }, 
 					new EtiquetasModel(CodPantalla.menuPrincipal, "saldoPrepagoLoading").valor,
 				    true
@@ -752,7 +752,7 @@ namespace Scripts.DataModels
                         }
                         PasaSaldoPage page = MyGameObject.Instantiate<PasaSaldoPage>();
                         page.create(montoSaldo);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     }, 
 					new EtiquetasModel(CodPantalla.menuPrincipal, "saldoPrepagoLoading").valor,
 				    true
@@ -762,7 +762,7 @@ namespace Scripts.DataModels
             {
                 RecargasSOS page = MyGameObject.Instantiate<RecargasSOS>();
                 page.create();
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("smartControl"))
             {
@@ -778,7 +778,7 @@ namespace Scripts.DataModels
 						{
 							SmartControl page = MyGameObject.Instantiate<SmartControl>();
 							page.create(objeto);
-							Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+							Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 						}
 					}, 
 					new EtiquetasModel(CodPantalla.menuPrincipal, "smartControlLoading").valor
@@ -822,7 +822,7 @@ namespace Scripts.DataModels
 										// The last argument set to true opens registration for
 										// this flow. Declining the question simply closes it.
 										page.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-										Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+										Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 									}
 								};
 							}
@@ -830,7 +830,7 @@ namespace Scripts.DataModels
 							{
 								CompraSaldo page = MyGameObject.Instantiate<CompraSaldo>();
 								page.create((RequestConsultarTarjetasAfiliadas.RootObject)tarjetasRegistradasRequest.rootObject);
-								Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+								Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 							}
 
                         },
@@ -854,7 +854,7 @@ namespace Scripts.DataModels
 							{
 								var page = MyGameObject.Instantiate<RegistroUsuario>();
 								page.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-								Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+								Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 							}
 						};
 					}
@@ -867,7 +867,7 @@ namespace Scripts.DataModels
 							{
 								CompraSaldo page = MyGameObject.Instantiate<CompraSaldo>();
 								page.create((RequestConsultarTarjetasAfiliadasPGP.RootObject)tarjetasRegistradasRequest.rootObject);
-								Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+								Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 							},
 							JsonMapper.ToJson(tarjetasRegistradasPostRootObject),
 							new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor
@@ -915,7 +915,7 @@ namespace Scripts.DataModels
 									{
 										var page = MyGameObject.Instantiate<RegistroUsuario>();
 										page.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-										Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+										Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 									}
 								};
 							}
@@ -928,7 +928,7 @@ namespace Scripts.DataModels
 									{
 										PagoFactura page = MyGameObject.Instantiate<PagoFactura>();
 										page.create(rootObj2, (RequestConsultarTarjetasAfiliadasPGP.RootObject)tarjetasRegistradasRequest.rootObject);
-										Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+										Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 									},
 									JsonMapper.ToJson(tarjetasRegistradasPostRootObject),
 									new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor
@@ -964,7 +964,7 @@ namespace Scripts.DataModels
 										{
 											var page = MyGameObject.Instantiate<RegistroUsuario>();
 											page.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-											Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+											Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 										}
 									};
 								}
@@ -977,7 +977,7 @@ namespace Scripts.DataModels
 										{
 											PagoFactura page = MyGameObject.Instantiate<PagoFactura>();
 											page.create(rootObj, (RequestConsultarTarjetasAfiliadas.RootObject)tarjetasRegistradasRequest.rootObject);
-											Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+											Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 										},
 										JsonMapper.ToJson(tarjetasRegistradasPostRootObject),
 										new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor
@@ -998,7 +998,7 @@ namespace Scripts.DataModels
 										{
 											var page = MyGameObject.Instantiate<RegistroUsuario>();
 											page.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-											Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+											Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 										}
 									};
 								}
@@ -1011,7 +1011,7 @@ namespace Scripts.DataModels
 										{
 											PagoFactura page = MyGameObject.Instantiate<PagoFactura>();
 											page.create(rootObj, (RequestConsultarTarjetasAfiliadasPGP.RootObject)tarjetasRegistradasRequest.rootObject);
-											Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+											Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 										},
 										JsonMapper.ToJson(tarjetasRegistradasPostRootObject),
 										new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor
@@ -1035,7 +1035,7 @@ namespace Scripts.DataModels
 							(RequestUltimasRecargas.RootObject)requestOperacion.rootObject;
 						UltimasRecargas page = MyGameObject.Instantiate<UltimasRecargas>();
 						page.create(rootObj);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 					},
 					new EtiquetasModel(CodPantalla.recargas, "ultimasRecargasLoading").valor
 				);
@@ -1049,7 +1049,7 @@ namespace Scripts.DataModels
                     {
                         var page = MyGameObject.Instantiate<IngresoReferidos>();
                         page.create((JsonModels.Operacion.RequestConsultaBeneficios.RootObject)request.rootObject);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
 					new EtiquetasModel(CodPantalla.referidos, "ingresoReferidoLoading").valor
 				);
@@ -1063,7 +1063,7 @@ namespace Scripts.DataModels
                     {
                         var page = MyGameObject.Instantiate<ConsultaReferidos>();
                         page.create((RequestConsultaReferidos.RootObject)request.rootObject);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
 					new EtiquetasModel(CodPantalla.referidos, "consultaReferidosLoading").valor
 				);
@@ -1072,19 +1072,19 @@ namespace Scripts.DataModels
             {
                 SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
                 page.create(SubMenuPage.SubMenusItems.TiendasYPagos, this.valor);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("redesSociales"))
             {
                 RedesSociales page = MyGameObject.Instantiate<RedesSociales>();
                 page.create();
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("configuraciones"))
             {
                 Configuraciones page = MyGameObject.Instantiate<Configuraciones>();
                 page.create();
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("numerosAfiliados"))
             {
@@ -1113,7 +1113,7 @@ namespace Scripts.DataModels
                         {
                             NumerosAfiliados page = MyGameObject.Instantiate<NumerosAfiliados>();
                             page.create(objeto);
-							Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+							Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 
                         }
                     },
@@ -1124,7 +1124,7 @@ namespace Scripts.DataModels
             {
                 AcercaDe page = MyGameObject.Instantiate<AcercaDe>();
                 page.create();
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("faqs"))
             {
@@ -1137,7 +1137,7 @@ namespace Scripts.DataModels
                 opcionesFaqs.descripcion = string.Empty;
                 PantallaTipoFAQ page = MyGameObject.Instantiate<PantallaTipoFAQ>();
                 page.create(opcionesFaqs, PantallaTipoFAQ.tiposFaqs.PreguntasFrecuentes);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("tiendas"))
             {
@@ -1152,7 +1152,7 @@ namespace Scripts.DataModels
                     opcionesTiendas.descripcion = string.Empty;
                     PantallaTipoTienda page = MyGameObject.Instantiate<PantallaTipoTienda>();
                     page.create(opcionesTiendas);
-					Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+					Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 
                 }, null, "Cybeno", false);
             }
@@ -1165,7 +1165,7 @@ namespace Scripts.DataModels
                 opcionesPuntosPago.descripcion = string.Empty;
                 PantallaTipoTienda page = MyGameObject.Instantiate<PantallaTipoTienda>();
                 page.create(opcionesPuntosPago);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("tiendasRA"))
             {
@@ -1184,7 +1184,7 @@ namespace Scripts.DataModels
                 {
                     SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
                     page.create(SubMenuPage.SubMenusItems.MisSaldosYFacturas, this.valor);
-					Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+					Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                 }
                 else
                 {
@@ -1195,7 +1195,7 @@ namespace Scripts.DataModels
                         {
                             SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
                             page.create(SubMenuPage.SubMenusItems.MisSaldosYFacturas, this.valor);
-							Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+							Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                             // Return ends the branch so the post-paid and pre-paid checks below do
                             // not run as well.
                             return;
@@ -1209,7 +1209,7 @@ namespace Scripts.DataModels
                     {
                         SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
                         page.create(SubMenuPage.SubMenusItems.MisSaldosYFacturas, this.valor);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     }
                     else if (etiqueta1.valor.Trim().Length > 0)
                     {
@@ -1243,7 +1243,7 @@ namespace Scripts.DataModels
 										Scripts.Pages.DataSharing.MostrarDistribucionPage page =
 										MyGameObject.Instantiate<Scripts.Pages.DataSharing.MostrarDistribucionPage>();
 										page.create(objeto2);
-										Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+										Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 									}
 								},
 								new EtiquetasModel(CodPantalla.dataSharing, "mensajeCargando").valor
@@ -1284,7 +1284,7 @@ namespace Scripts.DataModels
                 {
                     TiposPaquetesPage page = MyGameObject.Instantiate<TiposPaquetesPage>();
                     page.create();
-					Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+					Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                 }
                 else
                 {
@@ -1294,7 +1294,7 @@ namespace Scripts.DataModels
                         {
                             TiposPaquetesPage page = MyGameObject.Instantiate<TiposPaquetesPage>();
                             page.create();
-							Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+							Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                         }
                     );
                 }
@@ -1303,13 +1303,13 @@ namespace Scripts.DataModels
             {
                 PlanesAlaMedidaMain page = MyGameObject.Instantiate<PlanesAlaMedidaMain>();
                 page.create(this.valor);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("consultasWhatsApp"))
             {
                 SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
                 page.create(SubMenuPage.SubMenusItems.ConsultasWhatsApp, valor);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("botonAgregarWhatsApp"))
             {
@@ -1371,7 +1371,7 @@ namespace Scripts.DataModels
             {
                 BeneficiosPage page = MyGameObject.Instantiate<BeneficiosPage>();
                 page.create();
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if (nombre.Equals("botonMisFormasDePago"))
             {
@@ -1395,7 +1395,7 @@ namespace Scripts.DataModels
                             {
                                 var page = MyGameObject.Instantiate<RegistroUsuario>();
                                 page.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-								Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+								Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                             }
                         };
                     }
@@ -1419,17 +1419,17 @@ namespace Scripts.DataModels
 											var daDTH = requestDA.rootObject as RequestConsultaDebitoAutomaticoDTH.RootObject;
 											MisFormasPagoPage page = MyGameObject.Instantiate<MisFormasPagoPage>();
 											page.create((RequestConsultarTarjetasAfiliadas.RootObject)tarjetasRegistradasRequest.rootObject, daDTH);
-											Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+											Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 										},
 										postData: RequestConsultaDebitoAutomaticoDTH.getPostRootString(),
-										etiquetaCargando: new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoDebitoAutomatico").valor
+										loadingLabel: new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoDebitoAutomatico").valor
 									);
 								}
 								else
 								{
 									MisFormasPagoPage page = MyGameObject.Instantiate<MisFormasPagoPage>();
 									page.create((RequestConsultarTarjetasAfiliadas.RootObject)tarjetasRegistradasRequest.rootObject, null);
-									Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+									Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 								}
                             },
                             JsonMapper.ToJson(tarjetasRegistradasPostRootObject),
@@ -1448,7 +1448,7 @@ namespace Scripts.DataModels
 							{
 								var page = MyGameObject.Instantiate<RegistroUsuario>();
 								page.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-								Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+								Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 							}
 						};
 					}
@@ -1472,10 +1472,10 @@ namespace Scripts.DataModels
 												(RequestConsultarTarjetasAfiliadasPGP.RootObject)tarjetasRegistradasRequest.rootObject;
 											MisFormasPagoPage page = MyGameObject.Instantiate<MisFormasPagoPage>();
 											page.create(tarjetasRegistradasRoot, daDTH);
-											Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+											Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 										},
 										postData: RequestConsultaDebitoAutomaticoDTH.getPostRootString(),
-										etiquetaCargando: new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoDebitoAutomatico").valor
+										loadingLabel: new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoDebitoAutomatico").valor
 									);
 								}
 								else
@@ -1507,7 +1507,7 @@ namespace Scripts.DataModels
 
 									MisFormasPagoPage page = MyGameObject.Instantiate<MisFormasPagoPage>();
 									page.create(tarjetasModelList, null);
-									Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+									Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 								}
 							},
 							JsonMapper.ToJson(tarjetasRegistradasPostRootObject),
@@ -1536,7 +1536,7 @@ namespace Scripts.DataModels
                     {
                         SuscripcionesRecargas page = MyGameObject.Instantiate<SuscripcionesRecargas>();
                         page.create((RequestObtenerListadoSuscripcionesRecargas.RootObject)request.rootObject);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
                     JsonMapper.ToJson(tarjetasRegistradasPostRootObject),
                     new EtiquetasModel(CodPantalla.suscripcionRecargas, "mensajeCargando").valor
@@ -1553,7 +1553,7 @@ namespace Scripts.DataModels
 						{
 							var page = MyGameObject.Instantiate<RegistroUsuario>();
 							page.create(Session.telefono, false, string.Empty, string.Empty, string.Empty, true);
-							Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+							Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 						}
 					};
 				}
@@ -1604,7 +1604,7 @@ namespace Scripts.DataModels
 								{
 									MisFormasPagoPage page = MyGameObject.Instantiate<MisFormasPagoPage>();
 									page.create(tarjetasNuevas, null);
-									Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+									Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 
 								}, null, "Cybeno", false);
 							},
@@ -1640,7 +1640,7 @@ namespace Scripts.DataModels
 								{
 									MisFormasPagoPage page = MyGameObject.Instantiate<MisFormasPagoPage>();
 									page.create(tarjetasNuevas, null);
-									Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+									Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 
 								}, null, "Cybeno", false);
 							},
@@ -1670,7 +1670,7 @@ namespace Scripts.DataModels
                     {
                         HistorialPagosPage page = MyGameObject.Instantiate<HistorialPagosPage>();
                         page.create((RequestConsultarHistoricoPagos.RootObject)request.rootObject);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
                     JsonMapper.ToJson(requestHistorialPagos),
                     new EtiquetasModel(CodPantalla.historialPagos, "mensajeCargando").valor
@@ -1680,7 +1680,7 @@ namespace Scripts.DataModels
             {
                 SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
                 page.create(SubMenuPage.SubMenusItems.ConfigurarRecurrencias, this.valor);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
             }
             else if(nombre.Equals("recargasRecurrentes"))
 			{
@@ -1704,7 +1704,7 @@ namespace Scripts.DataModels
 							OpcionesSuscripcion page = MyGameObject.Instantiate<OpcionesSuscripcion>();
 							// The null suscripcion is cast so the right create overload is chosen.
 							page.create(false, (RequestObtenerListadoSuscripcionesRecargas.Suscripcion)null, (RequestConsultarTarjetasAfiliadas.RootObject)tarjetasRegistradasRequest.rootObject);
-							Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+							Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 						},
 						JsonMapper.ToJson(tarjetasRegistradasPostRootObject),
 						new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor
@@ -1739,7 +1739,7 @@ namespace Scripts.DataModels
 							}
 							OpcionesSuscripcion page = MyGameObject.Instantiate<OpcionesSuscripcion>();
 							page.create(tarjetasNuevas, false, (RequestObtenerListadoSuscripcionesRecargas.Suscripcion)null);
-							Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+							Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 						},
 						JsonMapper.ToJson(tarjetasRegistradasPostRootObject),
 						new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor
@@ -1755,7 +1755,7 @@ namespace Scripts.DataModels
                     {
 						CodigoCybenoPage page = MyGameObject.Instantiate<CodigoCybenoPage>();
                         page.create((RequestConsultarCodigoCybeno.RootObject)requestCodigoCybeno.rootObject);
-						Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+						Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
                     new EtiquetasModel(CodPantalla.codigoCybenoPage, "mensajeCargando").valor
                 );
@@ -1772,9 +1772,9 @@ namespace Scripts.DataModels
                         CybenoTvStage01Page page = MyGameObject.Instantiate<CybenoTvStage01Page>();
                         page.create(ref objetos, planesRoot, CybenoTvStage01Page.OpType.Contratacion);
                         // DTH pages open with no transition effect, unlike most pages opened here.
-                        Navigation.navigateForwardTo(page, Navigation.Effect.NONE);
+                        Navigation.navigateForwardTo(page, Navigation.Effect.None);
                     },
-                    etiquetaCargando: new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoPlanes").valor
+                    loadingLabel: new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoPlanes").valor
                 );
             }
             else if (nombre.Equals("compraPaquetesDTH"))
@@ -1788,16 +1788,16 @@ namespace Scripts.DataModels
                         var objetos = FormsDataRegistroDTH.getNewForm();
                         CybenoTvStage01Page page = MyGameObject.Instantiate<CybenoTvStage01Page>();
                         page.create(ref objetos, planesRoot, CybenoTvStage01Page.OpType.NuevoPlan);
-                        Navigation.navigateForwardTo(page, Navigation.Effect.NONE);
+                        Navigation.navigateForwardTo(page, Navigation.Effect.None);
                     },
-                    etiquetaCargando: new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoPlanes").valor
+                    loadingLabel: new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoPlanes").valor
                 );
             }
             else if (nombre.Equals("soporteDTH"))
 			{
 				SubMenuPage page = MyGameObject.Instantiate<SubMenuPage>();
 				page.create(SubMenuPage.SubMenusItems.SoporteDTH, this.valor);
-				Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+				Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
 			}
 
 			else if (nombre.Equals("compraEquipoDTH"))
@@ -1850,7 +1850,7 @@ namespace Scripts.DataModels
 									// Remaining slots: for example a maximum of 3 with 1 deco
 									// already contracted gives 2.
 									page.create(decoHD, decoSD, maxDecos - rObj.decosContratados.Count);
-									Navigation.navigateForwardTo(page, Navigation.Effect.NONE);
+									Navigation.navigateForwardTo(page, Navigation.Effect.None);
 								}
 								else
 								{
@@ -1858,7 +1858,7 @@ namespace Scripts.DataModels
 									MyMessageBox.Notification(infotxt, "Aceptar", "Cybeno", null);
 								}
 							},
-							etiquetaCargando: new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoDecos").valor
+							loadingLabel: new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoDecos").valor
 						);
 					}
 				);
@@ -1915,7 +1915,7 @@ MyGameObject.Instantiate<CybenoTvStage02Page>();
                                     CybenoTvStage01Page.OpType.CambioDireccion);
                                 Navigation.navigateForwardTo(
                                     page,
-                                    Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+                                    Navigation.Effect.HorizontalSlide);
                             },
                             new EtiquetasModel(CodPantalla.contratacionDTH, "cargandoRegiones").valor
                         );
@@ -1935,9 +1935,9 @@ MyGameObject.Instantiate<CybenoTvStage02Page>();
                         HistorialPagosRecurrentesPage page =
                     MyGameObject.Instantiate<HistorialPagosRecurrentesPage>();
                         page.create(objeto);
-                        Navigation.navigateForwardTo(page, Navigation.Effect.NONE);
+                        Navigation.navigateForwardTo(page, Navigation.Effect.None);
                     },
-                    etiquetaCargando: new EtiquetasModel(CodPantalla.miCuenta, "cargandoPagos").valor
+                    loadingLabel: new EtiquetasModel(CodPantalla.miCuenta, "cargandoPagos").valor
                 );
             }
             else if (nombre.Equals("botonVerHistorial"))
@@ -1950,9 +1950,9 @@ MyGameObject.Instantiate<CybenoTvStage02Page>();
                         var objeto = (RequestSuscripcionPaquetes.RootObject)requestSuscripcionPaquetes.rootObject;
                         ConsultaPaquetesRecurrentesPage page = MyGameObject.Instantiate<ConsultaPaquetesRecurrentesPage>();
                         page.createListadoPaquetes(objeto);
-                        Navigation.navigateForwardTo(page, Navigation.Effect.ANIMATION_RIGHT_TO_LEFT);
+                        Navigation.navigateForwardTo(page, Navigation.Effect.HorizontalSlide);
                     },
-                    etiquetaCargando: new EtiquetasModel(CodPantalla.compraPaquetes, "comprasRecurrentesLoading").valor
+                    loadingLabel: new EtiquetasModel(CodPantalla.compraPaquetes, "comprasRecurrentesLoading").valor
                 );
             }
         }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Scripts.Data;
-using iBoxDB.LocalServer;
+using static iBoxDB.LocalServer.DB;
 using Scripts.MyLibs;
 
 namespace Scripts.DataModels

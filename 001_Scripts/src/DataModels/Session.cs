@@ -74,7 +74,7 @@ namespace Scripts.DataModels
 
 				if(!PlayerPrefs.HasKey("deviceIdentifier"))
 				{
-					if(Platform.ActualRunningPlatform == Platform.RunningPlatform.AndroidEmulator)
+					if(Platform.ActualRunningPlatform == Platform.RunningPlatform.Android)
 					{
 						while(identifier.Trim().Length == 0)
 						{

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using Scripts.Data;
 using iBoxDB.LocalServer;
+using static iBoxDB.LocalServer.DB;
 using System.Linq;
 using Scripts.MyLibs;
 

@@ -2,20 +2,20 @@ using UnityEngine;
 
 using Gui3D.Controls;
 using Scripts.DataModels;
-using Scripts.MyWebServices;
 using System;
 
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
 
-using IpHelper;
 namespace Scripts.MyLibs
 {
 	public static class MyHelpers
 	{
 
 		public const string AF_API_KEY = "YOUR_APPSFLYER_DEV_KEY";
+
+		public const string espacio = " ";
 
 		/// <summary>
 		/// Reading this also stores the version into Session.versionApps.
@@ -233,13 +233,13 @@ namespace Scripts.MyLibs
 
 
 		public static string obtenerSistemaOperativo(){		
-			if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.AndroidWidget){
+			if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.Android){
 				return "ANDROID";
-			}else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.IOS){
+			}else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone){
 				return "IOS";
-			}else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.BLACKBERRY10){
+			}else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.BBZ10){
 				return "BLACKBERRY10";
-			}else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WINDOWS){
+			}else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor){
 				return "WINDOWS";
 			}
 
@@ -251,13 +251,13 @@ namespace Scripts.MyLibs
 		/// return -1.
 		/// </summary>
 		public static int obtenerCodSisOp(){		
-			if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.AndroidWidget){
+			if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.Android){
 				return 0;
-			}else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.IOS){
+			}else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone){
 				return 1;
-			}else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.BLACKBERRY10){
+			}else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.BBZ10){
 				return 2;
-			}else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WINDOWS){
+			}else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor){
 				return 3;
 			}
 
@@ -274,14 +274,14 @@ namespace Scripts.MyLibs
 					return "Undefined";
 				}			
 
-			} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.IOS) {
+			} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone) {
 				return "Apple";
 
-			} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.BLACKBERRY10) {
+			} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.BBZ10) {
 				return "RIM";
-			} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.AndroidWidget) {
+			} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android) {
 				return "ANDROID";
-			} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.WINDOWS) {
+			} else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor) {
 				return "WINDOWS";
 			}
 			return "Undefined";
@@ -540,13 +540,13 @@ namespace Scripts.MyLibs
 
 		public static void createBorder(EmptySpace control, Color color, float borderWidth)
 		{			
-			// The container has the control's size and fixed alignment, so each border's margins
+			// The container has the control's size and top-left alignment, so each border's margins
 			// are absolute offsets inside it. For a 100x40 control with width 2, the bottom border
 			// sits at top 38 and the right border at left 98.
 			EmptySpace contenedor = MyGameObject.Instantiate<EmptySpace>();
 			contenedor.ActualDimentions = control.ActualDimentions;
-			contenedor.ChildHorizontalAlignmentProperty = EmptySpace.HorizontalAligment.Fixed;
-			contenedor.ChildVerticalAlignmentProperty = EmptySpace.VerticalAlignment.Fixed;
+			contenedor.ChildHorizontalAlignmentProperty = EmptySpace.HorizontalAligment.Left;
+			contenedor.ChildVerticalAlignmentProperty = EmptySpace.VerticalAlignment.Top;
 			
 			EmptySpace borderTop = MyGameObject.Instantiate<EmptySpace>();
 			borderTop.ActualDimentions = new Vector3(control.ActualDimentions.x, borderWidth);

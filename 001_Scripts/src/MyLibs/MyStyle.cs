@@ -1,10 +1,8 @@
 using Scripts.MyLibs;
 using UnityEngine;
 
-namespace Scripts.MyLibs
+namespace Scripts.MyLibs.MyStyle
 {
-    public static class MyStyle
-    {
         /// <summary>
         /// Fields are static readonly, not const, because a Color struct can't be a compile-time
         /// constant, so each is built once when MyColors is first used. Components are written on a
@@ -44,5 +42,4 @@ namespace Scripts.MyLibs
             public static readonly Color orange = Helpers.RGBColor(245, 156, 0);
             public static readonly Color lightOrange = Helpers.RGBColor(252, 230, 191);
         }
-    }
 }

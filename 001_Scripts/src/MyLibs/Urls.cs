@@ -1,9 +1,7 @@
 using System;
-using Bootstrap;
 using UnityEngine;
 using System.Linq;
 using Scripts.DataModels;
-using NetworkHelper;
 
 namespace Scripts.MyLibs
 {
@@ -96,7 +94,7 @@ namespace Scripts.MyLibs
             else if (canal.ToUpperInvariant().Equals("DTH"))
                 complemento = 3000; // DTH
 
-            System.DateTime dt = FechaActualizacionModel.getFechaActualizacion(codPais + complemento);
+            string dt = FechaActualizacionModel.getFechaActualizacion(codPais + complemento);
 
             if (canal.Equals("ELREVAN"))
             {
@@ -962,7 +960,7 @@ namespace Scripts.MyLibs
 
         public static string getUrlRegistroLogChat()
         {
-            string url = "/director/openchat/prueba/"+Session.codPais+"/ELREVAN/registroIngresoChatInbenta/"+Session.telefono+"/"+Session.codEquipo.ToString()+"/"+"Se-Ingreso-Al-Chat-Desde-ELREVAN"+"/"+IpHelper.getIp() + "/" + MyHelpers.versionApp + "/" + "NULL";
+            string url = "/director/openchat/prueba/"+Session.codPais+"/ELREVAN/registroIngresoChatInbenta/"+Session.telefono+"/"+Session.codEquipo.ToString()+"/"+"Se-Ingreso-Al-Chat-Desde-ELREVAN"+"/"+MyHelpers.getIpAddress() + "/" + MyHelpers.versionApp + "/" + "NULL";
             return url;
         }
 

@@ -535,7 +535,7 @@ namespace Scripts.JsonModels.Actualizacion
          {
             // Business users never reach this branch, so no user gets both the channel 1 and the
             // channel 2 update in one pass.
-            if ((this.canal == 0) && Session.logueado && Session.esCybenoTv != Session.MoviestarTv.false_)
+            if ((this.canal == 0) && Session.logueado && Session.esCybenoTv != esCybenoTvState.noCybenoTv)
             {
                new CatalogoActualizacion(Urls.getUrlActualizacion(Session.codPais, "DTH"), Session.codPais, null, 2);
             }

@@ -4,7 +4,6 @@ using Scripts.Data;
 using Scripts.DataModels;
 using iBoxDB.LocalServer;
 using Scripts.JsonModels.Operacion;
-using Scripts.BusinessLogic;
 namespace Scripts.JsonModels.Actualizacion
 {
     public class CatalogoActualizacionObtenerTiemposCache : RequestActualizacion

@@ -63,32 +63,32 @@ namespace Scripts.JsonModels.Actualizacion
                         // nothing unless on iOS.
                         if (screenWidth > 0 && screenWidth <= 320 && screenHeight > 0 && screenHeight <= 480)
                         {//small
-                            if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.Editor)
+                            if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor)
                                 agrupacion = "androidSmall";
-                            else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.iOS)
+                            else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone)
                                 agrupacion = "iosSmall";
-                            else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.BB10)
+                            else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.BBZ10)
                                 agrupacion = "blackberry10Small";
                         }
                         else if (screenWidth > 320 && screenWidth < 700 && screenHeight > 480 && screenHeight < 1000)
                         {//medium
-                            if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.Editor)
+                            if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor)
                                 agrupacion = "androidMedium";
-                            else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.iOS)
+                            else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone)
                                 agrupacion = "iosMedium";
-                            else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.BB10)
+                            else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.BBZ10)
                                 agrupacion = "blackberry10Medium";
                         }
                         else if (screenWidth >= 700 && screenHeight >= 1000)//large
                         {
-                            if(Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.Editor)
+                            if(Platform.ActualRunningPlatform == Platform.RunningPlatform.Android || Platform.ActualRunningPlatform == Platform.RunningPlatform.UnityEditor)
                                 agrupacion = "androidLarge";
-                            else if(Platform.ActualRunningPlatform==Platform.RunningPlatform.iOS)
+                            else if(Platform.ActualRunningPlatform==Platform.RunningPlatform.Iphone)
                                 agrupacion="iosLarge";
-                            else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.BB10)
+                            else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.BBZ10)
                                 agrupacion = "blackberry10Large";
                         }
-                        else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.iOS)
+                        else if (Platform.ActualRunningPlatform == Platform.RunningPlatform.Iphone)
                         {
                             agrupacion = "iosLarge";
                         }
@@ -125,7 +125,7 @@ namespace Scripts.JsonModels.Actualizacion
                                     // The channel comes from the current session, so the same
                                     // catalogue stored under another session type is tagged
                                     // differently.
-                                    nm.canal = Session.esCybenoTv ? "DTH" : "ELREVAN";
+                                    nm.canal = Session.esCybenoTv != esCybenoTvState.noCybenoTv ? "DTH" : "ELREVAN";
                                     nm.insert();
                                 }
                             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Scripts.Data;
 using Scripts.DataModels;
 using iBoxDB.LocalServer;
-using Scripts.BusinessLogic;
 namespace Scripts.JsonModels.Actualizacion
 {
     public class CatalogoActualizacionTarjetasValidas : RequestActualizacion

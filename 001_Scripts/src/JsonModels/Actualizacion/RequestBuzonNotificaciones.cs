@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Scripts.Data;
 using Scripts.DataModels;
-using Scripts.BusinessLogic;
 namespace Scripts.JsonModels.Actualizacion
 {
     public class RequestBuzonNotificaciones : RequestActualizacion

@@ -1,7 +1,6 @@
 using System;
 using Scripts.Data;
 using Scripts.Controls;
-using Scripts.BusinessLogic;
 namespace Scripts.JsonModels.Actualizacion
 {
     public class RequestCambiarContrasena : RequestActualizacion

@@ -2,13 +2,8 @@ using System;
 using Scripts.Data;
 using Scripts.Controls;
 using UnityEngine;
-using Scripts.Delegates;
-using UnityEngine.UI;
 using Scripts.DataModels;
 using Scripts.JsonModels.Actualizacion;
-using SimpleJSON;
-using Scripts.Commons;
-using Scripts.Diagnostico;
 
 namespace Scripts.JsonModels.Actualizacion
 {

@@ -3,12 +3,7 @@ using System;
 using Scripts.Data;
 using Scripts.Controls;
 using UnityEngine;
-using Scripts.Delegates;
-using UnityEngine.UI;
 using Scripts.DataModels;
-using SimpleJSON;
-using Scripts.Commons;
-using Scripts.Diagnostico;
 
 namespace Scripts.JsonModels.Actualizacion
 {
@@ -74,7 +69,7 @@ namespace Scripts.JsonModels.Actualizacion
             public List<Retorno> retorno { get; set; }
         }
 
-        public RequestDetalleEncuesta(string uri, Action callback, string loadingLabel) : base(uri, callback, loadingLabel)
+        public RequestDetalleEncuesta(string uri, Action callback, string loadingLabel = "") : base(uri, callback, loadingLabel)
         {
             init<RootObject>();
         }

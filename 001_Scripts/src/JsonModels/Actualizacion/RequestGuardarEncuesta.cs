@@ -8,7 +8,7 @@ namespace Scripts.JsonModels.Actualizacion
     /// </summary>
     public class RequestGuardarEncuesta : RequestActualizacion
     {
-        public RequestGuardarEncuesta(string uri, Action callback, string loadingLabel) : base(uri, callback, loadingLabel)
+        public RequestGuardarEncuesta(string uri, Action callback, string loadingLabel = "") : base(uri, callback, loadingLabel)
         {
             init<RootObject>();
         }

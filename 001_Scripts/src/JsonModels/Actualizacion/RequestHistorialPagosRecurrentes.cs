@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Scripts.Data;
-using Scripts.Commons;
-using Scripts.Diagnostico;
 
 namespace Scripts.JsonModels.Actualizacion
 {

@@ -4,13 +4,8 @@ using Scripts.Data;
 using Scripts.Controls;
 using UnityEngine;
 using System.Collections.Generic;
-using Scripts.Delegates;
-using UnityEngine.UI;
 using Scripts.DataModels;
 using Scripts.JsonModels.Actualizacion;
-using SimpleJSON;
-using Scripts.Commons;
-using Scripts.Diagnostico;
 
 namespace Scripts.JsonModels.Actualizacion
 {

@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using Scripts.Data;
 using Scripts.Controls;
 using UnityEngine;
-using Scripts.Delegates;
-using UnityEngine.UI;
 using Scripts.DataModels;
 using Scripts.JsonModels.Actualizacion;
-using SimpleJSON;
-using Scripts.Commons;
-using Scripts.Diagnostico;
 
 namespace Scripts.JsonModels.Actualizacion
 {
@@ -46,7 +41,7 @@ namespace Scripts.JsonModels.Actualizacion
             public List<Retorno> retorno { get; set; }
         }
 
-        public RequestRealizarEncuesta(string uri, Action callback, string loadingLabel) : base(uri, callback, loadingLabel)
+        public RequestRealizarEncuesta(string uri, Action callback, string loadingLabel = "") : base(uri, callback, loadingLabel)
         {
             init<RootObject>();
         }

@@ -2,13 +2,8 @@ using System;
 using Scripts.Data;
 using Scripts.Controls;
 using UnityEngine;
-using Scripts.Delegates;
-using UnityEngine.UI;
 using Scripts.DataModels;
 using Scripts.JsonModels.Actualizacion;
-using SimpleJSON;
-using Scripts.Commons;
-using Scripts.Diagnostico;
 
 namespace Scripts.JsonModels.Actualizacion
 {
@@ -44,10 +39,10 @@ namespace Scripts.JsonModels.Actualizacion
                         {
                             // A CambiarUsuario object, if one exists, is destroyed before logout
                             // so it does not survive into the new session.
-                            if (FindObjectOfType(typeof(CambiarUsuario)) != null)
+                            if (UnityEngine.Object.FindObjectOfType(typeof(CambiarUsuario)) != null)
                             {
-                                CambiarUsuario cambUsuario = (CambiarUsuario)FindObjectOfType(typeof(CambiarUsuario));
-                                Destroy(cambUsuario.gameObject);
+                                CambiarUsuario cambUsuario = (CambiarUsuario)UnityEngine.Object.FindObjectOfType(typeof(CambiarUsuario));
+                                UnityEngine.Object.Destroy(cambUsuario.gameObject);
                             }
 
                             // Logout runs only when the dialog returns true. Any other response

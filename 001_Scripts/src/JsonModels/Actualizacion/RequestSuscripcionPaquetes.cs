@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Scripts.Data;
-using Scripts.Extensions;
 using Scripts.DataModels;
 
 namespace Scripts.JsonModels.Actualizacion

@@ -1,6 +1,5 @@
 using Scripts.Data;
 using System.Collections.Generic;
-using Scripts.Extensions;
 
 namespace Scripts.JsonModels.Operacion
 {

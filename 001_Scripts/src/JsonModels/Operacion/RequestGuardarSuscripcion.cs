@@ -1,6 +1,5 @@
 using System;
 using Scripts.DataModels;
-using Scripts.Helpers;
 
 namespace Scripts.JsonModels.Operacion {
 /// <summary>

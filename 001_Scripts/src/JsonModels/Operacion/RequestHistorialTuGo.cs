@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Scripts.DataModels;
-using Scripts.Helpers;
 
 namespace Scripts.JsonModels.Operacion {
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using AssemblyCSharp;
 using Scripts.DataModels;
-using Scripts.Helpers;
 
 namespace Scripts.JsonModels.Operacion {
 /// <summary>

@@ -3,7 +3,6 @@ namespace Scripts.JsonModels.Operacion {
     using System.Collections.Generic;
     using Scripts.Data;
     using Scripts.DataModels;
-    using Scripts.Helpers;
 
     /// <summary>
     /// Account summary request, retried on failure and cached under the MyAccount operation type.

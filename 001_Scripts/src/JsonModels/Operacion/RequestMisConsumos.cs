@@ -3,7 +3,6 @@ namespace Scripts.JsonModels.Operacion {
     using System.Collections.Generic;
     using Scripts.Data;
     using Scripts.DataModels;
-    using Scripts.Helpers;
 
     /// <summary>
     /// Usage request. Caching can be disabled per call, and forceCache asks the base to save the

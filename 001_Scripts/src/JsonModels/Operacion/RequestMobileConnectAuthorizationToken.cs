@@ -1,5 +1,4 @@
 using Scripts.Data;
-using Scripts.Extensions;
 using System.Collections.Generic;
 
 namespace Scripts.JsonModels.Operacion

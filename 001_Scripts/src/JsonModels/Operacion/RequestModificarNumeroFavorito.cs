@@ -1,7 +1,6 @@
 namespace Scripts.JsonModels.Operacion {
     using System;
     using Scripts.Data;
-    using Scripts.Helpers;
 
 	/// <summary>
 	/// Favourite number change, retried on failure and never cached (OperationType.None).

@@ -1,7 +1,6 @@
 namespace Scripts.JsonModels.Operacion {
     using System;
     using Scripts.Data;
-    using Scripts.Helpers;
 
     /// <summary>
     /// Posts a card update built from PostRootObject; the reply token is passed on to

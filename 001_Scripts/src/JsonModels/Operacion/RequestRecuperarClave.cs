@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Scripts.DataAccess;
 using Scripts.DataModels;
-using Scripts.Managers;
 using Scripts.Data;
 
 namespace Scripts.JsonModels.Operacion

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Scripts.DataAccess;
 using Scripts.DataModels;
-using Scripts.Managers;
 using Scripts.Data;
 using Scripts.MyLibs;
 
@@ -30,7 +28,7 @@ namespace Scripts.JsonModels.Operacion
 				if (rootObjectCasted != null && rootObjectCasted.saldoTotal!=null)
 				{
 					float saldoFloat;
-					string replaceSaldoTotal = rootObjectCasted.saldoTotal.obtenerNumeroRegExp();
+					string replaceSaldoTotal = MyHelpers.obtenerNumeroRegExp(rootObjectCasted.saldoTotal);
 					Single.TryParse(replaceSaldoTotal, out saldoFloat);
 					// Parsing gave 0 while the text lacks "0.00", so the raw text is treated as
 					// not numeric as given.

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Scripts.DataAccess;
 using Scripts.DataModels;
-using Scripts.Managers;
 using Scripts.Data;
 
 namespace Scripts.JsonModels.Operacion

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Scripts.Data;
 using Scripts.DataModels;
-using Scripts.Extensions;
 
 namespace Scripts.JsonModels.Operacion.DataSharing
 {

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using Scripts.Data;
+
+namespace Scripts.JsonModels.Operacion
+{
+    /// <summary>
+    /// Request for the line's last top-ups; the token from the response is passed on to the
+    /// common handler.
+    /// </summary>
+    public class RequestUltimasRecargas : RequestOperacion
+    {
+        public RequestUltimasRecargas(string uri, Action callback, string loadingLabel) :
+            base(uri, callback, loadingLabel)
+        {
+            // Retries are enabled for this read.
+            conReintentos = true;
+            init<RootObject>();
+        }
+
+        public override void webRequestParsedCallback()
+        {
+            RootObject root = (RootObject)this.rootObject;
+
+            if (root != null && root.mensaje != null)
+            {
+                genericHandler(new GenericRootObject(root.token, root.mensaje.codResultado,
+                    root.mensaje.mostrar, root.mensaje.descripcion), callback);
+            }
+            else
+            {
+                genericHandler(new GenericRootObject(null, null, null, null), callback);
+            }
+
+            // The callback is cleared so it fires at most once per request.
+            callback = null;
+        }
+
+        public class Mensaje
+        {
+            public string codResultado { get; set; }
+            public string mostrar { get; set; }
+            public string descripcion { get; set; }
+            public string origen { get; set; }
+            public string clase { get; set; }
+            public string metodo { get; set; }
+            public string modulo { get; set; }
+            public string excepcion { get; set; }
+            public string tuxedoEjecutado { get; set; }
+            public string tuxedoRespuesta { get; set; }
+            public string estadoRecarga { get; set; }
+            public string tipoExcepcion { get; set; }
+        }
+
+        public class Recarga
+        {
+            public string codRecarga { get; set; }
+            public string fechaRecarga { get; set; }
+            public string descRecarga { get; set; }
+            public string montoRecarga { get; set; }
+        }
+
+        public class RootObject
+        {
+            public Mensaje mensaje { get; set; }
+            /// <summary>
+            /// Can be null when the server sends no top-ups.
+            /// </summary>
+            public List<Recarga> recargas { get; set; }
+            public string token { get; set; }
+        }
+    }
+}
