@@ -1,0 +1,211 @@
+// Stand-in for the Unity engine: GameObject (components, activation with Awake/OnEnable/OnDisable, Find, SendMessage, destruction).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal static GameObject pendingOwner;
+        internal readonly List<Component> components = new List<Component>();
+        bool activeFlag = true;
+
+        public int layer { get; set; }
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name)
+        {
+            this.name = name;
+            CreateComponent(typeof(Transform));
+            EngineHost.Register(this);
+        }
+
+        public Transform transform => (Transform)components[0];
+        public GameObject gameObject => this;
+        // Unity 4 legacy shortcut
+        public Renderer renderer => GetComponent<Renderer>();
+
+        public bool activeSelf => activeFlag;
+        public bool activeInHierarchy => activeFlag && !destroyed && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
+
+        public void SetActive(bool value)
+        {
+            if (activeFlag == value || destroyed) return;
+            bool was = activeInHierarchy;
+            activeFlag = value;
+            if (was != activeInHierarchy) RunActivation(!was);
+        }
+        internal void SetActiveSilently(bool value) => activeFlag = value;
+
+        // Sends Awake (once) and OnEnable, or OnDisable, to the behaviours of this subtree whose state changed.
+        internal void RunActivation(bool on)
+        {
+            if (destroyed || on != activeInHierarchy) return;
+            foreach (var c in components.ToArray())
+                if (c is MonoBehaviour mb && !mb.destroyed && mb.gameObject == this)
+                {
+                    if (on) EngineHost.Activate(mb);
+                    else EngineHost.Deactivate(mb);
+                }
+            foreach (var child in transform.children.ToArray())
+                if (child.gameObject.activeFlag) child.gameObject.RunActivation(on);
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component AddComponent(Type componentType)
+        {
+            var c = CreateComponent(componentType);
+            if (c is MonoBehaviour mb && activeInHierarchy) EngineHost.Activate(mb);
+            return c;
+        }
+
+        internal Component CreateComponent(Type type)
+        {
+            var previous = pendingOwner;
+            pendingOwner = this;
+            Component c;
+            try { c = (Component)Activator.CreateInstance(type, true); }
+            finally { pendingOwner = previous; }
+            c.Bind(this);
+            components.Add(c);
+            return c;
+        }
+
+        internal void RemoveComponent(Component c)
+        {
+            if (c is MonoBehaviour mb)
+            {
+                if (mb.awoken && mb.enabled && activeInHierarchy) EngineHost.Send(mb, "OnDisable");
+                if (mb.awoken) EngineHost.Send(mb, "OnDestroy");
+                EngineHost.StopCoroutines(mb, null);
+            }
+            components.Remove(c);
+            c.destroyed = true;
+        }
+
+        internal void DestroyNow()
+        {
+            if (destroyed) return;
+            var subtree = new List<GameObject>();
+            Collect(subtree);
+            foreach (var go in subtree)
+                if (go.activeInHierarchy)
+                    foreach (var c in go.components.ToArray())
+                        if (c is MonoBehaviour mb && mb.awoken && mb.enabled && !mb.destroyed) EngineHost.Send(mb, "OnDisable");
+            foreach (var go in subtree)
+                foreach (var c in go.components.ToArray())
+                    if (c is MonoBehaviour mb && !mb.destroyed)
+                    {
+                        if (mb.awoken) EngineHost.Send(mb, "OnDestroy");
+                        EngineHost.StopCoroutines(mb, null);
+                    }
+            transform.AttachTo(null);
+            foreach (var go in subtree)
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) c.destroyed = true;
+                EngineHost.Unregister(go);
+            }
+        }
+
+        void Collect(List<GameObject> list)
+        {
+            list.Add(this);
+            foreach (var child in transform.children.ToArray()) child.gameObject.Collect(list);
+        }
+
+        public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
+        public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
+        public Component GetComponent(string type) =>
+            components.FirstOrDefault(c => !c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type));
+
+        public T GetComponentInChildren<T>() where T : Component
+        {
+            if (!activeInHierarchy) return null;
+            var own = GetComponent<T>();
+            if (own != null) return own;
+            foreach (var child in transform.children.ToArray())
+            {
+                var found = child.gameObject.GetComponentInChildren<T>();
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component
+        {
+            var list = new List<GameObject>();
+            Collect(list);
+            return list.Where(g => includeInactive || g.activeInHierarchy)
+                .SelectMany(g => g.components).OfType<T>().Where(c => !c.destroyed).ToArray();
+        }
+
+        // By name, or by path "a/b/c" (a leading '/' means from a root); only active objects are found.
+        public static GameObject Find(string name)
+        {
+            var parts = name.Split('/');
+            bool fromRoot = name.StartsWith("/");
+            var names = parts.Where(p => p.Length > 0).ToArray();
+            if (names.Length == 0) return null;
+            foreach (var go in EngineHost.AllGameObjects())
+            {
+                if (go.name != names[names.Length - 1] || !go.activeInHierarchy) continue;
+                var t = go.transform;
+                int i = names.Length - 2;
+                for (; i >= 0; i--)
+                {
+                    t = t.parent;
+                    if (t is null || t.gameObject.name != names[i]) break;
+                }
+                if (i < 0 && (!fromRoot || t.parent is null)) return go;
+            }
+            return null;
+        }
+
+        // a unit cube (edge 1) or sphere (diameter 1) mesh, a MeshRenderer and the fitting collider
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            var go = new GameObject(type.ToString());
+            var verts = new List<Vector3>();
+            var tris = new List<int>();
+            if (type == PrimitiveType.Cube)
+            {
+                for (int i = 0; i < 8; i++) verts.Add(new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f));
+                tris.AddRange(new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 });
+            }
+            else if (type == PrimitiveType.Sphere)
+            {
+                const int rings = 12, segments = 24;
+                for (int r = 0; r <= rings; r++)
+                    for (int s = 0; s <= segments; s++)
+                    {
+                        float theta = Mathf.PI * r / rings, phi = 2 * Mathf.PI * s / segments;
+                        verts.Add(new Vector3(Mathf.Sin(theta) * Mathf.Cos(phi), Mathf.Cos(theta), Mathf.Sin(theta) * Mathf.Sin(phi)) * 0.5f);
+                    }
+                for (int r = 0; r < rings; r++)
+                    for (int s = 0; s < segments; s++)
+                    {
+                        int a = r * (segments + 1) + s, b = a + segments + 1;
+                        tris.AddRange(new[] { a, a + 1, b, b, a + 1, b + 1 });
+                    }
+            }
+            else throw new NotSupportedException("CreatePrimitive(" + type + ")");
+            go.AddComponent<MeshFilter>().mesh = new Mesh { name = type.ToString(), vertices = verts.ToArray(), triangles = tris.ToArray() };
+            go.AddComponent<MeshRenderer>();
+            if (type == PrimitiveType.Cube) go.AddComponent<BoxCollider>();
+            else go.AddComponent<SphereCollider>();
+            return go;
+        }
+
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (var c in components.ToArray())
+                if (c is MonoBehaviour mb && !mb.destroyed) received |= EngineHost.Send(mb, methodName, value, true);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Console.Error.WriteLine($"SendMessage {methodName} has no receiver!");
+        }
+    }
+}
