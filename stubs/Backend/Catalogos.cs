@@ -1,0 +1,360 @@
+// Stand-in for the operator's backend: the catalogues of the "admon" server (first update, labels, countries, servers, packages, images, surveys).
+using System.IO.Compression;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace Backend
+{
+    public partial class BackendServer
+    {
+        /// <summary>The catalogue services the version list hands out, by catalogue name.</summary>
+        static readonly string[] Catalogos = { "PAISES", "SERVIDORES", "TIPOFAQ", "FAQ", "OPCIONESETIQUETAS", "PRODUCTO", "SERVICIOSHLR",
+                                               "TARJETASVALIDAS", "TIPOPAQUETE", "TIPOLOGIAS", "PUBLICIDAD", "REDES", "PORTALAPLICACIONES" };
+
+        void MapCatalogos()
+        {
+            On("GET /admon/serviciosadmon/catalogosverV2/{pais}/{*fecha}", r => VersionCatalogos(r, "ELREVAN"));
+            On("GET /admon/serviciosadmon/catalogosverV3/{pais}/{canal}/{*fecha}", r => VersionCatalogos(r, r["canal"]));
+            On("GET /admon/serviciosadmon/catalogo/{nombre}/{pais}", r => Catalogo(r, null));
+            On("GET /admon/serviciosadmon/catalogo/{nombre}/{pais}/{parte}", r => Catalogo(r, r["parte"]));
+            On("GET /admon/serviciosadmon/montorecarga/{pais}", r => A(new JsonArray(State["montosRecarga"][r["pais"]]?.AsArray()
+                .Select(m => (JsonNode)new JsonObject { ["tcamtrecargaid"] = Str(m, "id"), ["nombrePais"] = Str(Pais(r.Pais), "nombre"), ["areaPais"] = r["pais"],
+                    ["montoRecarga"] = Str(m, "monto"), ["caduca"] = "NO", ["inicio"] = "", ["fin"] = "" }).ToArray() ?? new JsonNode[0])));
+            On("GET /admon/serviciosadmon/horasSuscripcion/{pais}", r => A(new JsonArray(State["horasPaquetes"].AsArray()
+                .Select(h => (JsonNode)new JsonObject { ["hora_recurrencia"] = Int(h, "hora"), ["formato_hora_ampm"] = Str(h, "formato"), ["activo"] = 1 }).ToArray())));
+            On("GET /admon/moduloseguridad/obtenerConfiguracion/{pais}", r =>
+            {
+                var c = Pais(r.Pais)?["clave"];
+                if (c == null) return A(null, -1, "País no configurado");
+                return A(new JsonObject
+                {
+                    ["intentos_fallidos"] = 3, ["ciclo_cambio_clave"] = 90, ["max_historico_clave"] = 3, ["tiempo_reciclaje_clave"] = 30,
+                    ["clave_requiere_numero"] = Int(c, "numero"), ["clave_requiere_letra"] = Int(c, "letra"), ["clave_requiere_mayuscula"] = Int(c, "mayuscula"),
+                    ["clave_requiere_minuscula"] = Int(c, "minuscula"), ["clave_requiere_especial"] = Int(c, "especial"),
+                    ["clave_longitud_min"] = Int(c, "min"), ["clave_longitud_max"] = Int(c, "max"), ["area"] = r["pais"]
+                });
+            });
+            On("GET /admon/serviciosadmon/obtenerTiemposCache", r => A(new JsonArray(State["tiemposCache"].AsObject().Select((kv, i) => (JsonNode)new JsonObject
+            {
+                ["tcamtopcionlogid"] = i + 1, ["nombre"] = kv.Key, ["descripcion"] = kv.Key, ["creado_el"] = "", ["creado_por"] = "", ["modificado_el"] = "", ["modificado_por"] = "",
+                ["aplica_cache"] = (int)kv.Value > 0 ? 1 : 0, ["tiempo_expiracion_cache"] = (int)kv.Value, ["tiempo_expiracion_redis"] = 0
+            }).ToArray())));
+            On("GET /admon/serviciosadmon/versionapp", r => A(new JsonArray(State["versionesApp"].AsArray().Select((v, i) => (JsonNode)new JsonObject
+            {
+                ["tcamtsisopid"] = i + 1, ["sistemaOperativo"] = Str(v, "sistemaOperativo"), ["version"] = Str(v, "version"), ["descripcion"] = Str(v, "sistemaOperativo"), ["url"] = HostIn(Str(v, "url"), r)
+            }).ToArray())));
+            On("GET /admon/serviciosadmon/paquetesV5/{pais}/{canal}/{so}/{x}/{equipo}/{prestacion}/{plan}", CatalogoPaquetes);
+            foreach (var tienda in new[] { "PlayStore", "AppStore" })
+                On("GET /director/migration/getMigrationURL" + tienda + "/{pais}", r => new JsonObject { ["urlPais"] = new JsonObject { ["urlMigracion"] = Str(Pais(r.Pais), "migracion") ?? "0" } }, false);
+            On("GET /director/conteodescargas/conteodescargas/{pais}/{marca}/{modelo}/{so}/{versionSO}/{version}", r =>
+            {
+                Arr(State, "descargas").Add(new JsonObject { ["pais"] = r["pais"], ["telefono"] = (string)r.Query["numTelefono"], ["so"] = r["so"], ["fecha"] = Now() });
+                return new JsonObject { ["codResultado"] = "0", ["mostrar"] = "0", ["descripcion"] = "" };
+            }, false);
+            On("GET /img/{nombre}", r => new Raw { ContentType = "image/png", Bytes = Png(r["nombre"]) });
+            On("ANY /web/{*pagina}", r => new Raw { ContentType = "text/html; charset=utf-8", Bytes = Encoding.UTF8.GetBytes("<html><body><h1>" + r["pagina"] + "</h1></body></html>") });
+
+            // Survey after a payment: one survey per subscriber, offered until it is answered.
+            On("GET /admon/serviciosadmon/realizarEncuesta/{pais}/{abonado}", r =>
+            {
+                var enc = State["encuesta"];
+                var hecha = Arr(State, "encuestasRespondidas").Any(x => x.ToString() == r["pais"] + "/" + r["abonado"]);
+                return A(new JsonArray(new JsonObject { ["area"] = r["pais"], ["nombre"] = Str(enc, "nombre"), ["realizar_encuesta"] = hecha ? 0 : 1, ["tcamtencuestaid"] = Int(enc, "id") }));
+            });
+            On("GET /admon/serviciosadmon/detalleEncuesta/{pais}", r =>
+            {
+                var enc = State["encuesta"];
+                var preguntas = enc["preguntas"].AsArray().Select((p, i) => (JsonNode)new JsonObject
+                {
+                    ["tcamtpreguntaid"] = Int(p, "id"), ["orden"] = (i + 1).ToString(), ["descripcion"] = Str(p, "descripcion"), ["tipo_dato"] = Str(p, "tipo_dato"),
+                    ["expresion_regular"] = Str(p, "expresion_regular") ?? "", ["cnt_respuestas"] = p["respuestas"]?.AsArray().Count ?? 0,
+                    ["respuestas"] = new JsonArray((p["respuestas"]?.AsArray() ?? new JsonArray()).Select((x, j) => (JsonNode)new JsonObject
+                        { ["tcamtrespuestaid"] = Int(p, "id") * 10 + j + 1, ["orden"] = (j + 1).ToString(), ["descripcion"] = x.ToString() }).ToArray())
+                }).ToArray();
+                return A(new JsonArray(new JsonObject { ["area"] = r["pais"], ["nombre"] = Str(enc, "nombre"), ["tcamtencuestaid"] = Int(enc, "id"), ["cnt_preguntas"] = preguntas.Length, ["preguntas"] = new JsonArray(preguntas) }));
+            });
+            On("GET /admon/serviciosadmon/guardarEncuesta/{pais}/{encuesta}/{cliente}/{abonado}/{nombre}/{tel}/{situacion}/{*respuestas}", r =>
+            {
+                if (r["encuesta"] != Str(State["encuesta"], "id")) return A(null, -1, "Encuesta no encontrada");
+                Arr(State, "encuestasRespondidas").Add(r["pais"] + "/" + r["abonado"]);
+                Arr(State, "respuestasEncuesta").Add(new JsonObject { ["telefono"] = r["tel"], ["abonado"] = r["abonado"], ["respuestas"] = r["respuestas"], ["fecha"] = Now() });
+                return A();
+            }, false);
+            On("GET /admon/serviciosadmon/valoracionApp/{pais}/{tel}/{valoracion}/{so}/{versionSO}/{marca}/{modelo}/{version}", r =>
+            {
+                Arr(State, "valoraciones").Add(new JsonObject { ["telefono"] = r["tel"], ["valoracion"] = r["valoracion"], ["so"] = r["so"], ["fecha"] = Now() });
+                return A();
+            }, false);
+
+            // Captcha (the app never shows its captcha control): a code per request, checked once.
+            On("GET /admon/captcha/obtenerCodigo", r =>
+            {
+                var id = NextId("captcha").ToString();
+                var codigo = new Random().Next(10000, 99999).ToString();
+                ((JsonObject)(State["captchas"] ??= new JsonObject()))[id] = codigo;
+                return A(new JsonObject { ["captchaid"] = id, ["captchabase64"] = Convert.ToBase64String(Png("captcha")), ["estado"] = "ACTIVO", ["creado_el"] = Now(), ["creado_por"] = "BACKEND" });
+            });
+            On("GET /admon/captcha/validaCaptcha/{id}/{valor}", r =>
+            {
+                var c = State["captchas"]?[r["id"]]?.ToString();
+                if (c == null || c != r["valor"]) return A(null, -1, "Código incorrecto");
+                State["captchas"].AsObject().Remove(r["id"]);
+                return A(new JsonObject { ["captchaid"] = r["id"], ["estado"] = "VALIDADO", ["creado_el"] = "", ["creado_por"] = "", ["modificado_el"] = Now(), ["modificado_por"] = "BACKEND" });
+            });
+        }
+
+        /// <summary>
+        /// The list of catalogues newer than the date the app sends (digits only; anything older than
+        /// fechaCatalogos gets every catalogue). Labels come one catalogue per screen, news one per line type.
+        /// </summary>
+        JsonObject VersionCatalogos(Req r, string canal)
+        {
+            var pais = Pais(r.Pais);
+            if (pais == null) return A(null, -1, "País no válido");
+            var version = Str(State, "fechaCatalogos");
+            var fecha = new string((r["fecha"] ?? "").Where(char.IsDigit).ToArray());
+            var lista = new JsonArray();
+            void add(string nombre, string url, int uso = 0) => lista.Add(new JsonObject
+            {
+                ["nombrePais"] = Str(pais, "nombre"), ["areaPais"] = r["pais"], ["nombreCatalogo"] = nombre, ["servicioCatalogo"] = url,
+                ["versionCatalogo"] = version, ["cod_uso"] = uso.ToString()
+            });
+            if (!canal.Equals("ELREVAN", StringComparison.OrdinalIgnoreCase) || (fecha.Length == 14 && string.CompareOrdinal(fecha, version) >= 0))
+                return A(lista, 0).Also(o => o["fecha"] = version);
+            foreach (var nombre in Catalogos)
+            {
+                var baseUrl = "/admon/serviciosadmon/catalogo/" + nombre + "/" + r["pais"];
+                if (nombre == "OPCIONESETIQUETAS")
+                    foreach (var pantalla in State["etiquetas"].AsObject()) add(nombre, baseUrl + "/" + pantalla.Key);
+                else if (nombre == "PUBLICIDAD")
+                    foreach (var uso in new[] { 0, 2, 3, 10 }) add(nombre, baseUrl + "/" + uso, uso);
+                else if (nombre == "FAQ")
+                    foreach (var tipo in State["faq"].AsArray()) add(nombre, baseUrl + "/" + Int(tipo, "id"));
+                else add(nombre, baseUrl);
+            }
+            return A(lista).Also(o => o["fecha"] = version);
+        }
+
+        /// <summary>One catalogue service, its rows built from the state in the fields the app's catalogue class reads.</summary>
+        JsonObject Catalogo(Req r, string parte)
+        {
+            var pais = Pais(r.Pais);
+            var codPais = r["pais"];
+            var nombrePais = Str(pais, "nombre");
+            JsonNode[] rows;
+            switch (r["nombre"].ToUpperInvariant())
+            {
+                case "PAISES":
+                    rows = State["paises"].AsArray().Select(p => (JsonNode)new JsonObject
+                    {
+                        ["TcElrevanPais"] = Str(p, "codPais"), ["areaPais"] = Str(p, "codPais"), ["nombrePais"] = Str(p, "nombre"), ["longitud_numero"] = Str(p, "maxNumero"),
+                        ["url_condiciones"] = HostIn(Str(p, "url"), r), ["cantVencimiento"] = Str(p, "cantVencimiento"), ["registro"] = Str(p, "registro"), ["porc_encuesta"] = Str(p, "porcEncuesta")
+                    }).ToArray();
+                    break;
+                case "SERVIDORES":
+                    rows = new JsonNode[] { Servidor(r, 0), Servidor(r, 1) };
+                    break;
+                case "OPCIONESETIQUETAS":
+                    rows = Etiquetas(r, parte);
+                    break;
+                case "TIPOFAQ":
+                    rows = State["faq"].AsArray().Select(t => (JsonNode)new JsonObject
+                    { ["tcamtpais"] = r.Pais, ["areapais"] = codPais, ["tcamtfaqtipoid"] = Int(t, "id"), ["nombretipo"] = Str(t, "nombre"), ["tipo_vista"] = Str(t, "tipo") }).ToArray();
+                    break;
+                case "FAQ":
+                    var tipoFaq = State["faq"].AsArray().FirstOrDefault(t => Str(t, "id") == parte);
+                    rows = tipoFaq == null ? new JsonNode[0] : tipoFaq["opciones"].AsArray().Select(o => FaqNodo(o, tipoFaq, codPais, nombrePais, null)).ToArray();
+                    break;
+                case "PRODUCTO":
+                    rows = State["productos"].AsArray().Select((p, i) => (JsonNode)new JsonObject
+                    { ["tcElrevanProductoId"] = (i + 1).ToString(), ["areaPais"] = codPais, ["nombrePais"] = nombrePais, ["nombreProducto"] = Str(p, "nombre"), ["estado"] = "ALTA", ["coduso"] = Str(p, "codUso") }).ToArray();
+                    break;
+                case "SERVICIOSHLR":
+                    rows = State["serviciosHlr"].AsArray().Select(s => (JsonNode)new JsonObject
+                    {
+                        ["tcamtserviciohlrid"] = Str(s, "id"), ["areaPais"] = codPais, ["nombrePais"] = nombrePais, ["codigoServicio"] = Str(s, "codigo"),
+                        ["descripcionServicio"] = Str(s, "descripcion"), ["nombreServicio"] = Str(s, "nombre"), ["accion"] = Str(s, "accion")
+                    }).ToArray();
+                    break;
+                case "TARJETASVALIDAS":
+                    rows = State["tarjetasValidas"].AsArray().Select(t => (JsonNode)new JsonObject
+                    {
+                        ["areapais"] = codPais, ["nombrepais"] = nombrePais, ["tcamttarjetacreditoid"] = Str(t, "id"), ["nombre"] = Str(t, "nombre"),
+                        ["estado"] = "ALTA", ["longitud_tarjeta"] = Str(t, "longitud"), ["longitud_cvv"] = Str(t, "cvv")
+                    }).ToArray();
+                    break;
+                case "TIPOPAQUETE":
+                    rows = State["tiposPaquete"].AsArray().Select(t => (JsonNode)new JsonObject
+                    {
+                        ["areaPais"] = codPais, ["nombrePais"] = nombrePais, ["tcElrevanTipoPaqueteId"] = Str(t, "id"), ["nombre"] = Str(t, "nombre"),
+                        ["descripcion"] = Str(t, "descripcion"), ["nombreCanal"] = "ELREVAN", ["img64"] = Convert.ToBase64String(Png("tipo" + Str(t, "id"))), ["orden"] = Int(t, "orden")
+                    }).ToArray();
+                    break;
+                case "TIPOLOGIAS":
+                    rows = State["tipologias"].AsArray().Select(t => Tipologia(t, codPais, nombrePais, "")).ToArray();
+                    break;
+                case "PUBLICIDAD":
+                    var uso = int.Parse(parte ?? "0");
+                    rows = State["publicidad"].AsArray().Where(p => Int(p, "codUso") == uso)
+                        .SelectMany(p => new[] { "androidSmall", "androidMedium", "androidLarge", "iosSmall", "iosMedium", "iosLarge" }.Select(g => (JsonNode)new JsonObject
+                        {
+                            ["areaPais"] = codPais, ["nombrePais"] = nombrePais, ["nombreAgrupacion"] = g, ["nombrePublicidad"] = Str(p, "nombre"),
+                            ["url"] = "http://" + r.Host + "/img/" + Str(p, "imagen") + ".png", ["animacion"] = "0", ["caduca"] = "NO",
+                            ["inicio"] = "20200101000000", ["fin"] = "30000101000000", ["vinculo"] = HostIn(Str(p, "vinculo"), r)
+                        })).ToArray();
+                    return A(new JsonArray(rows)).Also(o => o["codEquipo"] = uso);
+                case "REDES":
+                    rows = State["redes"].AsArray().Select((x, i) => (JsonNode)new JsonObject
+                    {
+                        ["area"] = codPais, ["nombre"] = nombrePais, ["tcamtredesid"] = i + 1, ["nombre_red"] = Str(x, "nombre"), ["descripcion"] = Str(x, "nombre"),
+                        ["url_imagen"] = "http://" + r.Host + "/img/" + Str(x, "imagen") + ".png", ["url"] = HostIn(Str(x, "url"), r)
+                    }).ToArray();
+                    break;
+                case "PORTALAPLICACIONES":
+                    rows = State["aplicaciones"].AsArray().Select((x, i) => (JsonNode)new JsonObject
+                    {
+                        ["area"] = codPais, ["nombre"] = nombrePais, ["tcamtportalappid"] = i + 1, ["nombre_app"] = Str(x, "nombre"),
+                        ["icono"] = "http://" + r.Host + "/img/" + Str(x, "icono") + ".png", ["descripcion"] = Str(x, "descripcion"), ["orden"] = i + 1,
+                        ["bundles"] = new JsonArray(new JsonObject { ["nombre_sisop"] = "ANDROID", ["bundle"] = Str(x, "bundle"), ["tienda"] = HostIn(Str(x, "tienda"), r) })
+                    }).ToArray();
+                    break;
+                default:
+                    return A(null, -1, "Catálogo no existe");
+            }
+            return A(new JsonArray(rows));
+        }
+
+        /// <summary>A server row pointing back at this server, as the client reached it.</summary>
+        static JsonNode Servidor(Req r, int tipo) => new JsonObject { ["ip"] = "http://" + r.Host, ["puerto"] = r.Host.Contains(':') ? r.Host.Split(':')[1] : "80", ["tipo"] = tipo };
+
+        /// <summary>
+        /// The labels of one screen. Each label's value is data (by default its own name); a value may be a
+        /// string or {valor, activoLateral}; "{host}" in a value becomes this server's address.
+        /// </summary>
+        JsonNode[] Etiquetas(Req r, string pantalla)
+        {
+            var codPantalla = Int(State["pantallas"], pantalla);
+            var etiquetas = State["etiquetas"][pantalla]?.AsObject();
+            if (etiquetas == null || codPantalla == 0) return new JsonNode[0];
+            return etiquetas.Select((kv, i) =>
+            {
+                var valor = HostIn(kv.Value is JsonObject o ? Str(o, "valor") : kv.Value.ToString(), r);
+                var id = codPantalla * 1000 + i + 1;
+                return (JsonNode)new JsonObject
+                {
+                    ["tcamtpais"] = r.Pais, ["areapais"] = r["pais"], ["nombrecanal"] = "ELREVAN", ["tcamtpantallaid"] = codPantalla,
+                    ["id_dispositivo_pantalla"] = codPantalla, ["nombrepantalla"] = pantalla, ["tcamtopetid"] = id, ["id_dispositivo"] = id.ToString(),
+                    ["nombre"] = kv.Key, ["etiqueta"] = valor, ["tipo"] = "TEXTO", ["activo"] = "SI",
+                    ["activoLateral"] = (kv.Value is JsonObject o2 ? Str(o2, "activoLateral") : null) ?? "NO",
+                    ["listadoProducto"] = new JsonArray(new JsonObject { ["tcamtproductoid"] = 1, ["cod_uso"] = 1, ["etiqueta"] = valor, ["orden"] = (i + 1).ToString() }),
+                    ["cantListadoProducto"] = 1
+                };
+            }).ToArray();
+        }
+
+        /// <summary>A FAQ/stores/roaming node; a child names its parent's id in tcamtfaqid_padre (roots have none: the app hangs them under the type).</summary>
+        static JsonNode FaqNodo(JsonNode o, JsonNode tipo, string codPais, string nombrePais, int? padre)
+        {
+            var hijos = (o["hijos"]?.AsArray() ?? new JsonArray()).Select(h => FaqNodo(h, tipo, codPais, nombrePais, Int(o, "id"))).ToArray();
+            var n = new JsonObject
+            {
+                ["areapais"] = codPais, ["nombrepais"] = nombrePais, ["tcamtfaqtipoid"] = Int(tipo, "id"), ["nombretipo"] = Str(tipo, "nombre"),
+                ["tcamtfaqid"] = Int(o, "id"), ["nombre"] = Str(o, "nombre"), ["descripcion"] = Str(o, "descripcion") ?? "", ["tipo_vista"] = Int(tipo, "tipo"),
+                ["listadoTotalHijos"] = hijos.Length, ["orden"] = Int(o, "orden"), ["latitud"] = Str(o, "latitud") ?? "", ["longitud"] = Str(o, "longitud") ?? "",
+                ["listadoHijos"] = new JsonArray(hijos)
+            };
+            if (padre != null) n["tcamtfaqid_padre"] = padre;
+            return n;
+        }
+
+        static JsonNode Tipologia(JsonNode t, string codPais, string nombrePais, string padre) => new JsonObject
+        {
+            ["area"] = codPais, ["nombre"] = nombrePais, ["tcamtproductoid"] = 1, ["cod_uso"] = Int(t, "codUso"), ["nombreProducto"] = "Móvil", ["orden"] = Int(t, "id"),
+            ["tcamtnodostipoid"] = Int(t, "id"), ["nombreNodo"] = Str(t, "nombre"), ["cnt_nodos"] = t["hijos"]?.AsArray().Count ?? 0, ["tcamtnodospadreid"] = padre,
+            ["tcamttipologiaid"] = Str(t, "tipologia") ?? "", ["mascara"] = "", ["sn_habilitado"] = "1", ["sn_obligatorio"] = "1", ["etiqueta"] = "Detalle", ["longitud"] = "200",
+            ["sn_habilitado2"] = "0", ["sn_obligatorio2"] = "0", ["etiqueta2"] = "", ["longitud2"] = "0", ["tieneTipologia"] = Str(t, "tipologia") != null,
+            ["nodosHijos"] = new JsonArray((t["hijos"]?.AsArray() ?? new JsonArray()).Select(h => Tipologia(h, codPais, nombrePais, Str(t, "id"))).ToArray())
+        };
+
+        /// <summary>Packages on sale for the line type (codEquipo) and channel asked for.</summary>
+        JsonObject CatalogoPaquetes(Req r)
+        {
+            int equipo = int.TryParse(r["equipo"], out var e) ? e : 0;
+            var canal = r["canal"].Replace("FS", "");
+            var nombrePais = Str(Pais(r.Pais), "nombre");
+            var tipos = State["tiposPaquete"].AsArray();
+            var rows = State["paquetes"].AsArray()
+                .Where(p => (Str(p, "canal") ?? "ELREVAN").Equals(canal, StringComparison.OrdinalIgnoreCase)
+                            && (p["codUso"] == null || p["codUso"].AsArray().Any(u => (int)u == equipo)))
+                .Select(p =>
+                {
+                    var tipo = tipos.FirstOrDefault(t => Str(t, "id") == Str(p, "tipo"));
+                    var bolsas = (p["bolsas"]?.AsArray() ?? new JsonArray()).Select(b => (JsonNode)new JsonObject
+                        { ["tcamtpaqueteid"] = Int(p, "id"), ["tcamtbolsaid"] = (int)b, ["cod_bolsa"] = (int)b, ["nombre"] = "Bolsa " + b }).ToArray();
+                    return (JsonNode)new JsonObject
+                    {
+                        ["areapais"] = r["pais"], ["nombrepais"] = nombrePais, ["tcamtpais"] = r.Pais, ["tcamtcanalid"] = 1, ["sistemaoperativo"] = r["so"], ["nivel_so"] = "1",
+                        ["tcamttipopaqueteid"] = Int(p, "tipo"), ["nombretipopaquete"] = Str(tipo, "nombre"), ["descripciontipopaquete"] = Str(tipo, "descripcion"),
+                        ["tcamtsubtipopaqueteid"] = p["subtipo"] == null ? null : Int(p, "subtipo"), ["nombre_subtipo"] = Str(p, "nombreSubtipo") ?? "",
+                        ["orden_subtipo"] = Int(p, "ordenSubtipo"), ["tcamtpaqueteid"] = Int(p, "id"), ["titulo"] = Str(p, "titulo"), ["descripcion"] = Str(p, "descripcion"),
+                        ["sms_cargo"] = Str(p, "smsCargo") ?? "", ["precio"] = Num(p, "precio"), ["preciof"] = Amount(r.Pais, Num(p, "precio")),
+                        ["nivel_bolsa"] = Int(p, "nivelBolsa"), ["orden"] = Int(p, "orden"), ["sn_req_sub_tipo_paquete"] = p["subtipo"] == null ? 0 : 1,
+                        ["nombresubtipopaquete"] = Str(p, "nombreSubtipo") ?? "", ["tipo_compra_paquete"] = Int(p, "tipoCompra"),
+                        ["sn_recurrente"] = Int(p, "snRecurrente"), ["sn_terceros"] = Int(p, "snTerceros"), ["sn_credito"] = Int(p, "snCredito"),
+                        ["sn_recurrente_credito"] = Int(p, "snRecurrenteCredito"), ["sn_factura"] = Int(p, "snFactura"),
+                        ["listadoTotalBolsa"] = bolsas.Length, ["listadoBolsa"] = new JsonArray(bolsas),
+                        ["clave_tercero"] = Str(p, "claveTercero") ?? "", ["clave_factura"] = Str(p, "claveFactura") ?? "", ["clave_credito"] = Str(p, "claveCredito") ?? ""
+                    };
+                }).ToArray();
+            return A(new JsonArray(rows));
+        }
+
+        /// <summary>A small solid PNG whose colour comes from its name (banners, icons, base64 images).</summary>
+        static byte[] Png(string nombre, int w = 64, int h = 32)
+        {
+            var hash = (uint)nombre.Aggregate(17, (a, c) => a * 31 + c);
+            byte cr = (byte)(hash >> 16), cg = (byte)(hash >> 8), cb = (byte)hash;
+            var raw = new byte[h * (w * 3 + 1)];
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
+                {
+                    int i = y * (w * 3 + 1) + 1 + x * 3;
+                    raw[i] = cr; raw[i + 1] = cg; raw[i + 2] = cb;
+                }
+            var ms = new MemoryStream();
+            ms.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            void chunk(string type, byte[] data)
+            {
+                var t = Encoding.ASCII.GetBytes(type);
+                ms.Write(BE(data.Length));
+                ms.Write(t); ms.Write(data);
+                ms.Write(BE((int)Crc(t.Concat(data).ToArray())));
+            }
+            var ihdr = BE(w).Concat(BE(h)).Concat(new byte[] { 8, 2, 0, 0, 0 }).ToArray();
+            chunk("IHDR", ihdr);
+            var z = new MemoryStream();
+            using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(raw);
+            chunk("IDAT", z.ToArray());
+            chunk("IEND", new byte[0]);
+            return ms.ToArray();
+        }
+
+        static byte[] BE(int v) => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
+
+        static uint Crc(byte[] data)
+        {
+            uint c = 0xFFFFFFFF;
+            foreach (var b in data)
+            {
+                c ^= b;
+                for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
+            }
+            return c ^ 0xFFFFFFFF;
+        }
+    }
+
+    static class JsonExt
+    {
+        public static JsonObject Also(this JsonObject o, Action<JsonObject> a) { a(o); return o; }
+    }
+}
