@@ -65,6 +65,9 @@ namespace Player
 			new GameObject("ECPNManager").AddComponent<Scripts.MyLibs.ECPNManager>();
 			BuildPreinitializedSprites();
 			main.SetActive(true);
+			// As on the phone, the app gets the focus once it has started.
+			EngineHost.Frame();
+			EngineHost.ApplicationFocus(true);
 			Settle();
 		}
 
@@ -132,7 +135,7 @@ namespace Player
 					float seconds;
 					if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
 						return "usage: wait SECONDS";
-					int frames = (int)Math.Ceiling(seconds / Time.fixedDeltaTime);
+					int frames = (int)Math.Ceiling(seconds / Time.deltaTime);
 					EngineHost.Frames(frames);
 					Settle();
 					break;

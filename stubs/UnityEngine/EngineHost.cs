@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: the frame loop (Start, FixedUpdate, Update, coroutines, LateUpdate, end of frame,
-// deferred Destroy), message dispatch by reflection and the host API the Player calls.
+// Stand-in for the Unity engine: the frame loop, coroutines, deferred Destroy, message dispatch and the host API the Player calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
