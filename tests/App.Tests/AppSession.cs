@@ -25,6 +25,18 @@ namespace App.Tests
 			DataFolder = Path.Combine(root, "data");
 		}
 
+		/// <summary>The commands that choose a country on the first screen and go on as a customer to the login page.</summary>
+		public static string[] ToLogin(string country)
+		{
+			return new[] { "tap seleccionarPaisPlaceHolder", "tap " + country, "tap soyClienteCybeno" };
+		}
+
+		/// <summary>The commands that log in with e-mail and password from a fresh start.</summary>
+		public static string[] LogIn(string country, string email, string password)
+		{
+			return ToLogin(country).Concat(new[] { "tap placeHolderIdenti", "type " + email, "tap btnLoginContinuar", "tap contrasenaPlaceHo", "type " + password, "tap ingresar" }).ToArray();
+		}
+
 		/// <summary>Runs the Player on this session's data folder with the commands; returns the screen after the last one.</summary>
 		public string Play(params string[] commands)
 		{

@@ -5,13 +5,6 @@ namespace App.Tests
 {
 	public class StartTests
 	{
-		static readonly string[] ToLogin = { "tap seleccionarPaisPlaceHolder", "tap Panam", "tap soyClienteCybeno" };
-
-		static string[] LogIn(string email, string password)
-		{
-			return ToLogin.Concat(new[] { "tap placeHolderIdenti", "type " + email, "tap btnLoginContinuar", "tap contrasenaPlaceHo", "type " + password, "tap ingresar" }).ToArray();
-		}
-
 		[Fact]
 		public void FreshStartListsTheSeedCountries()
 		{
@@ -32,7 +25,7 @@ namespace App.Tests
 		public void ChoosingACountryAsCustomerRunsTheCatalogueUpdateAndShowsTheLoginPage()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(ToLogin);
+			string screen = session.Play(AppSession.ToLogin("Panam"));
 			Assert.Contains("btnLoginContinuar", screen);
 			// ultimasLlamadas' labels are not in the seed: only the catalogue update brings them.
 			Assert.Contains("noLlamadas", File.ReadAllText(Path.Combine(session.DataFolder, "db1.box")));
@@ -42,17 +35,16 @@ namespace App.Tests
 		public void LoggingInShowsTheLinesDashboardAndARestartComesBackToIt()
 		{
 			using var session = new AppSession();
-			string line = session.Backend.User("ana@cybeno.pa") != null ? "61110001" : null;
-			string screen = session.Play(LogIn("ana@cybeno.pa", "Cybeno123"));
+			string screen = session.Play(AppSession.LogIn("Panam", "ana@cybeno.pa", "Cybeno123"));
 			Assert.Contains("$ 14.50", screen);
-			Assert.Contains(line, session.Play("screen"));
+			Assert.Contains("61110001", session.Play("screen"));
 		}
 
 		[Fact]
 		public void AWrongPasswordShowsTheBackendsMessage()
 		{
 			using var session = new AppSession();
-			Assert.Contains("Usuario o contraseña incorrectos", session.Play(LogIn("ana@cybeno.pa", "Wrong999")));
+			Assert.Contains("Usuario o contraseña incorrectos", session.Play(AppSession.LogIn("Panam", "ana@cybeno.pa", "Wrong999")));
 		}
 	}
 }
