@@ -74,7 +74,7 @@ namespace Scripts.Pages
 			titulo.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 
 			CybenoBlackTextBox tituloForm = MyGameObject.Instantiate <CybenoBlackTextBox> ();
-			tituloForm.create (pel.getEtiqueta ("tituloListadoFavoritos").valor, this.ActualDimentions.x * 0.5f);
+			tituloForm.create (pel.getEtiqueta ("tituloListadoFavoritos").valor, this.ActualDimentions.x * 0.5f, 0);
 			tituloForm.FontColor = MyColors.grayText;
 
 			titulo.AddChildren (tituloForm);
