@@ -202,42 +202,42 @@ namespace Scripts.Pages
 
             float pantallaMedida = this.ActualDimentions.x;
             CybenoBlackTextBox numeroTxt = MyGameObject.Instantiate<CybenoBlackTextBox>();
-            numeroTxt.create(p.getEtiqueta("labelNumero").valor, pantallaMedida * 0.3f);
+            numeroTxt.create(p.getEtiqueta("labelNumero").valor, pantallaMedida * 0.3f, 0);
             numeroTxt.FontColor = MyColors.grayText;
 
             CybenoBlackTextBox frecuenciaTxt = MyGameObject.Instantiate<CybenoBlackTextBox>();
-            frecuenciaTxt.create(p.getEtiqueta("labelFrecuencia").valor, pantallaMedida * 0.3f);
+            frecuenciaTxt.create(p.getEtiqueta("labelFrecuencia").valor, pantallaMedida * 0.3f, 0);
             frecuenciaTxt.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
             frecuenciaTxt.FontColor = MyColors.grayText;
 
             CybenoBlackTextBox suscripcionTxt = MyGameObject.Instantiate<CybenoBlackTextBox>();
-            suscripcionTxt.create(p.getEtiqueta("labelDiasCompra").valor, pantallaMedida * 0.3f);
+            suscripcionTxt.create(p.getEtiqueta("labelDiasCompra").valor, pantallaMedida * 0.3f, 0);
             suscripcionTxt.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
             suscripcionTxt.FontColor = MyColors.grayText;
             CybenoBlackTextBox suscripcionDiariaTxt = MyGameObject.Instantiate<CybenoBlackTextBox>();
             // This label sits beside the small day-count dropdown in the daily layout, so it is
             // half the width of the other labels.
-            suscripcionDiariaTxt.create(p.getEtiqueta("labelDias").valor, pantallaMedida * 0.15f);
+            suscripcionDiariaTxt.create(p.getEtiqueta("labelDias").valor, pantallaMedida * 0.15f, 0);
             suscripcionDiariaTxt.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
             suscripcionDiariaTxt.FontColor = MyColors.grayText;
 
             CybenoBlackTextBox horaTxt = MyGameObject.Instantiate<CybenoBlackTextBox>();
-            horaTxt.create(p.getEtiqueta("labelHora").valor, pantallaMedida * 0.3f);
+            horaTxt.create(p.getEtiqueta("labelHora").valor, pantallaMedida * 0.3f, 0);
             horaTxt.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
             horaTxt.FontColor = MyColors.grayText;
 
             CybenoBlackTextBox importeTxt = MyGameObject.Instantiate<CybenoBlackTextBox>();
-            importeTxt.create(p.getEtiqueta("labelImporte").valor, pantallaMedida * 0.3f);
+            importeTxt.create(p.getEtiqueta("labelImporte").valor, pantallaMedida * 0.3f, 0);
             importeTxt.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
             importeTxt.FontColor = MyColors.grayText;
 
             CybenoBlackTextBox tarjetaCredito = MyGameObject.Instantiate<CybenoBlackTextBox>();
-            tarjetaCredito.create(p.getEtiqueta("labelTarjeta").valor, pantallaMedida * 0.3f);
+            tarjetaCredito.create(p.getEtiqueta("labelTarjeta").valor, pantallaMedida * 0.3f, 0);
             tarjetaCredito.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
             tarjetaCredito.FontColor = MyColors.grayText;
 
             CybenoBlackTextBox estadoTxt = MyGameObject.Instantiate<CybenoBlackTextBox>();
-            estadoTxt.create(p.getEtiqueta("labelEstado").valor, pantallaMedida * 0.3f);
+            estadoTxt.create(p.getEtiqueta("labelEstado").valor, pantallaMedida * 0.3f, 0);
             estadoTxt.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
             estadoTxt.FontColor = MyColors.grayText;
 

@@ -267,7 +267,7 @@ namespace Scripts.Pages
 
                         // propiedades en negro
                         var boldLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
-                        boldLabel.create(p.getEtiqueta("labelNumero").valor, width);
+                        boldLabel.create(p.getEtiqueta("labelNumero").valor, width, 0);
                         boldLabel.FontColor = MyColors.darkGrayText;
                         boldLabel.MarginProperty.Top = separation;
                         boldLabel.MarginProperty.Bottom = separation;
@@ -276,14 +276,14 @@ namespace Scripts.Pages
 
                         // valor de la propiedad
                         var label = MyGameObject.Instantiate<CybenoBlackTextBox>();
-                        label.create(string.Format("{0}", suscripcion.numTelefonoDestino), width);
+                        label.create(string.Format("{0}", suscripcion.numTelefonoDestino), width, 0);
                         label.FontColor = MyColors.grayText;
                         sg.addChildren(1, 0, label);
                         sg.addChildrenSetting(1, 0, labelsSetting);
 
                         boldLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
 
-                        boldLabel.create(p.getEtiqueta("labelTipoRecurrencia").valor, width);
+                        boldLabel.create(p.getEtiqueta("labelTipoRecurrencia").valor, width, 0);
                         boldLabel.FontColor = MyColors.darkGrayText;
                         boldLabel.MarginProperty.Top = separation;
                         boldLabel.MarginProperty.Bottom = separation;
@@ -355,14 +355,14 @@ namespace Scripts.Pages
                             // number, presumably the day of the month.
                             frecuencia = p.getEtiqueta("labelFrecuenciaMensual").valor.Replace("@valor", suscripcion.dia_recurrencia.ToString());
                         }
-                        label.create(frecuencia, width);
+                        label.create(frecuencia, width, 0);
                         label.FontColor = MyColors.grayText;
                         sg.addChildren(1, 1, label);
                         sg.addChildrenSetting(1, 1, labelsSetting);
                         if (estado.Equals("ACTIVO"))
                         {
                             boldLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
-                            boldLabel.create(p.getEtiqueta("labelProximaEjecucion").valor, width);
+                            boldLabel.create(p.getEtiqueta("labelProximaEjecucion").valor, width, 0);
                             boldLabel.FontColor = MyColors.darkGrayText;
                             boldLabel.MarginProperty.Top = separation;
                             boldLabel.MarginProperty.Bottom = separation;
@@ -370,13 +370,13 @@ namespace Scripts.Pages
                             sg.addChildrenSetting(0, 2, labelsSetting);
 
                             label = MyGameObject.Instantiate<CybenoBlackTextBox>();
-                            label.create(string.Format("{0}", suscripcion.proximaFechaEjecucion), width);
+                            label.create(string.Format("{0}", suscripcion.proximaFechaEjecucion), width, 0);
                             label.FontColor = MyColors.grayText;
                             sg.addChildren(1, 2, label);
                             sg.addChildrenSetting(1, 2, labelsSetting);
                         }
                         boldLabel = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
-                        boldLabel.create(p.getEtiqueta("labelImporte").valor, width);
+                        boldLabel.create(p.getEtiqueta("labelImporte").valor, width, 0);
                         boldLabel.FontColor = MyColors.darkGrayText;
                         boldLabel.MarginProperty.Top = separation;
                         boldLabel.MarginProperty.Bottom = separation;
@@ -384,7 +384,7 @@ namespace Scripts.Pages
                         sg.addChildrenSetting(0, 3, labelsSetting);
 
                         label = MyGameObject.Instantiate<CybenoBlackTextBox>();
-                        label.create(suscripcion.importe, width);
+                        label.create(suscripcion.importe, width, 0);
                         label.FontColor = MyColors.grayText;
                         sg.addChildren(1, 3, label);
                         sg.addChildrenSetting(1, 3, labelsSetting);
