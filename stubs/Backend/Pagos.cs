@@ -81,6 +81,8 @@ namespace Backend
                 var t = r.Body["tarjetaCredito"];
                 var error = ValidarTarjeta(Str(t, "numeroTarjeta"), TipoDeNumero(Str(t, "numeroTarjeta")), Str(t, "mesExpira"), Str(t, "anoExpira"), Str(t, "cvv"));
                 if (error != null) return MT(r, TarjetaInvalida, error);
+                // Affiliating a card is billing (the issuer verifies it): declined unless PayCards.
+                if (!PayCards) return MT(r, Denegada, "Transacción denegada por el emisor de la tarjeta");
                 var numero = Str(t, "numeroTarjeta");
                 Arr(u, "tarjetas").Add(new JsonObject
                 {
@@ -442,15 +444,24 @@ namespace Backend
             var u = UsuarioDe(r);
             var card = u == null ? null : Arr(u, "tarjetas").Concat(Arr(u, "tarjetasPGP")).FirstOrDefault(t => Str(t, "token") == tokenTarjeta);
             if (card == null) return MT(r, TarjetaInvalida, "La tarjeta seleccionada no existe");
-            var alta = (Str(b, "estadoSuscripcion") ?? "ALTA") == "ALTA";
+            // New ones carry no state (or ALTA); updates send ACTIVO/INACTIVO.
+            var alta = Str(b, "estadoSuscripcion") is not ("INACTIVO" or "BAJA");
             var aplicar = Str(b, "aplicarHoy");
-            if (alta && aplicar == "-1" && monto > 0)
+            // The app sends the top-up frequency as a key (0 daily, 1 weekly, 2 fortnightly, 3 monthly) and reads it back by name;
+            // day and hour not sent (a deactivation) stay as they were. A daily top-up sends its number of days instead of a day.
+            var frecuencia = int.TryParse(Str(b, "frecuenciaSuscripcion"), out var fk) && fk >= 0 && fk < 4 ? new[] { "DIARIA", "SEMANAL", "QUINCENAL", "MENSUAL" }[fk]
+                : Str(b, "frecuenciaSuscripcion") ?? Str(s, "frecuencia") ?? "MENSUAL";
+            var dia = int.TryParse(Str(b, "diaInicioSuscripcion") ?? Str(b, "vencimientoSuscripcion"), out var d) ? d : s == null ? 1 : Int(s, "dia");
+            // Asked first when the app asks (-1), or, for a top-up sent without a choice, when its first run falls today.
+            var preguntar = aplicar == "-1" || (recarga && aplicar == null && (frecuencia == "DIARIA" || dia == DateTime.Today.Day));
+            if (alta && preguntar && monto > 0)
                 return MT(r, "-5555", recarga ? "¿Desea aplicar hoy la recarga?" : "¿Desea pagar hoy el saldo pendiente?").Also(o => o["saldoActual"] = Amount(Int(l, "pais"), monto));
-            if (s == null) lista.Add(s = new JsonObject { ["id"] = NextId("recurrente") });
+            if (s == null) lista.Add(s = new JsonObject { ["id"] = NextId("recurrente"), ["hora"] = 8 });
             s["destino"] = Str(b, "numTelefonoDestino"); s["tarjeta"] = tokenTarjeta; s["mascara"] = Str(card, "numero");
-            s["estado"] = alta ? "ACTIVO" : "INACTIVO"; s["dia"] = int.TryParse(Str(b, "diaInicioSuscripcion"), out var d) ? d : 1;
-            s["hora"] = int.TryParse(Str(b, "horaInicioSuscripcion"), out var h) ? h : 8; s["proxima"] = DateTime.Today.AddMonths(1).ToString("dd/MM/yyyy");
-            if (recarga) { s["monto"] = monto; s["codRecarga"] = Str(b, "codRecarga"); s["frecuencia"] = Str(b, "frecuenciaSuscripcion") ?? "MENSUAL"; s["vence"] = Str(b, "vencimientoSuscripcion"); }
+            s["estado"] = alta ? "ACTIVO" : "INACTIVO"; s["dia"] = dia;
+            if (int.TryParse(Str(b, "horaInicioSuscripcion"), out var h)) s["hora"] = h;
+            s["proxima"] = DateTime.Today.AddMonths(1).ToString("dd/MM/yyyy");
+            if (recarga) { s["monto"] = monto; s["codRecarga"] = Str(b, "codRecarga"); s["frecuencia"] = frecuencia; s["vence"] = Str(b, "vencimientoSuscripcion"); }
             else s["ciclo"] = Str(dest, "codCiclo");
             var o = MT(r).Also(x => { x["suscripcionExitosa"] = "1"; x["saldoActual"] = Amount(Int(l, "pais"), monto); x["idLogTrans"] = ""; });
             if (alta && aplicar == "1" && monto > 0)
