@@ -66,6 +66,7 @@ namespace UnityEngine
 
     // Phone side of com.wellevik.WebViewHelper: a web view that loads the URL (posting the data, if any), follows
     // the redirects, and once it reaches the redirect address sends RedirectDetected(url) to the named object.
+    // Each address is fetched through WWW.HostMap; the addresses it compares and reports are the unmapped ones.
     static class WebViewHelper
     {
         static readonly HttpClient Http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = true }) { Timeout = TimeSpan.FromSeconds(60) };
@@ -94,7 +95,7 @@ namespace UnityEngine
                             reached = address.AbsoluteUri;
                             break;
                         }
-                        var request = new HttpRequestMessage(post ? HttpMethod.Post : HttpMethod.Get, address);
+                        var request = new HttpRequestMessage(post ? HttpMethod.Post : HttpMethod.Get, WWW.MapHost(address));
                         if (post) request.Content = new StringContent(postData, Encoding.UTF8, "application/x-www-form-urlencoded");
                         using var reply = await Http.SendAsync(request);
                         int status = (int)reply.StatusCode;

@@ -19,6 +19,26 @@ namespace UnityEngine
         internal static void Begin() => Interlocked.Increment(ref pending);
         internal static void End() => Interlocked.Decrement(ref pending);
 
+        /// <summary>
+        /// Where hosts the code names are reached on this machine: a host pattern ("name" or "*.domain") to a base
+        /// URL ("http://127.0.0.1:8085"); a request to a matching host goes to the base, path and query kept.
+        /// Every request (WWW and the web view) goes through it. The Player fills it from its settings.
+        /// </summary>
+        public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        internal static Uri MapHost(Uri address)
+        {
+            foreach (var entry in HostMap)
+            {
+                bool match = entry.Key.StartsWith("*.")
+                    ? address.Host.EndsWith(entry.Key.Substring(1), StringComparison.OrdinalIgnoreCase)
+                    : address.Host.Equals(entry.Key, StringComparison.OrdinalIgnoreCase);
+                if (match)
+                    return new Uri(entry.Value.TrimEnd('/') + address.PathAndQuery);
+            }
+            return address;
+        }
+
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         byte[] data = new byte[0];
         string failure;
@@ -79,7 +99,7 @@ namespace UnityEngine
             HttpRequestMessage request;
             try
             {
-                request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+                request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, MapHost(new Uri(url)));
             }
             catch (Exception e) when (e is UriFormatException || e is ArgumentException || e is InvalidOperationException)
             {
