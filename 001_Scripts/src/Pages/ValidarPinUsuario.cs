@@ -77,7 +77,7 @@ namespace Scripts.Pages
             CybenoWhiteTextBox textoDescripcion = MyGameObject.Instantiate<CybenoWhiteTextBox>();
             // Two blank lines reserve height for the description, which is filled in later when
             // the PIN step starts.
-            textoDescripcion.create("\n\n" , menuPrecargado.ActualDimentions.x * 0.85f );
+            textoDescripcion.create("\n\n" , menuPrecargado.ActualDimentions.x * 0.85f , 0 );
             textoDescripcion.FontColor = MyStyle.MyColors.grayText;
             textoDescripcion.MarginProperty.Top = Margins.MARGIN_TOP_FORMS;
             menuPrecargado.Add(textoDescripcion);
@@ -100,7 +100,7 @@ namespace Scripts.Pages
             stackNumeroTelefono.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Center;
 
             CybenoWhiteTextBox labelNumero = MyGameObject.Instantiate<CybenoWhiteTextBox>();
-            labelNumero.create(this.pantalla.getEtiqueta("labelTelefono").valor , 0.4f);
+            labelNumero.create(this.pantalla.getEtiqueta("labelTelefono").valor , 0.4f , 0);
             labelNumero.FontColor = MyStyle.MyColors.grayText;
             stackNumeroTelefono.AddChildren(labelNumero);
 
@@ -322,7 +322,7 @@ namespace Scripts.Pages
             HorizontalStack stackCodigo = MyGameObject.Instantiate<HorizontalStack>();
 
             CybenoWhiteTextBox labelCodigo = MyGameObject.Instantiate<CybenoWhiteTextBox>();
-            labelCodigo.create(new EtiquetasModel(CodPantalla.ValidarPinNuevoUsuario , "labelCodigo").valor , 0.4f);
+            labelCodigo.create(new EtiquetasModel(CodPantalla.ValidarPinNuevoUsuario , "labelCodigo").valor , 0.4f , 0);
             labelCodigo.FontColor = MyStyle.MyColors.grayText;
             stackCodigo.AddChildren(labelCodigo);
 
