@@ -209,6 +209,17 @@ namespace Player
 			return p.x >= 0 && p.y >= 0 && p.x <= UnityEngine.Screen.width && p.y <= UnityEngine.Screen.height;
 		}
 
+		/// <summary>Inside the window of the scrolling panel it sits in, if any (its depth-mask planes hide the rest).</summary>
+		static bool InScrollWindow(GameObject go, Vector3 world)
+		{
+			var scrollable = Helpers.FindScriptRecursively<Gui3D.Controls.Scrollable>(go);
+			var window = scrollable == null ? null : scrollable.transform.Find("coliderBackground");
+			if (window == null || window.GetComponent<Renderer>() == null)
+				return true;
+			Bounds bounds = window.GetComponent<Renderer>().bounds;
+			return world.x >= bounds.min.x && world.x <= bounds.max.x && world.y >= bounds.min.y && world.y <= bounds.max.y;
+		}
+
 		static readonly FieldInfo tapHandlers = typeof(MyGameObject).GetField("TapEventHandlerList", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		List<Item> Visible()
@@ -223,7 +234,7 @@ namespace Player
 					continue;
 				Vector3 center = renderer != null ? renderer.bounds.center : text.transform.position;
 				Vector2 p = CameraFor(text.gameObject).WorldToScreenPoint(center);
-				if (OnScreen(p))
+				if (OnScreen(p) && InScrollWindow(text.gameObject, center))
 					items.Add(new Item { Label = text.Text.Replace("\n", " ").Trim(), Point = p });
 			}
 			foreach (var control in UnityEngine.Object.FindObjectsOfType(typeof(MyGameObject)).Cast<MyGameObject>())
@@ -235,7 +246,7 @@ namespace Player
 				if (!tappable)
 					continue;
 				Vector2 p = CameraFor(control.gameObject).WorldToScreenPoint(control.transform.position);
-				if (OnScreen(p))
+				if (OnScreen(p) && InScrollWindow(control.gameObject, control.transform.position))
 					items.Add(new Item { Label = control.gameObject.name, Point = p, Icon = true });
 			}
 			return items.OrderByDescending(i => Math.Round(i.Point.y)).ThenBy(i => i.Point.x).ToList();

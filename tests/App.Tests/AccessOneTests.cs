@@ -1,7 +1,5 @@
 // Access jobs (B.3-B.6): log in with the phone number through Mobile Connect, recover the password, register a
 // user, validate the PIN of a line added to the account.
-using System.Diagnostics;
-using System.Text;
 using Xunit;
 
 namespace App.Tests
@@ -12,7 +10,7 @@ namespace App.Tests
 		public void LoggingInWithThePhoneNumberGoesThroughMobileConnectToTheLinesDashboard()
 		{
 			using var session = new AppSession();
-			var screens = Play(session, AppSession.ToLogin("Panam").Concat(new[] { "tap placeHolderIdenti", "type 61110001", "tap btnLoginContinuar" }).ToArray());
+			var screens = session.Screens(AppSession.ToLogin("Panam").Concat(new[] { "tap placeHolderIdenti", "type 61110001", "tap btnLoginContinuar" }).ToArray());
 			Assert.Contains("$ 14.50", screens[^1]);
 			Assert.Contains("61110001", screens[^1]);
 			lock (session.Backend.State)
@@ -26,7 +24,7 @@ namespace App.Tests
 		public void ANumberOfTheWrongLengthIsNotSentToMobileConnect()
 		{
 			using var session = new AppSession();
-			var screens = Play(session, AppSession.ToLogin("Panam").Concat(new[] { "tap placeHolderIdenti", "type 6111000", "tap btnLoginContinuar" }).ToArray());
+			var screens = session.Screens(AppSession.ToLogin("Panam").Concat(new[] { "tap placeHolderIdenti", "type 6111000", "tap btnLoginContinuar" }).ToArray());
 			Assert.Contains("numeroCybenoNoValido", screens[^1]);
 			Assert.Null(session.Backend.State["codigosMC"]);
 		}
@@ -35,9 +33,9 @@ namespace App.Tests
 		public void RecoveringThePasswordSendsItToTheEmailAndAnUnknownEmailGetsTheBackendsMessage()
 		{
 			using var session = new AppSession();
-			var screens = Play(session, AppSession.ToLogin("Panam").Concat(new[] { "tap placeHolderIdenti", "type beto@cybeno.pa", "tap btnLoginContinuar", "tap olvidoContrasena", "tap SÍ" }).ToArray());
+			var screens = session.Screens(AppSession.ToLogin("Panam").Concat(new[] { "tap placeHolderIdenti", "type beto@cybeno.pa", "tap btnLoginContinuar", "tap olvidoContrasena", "tap SÍ" }).ToArray());
 			Assert.Contains("correoExitoso", screens[^1]);
-			screens = Play(session, "tap soyClienteCybeno", "tap placeHolderIdenti", "type nadie@cybeno.pa", "tap btnLoginContinuar", "tap olvidoContrasena", "tap SÍ");
+			screens = session.Screens("tap soyClienteCybeno", "tap placeHolderIdenti", "type nadie@cybeno.pa", "tap btnLoginContinuar", "tap olvidoContrasena", "tap SÍ");
 			Assert.Contains("El correo nadie@cybeno.pa no está registrado", screens[^1]);
 			lock (session.Backend.State)
 				Assert.Contains(session.Backend.State["mensajesEnviados"].AsArray(), m => m["destino"].ToString() == "beto@cybeno.pa" && m["texto"].ToString().Contains("Cybeno123"));
@@ -47,7 +45,7 @@ namespace App.Tests
 		public void RegisteringCreatesTheUserAndAfterThePinARestartLogsInOnTheNewLine()
 		{
 			using var session = new AppSession();
-			var screens = Play(session, AppSession.ToLogin("Panam").Concat(new[]
+			var screens = session.Screens(AppSession.ToLogin("Panam").Concat(new[]
 			{
 				"tap registrateUsuarioCybeno", "tap 548 323", "type Nuevo", "tap 548 409", "type Cliente", "tap 548 495", "type 61110006",
 				"tap 548 581", "type nuevo@cybeno.pa", "tap 548 667", "type Clave123", "tap 548 754", "type Clave123", "tap Checkbox", "tap registrarmeUsuario", "tap ACEPTAR",
@@ -58,7 +56,7 @@ namespace App.Tests
 
 			// The app was closed before the PIN came: it starts again on the PIN page of the new line.
 			string pin = session.Backend.Line("61110006")["pin"].ToString();
-			screens = Play(session, "tap 464 299", "type " + pin, "tap botonConfirmar", "tap ACEPTAR");
+			screens = session.Screens("tap 464 299", "type " + pin, "tap botonConfirmar", "tap ACEPTAR");
 			Assert.Contains("$ 14.50", screens[^1]);
 			Assert.Contains("61110006", screens[^1]);
 			Assert.Equal("ASIGNADO", session.Backend.Line("61110006")["estado"].ToString());
@@ -68,7 +66,7 @@ namespace App.Tests
 		public void AMobileConnectUserWithoutAnAccountRegistersWithTheirNumberFromTheAddLineIcon()
 		{
 			using var session = new AppSession();
-			var screens = Play(session, AppSession.ToLogin("Panam").Cast<object>().Concat(new object[]
+			var screens = session.Screens(AppSession.ToLogin("Panam").Cast<object>().Concat(new object[]
 			{
 				"tap placeHolderIdenti", "type 64440004", "tap btnLoginContinuar", "tap Images", "tap 129 1246", "tap SÍ",
 				"tap 548 323", "type Pedro", "tap 548 409", "type Movil", "tap 548 581", "type pedro@cybeno.pa", "tap 548 667", "type Clave123", "tap 548 754", "type Clave123",
@@ -87,7 +85,7 @@ namespace App.Tests
 		public void TheRegistrationFormChecksItsFieldsAndShowsTheBackendsRefusal()
 		{
 			using var session = new AppSession();
-			var screens = Play(session, AppSession.ToLogin("Panam").Concat(new[]
+			var screens = session.Screens(AppSession.ToLogin("Panam").Concat(new[]
 			{
 				"tap registrateUsuarioCybeno", "tap registrarmeUsuario", "tap ACEPTAR",
 				"tap 548 323", "type Otra", "tap 548 409", "type Persona", "tap 548 495", "type 61110006", "tap 548 581", "type ana@cybeno.pa",
@@ -105,7 +103,7 @@ namespace App.Tests
 		public void AddingALineFromTheMenuAsksForThePinAndAssignsTheLineToTheAccount()
 		{
 			using var session = new AppSession();
-			var screens = Play(session, AppSession.LogIn("Panam", "ana@cybeno.pa", "Cybeno123").Cast<object>().Concat(new object[]
+			var screens = session.Screens(AppSession.LogIn("Panam", "ana@cybeno.pa", "Cybeno123").Cast<object>().Concat(new object[]
 			{
 				"tap NO", "tap Images", "tap 129 1246", "tap 464 213", "type 64440004", "tap botonAgregar",
 				"tap 464 299", (Func<string>)(() => "type " + session.Backend.Line("64440004")["pin"]), "tap botonAgregar",
@@ -119,7 +117,7 @@ namespace App.Tests
 		public void TheAddLinePageChecksThePhoneAndThePin()
 		{
 			using var session = new AppSession();
-			var screens = Play(session, AppSession.LogIn("Panam", "ana@cybeno.pa", "Cybeno123").Concat(new[]
+			var screens = session.Screens(AppSession.LogIn("Panam", "ana@cybeno.pa", "Cybeno123").Concat(new[]
 			{
 				"tap NO", "tap Images", "tap 129 1246", "tap botonAgregar", "tap ACEPTAR", "tap 464 213", "type 6444000", "tap botonAgregar", "tap ACEPTAR",
 				"tap 464 213", "type 4", "tap botonAgregar", "tap botonAgregar", "tap ACEPTAR", "tap 464 299", "type 0000", "tap botonAgregar",
@@ -130,53 +128,6 @@ namespace App.Tests
 			Assert.Contains("errorCodigoVacio", screens[21]);
 			Assert.Contains("El PIN ingresado es incorrecto MSJ: -9412", screens[^1]);
 			Assert.Equal("PENDIENTE DE ASIGNAR", session.Backend.Line("64440004")["estado"].ToString());
-		}
-
-		/// <summary>
-		/// Runs the Player as AppSession.Play does, with the Mobile Connect host mapped to the test's backend, and returns the
-		/// screen after each command. A command may be a Func&lt;string&gt;: it is worked out once the commands before it are
-		/// done (e.g. a PIN the backend has just sent).
-		/// </summary>
-		static string[] Play(AppSession session, params object[] commands)
-		{
-			string root = Path.GetDirectoryName(session.DataFolder);
-			var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = root };
-			foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), "--data", session.DataFolder, "--streaming", Path.Combine(root, "StreamingAssets"),
-			                               "--host-map", "*.mobileconnect.ralvenor.com=" + session.Backend.BaseUrl })
-				start.ArgumentList.Add(arg);
-			using var player = Process.Start(start);
-			var output = new StringBuilder();
-			int echoes = 0;
-			player.OutputDataReceived += (s, e) => { lock (output) { output.Append(e.Data).Append('\n'); if (e.Data?.StartsWith("> ") == true) echoes++; } };
-			player.ErrorDataReceived += (s, e) => { };
-			player.BeginOutputReadLine();
-			player.BeginErrorReadLine();
-			var syncs = new HashSet<int>();
-			int sent = 0;
-			foreach (object command in commands.Append("quit"))
-			{
-				if (command is Func<string> later)
-				{
-					// A "screen" echoes only once every command before it is done.
-					player.StandardInput.WriteLine("screen");
-					syncs.Add(sent++);
-					var until = DateTime.Now.AddMinutes(2);
-					while (Volatile.Read(ref echoes) < sent && DateTime.Now < until && !player.HasExited)
-						Thread.Sleep(50);
-				}
-				player.StandardInput.WriteLine(command is Func<string> f ? f() : (string)command);
-				sent++;
-			}
-			player.StandardInput.Close();
-			if (!player.WaitForExit(TimeSpan.FromMinutes(3)))
-			{
-				player.Kill(true);
-				throw new TimeoutException("the Player did not finish: " + output);
-			}
-			player.WaitForExit();
-			string[] chunks = output.ToString().Split("\n> ");
-			// chunk 0 is the first screen; chunk i+1 is command i's echo and the screen after it
-			return chunks.Skip(1).Where((c, i) => !syncs.Contains(i)).Select(c => c.Substring(c.IndexOf('\n') + 1)).ToArray();
 		}
 	}
 }

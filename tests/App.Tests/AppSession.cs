@@ -1,6 +1,7 @@
 // Starts the app the way the Player does, against the backend stand-in on a free loopback port, and drives it
 // with the Player's typed commands.
 using System.Diagnostics;
+using System.Text;
 using Backend;
 
 namespace App.Tests
@@ -40,29 +41,54 @@ namespace App.Tests
 		/// <summary>Runs the Player on this session's data folder with the commands; returns the screen after the last one.</summary>
 		public string Play(params string[] commands)
 		{
-			var start = new ProcessStartInfo("dotnet")
-			{
-				RedirectStandardInput = true,
-				RedirectStandardOutput = true,
-				RedirectStandardError = true,
-				WorkingDirectory = root,
-			};
-			foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), "--data", DataFolder, "--streaming", streamingAssets })
+			string[] screens = Screens(commands);
+			return screens.Length > 0 ? screens[screens.Length - 1] : "";
+		}
+
+		/// <summary>
+		/// Runs the Player on this session's data folder, with the Mobile Connect host mapped to this backend, and returns the
+		/// screen after each command. A command may be a Func&lt;string&gt;: it is worked out once the commands before it are
+		/// done (e.g. a PIN the backend has just sent).
+		/// </summary>
+		public string[] Screens(params object[] commands)
+		{
+			var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = root };
+			foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), "--data", DataFolder, "--streaming", streamingAssets,
+			                               "--host-map", "*.mobileconnect.ralvenor.com=" + Backend.BaseUrl })
 				start.ArgumentList.Add(arg);
 			using var player = Process.Start(start);
+			var output = new StringBuilder();
+			int echoes = 0;
+			player.OutputDataReceived += (s, e) => { lock (output) { output.Append(e.Data).Append('\n'); if (e.Data?.StartsWith("> ") == true) echoes++; } };
 			player.ErrorDataReceived += (s, e) => { };
+			player.BeginOutputReadLine();
 			player.BeginErrorReadLine();
-			var output = player.StandardOutput.ReadToEndAsync();
-			foreach (string command in commands.Append("quit"))
-				player.StandardInput.WriteLine(command);
+			var syncs = new HashSet<int>();
+			int sent = 0;
+			foreach (object command in commands.Append("quit"))
+			{
+				if (command is Func<string> later)
+				{
+					// A "screen" echoes only once every command before it is done.
+					player.StandardInput.WriteLine("screen");
+					syncs.Add(sent++);
+					var until = DateTime.Now.AddMinutes(2);
+					while (Volatile.Read(ref echoes) < sent && DateTime.Now < until && !player.HasExited)
+						Thread.Sleep(50);
+				}
+				player.StandardInput.WriteLine(command is Func<string> f ? f() : (string)command);
+				sent++;
+			}
 			player.StandardInput.Close();
 			if (!player.WaitForExit(TimeSpan.FromMinutes(3)))
 			{
 				player.Kill(true);
-				throw new TimeoutException("the Player did not finish: " + output.Result);
+				throw new TimeoutException("the Player did not finish: " + output);
 			}
-			string[] screens = output.Result.Split("\n> ");
-			return screens[screens.Length - 1];
+			player.WaitForExit();
+			string[] chunks = output.ToString().Split("\n> ");
+			// chunk 0 is the first screen; chunk i+1 is command i's echo and the screen after it
+			return chunks.Skip(1).Where((c, i) => !syncs.Contains(i)).Select(c => c.Substring(c.IndexOf('\n') + 1)).ToArray();
 		}
 
 		public void Dispose()
