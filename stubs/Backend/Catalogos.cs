@@ -276,7 +276,10 @@ namespace Backend
             ["nodosHijos"] = new JsonArray((t["hijos"]?.AsArray() ?? new JsonArray()).Select(h => Tipologia(h, codPais, nombrePais, Str(t, "id"))).ToArray())
         };
 
-        /// <summary>Packages on sale for the line type (codEquipo) and channel asked for.</summary>
+        /// <summary>
+        /// Packages on sale for the line type (codEquipo) and channel asked for. Only a line with a balance
+        /// (prepaid 3, hybrid 10) buys with it (tipo_compra_paquete 1) and only a line with a bill (postpaid 2, hybrid 10) on it.
+        /// </summary>
         JsonObject CatalogoPaquetes(Req r)
         {
             int equipo = int.TryParse(r["equipo"], out var e) ? e : 0;
@@ -299,9 +302,9 @@ namespace Backend
                         ["orden_subtipo"] = Int(p, "ordenSubtipo"), ["tcamtpaqueteid"] = Int(p, "id"), ["titulo"] = Str(p, "titulo"), ["descripcion"] = Str(p, "descripcion"),
                         ["sms_cargo"] = Str(p, "smsCargo") ?? "", ["precio"] = Num(p, "precio"), ["preciof"] = Amount(r.Pais, Num(p, "precio")),
                         ["nivel_bolsa"] = Int(p, "nivelBolsa"), ["orden"] = Int(p, "orden"), ["sn_req_sub_tipo_paquete"] = p["subtipo"] == null ? 0 : 1,
-                        ["nombresubtipopaquete"] = Str(p, "nombreSubtipo") ?? "", ["tipo_compra_paquete"] = Int(p, "tipoCompra"),
+                        ["nombresubtipopaquete"] = Str(p, "nombreSubtipo") ?? "", ["tipo_compra_paquete"] = equipo == 2 && Int(p, "tipoCompra") == 1 ? 0 : Int(p, "tipoCompra"),
                         ["sn_recurrente"] = Int(p, "snRecurrente"), ["sn_terceros"] = Int(p, "snTerceros"), ["sn_credito"] = Int(p, "snCredito"),
-                        ["sn_recurrente_credito"] = Int(p, "snRecurrenteCredito"), ["sn_factura"] = Int(p, "snFactura"),
+                        ["sn_recurrente_credito"] = Int(p, "snRecurrenteCredito"), ["sn_factura"] = equipo == 3 ? 0 : Int(p, "snFactura"),
                         ["listadoTotalBolsa"] = bolsas.Length, ["listadoBolsa"] = new JsonArray(bolsas),
                         ["clave_tercero"] = Str(p, "claveTercero") ?? "", ["clave_factura"] = Str(p, "claveFactura") ?? "", ["clave_credito"] = Str(p, "claveCredito") ?? ""
                     };

@@ -195,14 +195,14 @@ namespace Backend
             {
                 var l = Lineas[r["tel"]]?.AsObject();
                 if (l == null) return A(null, NumeroNoExiste, "El número " + r["tel"] + " no existe");
-                return A(new JsonArray(Arr(l, "suscripcionesPaquetes").Where(s => Str(s, "estado") != "BAJA").Select(s =>
+                return A(new JsonArray(Arr(l, "suscripcionesPaquetes").Select(s =>
                 {
                     var p = Paquete(Str(s, "codPaquete"));
                     return (JsonNode)new JsonObject
                     {
                         ["tcamtsuscripcionpaqueteid"] = Int(s, "id"), ["area"] = r["pais"], ["nombre_pais"] = Str(Pais(r.Pais), "nombre"), ["tcamtpaqueteid"] = Int(s, "codPaquete"),
                         ["nombre_paquete"] = Str(p, "titulo"), ["descripcion_paquete"] = Str(p, "descripcion"), ["costo_paquete"] = Num(p, "precio"), ["preciof"] = Amount(r.Pais, Num(p, "precio")),
-                        ["estado_paquete"] = "ACTIVO", ["num_celular"] = Int(l, "numTelefono"), ["estado"] = Str(s, "estado"), ["tipo_recurrencia"] = Int(s, "tipoRecurrencia"),
+                        ["estado_paquete"] = "ALTA", ["num_celular"] = Int(l, "numTelefono"), ["estado"] = Str(s, "estado"), ["tipo_recurrencia"] = Int(s, "tipoRecurrencia"),
                         ["des_recurrencia"] = Recurrencia(Str(s, "tipoRecurrencia")), ["dia_recurrencia"] = Int(s, "dia"), ["fecha_inicio_suscripcion"] = Str(s, "inicio"),
                         ["fecha_finaliza_suscripcion"] = "", ["fecha_proxima_ejecucion"] = Str(s, "proxima"), ["dias_restantes"] = 0,
                         ["nombre_tipo_paquete"] = Str(State["tiposPaquete"].AsArray().FirstOrDefault(t => Str(t, "id") == Str(p, "tipo")), "nombre"),
@@ -444,7 +444,7 @@ namespace Backend
             if (s == null) subs.Add(s = new JsonObject { ["id"] = NextId("suscripcion"), ["codPaquete"] = Str(p, "id"), ["inicio"] = DateTime.Now.ToString("dd/MM/yyyy") });
             s["estado"] = r["estado"]; s["tipoRecurrencia"] = r["recurrencia"]; s["dia"] = int.TryParse(r["dia"], out var d) ? d : 0;
             s["hora"] = int.TryParse(r["hora"], out var h) ? h : 0; s["tarjeta"] = tarjeta == "null" ? null : tarjeta;
-            s["proxima"] = DateTime.Now.AddDays(1).ToString("dd/MM/yyyy");
+            s["proxima"] = ProximaEjecucion(r["recurrencia"], Int(s, "dia")).ToString("yyyy-MM-dd");
             bool aplicada = false, falta = false;
             if (alta && r["obviar"] == "1")
             {
@@ -467,6 +467,19 @@ namespace Backend
                     ["modificado_el"] = Now(), ["modificado_por"] = "ELREVAN"
                 };
             });
+        }
+
+        /// <summary>
+        /// Next run of a subscription: daily every {dia} days; weekly (1) and fortnightly (2) on weekday {dia} (1 = Sunday);
+        /// monthly (3) on day {dia} of the month.
+        /// </summary>
+        static DateTime ProximaEjecucion(string recurrencia, int dia)
+        {
+            var d = DateTime.Today.AddDays(1);
+            if (recurrencia == "0") return DateTime.Today.AddDays(Math.Max(1, dia));
+            if (recurrencia == "3") while (d.Day != Math.Clamp(dia, 1, DateTime.DaysInMonth(d.Year, d.Month))) d = d.AddDays(1);
+            else while ((int)d.DayOfWeek != Math.Clamp(dia, 1, 7) - 1) d = d.AddDays(1);
+            return d;
         }
 
         /// <summary>One consumption entry with its detail: the plan's part and each active package's bonus of the same kind.</summary>
