@@ -118,6 +118,7 @@ namespace Scripts.JsonModels.Actualizacion
                 codPais = Int32.Parse(nodo.areapais),
                 latitud = nodo.latitud == null ? string.Empty : nodo.latitud,
                 longitud = nodo.longitud == null ? string.Empty : nodo.longitud,
+                orden = nodo.orden,
                 canal = canal,
             }.insertOrUpdate();
 
