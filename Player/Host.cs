@@ -245,6 +245,9 @@ namespace Player
 		public string Screen()
 		{
 			var sb = new StringBuilder();
+			// An address the app opened since the last screen: the phone's browser (or store) shows it.
+			while (Application.OpenedUrls.TryDequeue(out string url))
+				sb.Append("[browser] ").Append(url).Append('\n');
 			foreach (var item in Visible())
 				sb.AppendFormat(CultureInfo.InvariantCulture, "{0}({1:0},{2:0}) {3}\n", item.Icon ? "[icon] " : "", item.Point.x, UnityEngine.Screen.height - item.Point.y, item.Label);
 			return sb.ToString().TrimEnd('\n');

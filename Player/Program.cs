@@ -27,6 +27,8 @@ namespace Player
 				Console.WriteLine("> " + line);
 				Console.WriteLine(host.Command(line));
 			}
+			// As Unity does when the app quits, the preferences are written out (the app's own "restore" wipes its data folder).
+			UnityEngine.PlayerPrefs.Save();
 			return 0;
 		}
 	}

@@ -32,7 +32,14 @@ namespace UnityEngine
         public static bool QuitRequested { get; private set; }
         public static void Quit() => QuitRequested = true;
 
-        public static void OpenURL(string url) => Console.Error.WriteLine("[OpenURL] " + url);
+        /// <summary>Host: the addresses handed to the phone's browser (or store) that the host has not shown yet.</summary>
+        public static readonly System.Collections.Concurrent.ConcurrentQueue<string> OpenedUrls = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
+        public static void OpenURL(string url)
+        {
+            Console.Error.WriteLine("[OpenURL] " + url);
+            OpenedUrls.Enqueue(url);
+        }
     }
 
     public static class Screen
