@@ -141,8 +141,10 @@ namespace Backend
             On("GET /admon/moduloseguridad/obtenerNumeros/{correo}/{pais}", r =>
             {
                 var u = FindUser(r["correo"]);
-                if (u == null) return A(null, SinLineas, "La cuenta " + r["correo"] + " no existe");
-                return A(new JsonArray(LineasDe(u).Where(l => Int(l, "pais") == r.Pais).Select(l => Afiliado(l, u)).ToArray()));
+                var lineas = u == null ? new List<JsonObject>() : LineasDe(u).Where(l => Int(l, "pais") == r.Pais).ToList();
+                // An account with no line left in the country (removed elsewhere, or gone) is answered as at sign-in.
+                if (lineas.Count == 0) return A(null, SinLineas, u == null ? "La cuenta " + r["correo"] + " no existe" : "Su cuenta no tiene líneas asociadas");
+                return A(new JsonArray(lineas.Select(l => Afiliado(l, u)).ToArray()));
             });
             On("GET /admon/moduloseguridad/cambioClave/{correo}/{actual}/{nueva}", r =>
             {
