@@ -102,6 +102,9 @@ namespace Player
 			for (int frame = 0; frame < MaxFrames && !QuitRequested; frame++)
 			{
 				EngineHost.Frame();
+				// While a reply is awaited the frames keep the phone's pace, so the app's own timers don't run ahead of the network.
+				if (WWW.Pending > 0)
+					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(Time.deltaTime));
 				bool busy = WWW.Pending > 0 || iTween.Running > 0 || LeanTween.Running > 0;
 				idle = busy ? 0 : idle + 1;
 				if (idle >= SettleFrames)

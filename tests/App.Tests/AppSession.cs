@@ -41,8 +41,8 @@ namespace App.Tests
 		/// <summary>Runs the Player on this session's data folder with the commands; returns the screen after the last one.</summary>
 		public string Play(params string[] commands)
 		{
-			string[] screens = Screens(commands);
-			return screens.Length > 0 ? screens[screens.Length - 1] : "";
+			string[] screens = Screens(commands.Length > 0 ? commands : new[] { "screen" });
+			return screens[screens.Length - 1];
 		}
 
 		/// <summary>
