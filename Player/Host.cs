@@ -127,6 +127,9 @@ namespace Player
 				case "type":
 					note = TypeText(arg);
 					break;
+				case "drag":
+					note = Drag(arg);
+					break;
 				case "back":
 					Input.HostPressKey(KeyCode.Escape);
 					Settle();
@@ -140,7 +143,7 @@ namespace Player
 					Settle();
 					break;
 				default:
-					return "commands: screen | tap TEXT | tap X Y | type TEXT | back | wait SECONDS | quit";
+					return "commands: screen | tap TEXT | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | back | wait SECONDS | quit";
 			}
 			return (note != null ? note + "\n" : "") + Screen();
 		}
@@ -170,6 +173,26 @@ namespace Player
 			EngineHost.Frame();
 			Input.HostTouch(point, TouchPhase.Ended);
 			Input.HostSetMouse(point, false);
+			EngineHost.Frame();
+			Settle();
+			return null;
+		}
+
+		/// <summary>A finger put down at the first point, moved to the second and lifted there (scrolls a list).</summary>
+		string Drag(string arg)
+		{
+			var xy = arg.Split(' ').Select(v => float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : float.NaN).ToArray();
+			if (xy.Length != 4 || xy.Any(float.IsNaN))
+				return "usage: drag X1 Y1 X2 Y2";
+			// A slow, steady move (a few pixels a frame), so the list ends about where the finger left it rather than flung on.
+			int steps = Math.Max(10, (int)(Math.Sqrt((xy[2] - xy[0]) * (xy[2] - xy[0]) + (xy[3] - xy[1]) * (xy[3] - xy[1])) / 4));
+			for (int i = 0; i <= steps; i++)
+			{
+				var point = new Vector2(xy[0] + (xy[2] - xy[0]) * i / steps, UnityEngine.Screen.height - (xy[1] + (xy[3] - xy[1]) * i / steps));
+				Input.HostTouch(point, i == 0 ? TouchPhase.Began : TouchPhase.Moved);
+				EngineHost.Frame();
+			}
+			Input.HostTouch(new Vector2(xy[2], UnityEngine.Screen.height - xy[3]), TouchPhase.Ended);
 			EngineHost.Frame();
 			Settle();
 			return null;
