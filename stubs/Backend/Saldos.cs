@@ -23,7 +23,7 @@ namespace Backend
                 return MT(r).Also(o => o["cargo"] = new JsonArray(Arr(f, "cargos").Select(c => (JsonNode)new JsonObject
                 {
                     ["codConcepto"] = Str(c, "codConcepto"), ["desConcepto"] = Str(c, "desConcepto"), ["cantidad"] = Str(c, "cantidad") ?? "1",
-                    ["monto"] = Amount(r.Pais, Num(c, "monto")), ["moneda"] = Moneda(r.Pais), ["descuento"] = Money(Num(c, "descuento")),
+                    ["monto"] = Money(Num(c, "monto")), ["moneda"] = Moneda(r.Pais), ["descuento"] = Money(Num(c, "descuento")),
                     ["tipoConcepto"] = Str(c, "tipoConcepto") ?? "CARGO", ["unidadMedida"] = Str(c, "unidadMedida") ?? ""
                 }).ToArray()));
             }));
@@ -41,7 +41,7 @@ namespace Backend
                 return MT(r).Also(o => o["saldoPospagoPrep"] = new JsonObject
                 {
                     ["mesDesde"] = Str(pend.FirstOrDefault(), "periodo") ?? "", ["mesHasta"] = Str(pend.LastOrDefault(), "periodo") ?? "",
-                    ["montoPagar"] = Money(pend.Sum(f => Num(f, "saldo"))), ["fechaVencimiento"] = Str(pend.FirstOrDefault(), "vencimiento") ?? "",
+                    ["montoPagar"] = Money(pend.Sum(f => Num(f, "saldo"))), ["fechaVencimiento"] = Iso(Str(pend.FirstOrDefault(), "vencimiento")),
                     ["moneda"] = Moneda(r.Pais), ["codCliente"] = Str(l, "codCliente")
                 });
             }));
@@ -329,6 +329,10 @@ namespace Backend
             o["montoCuota"] = fin == null ? "" : Amount(r.Pais, Num(fin, "montoCuota"));
             return o;
         }
+
+        /// <summary>A dd/MM/yyyy date as yyyy-MM-dd, the form the app's culture-dependent DateTime.TryParse reads on any phone.</summary>
+        static string Iso(string fecha) =>
+            DateTime.TryParseExact(fecha, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d.ToString("yyyy-MM-dd") : "";
 
         /// <summary>Unpaid balance of bills already past their due date (dd/MM/yyyy).</summary>
         static double Mora(JsonObject l) => Arr(l, "facturas").Where(f => Num(f, "saldo") > 0 &&
