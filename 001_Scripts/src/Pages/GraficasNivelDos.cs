@@ -279,7 +279,7 @@ namespace Scripts.Pages
 
                     Vector3 tituloDim = new Vector3(ActualDimentions.x, 0.2f);
                     tituloGrafica = CybenoBlackTextBox.Instantiate<CybenoBlackTextBox>();
-                    tituloGrafica.create(new EtiquetasModel(CodPantalla.planesFamilia, "consumoLineaTitulo").valor, tituloDim.x);
+                    tituloGrafica.create(new EtiquetasModel(CodPantalla.planesFamilia, "consumoLineaTitulo").valor, tituloDim.x, 0);
                     tituloGrafica.MarginProperty.Bottom = Margins.MARGIN_TOP;
                     tituloGrafica.AligmentMode = CCText.AlignmentMode.Center;
                     tituloGrafica.FontColor = MyColors.grayInput;
@@ -340,7 +340,7 @@ namespace Scripts.Pages
                     {
                         Vector3 tituloDim = new Vector3(ActualDimentions.x, 0.2f);
                         tituloGrafica = CybenoBlackTextBox.Instantiate<CybenoBlackTextBox>();
-                        tituloGrafica.create(_graficos.nombre, tituloDim.x);
+                        tituloGrafica.create(_graficos.nombre, tituloDim.x, 0);
                         tituloGrafica.MarginProperty.Bottom = Margins.MARGIN_TOP;
                         tituloGrafica.AligmentMode = CCText.AlignmentMode.Center;
                         tituloGrafica.FontColor = MyColors.grayInput;

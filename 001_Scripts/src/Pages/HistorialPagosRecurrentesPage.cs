@@ -53,7 +53,7 @@ namespace Scripts.Pages
             menu.ActualDimentions = ActualDimentions;
             menu.VerticalAlignment = VerticalStack.VerticalAligmentOption.Top;
             CybenoBlackTextBox text = MyGameObject.Instantiate<CybenoBlackTextBox>();
-            text.create(pantalla.getEtiqueta("descripcionCobrosRecurrentes").valor, ActualDimentions.x * 0.9f);
+            text.create(pantalla.getEtiqueta("descripcionCobrosRecurrentes").valor, ActualDimentions.x * 0.9f, 0);
             text.AligmentMode = CCText.AlignmentMode.Left;
             text.MarginProperty.Top = Margins.MARGIN_TOP_FORMS;
             text.FontColor = MyColors.grayInput;
@@ -93,7 +93,7 @@ namespace Scripts.Pages
             if (!hasData)
             {
                 text = MyGameObject.Instantiate<CybenoBlackTextBox>();
-                text.create(pantalla.getEtiqueta("labelNoPagosRecurrentes").valor, ActualDimentions.x * 0.9f);
+                text.create(pantalla.getEtiqueta("labelNoPagosRecurrentes").valor, ActualDimentions.x * 0.9f, 0);
                 text.AligmentMode = CCText.AlignmentMode.Left;
                 text.MarginProperty.Top = 0.1f;
                 text.FontColor = MyColors.blue;
