@@ -99,9 +99,13 @@ namespace Player
 		public void Settle()
 		{
 			int idle = 0;
-			for (int frame = 0; frame < MaxFrames && !QuitRequested; frame++)
+			var deadline = DateTime.Now.AddMinutes(1);
+			// A reply still on its way is waited for in wall-clock time (a loaded machine answers late), not cut off by the frame count.
+			for (int frame = 0; (frame < MaxFrames || WWW.Pending > 0 && DateTime.Now < deadline) && !QuitRequested; frame++)
 			{
 				EngineHost.Frame();
+				if (WWW.Pending > 0)
+					System.Threading.Thread.Sleep(1);
 				bool busy = WWW.Pending > 0 || iTween.Running > 0 || LeanTween.Running > 0;
 				idle = busy ? 0 : idle + 1;
 				if (idle >= SettleFrames)
