@@ -99,7 +99,9 @@ namespace Player
 		public void Settle()
 		{
 			int idle = 0;
-			for (int frame = 0; frame < MaxFrames && !QuitRequested; frame++)
+			var deadline = DateTime.Now.AddMinutes(1);
+			// A reply still on its way is waited for in wall-clock time (a loaded machine answers late), not cut off by the frame count.
+			for (int frame = 0; (frame < MaxFrames || WWW.Pending > 0 && DateTime.Now < deadline) && !QuitRequested; frame++)
 			{
 				EngineHost.Frame();
 				// While a reply is awaited the frames keep the phone's pace, so the app's own timers don't run ahead of the network.
