@@ -274,7 +274,7 @@ namespace Scripts.Pages
 
             #region Cuerpo administrar tarjetas
             CybenoBlackTextBox deuda = MyGameObject.Instantiate<CybenoBlackTextBox>();
-            deuda.create(p.getEtiqueta("saldoPendiente").valor.Trim() + " " + rootObject.saldoPagar, menu.ActualDimentions.x * 0.9f);
+            deuda.create(p.getEtiqueta("saldoPendiente").valor.Trim() + " " + rootObject.saldoPagar, menu.ActualDimentions.x * 0.9f, 0f);
             deuda.AligmentMode = CCText.AlignmentMode.Left;
             deuda.FontColor = MyColors.grayText;
             deuda.MarginProperty.Top = 0.08f;
@@ -548,7 +548,7 @@ namespace Scripts.Pages
                 vsLeft.AddChildren(tabla);
 
                 telefono = MyGameObject.Instantiate<CybenoBlackTextBox>();
-                telefono.create(p.getEtiqueta("cvvTarjetaDesc").valor.Trim(), tabla.ActualDimentions.x);
+                telefono.create(p.getEtiqueta("cvvTarjetaDesc").valor.Trim(), tabla.ActualDimentions.x, 0f);
                 telefono.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
                 telefono.AligmentMode = CCText.AlignmentMode.Left;
                 telefono.FontColor = MyColors.grayText;
@@ -1178,7 +1178,7 @@ namespace Scripts.Pages
                                     else {
                                         RequestPagoFactura request = null;
                                      request = new RequestPagoFactura(Urls.getUrlPagoFactura(telefonoLeft.Text, cantidadImporte,
-                                    numeroTarjeta.Text, expiraMes.chosenKey, expiraAnio.chosenKey, cvv.Text, tarjetaLeft.chosenKey, false, nombreTitular.Text), () =>
+                                    numeroTarjeta.Text, expiraMes.chosenKey, expiraAnio.chosenKey, cvv.Text, tarjetaLeft.chosenKey, true, nombreTitular.Text), () =>
                                     {
                                          RequestPagoFactura.RootObject rootObject = (RequestPagoFactura.RootObject)request.rootObject;
 
