@@ -130,7 +130,7 @@ namespace Scripts.Pages
                             float.TryParse(Session.montoMinRecargaSOS, out minimo);
                             float.TryParse(Session.montoMaxRecargaSOS, out maximo);
 
-                            if (dropDownMonto.chosenKey.Trim() == "0")
+                            if (dropDownMonto.chosenKey.Trim() == string.Empty)
                             {
                                 MyMessageBox.Notification(p.getEtiqueta("errorCampoVacio").valor);
                                 return false;
