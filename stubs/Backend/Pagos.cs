@@ -28,7 +28,7 @@ namespace Backend
                     CobroDirecto(r, l, "FACTURA", Str(r.Body, "numTelefonoDestino"), ParseNum(Str(r.Body, "monto")), TarjetaGuardada(r, Str(r.Body["tarjetaCredito"], "tokenTarjeta")), op == "pagofacturaidtc", "PagoFactura", VerificarTarjetaGuardada)));
             foreach (var op in new[] { "comprarecargaidtc", "comprarecargaidtcsinverificar" })
                 On("POST /director/recargas/" + op, r => ConLinea(r, l =>
-                    CobroDirecto(r, l, "RECARGA", Str(r.Body, "numTelefonoDestino"), MontoRecarga(r.Pais, Str(r.Body, "codRecarga")), TarjetaGuardada(r, Str(r.Body["tarjetaCredito"], "tokenTarjeta")), op == "comprarecargaidtc", "CompraSaldo")));
+                    CobroDirecto(r, l, "RECARGA", Str(r.Body, "numTelefonoDestino"), MontoRecarga(Int(l, "pais"), Str(r.Body, "codRecarga")), TarjetaGuardada(r, Str(r.Body["tarjetaCredito"], "tokenTarjeta")), op == "comprarecargaidtc", "CompraSaldo")));
             On("POST /director/paquetes/comprapaqueteidtc", r => ConLinea(r, l =>
             {
                 var p = Paquete(Str(r.Body, "codPaquete"));

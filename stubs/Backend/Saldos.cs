@@ -139,7 +139,7 @@ namespace Backend
                     o["opcionesSOS"] = new JsonArray(opciones.Select(x => (JsonNode)new JsonObject
                     {
                         ["id"] = Int(x, "id"), ["monto"] = Int(x, "monto"), ["costoTransaccion"] = Int(x, "costo"), ["descripcion"] = Str(x, "descripcion"),
-                        ["tipo"] = Str(x, "tipo") ?? "SALDO", ["montoFormateado"] = Amount(r.Pais, Num(x, "monto"))
+                        ["tipo"] = Str(x, "tipo") ?? "SALDO", ["montoFormateado"] = Money(Num(x, "monto"))
                     }).ToArray());
                 });
             }));
