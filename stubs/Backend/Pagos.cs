@@ -272,7 +272,7 @@ namespace Backend
             if (!Cobrar(log))
                 return MT(r, Denegada, "Transacción denegada por el emisor de la tarjeta").Also(o => o["idLogTrans"] = Str(log, "id"));
             var aut = Str(log, "numAut");
-            var o = MT(r, "0", clase == "CompraPaquete" ? "Compra exitosa. Autorización " + aut : null);
+            var o = MT(r, "0", (clase == "CompraPaquete" ? "Compra exitosa" : tipo == "FACTURA" ? "Pago aplicado" : "Recarga aplicada") + ". Autorización " + aut);
             o["numAutorizacion"] = aut; o["referencia"] = Str(log, "id"); o["idLogTrans"] = Str(log, "id");
             if (clase != "CompraPaquete")
                 o["respAcreditacion"] = new JsonObject

@@ -109,7 +109,8 @@ namespace Backend
                 ["formatoCantidadInicial"] = Qty(Num(s, "inicial")) + " " + Str(s, "unidad"), ["formatoCantidadConsumida"] = Qty(Num(s, "consumido")) + " " + Str(s, "unidad"),
                 ["formatoCantidadExcedente"] = Qty(Num(s, "excedente")) + " " + Str(s, "unidad")
             }).ToArray()))));
-            On("GET /director/recargas/ultimasrecargas/{pais}/{tel}/" + tail, r => ConLinea(r, l => MT(r).Also(o => o["recargas"] = new JsonArray(Arr(l, "recargas").Reverse().Take(10).Select(x => (JsonNode)new JsonObject
+            On("GET /director/recargas/ultimasrecargas/{pais}/{tel}/" + tail, r => ConLinea(r, l => MT(r).Also(o => o["recargas"] = new JsonArray(Arr(l, "recargas")
+                .OrderByDescending(x => DateTime.ParseExact(Str(x, "fecha"), "dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture)).Take(10).Select(x => (JsonNode)new JsonObject
             {
                 ["codRecarga"] = Str(x, "id"), ["fechaRecarga"] = Str(x, "fecha"), ["descRecarga"] = Str(x, "descripcion"), ["montoRecarga"] = Amount(r.Pais, Num(x, "monto"))
             }).ToArray()))));
