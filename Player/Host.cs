@@ -130,6 +130,9 @@ namespace Player
 				case "drag":
 					note = Drag(arg);
 					break;
+				case "clear":
+					note = ClearText();
+					break;
 				case "back":
 					Input.HostPressKey(KeyCode.Escape);
 					Settle();
@@ -143,7 +146,7 @@ namespace Player
 					Settle();
 					break;
 				default:
-					return "commands: screen | tap TEXT | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | back | wait SECONDS | quit";
+					return "commands: screen | tap TEXT | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | clear | back | wait SECONDS | quit";
 			}
 			return (note != null ? note + "\n" : "") + Screen();
 		}
@@ -192,6 +195,18 @@ namespace Player
 				EngineHost.Frame();
 			}
 			Input.HostTouch(new Vector2(v[2], UnityEngine.Screen.height - v[3]), TouchPhase.Ended);
+			EngineHost.Frame();
+			Settle();
+			return null;
+		}
+
+		/// <summary>Deletes the text of the input that has the keyboard (the keyboard stays open for a following type).</summary>
+		string ClearText()
+		{
+			var keyboard = TouchScreenKeyboard.Current;
+			if (keyboard == null || !keyboard.active || keyboard.done)
+				return "no input has the keyboard: tap one first";
+			keyboard.text = "";
 			EngineHost.Frame();
 			Settle();
 			return null;
