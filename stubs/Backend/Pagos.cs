@@ -28,7 +28,7 @@ namespace Backend
                     CobroDirecto(r, l, "FACTURA", Str(r.Body, "numTelefonoDestino"), ParseNum(Str(r.Body, "monto")), TarjetaGuardada(r, Str(r.Body["tarjetaCredito"], "tokenTarjeta")), op == "pagofacturaidtc", "PagoFactura", VerificarTarjetaGuardada)));
             foreach (var op in new[] { "comprarecargaidtc", "comprarecargaidtcsinverificar" })
                 On("POST /director/recargas/" + op, r => ConLinea(r, l =>
-                    CobroDirecto(r, l, "RECARGA", Str(r.Body, "numTelefonoDestino"), MontoRecarga(r.Pais, Str(r.Body, "codRecarga")), TarjetaGuardada(r, Str(r.Body["tarjetaCredito"], "tokenTarjeta")), op == "comprarecargaidtc", "CompraSaldo")));
+                    CobroDirecto(r, l, "RECARGA", Str(r.Body, "numTelefonoDestino"), MontoRecarga(Int(l, "pais"), Str(r.Body, "codRecarga")), TarjetaGuardada(r, Str(r.Body["tarjetaCredito"], "tokenTarjeta")), op == "comprarecargaidtc", "CompraSaldo")));
             On("POST /director/paquetes/comprapaqueteidtc", r => ConLinea(r, l =>
             {
                 var p = Paquete(Str(r.Body, "codPaquete"));
@@ -272,7 +272,7 @@ namespace Backend
             if (!Cobrar(log))
                 return MT(r, Denegada, "Transacción denegada por el emisor de la tarjeta").Also(o => o["idLogTrans"] = Str(log, "id"));
             var aut = Str(log, "numAut");
-            var o = MT(r, "0", clase == "CompraPaquete" ? "Compra exitosa. Autorización " + aut : null);
+            var o = MT(r, "0", (clase == "CompraPaquete" ? "Compra exitosa" : tipo == "FACTURA" ? "Pago aplicado" : "Recarga aplicada") + ". Autorización " + aut);
             o["numAutorizacion"] = aut; o["referencia"] = Str(log, "id"); o["idLogTrans"] = Str(log, "id");
             if (clase != "CompraPaquete")
                 o["respAcreditacion"] = new JsonObject
