@@ -13,7 +13,7 @@ namespace Player
 		{
 			string data = Path.Combine(Environment.CurrentDirectory, "PlayerData");
 			string streaming = null;
-			// player.json beside the program: hostMap points hosts the code names (Mobile Connect) at this machine.
+			// player.json beside the program: hostMap points hosts the code names (Mobile Connect, the static map) at this machine.
 			string settings = Path.Combine(AppContext.BaseDirectory, "player.json");
 			if (File.Exists(settings))
 				foreach (var entry in JsonDocument.Parse(File.ReadAllText(settings)).RootElement.GetProperty("hostMap").EnumerateObject())
