@@ -23,7 +23,7 @@ namespace Backend
                 return MT(r).Also(o => o["cargo"] = new JsonArray(Arr(f, "cargos").Select(c => (JsonNode)new JsonObject
                 {
                     ["codConcepto"] = Str(c, "codConcepto"), ["desConcepto"] = Str(c, "desConcepto"), ["cantidad"] = Str(c, "cantidad") ?? "1",
-                    ["monto"] = Amount(r.Pais, Num(c, "monto")), ["moneda"] = Moneda(r.Pais), ["descuento"] = Money(Num(c, "descuento")),
+                    ["monto"] = Money(Num(c, "monto")), ["moneda"] = Moneda(r.Pais), ["descuento"] = Money(Num(c, "descuento")),
                     ["tipoConcepto"] = Str(c, "tipoConcepto") ?? "CARGO", ["unidadMedida"] = Str(c, "unidadMedida") ?? ""
                 }).ToArray()));
             }));
@@ -41,7 +41,7 @@ namespace Backend
                 return MT(r).Also(o => o["saldoPospagoPrep"] = new JsonObject
                 {
                     ["mesDesde"] = Str(pend.FirstOrDefault(), "periodo") ?? "", ["mesHasta"] = Str(pend.LastOrDefault(), "periodo") ?? "",
-                    ["montoPagar"] = Money(pend.Sum(f => Num(f, "saldo"))), ["fechaVencimiento"] = Str(pend.FirstOrDefault(), "vencimiento") ?? "",
+                    ["montoPagar"] = Money(pend.Sum(f => Num(f, "saldo"))), ["fechaVencimiento"] = Iso(Str(pend.FirstOrDefault(), "vencimiento")),
                     ["moneda"] = Moneda(r.Pais), ["codCliente"] = Str(l, "codCliente")
                 });
             }));
@@ -109,7 +109,8 @@ namespace Backend
                 ["formatoCantidadInicial"] = Qty(Num(s, "inicial")) + " " + Str(s, "unidad"), ["formatoCantidadConsumida"] = Qty(Num(s, "consumido")) + " " + Str(s, "unidad"),
                 ["formatoCantidadExcedente"] = Qty(Num(s, "excedente")) + " " + Str(s, "unidad")
             }).ToArray()))));
-            On("GET /director/recargas/ultimasrecargas/{pais}/{tel}/" + tail, r => ConLinea(r, l => MT(r).Also(o => o["recargas"] = new JsonArray(Arr(l, "recargas").Reverse().Take(10).Select(x => (JsonNode)new JsonObject
+            On("GET /director/recargas/ultimasrecargas/{pais}/{tel}/" + tail, r => ConLinea(r, l => MT(r).Also(o => o["recargas"] = new JsonArray(Arr(l, "recargas")
+                .OrderByDescending(x => DateTime.ParseExact(Str(x, "fecha"), "dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture)).Take(10).Select(x => (JsonNode)new JsonObject
             {
                 ["codRecarga"] = Str(x, "id"), ["fechaRecarga"] = Str(x, "fecha"), ["descRecarga"] = Str(x, "descripcion"), ["montoRecarga"] = Amount(r.Pais, Num(x, "monto"))
             }).ToArray()))));
@@ -139,7 +140,7 @@ namespace Backend
                     o["opcionesSOS"] = new JsonArray(opciones.Select(x => (JsonNode)new JsonObject
                     {
                         ["id"] = Int(x, "id"), ["monto"] = Int(x, "monto"), ["costoTransaccion"] = Int(x, "costo"), ["descripcion"] = Str(x, "descripcion"),
-                        ["tipo"] = Str(x, "tipo") ?? "SALDO", ["montoFormateado"] = Amount(r.Pais, Num(x, "monto"))
+                        ["tipo"] = Str(x, "tipo") ?? "SALDO", ["montoFormateado"] = Money(Num(x, "monto"))
                     }).ToArray());
                 });
             }));
@@ -195,14 +196,14 @@ namespace Backend
             {
                 var l = Lineas[r["tel"]]?.AsObject();
                 if (l == null) return A(null, NumeroNoExiste, "El número " + r["tel"] + " no existe");
-                return A(new JsonArray(Arr(l, "suscripcionesPaquetes").Where(s => Str(s, "estado") != "BAJA").Select(s =>
+                return A(new JsonArray(Arr(l, "suscripcionesPaquetes").Select(s =>
                 {
                     var p = Paquete(Str(s, "codPaquete"));
                     return (JsonNode)new JsonObject
                     {
                         ["tcamtsuscripcionpaqueteid"] = Int(s, "id"), ["area"] = r["pais"], ["nombre_pais"] = Str(Pais(r.Pais), "nombre"), ["tcamtpaqueteid"] = Int(s, "codPaquete"),
                         ["nombre_paquete"] = Str(p, "titulo"), ["descripcion_paquete"] = Str(p, "descripcion"), ["costo_paquete"] = Num(p, "precio"), ["preciof"] = Amount(r.Pais, Num(p, "precio")),
-                        ["estado_paquete"] = "ACTIVO", ["num_celular"] = Int(l, "numTelefono"), ["estado"] = Str(s, "estado"), ["tipo_recurrencia"] = Int(s, "tipoRecurrencia"),
+                        ["estado_paquete"] = "ALTA", ["num_celular"] = Int(l, "numTelefono"), ["estado"] = Str(s, "estado"), ["tipo_recurrencia"] = Int(s, "tipoRecurrencia"),
                         ["des_recurrencia"] = Recurrencia(Str(s, "tipoRecurrencia")), ["dia_recurrencia"] = Int(s, "dia"), ["fecha_inicio_suscripcion"] = Str(s, "inicio"),
                         ["fecha_finaliza_suscripcion"] = "", ["fecha_proxima_ejecucion"] = Str(s, "proxima"), ["dias_restantes"] = 0,
                         ["nombre_tipo_paquete"] = Str(State["tiposPaquete"].AsArray().FirstOrDefault(t => Str(t, "id") == Str(p, "tipo")), "nombre"),
@@ -330,6 +331,10 @@ namespace Backend
             return o;
         }
 
+        /// <summary>A dd/MM/yyyy date as yyyy-MM-dd, the form the app's culture-dependent DateTime.TryParse reads on any phone.</summary>
+        static string Iso(string fecha) =>
+            DateTime.TryParseExact(fecha, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d.ToString("yyyy-MM-dd") : "";
+
         /// <summary>Unpaid balance of bills already past their due date (dd/MM/yyyy).</summary>
         static double Mora(JsonObject l) => Arr(l, "facturas").Where(f => Num(f, "saldo") > 0 &&
             DateTime.TryParseExact(Str(f, "vencimiento"), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) && d < DateTime.Today).Sum(f => Num(f, "saldo"));
@@ -444,7 +449,7 @@ namespace Backend
             if (s == null) subs.Add(s = new JsonObject { ["id"] = NextId("suscripcion"), ["codPaquete"] = Str(p, "id"), ["inicio"] = DateTime.Now.ToString("dd/MM/yyyy") });
             s["estado"] = r["estado"]; s["tipoRecurrencia"] = r["recurrencia"]; s["dia"] = int.TryParse(r["dia"], out var d) ? d : 0;
             s["hora"] = int.TryParse(r["hora"], out var h) ? h : 0; s["tarjeta"] = tarjeta == "null" ? null : tarjeta;
-            s["proxima"] = DateTime.Now.AddDays(1).ToString("dd/MM/yyyy");
+            s["proxima"] = ProximaEjecucion(r["recurrencia"], Int(s, "dia")).ToString("yyyy-MM-dd");
             bool aplicada = false, falta = false;
             if (alta && r["obviar"] == "1")
             {
@@ -467,6 +472,19 @@ namespace Backend
                     ["modificado_el"] = Now(), ["modificado_por"] = "ELREVAN"
                 };
             });
+        }
+
+        /// <summary>
+        /// Next run of a subscription: daily every {dia} days; weekly (1) and fortnightly (2) on weekday {dia} (1 = Sunday);
+        /// monthly (3) on day {dia} of the month.
+        /// </summary>
+        static DateTime ProximaEjecucion(string recurrencia, int dia)
+        {
+            var d = DateTime.Today.AddDays(1);
+            if (recurrencia == "0") return DateTime.Today.AddDays(Math.Max(1, dia));
+            if (recurrencia == "3") while (d.Day != Math.Clamp(dia, 1, DateTime.DaysInMonth(d.Year, d.Month))) d = d.AddDays(1);
+            else while ((int)d.DayOfWeek != Math.Clamp(dia, 1, 7) - 1) d = d.AddDays(1);
+            return d;
         }
 
         /// <summary>One consumption entry with its detail: the plan's part and each active package's bonus of the same kind.</summary>
