@@ -125,16 +125,20 @@ namespace App.Tests
 		}
 
 		[Fact]
-		public void AGatewayCardIsDeletedAndANewOneIsDeclined()
+		public void AGatewayCardIsDeletedAndANewOneIsAddedOnceTheGatewayAccepts()
 		{
 			using var session = new AppSession();
 			string screen = session.Play(Home("Guatemala", "diego@cybeno.gt", FormasDePago).Concat(new[] { "tap btnEliminarTarjeta", "tap SÍ" }).ToArray());
 			Assert.Contains("Tarjeta eliminada con exito", screen);
 			Assert.Equal("ELIMINADA", List(session.Backend.User("diego@cybeno.gt"), "tarjetasPGP")[0]!["estado"]!.ToString());
 
-			screen = session.Play(FormasDePago.Concat(new[] { "tap botonAgregar", "tap MyCybenoTextInput", "type Mi Visa", "tap botonGuardar", "tap SÍ" }).ToArray());
-			Assert.Contains("errorCobro MSJ: -2", screen);
+			string[] add = FormasDePago.Concat(new[] { "tap botonAgregar", "tap MyCybenoTextInput", "type Mi Visa", "tap botonGuardar", "tap SÍ" }).ToArray();
+			Assert.Contains("errorCobro MSJ: -2", session.Play(add));
 			Assert.Single(List(session.Backend.User("diego@cybeno.gt"), "tarjetasPGP"));
+
+			session.Backend.PayCards = true;
+			Assert.Contains("tarjetaAfiliada", session.Play(add));
+			Assert.Equal("Mi Visa", List(session.Backend.User("diego@cybeno.gt"), "tarjetasPGP")[1]!["alias"]!.ToString());
 		}
 
 		[Fact]
