@@ -143,6 +143,9 @@ namespace Backend
             On("GET /director/misservicios/asigmodifcodcybeno/{pais}/{tel}/{codigo}/{x}/{y}/" + tail, r => ConLinea(r, l =>
             {
                 var c = r["codigo"].Trim();
+                // The app sends a blank code to ask for a new one and the line's own code to change it: both get a new code.
+                if (c.Length == 0 || c == Str(l, "codigoCybeno"))
+                    do c = "CYB" + NextId("codigoCybeno"); while (Lineas.Any(kv => string.Equals(Str(kv.Value, "codigoCybeno"), c, StringComparison.OrdinalIgnoreCase)));
                 if (c.Length < 4 || c.Length > 12 || !c.All(char.IsLetterOrDigit)) return MT(r, "-6201", "El código debe tener de 4 a 12 letras o números");
                 if (Lineas.Any(kv => kv.Key != r["tel"] && string.Equals(Str(kv.Value, "codigoCybeno"), c, StringComparison.OrdinalIgnoreCase)))
                     return MT(r, "-6202", "El código " + c + " ya está en uso");
