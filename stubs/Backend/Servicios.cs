@@ -166,7 +166,7 @@ namespace Backend
                 {
                     ["code"] = "0", ["component"] = "DATASHARING", ["componentId"] = "1", ["customerId"] = Str(l, "codCliente"), ["distributionId"] = "1",
                     ["modality"] = Str(ds, "modalidad"), ["modalityId"] = Str(ds, "modalidad") == "MULTIDISPOSITIVO" ? "1" : "2",
-                    ["userAmount"] = Qty(Arr(ds, "bolsas").Sum(b => Num(b, "amount"))),
+                    ["userAmount"] = Int(ds, "maxUsuarios").ToString(),
                     ["bonusList"] = new JsonArray(Arr(ds, "bolsas").Select(b => (JsonNode)new JsonObject
                     {
                         ["active"] = Distribuciones(b, "ACTIVE"), ["pending"] = Distribuciones(b, "PENDING"), ["amount"] = Qty(Num(b, "amount")), ["amountType"] = Str(b, "amountType"),
@@ -206,7 +206,10 @@ namespace Backend
                     {
                         var b = Arr(ds, "bolsas").FirstOrDefault(x => Str(x, "id") == g.Key);
                         if (b == null) return MT(r, NoEncontrado, "La bolsa " + g.Key + " no existe");
-                        if (g.Sum(d => ParseNum(Str(d, "quota"))) > Num(b, "amount")) return MT(r, "-6101", "La distribución excede la bolsa " + Str(b, "nombre"));
+                        // A shared bonus (distributionTypeId 1) gives each line the whole bonus; a split one (2) shares it out.
+                        var compartida = Str(r.Body, "distributionTypeId") == "1";
+                        if ((compartida ? g.Max(d => ParseNum(Str(d, "quota"))) : g.Sum(d => ParseNum(Str(d, "quota")))) > Num(b, "amount"))
+                            return MT(r, "-6101", "La distribución excede la bolsa " + Str(b, "nombre"));
                     }
                     foreach (var g in reparto)
                     {

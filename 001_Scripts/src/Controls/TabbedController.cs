@@ -60,7 +60,7 @@ namespace Scripts.Controls
 			left.createColiderBackground ();
 			left.TapEvent += toggle;
 			CybenoWhiteTextBox leftLabel = Instantiate<CybenoWhiteTextBox> ();
-			leftLabel.create (leftLabelStr, left.ActualDimentions.x);
+			leftLabel.create (leftLabelStr, left.ActualDimentions.x, 0f);
 			leftLabel.AligmentMode = CCText.AlignmentMode.Center;
 
 			left.AddChildren (leftLabel);
@@ -75,7 +75,7 @@ namespace Scripts.Controls
 			right.createColiderBackground ();
 			right.TapEvent += toggle;
 			CybenoWhiteTextBox rightLabel = Instantiate<CybenoWhiteTextBox> ();
-			rightLabel.create (rightLabelStr, left.ActualDimentions.x);
+			rightLabel.create (rightLabelStr, left.ActualDimentions.x, 0f);
 			rightLabel.AligmentMode = CCText.AlignmentMode.Center;
 			right.AddChildren (rightLabel);
 			if (activeTab == ActiveTab.Left)

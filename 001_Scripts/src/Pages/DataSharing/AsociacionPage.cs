@@ -324,7 +324,7 @@ namespace Scripts.Pages.DataSharing
                 tableHeader.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
 
                 CybenoBlackBoldTextBox tablaLabelNumero = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
-                tablaLabelNumero.create(p.getEtiqueta("tablaLabelNumero").valor, 0.25f);
+                tablaLabelNumero.create(p.getEtiqueta("tablaLabelNumero").valor, 0.25f, 0f);
                 tablaLabelNumero.FontColor = MyColors.grayText;
                 tableHeader.AddChildren(tablaLabelNumero);
 
