@@ -239,11 +239,14 @@ namespace Backend
             On("GET /director/misservicios/asignacionsaldos/{pais}/{tel}/{tel2}/{destino}/{monto}/" + tail, r => ConPlanMedida(r, (l, pm) =>
             {
                 var monto = ParseNum(r["monto"]);
-                var n = Arr(pm, "grupos").SelectMany(g => Arr(g, "numeros")).FirstOrDefault(x => Str(x, "telefono") == r["destino"]);
+                var g = Arr(pm, "grupos").FirstOrDefault(x => Arr(x, "numeros").Any(y => Str(y, "telefono") == r["destino"]));
+                var n = g == null ? null : Arr(g, "numeros").First(x => Str(x, "telefono") == r["destino"]);
                 if (n == null) return MT(r, DestinoInvalido, "El número " + r["destino"] + " no pertenece a sus grupos");
                 if (monto == 0 || monto > Num(pm, "disponible") || Num(n, "saldo") + monto < 0) return MT(r, SaldoInsuficiente, "El monto excede el saldo disponible");
                 pm["disponible"] = Math.Round(Num(pm, "disponible") - monto, 2);
                 n["saldo"] = Math.Round(Num(n, "saldo") + monto, 2);
+                // The assigned balance goes into the group's bonus with the line's share.
+                g["saldo"] = Math.Round(Num(g, "saldo") + monto, 2);
                 n["fecha"] = Now();
                 return MT(r, "0", "Saldo asignado al número " + r["destino"]);
             }));

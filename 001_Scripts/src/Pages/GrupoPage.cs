@@ -449,7 +449,7 @@ namespace Scripts.Pages
             // searches do not stack rows.
             if(this.menu != null)
             {
-                List<MyGameObject> temporalList = this.menu.getStackChildren();
+                List<MyGameObject> temporalList = this.menu.getStackChildren().ToList();
            
                 for(int i = 0; i < temporalList.Count; i++)
                 {
