@@ -68,8 +68,9 @@ namespace Backend
                 {
                     ["tcamtpreguntaid"] = Int(p, "id"), ["orden"] = (i + 1).ToString(), ["descripcion"] = Str(p, "descripcion"), ["tipo_dato"] = Str(p, "tipo_dato"),
                     ["expresion_regular"] = Str(p, "expresion_regular") ?? "", ["cnt_respuestas"] = p["respuestas"]?.AsArray().Count ?? 0,
-                    ["respuestas"] = new JsonArray((p["respuestas"]?.AsArray() ?? new JsonArray()).Select((x, j) => (JsonNode)new JsonObject
-                        { ["tcamtrespuestaid"] = Int(p, "id") * 10 + j + 1, ["orden"] = (j + 1).ToString(), ["descripcion"] = x.ToString() }).ToArray())
+                    // An open question carries one answer entry: the id its free text is saved under.
+                    ["respuestas"] = new JsonArray((p["respuestas"]?.AsArray() is JsonArray rs && rs.Count > 0 ? rs.Select(x => x.ToString()) : Str(p, "tipo_dato") == "ABIERTO" ? new[] { "" } : new string[0]).Select((x, j) => (JsonNode)new JsonObject
+                        { ["tcamtrespuestaid"] = Int(p, "id") * 10 + j + 1, ["orden"] = (j + 1).ToString(), ["descripcion"] = x }).ToArray())
                 }).ToArray();
                 return A(new JsonArray(new JsonObject { ["area"] = r["pais"], ["nombre"] = Str(enc, "nombre"), ["tcamtencuestaid"] = Int(enc, "id"), ["cnt_preguntas"] = preguntas.Length, ["preguntas"] = new JsonArray(preguntas) }));
             });
