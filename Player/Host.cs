@@ -127,6 +127,9 @@ namespace Player
 				case "type":
 					note = TypeText(arg);
 					break;
+				case "drag":
+					note = Drag(arg);
+					break;
 				case "back":
 					Input.HostPressKey(KeyCode.Escape);
 					Settle();
@@ -140,7 +143,7 @@ namespace Player
 					Settle();
 					break;
 				default:
-					return "commands: screen | tap TEXT | tap X Y | type TEXT | back | wait SECONDS | quit";
+					return "commands: screen | tap TEXT | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | back | wait SECONDS | quit";
 			}
 			return (note != null ? note + "\n" : "") + Screen();
 		}
@@ -170,6 +173,32 @@ namespace Player
 			EngineHost.Frame();
 			Input.HostTouch(point, TouchPhase.Ended);
 			Input.HostSetMouse(point, false);
+			EngineHost.Frame();
+			Settle();
+			return null;
+		}
+
+		/// <summary>A finger put down at (X1,Y1), moved over some frames to (X2,Y2) and lifted (pixels from the top left): scrolls lists.</summary>
+		string Drag(string arg)
+		{
+			float[] v = arg.Split(' ').Select(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : float.NaN).ToArray();
+			if (v.Length != 4 || v.Any(float.IsNaN))
+				return "usage: drag X1 Y1 X2 Y2";
+			const int steps = 20;
+			for (int i = 0; i <= steps; i++)
+			{
+				var point = new Vector2(v[0] + (v[2] - v[0]) * i / steps, UnityEngine.Screen.height - (v[1] + (v[3] - v[1]) * i / steps));
+				Input.HostTouch(point, i == 0 ? TouchPhase.Began : TouchPhase.Moved);
+				EngineHost.Frame();
+			}
+			// Held still before it is lifted, so the list stops where the finger left it.
+			var end = new Vector2(v[2], UnityEngine.Screen.height - v[3]);
+			for (int i = 0; i < 10; i++)
+			{
+				Input.HostTouch(end, TouchPhase.Stationary);
+				EngineHost.Frame();
+			}
+			Input.HostTouch(end, TouchPhase.Ended);
 			EngineHost.Frame();
 			Settle();
 			return null;
@@ -209,6 +238,17 @@ namespace Player
 			return p.x >= 0 && p.y >= 0 && p.x <= UnityEngine.Screen.width && p.y <= UnityEngine.Screen.height;
 		}
 
+		/// <summary>Inside the window of the scrolling panel it sits in, if any (its depth-mask planes hide the rest).</summary>
+		static bool InScrollWindow(GameObject go, Vector3 world)
+		{
+			var scrollable = Helpers.FindScriptRecursively<Gui3D.Controls.Scrollable>(go);
+			var window = scrollable == null ? null : scrollable.transform.Find("coliderBackground");
+			if (window == null || window.GetComponent<Renderer>() == null)
+				return true;
+			Bounds bounds = window.GetComponent<Renderer>().bounds;
+			return world.x >= bounds.min.x && world.x <= bounds.max.x && world.y >= bounds.min.y && world.y <= bounds.max.y;
+		}
+
 		static readonly FieldInfo tapHandlers = typeof(MyGameObject).GetField("TapEventHandlerList", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		List<Item> Visible()
@@ -223,7 +263,7 @@ namespace Player
 					continue;
 				Vector3 center = renderer != null ? renderer.bounds.center : text.transform.position;
 				Vector2 p = CameraFor(text.gameObject).WorldToScreenPoint(center);
-				if (OnScreen(p))
+				if (OnScreen(p) && InScrollWindow(text.gameObject, center))
 					items.Add(new Item { Label = text.Text.Replace("\n", " ").Trim(), Point = p });
 			}
 			foreach (var control in UnityEngine.Object.FindObjectsOfType(typeof(MyGameObject)).Cast<MyGameObject>())
@@ -235,7 +275,7 @@ namespace Player
 				if (!tappable)
 					continue;
 				Vector2 p = CameraFor(control.gameObject).WorldToScreenPoint(control.transform.position);
-				if (OnScreen(p))
+				if (OnScreen(p) && InScrollWindow(control.gameObject, control.transform.position))
 					items.Add(new Item { Label = control.gameObject.name, Point = p, Icon = true });
 			}
 			return items.OrderByDescending(i => Math.Round(i.Point.y)).ThenBy(i => i.Point.x).ToList();
