@@ -239,7 +239,18 @@ namespace App.Tests
 			Assert.Equal("-999", (string)Assert.Single(respuestas)["respuestas"]);
 		}
 
-		// ------------------------------------------------------------------ B.50 About, B.52 Support chat
+		// ------------------------------------------------------------------ B.49 Social networks, B.50 About, B.52 Support chat
+
+		[Fact]
+		public void ASocialNetworkOpensInTheBrowserOnceTheChargeNoticeIsAccepted()
+		{
+			using var session = new AppSession();
+			var screens = session.Screens(LoggedIn("Panam", "ana@cybeno.pa", "tap Images", "tap 338 1246", "tap redesSociales",
+				"tap Facebook", "tap NO", "tap Facebook", "tap SÍ"));
+			Assert.Contains("avisoCobro", screens[^4]);
+			Assert.DoesNotContain("[browser]", screens[^3]);
+			Assert.StartsWith("[browser] " + session.Backend.BaseUrl + "/web/facebook", screens[^1]);
+		}
 
 		[Fact]
 		public void AboutShowsTheVersion()
