@@ -99,9 +99,14 @@ namespace Player
 		public void Settle()
 		{
 			int idle = 0;
-			for (int frame = 0; frame < MaxFrames && !QuitRequested; frame++)
+			var deadline = DateTime.Now.AddMinutes(1);
+			// A reply still on its way is waited for in wall-clock time (a loaded machine answers late), not cut off by the frame count.
+			for (int frame = 0; (frame < MaxFrames || WWW.Pending > 0 && DateTime.Now < deadline) && !QuitRequested; frame++)
 			{
 				EngineHost.Frame();
+				// While a reply is awaited the frames keep the phone's pace, so the app's own timers don't run ahead of the network.
+				if (WWW.Pending > 0)
+					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(Time.deltaTime));
 				bool busy = WWW.Pending > 0 || iTween.Running > 0 || LeanTween.Running > 0;
 				idle = busy ? 0 : idle + 1;
 				if (idle >= SettleFrames)
@@ -130,6 +135,9 @@ namespace Player
 				case "drag":
 					note = Drag(arg);
 					break;
+				case "clear":
+					note = ClearText();
+					break;
 				case "back":
 					Input.HostPressKey(KeyCode.Escape);
 					Settle();
@@ -143,7 +151,7 @@ namespace Player
 					Settle();
 					break;
 				default:
-					return "commands: screen | tap TEXT | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | back | wait SECONDS | quit";
+					return "commands: screen | tap TEXT | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | clear | back | wait SECONDS | quit";
 			}
 			return (note != null ? note + "\n" : "") + Screen();
 		}
@@ -199,6 +207,18 @@ namespace Player
 				EngineHost.Frame();
 			}
 			Input.HostTouch(end, TouchPhase.Ended);
+			EngineHost.Frame();
+			Settle();
+			return null;
+		}
+
+		/// <summary>Deletes the text of the input that has the keyboard (the keyboard stays open for a following type).</summary>
+		string ClearText()
+		{
+			var keyboard = TouchScreenKeyboard.Current;
+			if (keyboard == null || !keyboard.active || keyboard.done)
+				return "no input has the keyboard: tap one first";
+			keyboard.text = "";
 			EngineHost.Frame();
 			Settle();
 			return null;
