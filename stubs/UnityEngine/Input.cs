@@ -94,12 +94,8 @@ namespace UnityEngine
             return Current = new TouchScreenKeyboard { text = text ?? "", type = keyboardType };
         }
 
-        /// <summary>Host: keys typed on the keyboard; a backspace character ('\b') deletes the last character.</summary>
-        public void HostType(string typed)
-        {
-            foreach (char c in typed)
-                text = c != '\b' ? text + c : text.Length > 0 ? text.Substring(0, text.Length - 1) : text;
-        }
+        /// <summary>Host: keys typed on the keyboard.</summary>
+        public void HostType(string typed) => text += typed;
 
         /// <summary>Host: the keyboard's Done key.</summary>
         public void HostDone() { done = true; active = false; }

@@ -6,9 +6,6 @@ namespace App.Tests
 {
 	public class OtherTests
 	{
-		/// <summary>The Delete key pressed enough times to empty an input that shows an amount.</summary>
-		const string Borrar = "\b\b\b\b\b\b\b\b";
-
 		/// <summary>Logs in from a fresh start, declines the push notifications question, then runs the commands.</summary>
 		static string[] LoggedIn(string country, string email, params string[] commands)
 		{
@@ -81,10 +78,10 @@ namespace App.Tests
 			var screens = session.Screens(LoggedIn("Panam", "ana@cybeno.pa", ToReferralForm.Concat(new[] {
 				"tap botonGuardarReferido", "tap ACEPTAR",
 				"tap 553 432", "type 6655", "tap ACEPTAR",
-				"tap 553 432", "type " + Borrar + "62220002", "tap 553 502", "type Beto", "tap botonGuardarReferido", "tap SÍ" }).ToArray()));
-			Assert.Contains("errorTelefonoVacio", screens[^11]);
-			Assert.Contains("errorTelefono", screens[^8]);
-			Assert.DoesNotContain("errorTelefonoVacio", screens[^8]);
+				"tap 553 432", "clear", "type 62220002", "tap 553 502", "type Beto", "tap botonGuardarReferido", "tap SÍ" }).ToArray()));
+			Assert.Contains("errorTelefonoVacio", screens[^12]);
+			Assert.Contains("errorTelefono", screens[^9]);
+			Assert.DoesNotContain("errorTelefonoVacio", screens[^9]);
 			Assert.Contains("El número 62220002 ya es cliente Cybeno", screens[^1]);
 			Assert.Single(session.Backend.Line("61110001")["referidos"].AsArray());
 		}
@@ -162,13 +159,13 @@ namespace App.Tests
 			using var session = new AppSession();
 			var screens = session.Screens(LoggedIn("Panam", "beto@cybeno.pa", ToAssociation.Concat(new[] {
 				"tap 397 434", "type 62220002", "tap ACEPTAR",
-				"tap 397 434", "type " + Borrar + "61110006", "tap ACEPTAR",
-				"tap 397 434", "type " + Borrar + "63330007", "tap 649 434",
+				"tap 397 434", "clear", "type 61110006", "tap ACEPTAR",
+				"tap 397 434", "clear", "type 63330007", "tap 649 434",
 				"tap 397 434", "type 64440004", "tap 649 434",
 				"tap 397 434", "type 61110005", "tap 649 434",
 				"tap botonSiguiente", "tap Bolsa compartida" }).ToArray()));
-			Assert.Contains("mensajeErrorLineaPrincipal", screens[^16]);
-			Assert.Contains("mensajeNumeroYaExiste", screens[^13]);
+			Assert.Contains("mensajeErrorLineaPrincipal", screens[^18]);
+			Assert.Contains("mensajeNumeroYaExiste", screens[^14]);
 			Assert.Contains("mensajeNumerosExcedentes 3", screens[^1]);
 		}
 
@@ -181,9 +178,9 @@ namespace App.Tests
 			var screens = session.Screens(CarlaIn(
 				"tap botonAsignacionSaldo", "tap 497 485", "type 63330007", "tap 497 588", "type 5", "tap botonGuardar", "tap SÍ", "tap ACEPTAR",
 				"tap Images", "tap consultaServicios", "tap botonPlanesAlaMedida", "tap botonDistribucionSaldo",
-				"tap 594 658", "type " + Borrar + "10", "tap 594 574", "type " + Borrar + "25", "tap botonGuardar", "tap SÍ"));
-			Assert.Contains("mensajeConfirmacionAsignacion 63330007 $ 5.00", screens[^13]);
-			Assert.Contains("$35.00", screens[^7]);                 // the group page: the bonus grew by what was assigned
+				"tap 594 658", "clear", "type 10", "tap 594 574", "clear", "type 25", "tap botonGuardar", "tap SÍ"));
+			Assert.Contains("mensajeConfirmacionAsignacion 63330007 $ 5.00", screens[^15]);
+			Assert.Contains("$35.00", screens[^9]);                 // the group page: the bonus grew by what was assigned
 			Assert.Contains("Distribución aplicada", screens[^1]);
 			var plan = State(session, s => s["lineas"]["63330003"]["planMedida"]);
 			Assert.Equal(15, (double)plan["disponible"]);
@@ -198,12 +195,12 @@ namespace App.Tests
 			using var session = new AppSession();
 			var screens = session.Screens(CarlaIn(
 				"tap botonAsignacionSaldo", "tap 497 485", "type 63330003", "tap ACEPTAR",
-				"tap 497 485", "type " + Borrar + "61110001", "tap ACEPTAR",
-				"tap 497 485", "type " + Borrar + "63330007", "tap 497 588", "type 21", "tap ACEPTAR",
-				"back", "tap botonDistribucionSaldo", "tap 594 574", "type " + Borrar + "11"));
-			Assert.Contains("mensajeLineaPiloto", screens[^14]);
-			Assert.Contains("mensajeLineaIncorrecta", screens[^11]);
-			Assert.Contains("mensajeSaldoExcedente", screens[^6]);
+				"tap 497 485", "clear", "type 61110001", "tap ACEPTAR",
+				"tap 497 485", "clear", "type 63330007", "tap 497 588", "type 21", "tap ACEPTAR",
+				"back", "tap botonDistribucionSaldo", "tap 594 574", "clear", "type 11"));
+			Assert.Contains("mensajeLineaPiloto", screens[^17]);
+			Assert.Contains("mensajeLineaIncorrecta", screens[^13]);
+			Assert.Contains("mensajeSaldoExcedente", screens[^7]);
 			Assert.Contains("mensajeMontoExcedido", screens[^1]);
 			Assert.Equal(20, (double)State(session, s => s["lineas"]["63330003"]["planMedida"]["disponible"]));
 		}
