@@ -127,6 +127,9 @@ namespace Player
 				case "type":
 					note = TypeText(arg);
 					break;
+				case "drag":
+					note = Drag(arg);
+					break;
 				case "back":
 					Input.HostPressKey(KeyCode.Escape);
 					Settle();
@@ -140,7 +143,7 @@ namespace Player
 					Settle();
 					break;
 				default:
-					return "commands: screen | tap TEXT | tap X Y | type TEXT | back | wait SECONDS | quit";
+					return "commands: screen | tap TEXT | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | back | wait SECONDS | quit";
 			}
 			return (note != null ? note + "\n" : "") + Screen();
 		}
@@ -170,6 +173,32 @@ namespace Player
 			EngineHost.Frame();
 			Input.HostTouch(point, TouchPhase.Ended);
 			Input.HostSetMouse(point, false);
+			EngineHost.Frame();
+			Settle();
+			return null;
+		}
+
+		/// <summary>A finger put down at (X1,Y1), moved over some frames to (X2,Y2) and lifted (pixels from the top left): scrolls lists.</summary>
+		string Drag(string arg)
+		{
+			float[] v = arg.Split(' ').Select(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : float.NaN).ToArray();
+			if (v.Length != 4 || v.Any(float.IsNaN))
+				return "usage: drag X1 Y1 X2 Y2";
+			const int steps = 20;
+			for (int i = 0; i <= steps; i++)
+			{
+				var point = new Vector2(v[0] + (v[2] - v[0]) * i / steps, UnityEngine.Screen.height - (v[1] + (v[3] - v[1]) * i / steps));
+				Input.HostTouch(point, i == 0 ? TouchPhase.Began : TouchPhase.Moved);
+				EngineHost.Frame();
+			}
+			// Held still before it is lifted, so the list stops where the finger left it.
+			var end = new Vector2(v[2], UnityEngine.Screen.height - v[3]);
+			for (int i = 0; i < 10; i++)
+			{
+				Input.HostTouch(end, TouchPhase.Stationary);
+				EngineHost.Frame();
+			}
+			Input.HostTouch(end, TouchPhase.Ended);
 			EngineHost.Frame();
 			Settle();
 			return null;
