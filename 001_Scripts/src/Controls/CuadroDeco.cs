@@ -73,7 +73,7 @@ namespace Scripts.Controls{
 			container = MyGameObject.Instantiate<VerticalStack> ();
 			accentColor = color;
 			tituloLabel = MyGameObject.Instantiate<CybenoBoldWhiteTextBox> ();
-			tituloLabel.create (titulo, width * 0.85f);
+			tituloLabel.create (titulo, width * 0.85f, 0);
 			tituloLabel.AligmentMode = CCText.AlignmentMode.Center;
 			tituloLabel.MarginProperty.Top = 0.04f;
 			container.AddChildren (tituloLabel);

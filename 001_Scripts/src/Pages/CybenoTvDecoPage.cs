@@ -125,7 +125,7 @@ namespace Scripts.Pages
             secondLeter.AddChildren(circleNavigationControl);
 
             var etiqueta = Instantiate<CybenoBoldWhiteTextBox>();
-            etiqueta.create(pantalla.getEtiqueta("tituloSeleccionDecodificador").valor, ActualDimentions.x * 0.8f);
+            etiqueta.create(pantalla.getEtiqueta("tituloSeleccionDecodificador").valor, ActualDimentions.x * 0.8f, 0);
             etiqueta.FontColor = MyColors.facturasBlue;
 
             etiqueta.MarginProperty.Bottom = 0.045f;
@@ -200,7 +200,7 @@ namespace Scripts.Pages
             if (cantidadSimples > 0 || cantidadHibridos > 0)
             {
                 etiqueta = Instantiate<CybenoBoldWhiteTextBox>();
-                etiqueta.create(pantalla.getEtiqueta("tituloDecosAdicionales").valor, ActualDimentions.x * 0.8f);
+                etiqueta.create(pantalla.getEtiqueta("tituloDecosAdicionales").valor, ActualDimentions.x * 0.8f, 0);
                 etiqueta.FontColor = MyColors.facturasBlue;
                 etiqueta.MarginProperty.Top = 0.05f;
                 copy.AddChildren(etiqueta);

@@ -236,7 +236,7 @@ namespace Scripts.Pages
             //---------------TITLE--------------------
             CybenoBoldWhiteTextBox title = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
             title.create(pantalla.getEtiqueta("tituloResumenPedido").valor
-                , ActualDimentions.x * 0.8f);
+                , ActualDimentions.x * 0.8f, 0);
             title.FontColor = MyColors.facturasBlue;
             title.MarginProperty.Bottom = 0.045f;
             vStack.AddChildren(title);
@@ -247,7 +247,7 @@ namespace Scripts.Pages
 
             title = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
             title.create(pantalla.getEtiqueta("tituloDetallesServicio").valor
-                , width * 0.9f);
+                , width * 0.9f, 0);
             title.FontColor = MyColors.barGray;
             summaryContainer.AddChildren(title);
 
@@ -256,13 +256,13 @@ namespace Scripts.Pages
             // A null package id or price is shown as an empty string, so the row keeps its layout.
             string paqueteNombre = FormsDataRegistroDTH.getInstance().paqueteId != null ? FormsDataRegistroDTH.getInstance().paqueteId : string.Empty;
             itemText.create(paqueteNombre
-                , width * 0.9f * 0.7f);
+                , width * 0.9f * 0.7f, 0);
             itemText.FontColor = MyColors.barGray;
             row.AddChildren(itemText);
             itemText = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
             string paquetePrecio = FormsDataRegistroDTH.getInstance().paquetePrecio != null ? FormsDataRegistroDTH.getInstance().paquetePrecio : string.Empty;
             itemText.create(paquetePrecio
-                , width * 0.9f * 0.3f);
+                , width * 0.9f * 0.3f, 0);
             itemText.FontColor = MyColors.barGray;
             itemText.AligmentMode = CCText.AlignmentMode.Right;
             row.AddChildren(itemText);
@@ -275,14 +275,14 @@ namespace Scripts.Pages
             // amount.
             string decodificadorNombre = decodificador != null && decodificador.titulo != null ? decodificador.titulo : string.Empty;
             itemText.create(decodificadorNombre
-                , width * 0.9f * 0.7f);
+                , width * 0.9f * 0.7f, 0);
             itemText.FontColor = MyColors.barGray;
             row.AddChildren(itemText);
             itemText = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
             string decodificadorPrecio = decodificador != null && decodificador.moneda != null ? decodificador.moneda : string.Empty;
             decodificadorPrecio += " " + decodificador.precio.ToString("0.00");
             itemText.create(decodificadorPrecio
-                , width * 0.9f * 0.3f);
+                , width * 0.9f * 0.3f, 0);
             itemText.FontColor = MyColors.barGray;
             itemText.AligmentMode = CCText.AlignmentMode.Right;
             row.AddChildren(itemText);
@@ -317,7 +317,7 @@ namespace Scripts.Pages
                 itemText = MyGameObject.Instantiate<CybenoWhiteTextBox>();
                 string cantidadDecosSimples = pantalla.getEtiqueta("resumenSimplesTotales").valor.Replace("@valor", decosSimples.ToString());
                 itemText.create(cantidadDecosSimples
-                    , width * 0.9f * 0.7f);
+                    , width * 0.9f * 0.7f, 0);
                 itemText.FontColor = MyColors.barGray;
                 row.AddChildren(itemText);
                 itemText = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
@@ -325,7 +325,7 @@ namespace Scripts.Pages
                 // catalogue entry.
                 string precioDecosSimples = decodificador.moneda + " " + costoDecosSimples.ToString("0.00");
                 itemText.create(precioDecosSimples
-                    , width * 0.9f * 0.3f);
+                    , width * 0.9f * 0.3f, 0);
                 itemText.FontColor = MyColors.barGray;
                 itemText.AligmentMode = CCText.AlignmentMode.Right;
                 row.AddChildren(itemText);
@@ -353,13 +353,13 @@ namespace Scripts.Pages
                 itemText = MyGameObject.Instantiate<CybenoWhiteTextBox>();
                 string cantidadDecosSimples = pantalla.getEtiqueta("resumenHibridosTotales").valor.Replace("@valor", decosHibridos.ToString());
                 itemText.create(cantidadDecosSimples
-                    , width * 0.9f * 0.7f);
+                    , width * 0.9f * 0.7f, 0);
                 itemText.FontColor = MyColors.barGray;
                 row.AddChildren(itemText);
                 itemText = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
                 string precioDecosSimples = decodificador.moneda + " " + costoHibrido.ToString("0.00");
                 itemText.create(precioDecosSimples
-                    , width * 0.9f * 0.3f);
+                    , width * 0.9f * 0.3f, 0);
                 itemText.FontColor = MyColors.barGray;
                 itemText.AligmentMode = CCText.AlignmentMode.Right;
                 row.AddChildren(itemText);
@@ -376,7 +376,7 @@ namespace Scripts.Pages
             // without a currency prefix.
             string totalCompra = pantalla.getEtiqueta("resumenTotal").valor.Replace("@valor", paqueteMoneda + " " + FormsDataRegistroDTH.getInstance().getTotalCompra().ToString("0.00"));
             itemText.create(totalCompra
-                , width * 0.9f);
+                , width * 0.9f, 0);
             itemText.FontColor = MyColors.barGray;
             itemText.AligmentMode = CCText.AlignmentMode.Right;
             row.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Right;
@@ -390,24 +390,24 @@ namespace Scripts.Pages
 
             //---CLIENT-DETAILS-------
             title = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
-            title.create(pantalla.getEtiqueta("tituloDetallesCliente").valor, width * 0.9f);
+            title.create(pantalla.getEtiqueta("tituloDetallesCliente").valor, width * 0.9f, 0);
             title.FontColor = MyColors.barGray;
             title.MarginProperty.Top = margin;
             summaryContainer.AddChildren(title);
 
 
             CybenoWhiteTextBox textBox = MyGameObject.Instantiate<CybenoWhiteTextBox>();
-            textBox.create(pantalla.getEtiqueta("etiquetaCorreo").valor, width * 0.9f);
+            textBox.create(pantalla.getEtiqueta("etiquetaCorreo").valor, width * 0.9f, 0);
             textBox.FontColor = MyColors.barGray;
             summaryContainer.AddChildren(textBox);
 
             textBox = MyGameObject.Instantiate<CybenoWhiteTextBox>();
-            textBox.create(DataModels.Session.logueado ? DataModels.Session.email : FormsDataRegistroDTH.getInstance().cuentaCorreo, width * 0.9f);
+            textBox.create(DataModels.Session.logueado ? DataModels.Session.email : FormsDataRegistroDTH.getInstance().cuentaCorreo, width * 0.9f, 0);
             textBox.FontColor = MyColors.barGray;
             summaryContainer.AddChildren(textBox);
 
             textBox = MyGameObject.Instantiate<CybenoWhiteTextBox>();
-            textBox.create(pantalla.getEtiqueta("etiquetaNombre").valor + ":", width * 0.9f);
+            textBox.create(pantalla.getEtiqueta("etiquetaNombre").valor + ":", width * 0.9f, 0);
             textBox.FontColor = MyColors.barGray;
             summaryContainer.AddChildren(textBox);
 
@@ -426,26 +426,26 @@ namespace Scripts.Pages
             }
             
             textBox = MyGameObject.Instantiate<CybenoWhiteTextBox>();
-            textBox.create(nombre, 1.113719f);
+            textBox.create(nombre, 1.113719f, 0);
             textBox.FontColor = MyColors.barGray;
             summaryContainer.AddChildren(textBox);
 
             textBox = MyGameObject.Instantiate<CybenoWhiteTextBox>();
             string tipoDocumento = data.cuentaNombreTipoDocumento;
-            textBox.create(tipoDocumento + ":", width * 0.9f);
+            textBox.create(tipoDocumento + ":", width * 0.9f, 0);
             textBox.FontColor = MyColors.barGray;
             summaryContainer.AddChildren(textBox);
 
             textBox = MyGameObject.Instantiate<CybenoWhiteTextBox>();
             nombre = FormsDataRegistroDTH.getInstance().cuentaNumeroDocumento != null ? FormsDataRegistroDTH.getInstance().cuentaNumeroDocumento : string.Empty;
-            textBox.create(nombre, width * 0.9f);
+            textBox.create(nombre, width * 0.9f, 0);
             textBox.FontColor = MyColors.barGray;
             summaryContainer.AddChildren(textBox);
 
 
             //DETALLE-INSTALACION
             title = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
-            title.create(pantalla.getEtiqueta("tituloDirInstalacion").valor, width * 0.9f);
+            title.create(pantalla.getEtiqueta("tituloDirInstalacion").valor, width * 0.9f, 0);
             title.FontColor = MyColors.barGray;
             title.MarginProperty.Top = margin;
             summaryContainer.AddChildren(title);
@@ -454,7 +454,7 @@ namespace Scripts.Pages
             // The installation address gets the same 36-character split so a long unbroken address
             // can still wrap inside the 1.113719-wide box.
             textBox.create(System.Text.RegularExpressions.Regex.Replace(FormsDataRegistroDTH.getInstance().direccionDireccionExacta, ".{36}", "$0 ")
-            , 1.113719f);
+            , 1.113719f, 0);
             textBox.FontColor = MyColors.barGray;
             summaryContainer.AddChildren(textBox);
 
@@ -472,7 +472,7 @@ namespace Scripts.Pages
 
             row = MyGameObject.Instantiate<HorizontalStack>();
             title = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
-            title.create(pantalla.getEtiqueta("anexoServicios").valor, width * 0.875f * 0.96f);
+            title.create(pantalla.getEtiqueta("anexoServicios").valor, width * 0.875f * 0.96f, 0);
             title.FontColor = MyColors.barGray;
             row.AddChildren(title);
 

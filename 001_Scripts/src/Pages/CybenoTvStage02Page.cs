@@ -338,7 +338,7 @@ namespace Scripts.Pages
 			
 				formulario.addValidator (txtIdentificacion, new RequiredValidator (new EtiquetasModel (CodPantalla.contratacionDTH, "errorTipoDocumento").valor));
 				formulario.addValidator (txtNumIdentificacion, new CustomValidator (delegate() {
-					return Regex.IsMatch (txtNumIdentificacion.Text, "^[A-z0-9]+$");
+					return Regex.IsMatch (txtNumIdentificacion.Text, "^[A-Za-z0-9]+$");
 				}, new EtiquetasModel (CodPantalla.contratacionDTH, "errorNumeroIdentificacion").valor));
 				// Besides the character check above, the number must be 1 to 20 characters long.
 				formulario.addValidator (txtNumIdentificacion, new LengthValidator (1, 20, new EtiquetasModel (CodPantalla.contratacionDTH, "errorLimiteIdentificacion").valor));

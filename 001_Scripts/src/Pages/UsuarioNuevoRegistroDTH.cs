@@ -458,7 +458,7 @@ namespace Scripts.Pages
             // Both the pattern check and the 1 to 20 length check are registered on the ID number.
             // Either one can reject the input.
             formulario.addValidator(txtNumIdentificacion, new CustomValidator(delegate () {
-                return Regex.IsMatch(txtNumIdentificacion.Text, @"^[A-z0-9]+$");
+                return Regex.IsMatch(txtNumIdentificacion.Text, @"^[A-Za-z0-9]+$");
             }, new EtiquetasModel(CodPantalla.contratacionDTH, "errorNumeroIdentificacion").valor));
             formulario.addValidator(txtNumIdentificacion, new LengthValidator(1, 20, new EtiquetasModel(CodPantalla.contratacionDTH, "errorLimiteIdentificacion").valor));
 
