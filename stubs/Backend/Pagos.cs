@@ -101,7 +101,8 @@ namespace Backend
                 if (!string.IsNullOrEmpty(Str(t, "anoExpira"))) card["anio"] = Str(t, "anoExpira");
                 return MT(r, "0", "Tarjeta modificada");
             }));
-            On("POST /director/misservicios/consultartarjetasregistradaspgp", r => ConUsuario(r, u => MT(r).Also(o => o["tarjetaRegistrada"] = new JsonArray(Arr(u, "tarjetasPGP")
+            // A new TV customer (no session, no account yet) has no saved cards.
+            On("POST /director/misservicios/consultartarjetasregistradaspgp", r => UsuarioDe(r) == null && string.IsNullOrEmpty(r["token"]) ? MT(r).Also(o => o["tarjetaRegistrada"] = new JsonArray()) : ConUsuario(r, u => MT(r).Also(o => o["tarjetaRegistrada"] = new JsonArray(Arr(u, "tarjetasPGP")
                 .Where(t => Str(t, "estado") != "ELIMINADA").Select(t => TarjetaRegistrada(t, u)).ToArray()))));
             On("POST /director/misservicios/modificartarjetaregistradapgp", r => ConUsuario(r, u =>
             {
@@ -333,7 +334,7 @@ namespace Backend
                 url = (r.Form.TryGetValue("URLKO", out var ko) ? ko : UrlRetorno + "ko") + "?tcamtlogid=" + (id ?? "-1") + "&codResultado=-1";
             else
             {
-                if (Str(log, "tipo") == "AFILIACION") log["pan"] = Mask("4111111111" + new Random().Next(100000, 999999));
+                if (Str(log, "tipo") is "AFILIACION" or "DTH") log["pan"] = Mask("4111111111" + new Random().Next(100000, 999999));
                 var ok = Cobrar(log);
                 url = (ok ? r.Form["URLOK"] : r.Form["URLKO"]) + "?tcamtlogid=" + id + "&codResultado=" + (ok ? "0" : "-2")
                       + (log["tarjetaId"] != null ? "&tcppusuariotokenid=" + Str(log, "tarjetaId") : "");
@@ -379,6 +380,7 @@ namespace Backend
                     Compra(dest, p, "TARJETA");
                     break;
                 case "AFILIACION":
+                case "DTH" when u != null: // a TV payment keeps the card for the monthly charges
                     var id = NextId("tarjetaPGP");
                     log["tarjetaId"] = id;
                     log["tarjeta"] = "PGP" + id;
