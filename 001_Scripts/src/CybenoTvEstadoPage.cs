@@ -105,7 +105,7 @@ public class CybenoTvEstadoPage : MyPage
     void drawOrder(VerticalStack container, OrdenesServicio orden)
     {
         var etiqueta = Instantiate<CybenoBoldWhiteTextBox>();
-        etiqueta.create(pantalla.getEtiqueta("tituloEstado").valor, ActualDimentions.x * 0.8f);
+        etiqueta.create(pantalla.getEtiqueta("tituloEstado").valor, ActualDimentions.x * 0.8f, 0);
         etiqueta.FontColor = MyColors.facturasBlue;
         etiqueta.MarginProperty.Top = 0.1f;
         container.AddChildren(etiqueta);
@@ -122,7 +122,7 @@ public class CybenoTvEstadoPage : MyPage
         if (orden != null && orden.id_orden_servicio != null && orden.estado != null)
         {
             etiqueta = Instantiate<CybenoBoldWhiteTextBox>();
-            etiqueta.create(orden.id_orden_servicio + ": " + orden.estado, ActualDimentions.x * 0.8f * 0.7f);
+            etiqueta.create(orden.id_orden_servicio + ": " + orden.estado, ActualDimentions.x * 0.8f * 0.7f, 0);
             etiqueta.FontColor = MyColors.barGray;
             etiqueta.MarginProperty.Left = 0.03f;
             horizontalStack.AddChildren(etiqueta);

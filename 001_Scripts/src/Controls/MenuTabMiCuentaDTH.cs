@@ -102,7 +102,7 @@ namespace Scripts.Controls
       // still created and keeps its place in the layout.
       nombreTitleStr = (rootObject != null && rootObject.planActivo != null && !String.IsNullOrEmpty(rootObject.planActivo.descPaquete))? rootObject.planActivo.descPaquete : "  ";
       nombreTitle = MyGameObject.Instantiate<CybenoWhiteTextBox>();
-      nombreTitle.create(nombreTitleStr, (menu.ActualDimentions.x)*factor);
+      nombreTitle.create(nombreTitleStr, (menu.ActualDimentions.x)*factor, 0);
       nombreTitle.FontColor = MyColors.barGray;
       nombreTitle.MarginProperty.Top = Margins.MARGIN_TOP_FORMS;
       menu.Add(nombreTitle);
