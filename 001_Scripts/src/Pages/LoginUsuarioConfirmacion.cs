@@ -726,7 +726,7 @@ namespace Scripts.Pages
 							
 							Bootstrap.Script.topBar.setBackgroundCybenoLogo();
 							
-							if(numeroRegistrado.telefono == 0 && numeroNotificado.notificacion == -1 && Platform.ActualRunningPlatform != Platform.RunningPlatform.WP8)
+							if(DataModels.Session.esCybenoTv != esCybenoTvState.ordenServicio && numeroRegistrado.telefono == 0 && numeroNotificado.notificacion == -1 && Platform.ActualRunningPlatform != Platform.RunningPlatform.WP8)
 							{
 								MyMessageBox.Question(new EtiquetasModel(CodPantalla.configuracion, Scripts.DataModels.Session.codPais, "preguntaNotificacion").valor).Callback+=(response) => {
 									
