@@ -139,7 +139,8 @@ namespace Backend
                 var plan = State["dth"]["planes"].AsArray().FirstOrDefault(p => Str(p, "cod") == Str(r.Body, "codPlanNuevo"));
                 if (plan == null) return MT(r, NoEncontrado, "El plan elegido no existe");
                 if (Str(plan, "cod") == Str(tv, "planActivo")) return MT(r, "-7006", "Ya tiene contratado ese plan");
-                var cobro = CobroDth(r.Body["notificaCobro"], Num(plan, "precio"));
+                // tipoCambio "P": the change waits for the next bill, nothing is charged now.
+                var cobro = Str(r.Body, "tipoCambio") == "P" ? null : CobroDth(r.Body["notificaCobro"], Num(plan, "precio"));
                 if (cobro != null) return MT(r, "-7001", cobro);
                 tv["planActivo"] = Str(plan, "cod");
                 return MT(r, "0", "Cambio de plan a " + Str(plan, "titulo") + " registrado");
@@ -226,7 +227,7 @@ namespace Backend
         JsonObject ConTv(Req r, Func<JsonObject, JsonObject, JsonObject> f) => ConLinea(r, l =>
             l["dth"] is JsonObject tv ? f(l, tv) : MT(r, NoDisponible, "La línea no es cliente Cybeno TV"));
 
-        /// <summary>A TV change paid by card must name an approved charge (tipoCobro "C" with numAut); "E" is charged to the next bill.</summary>
+        /// <summary>A TV change paid by card must name an approved charge (tipoCobro "C" with numAut); "E" is paid in cash at a store.</summary>
         string CobroDth(JsonNode cobro, double monto)
         {
             if (monto <= 0 || Str(cobro, "tipoCobro") == "E") return null;
