@@ -125,7 +125,8 @@ namespace Player
 					note = Tap(arg);
 					break;
 				case "type":
-					note = TypeText(arg);
+				case "retype":
+					note = TypeText(arg, verb == "retype");
 					break;
 				case "drag":
 					note = Drag(arg);
@@ -143,7 +144,7 @@ namespace Player
 					Settle();
 					break;
 				default:
-					return "commands: screen | tap TEXT | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | back | wait SECONDS | quit";
+					return "commands: screen | tap TEXT | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | retype TEXT | back | wait SECONDS | quit";
 			}
 			return (note != null ? note + "\n" : "") + Screen();
 		}
@@ -191,7 +192,7 @@ namespace Player
 				Input.HostTouch(point, i == 0 ? TouchPhase.Began : TouchPhase.Moved);
 				EngineHost.Frame();
 			}
-			// Held still before it is lifted, so the list stops where the finger left it.
+			// Held still a moment before it is lifted, as a finger is.
 			var end = new Vector2(v[2], UnityEngine.Screen.height - v[3]);
 			for (int i = 0; i < 10; i++)
 			{
@@ -204,11 +205,14 @@ namespace Player
 			return null;
 		}
 
-		string TypeText(string text)
+		/// <summary>Types into the input that has the keyboard; retype first deletes what the input already holds.</summary>
+		string TypeText(string text, bool replace)
 		{
 			var keyboard = TouchScreenKeyboard.Current;
 			if (keyboard == null || !keyboard.active || keyboard.done)
 				return "no input has the keyboard: tap one first";
+			if (replace)
+				keyboard.text = "";
 			keyboard.HostType(text);
 			EngineHost.Frame();
 			keyboard.HostDone();
