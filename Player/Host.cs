@@ -125,11 +125,7 @@ namespace Player
 					note = Tap(arg);
 					break;
 				case "type":
-				case "retype":
-					note = TypeText(arg, verb == "retype");
-					break;
-				case "drag":
-					note = Drag(arg);
+					note = TypeText(arg);
 					break;
 				case "back":
 					Input.HostPressKey(KeyCode.Escape);
@@ -144,7 +140,7 @@ namespace Player
 					Settle();
 					break;
 				default:
-					return "commands: screen | tap TEXT | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | retype TEXT | back | wait SECONDS | quit";
+					return "commands: screen | tap TEXT | tap X Y | type TEXT | back | wait SECONDS | quit";
 			}
 			return (note != null ? note + "\n" : "") + Screen();
 		}
@@ -179,40 +175,11 @@ namespace Player
 			return null;
 		}
 
-		/// <summary>A finger put down at (X1,Y1), moved over some frames to (X2,Y2) and lifted (pixels from the top left): scrolls lists.</summary>
-		string Drag(string arg)
-		{
-			float[] v = arg.Split(' ').Select(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : float.NaN).ToArray();
-			if (v.Length != 4 || v.Any(float.IsNaN))
-				return "usage: drag X1 Y1 X2 Y2";
-			const int steps = 20;
-			for (int i = 0; i <= steps; i++)
-			{
-				var point = new Vector2(v[0] + (v[2] - v[0]) * i / steps, UnityEngine.Screen.height - (v[1] + (v[3] - v[1]) * i / steps));
-				Input.HostTouch(point, i == 0 ? TouchPhase.Began : TouchPhase.Moved);
-				EngineHost.Frame();
-			}
-			// Held still a moment before it is lifted, as a finger is.
-			var end = new Vector2(v[2], UnityEngine.Screen.height - v[3]);
-			for (int i = 0; i < 10; i++)
-			{
-				Input.HostTouch(end, TouchPhase.Stationary);
-				EngineHost.Frame();
-			}
-			Input.HostTouch(end, TouchPhase.Ended);
-			EngineHost.Frame();
-			Settle();
-			return null;
-		}
-
-		/// <summary>Types into the input that has the keyboard; retype first deletes what the input already holds.</summary>
-		string TypeText(string text, bool replace)
+		string TypeText(string text)
 		{
 			var keyboard = TouchScreenKeyboard.Current;
 			if (keyboard == null || !keyboard.active || keyboard.done)
 				return "no input has the keyboard: tap one first";
-			if (replace)
-				keyboard.text = "";
 			keyboard.HostType(text);
 			EngineHost.Frame();
 			keyboard.HostDone();
