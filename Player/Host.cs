@@ -99,9 +99,14 @@ namespace Player
 		public void Settle()
 		{
 			int idle = 0;
-			for (int frame = 0; frame < MaxFrames && !QuitRequested; frame++)
+			var deadline = DateTime.Now.AddMinutes(1);
+			// A reply still on its way is waited for in wall-clock time (a loaded machine answers late), not cut off by the frame count.
+			for (int frame = 0; (frame < MaxFrames || WWW.Pending > 0 && DateTime.Now < deadline) && !QuitRequested; frame++)
 			{
 				EngineHost.Frame();
+				// While a reply is awaited the frames keep the phone's pace, so the app's own timers don't run ahead of the network.
+				if (WWW.Pending > 0)
+					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(Time.deltaTime));
 				bool busy = WWW.Pending > 0 || iTween.Running > 0 || LeanTween.Running > 0;
 				idle = busy ? 0 : idle + 1;
 				if (idle >= SettleFrames)
@@ -127,6 +132,12 @@ namespace Player
 				case "type":
 					note = TypeText(arg);
 					break;
+				case "drag":
+					note = Drag(arg);
+					break;
+				case "clear":
+					note = ClearText();
+					break;
 				case "back":
 					Input.HostPressKey(KeyCode.Escape);
 					Settle();
@@ -140,7 +151,7 @@ namespace Player
 					Settle();
 					break;
 				default:
-					return "commands: screen | tap TEXT | tap X Y | type TEXT | back | wait SECONDS | quit";
+					return "commands: screen | tap TEXT | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | clear | back | wait SECONDS | quit";
 			}
 			return (note != null ? note + "\n" : "") + Screen();
 		}
@@ -170,6 +181,44 @@ namespace Player
 			EngineHost.Frame();
 			Input.HostTouch(point, TouchPhase.Ended);
 			Input.HostSetMouse(point, false);
+			EngineHost.Frame();
+			Settle();
+			return null;
+		}
+
+		/// <summary>A finger put down at (X1,Y1), moved over some frames to (X2,Y2) and lifted (pixels from the top left): scrolls lists.</summary>
+		string Drag(string arg)
+		{
+			float[] v = arg.Split(' ').Select(a => float.TryParse(a, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : float.NaN).ToArray();
+			if (v.Length != 4 || v.Any(float.IsNaN))
+				return "usage: drag X1 Y1 X2 Y2";
+			const int steps = 20;
+			for (int i = 0; i <= steps; i++)
+			{
+				var point = new Vector2(v[0] + (v[2] - v[0]) * i / steps, UnityEngine.Screen.height - (v[1] + (v[3] - v[1]) * i / steps));
+				Input.HostTouch(point, i == 0 ? TouchPhase.Began : TouchPhase.Moved);
+				EngineHost.Frame();
+			}
+			// Held still before it is lifted, so the list stops where the finger left it.
+			var end = new Vector2(v[2], UnityEngine.Screen.height - v[3]);
+			for (int i = 0; i < 10; i++)
+			{
+				Input.HostTouch(end, TouchPhase.Stationary);
+				EngineHost.Frame();
+			}
+			Input.HostTouch(end, TouchPhase.Ended);
+			EngineHost.Frame();
+			Settle();
+			return null;
+		}
+
+		/// <summary>Deletes the text of the input that has the keyboard (the keyboard stays open for a following type).</summary>
+		string ClearText()
+		{
+			var keyboard = TouchScreenKeyboard.Current;
+			if (keyboard == null || !keyboard.active || keyboard.done)
+				return "no input has the keyboard: tap one first";
+			keyboard.text = "";
 			EngineHost.Frame();
 			Settle();
 			return null;
@@ -209,6 +258,17 @@ namespace Player
 			return p.x >= 0 && p.y >= 0 && p.x <= UnityEngine.Screen.width && p.y <= UnityEngine.Screen.height;
 		}
 
+		/// <summary>Inside the window of the scrolling panel it sits in, if any (its depth-mask planes hide the rest).</summary>
+		static bool InScrollWindow(GameObject go, Vector3 world)
+		{
+			var scrollable = Helpers.FindScriptRecursively<Gui3D.Controls.Scrollable>(go);
+			var window = scrollable == null ? null : scrollable.transform.Find("coliderBackground");
+			if (window == null || window.GetComponent<Renderer>() == null)
+				return true;
+			Bounds bounds = window.GetComponent<Renderer>().bounds;
+			return world.x >= bounds.min.x && world.x <= bounds.max.x && world.y >= bounds.min.y && world.y <= bounds.max.y;
+		}
+
 		static readonly FieldInfo tapHandlers = typeof(MyGameObject).GetField("TapEventHandlerList", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		List<Item> Visible()
@@ -223,7 +283,7 @@ namespace Player
 					continue;
 				Vector3 center = renderer != null ? renderer.bounds.center : text.transform.position;
 				Vector2 p = CameraFor(text.gameObject).WorldToScreenPoint(center);
-				if (OnScreen(p))
+				if (OnScreen(p) && InScrollWindow(text.gameObject, center))
 					items.Add(new Item { Label = text.Text.Replace("\n", " ").Trim(), Point = p });
 			}
 			foreach (var control in UnityEngine.Object.FindObjectsOfType(typeof(MyGameObject)).Cast<MyGameObject>())
@@ -235,7 +295,7 @@ namespace Player
 				if (!tappable)
 					continue;
 				Vector2 p = CameraFor(control.gameObject).WorldToScreenPoint(control.transform.position);
-				if (OnScreen(p))
+				if (OnScreen(p) && InScrollWindow(control.gameObject, control.transform.position))
 					items.Add(new Item { Label = control.gameObject.name, Point = p, Icon = true });
 			}
 			return items.OrderByDescending(i => Math.Round(i.Point.y)).ThenBy(i => i.Point.x).ToList();
@@ -245,6 +305,9 @@ namespace Player
 		public string Screen()
 		{
 			var sb = new StringBuilder();
+			// An address the app opened since the last screen: the phone's browser (or store) shows it.
+			while (Application.OpenedUrls.TryDequeue(out string url))
+				sb.Append("[browser] ").Append(url).Append('\n');
 			foreach (var item in Visible())
 				sb.AppendFormat(CultureInfo.InvariantCulture, "{0}({1:0},{2:0}) {3}\n", item.Icon ? "[icon] " : "", item.Point.x, UnityEngine.Screen.height - item.Point.y, item.Label);
 			return sb.ToString().TrimEnd('\n');

@@ -143,6 +143,9 @@ namespace Backend
             On("GET /director/misservicios/asigmodifcodcybeno/{pais}/{tel}/{codigo}/{x}/{y}/" + tail, r => ConLinea(r, l =>
             {
                 var c = r["codigo"].Trim();
+                // The app sends a blank code to ask for a new one and the line's own code to change it: both get a new code.
+                if (c.Length == 0 || c == Str(l, "codigoCybeno"))
+                    do c = "CYB" + NextId("codigoCybeno"); while (Lineas.Any(kv => string.Equals(Str(kv.Value, "codigoCybeno"), c, StringComparison.OrdinalIgnoreCase)));
                 if (c.Length < 4 || c.Length > 12 || !c.All(char.IsLetterOrDigit)) return MT(r, "-6201", "El código debe tener de 4 a 12 letras o números");
                 if (Lineas.Any(kv => kv.Key != r["tel"] && string.Equals(Str(kv.Value, "codigoCybeno"), c, StringComparison.OrdinalIgnoreCase)))
                     return MT(r, "-6202", "El código " + c + " ya está en uso");
@@ -163,7 +166,7 @@ namespace Backend
                 {
                     ["code"] = "0", ["component"] = "DATASHARING", ["componentId"] = "1", ["customerId"] = Str(l, "codCliente"), ["distributionId"] = "1",
                     ["modality"] = Str(ds, "modalidad"), ["modalityId"] = Str(ds, "modalidad") == "MULTIDISPOSITIVO" ? "1" : "2",
-                    ["userAmount"] = Qty(Arr(ds, "bolsas").Sum(b => Num(b, "amount"))),
+                    ["userAmount"] = Int(ds, "maxUsuarios").ToString(),
                     ["bonusList"] = new JsonArray(Arr(ds, "bolsas").Select(b => (JsonNode)new JsonObject
                     {
                         ["active"] = Distribuciones(b, "ACTIVE"), ["pending"] = Distribuciones(b, "PENDING"), ["amount"] = Qty(Num(b, "amount")), ["amountType"] = Str(b, "amountType"),
@@ -203,7 +206,10 @@ namespace Backend
                     {
                         var b = Arr(ds, "bolsas").FirstOrDefault(x => Str(x, "id") == g.Key);
                         if (b == null) return MT(r, NoEncontrado, "La bolsa " + g.Key + " no existe");
-                        if (g.Sum(d => ParseNum(Str(d, "quota"))) > Num(b, "amount")) return MT(r, "-6101", "La distribución excede la bolsa " + Str(b, "nombre"));
+                        // A shared bonus (distributionTypeId 1) gives each line the whole bonus; a split one (2) shares it out.
+                        var compartida = Str(r.Body, "distributionTypeId") == "1";
+                        if ((compartida ? g.Max(d => ParseNum(Str(d, "quota"))) : g.Sum(d => ParseNum(Str(d, "quota")))) > Num(b, "amount"))
+                            return MT(r, "-6101", "La distribución excede la bolsa " + Str(b, "nombre"));
                     }
                     foreach (var g in reparto)
                     {
@@ -233,11 +239,14 @@ namespace Backend
             On("GET /director/misservicios/asignacionsaldos/{pais}/{tel}/{tel2}/{destino}/{monto}/" + tail, r => ConPlanMedida(r, (l, pm) =>
             {
                 var monto = ParseNum(r["monto"]);
-                var n = Arr(pm, "grupos").SelectMany(g => Arr(g, "numeros")).FirstOrDefault(x => Str(x, "telefono") == r["destino"]);
+                var g = Arr(pm, "grupos").FirstOrDefault(x => Arr(x, "numeros").Any(y => Str(y, "telefono") == r["destino"]));
+                var n = g == null ? null : Arr(g, "numeros").First(x => Str(x, "telefono") == r["destino"]);
                 if (n == null) return MT(r, DestinoInvalido, "El número " + r["destino"] + " no pertenece a sus grupos");
                 if (monto == 0 || monto > Num(pm, "disponible") || Num(n, "saldo") + monto < 0) return MT(r, SaldoInsuficiente, "El monto excede el saldo disponible");
                 pm["disponible"] = Math.Round(Num(pm, "disponible") - monto, 2);
                 n["saldo"] = Math.Round(Num(n, "saldo") + monto, 2);
+                // The assigned balance goes into the group's bonus with the line's share.
+                g["saldo"] = Math.Round(Num(g, "saldo") + monto, 2);
                 n["fecha"] = Now();
                 return MT(r, "0", "Saldo asignado al número " + r["destino"]);
             }));
