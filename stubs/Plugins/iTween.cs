@@ -12,6 +12,8 @@ public class iTween : MonoBehaviour
     public enum NamedValueColor { _Color }
 
     static readonly List<iTween> live = new List<iTween>();
+    static float steppedAt = -1;
+    float launchedAt;
 
     /// <summary>Host: tweens that will end by themselves (not looping) and can run (enabled, on an active object).</summary>
     public static int Running
@@ -103,6 +105,7 @@ public class iTween : MonoBehaviour
         t.easeType = Get(args, "easetype", EaseType.easeOutExpo);
         t.loopType = Get(args, "looptype", LoopType.none);
         t.space = Get(args, "space", Space.Self);
+        t.launchedAt = Time.time;
         live.Add(t);
     }
 
@@ -111,7 +114,19 @@ public class iTween : MonoBehaviour
         live.Remove(this);
     }
 
+    /// <summary>
+    /// The first tween to get its frame advances them all, in the order they were launched, so tweens that end in the
+    /// same frame send their callbacks in that order (Navigation's outgoing page first, then the incoming one).
+    /// </summary>
     void Update()
+    {
+        if (steppedAt == Time.time) return;
+        steppedAt = Time.time;
+        foreach (iTween t in live.ToArray())
+            if (t != null && t.launchedAt < Time.time && t.isActiveAndEnabled) t.Step();
+    }
+
+    void Step()
     {
         if (args == null) return;
         float dt = Time.deltaTime;

@@ -1,7 +1,5 @@
 // The Cybeno TV (DTH) jobs: sign-up of a new customer (B.42), a TV customer's account (B.43), the state of a
 // pending service order (B.44).
-using System.Diagnostics;
-using System.Text;
 using Xunit;
 
 namespace App.Tests
@@ -158,43 +156,11 @@ namespace App.Tests
 			return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
 		}
 
-		/// <summary>
-		/// Runs the Player like AppSession.Play, but sends each step only once the one before is done, so a step may be
-		/// computed from what the backend holds by then (a Func&lt;string&gt;). Returns everything the Player printed.
-		/// </summary>
+		/// <summary>Everything the Player printed after each step, behind the step's echo (a step worked out later shows an empty echo).</summary>
 		static string PlayLive(AppSession session, params object[] steps)
 		{
-			string root = Path.GetDirectoryName(session.DataFolder);
-			var start = new ProcessStartInfo("dotnet")
-			{
-				RedirectStandardInput = true,
-				RedirectStandardOutput = true,
-				RedirectStandardError = true,
-				WorkingDirectory = root,
-			};
-			foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), "--data", session.DataFolder, "--streaming", Path.Combine(root, "StreamingAssets") })
-				start.ArgumentList.Add(arg);
-			using var player = Process.Start(start);
-			player.ErrorDataReceived += (s, e) => { };
-			player.BeginErrorReadLine();
-			var output = new StringBuilder();
-			foreach (object step in steps)
-			{
-				player.StandardInput.WriteLine(step is Func<string> f ? f() : (string)step);
-				// The Player reads the next line only when a command is done: the echo of "screen" marks it.
-				player.StandardInput.WriteLine("screen");
-				string line;
-				while ((line = player.StandardOutput.ReadLine()) != null && line != "> screen")
-					output.AppendLine(line);
-				if (line == null)
-					break;
-			}
-			player.StandardInput.WriteLine("quit");
-			player.StandardInput.Close();
-			output.Append(player.StandardOutput.ReadToEnd());
-			if (!player.WaitForExit(TimeSpan.FromMinutes(1)))
-				player.Kill(true);
-			return output.ToString();
+			string[] screens = session.Screens(steps);
+			return string.Concat(steps.Select((step, i) => "> " + (step as string ?? "") + "\n" + screens[i] + "\n"));
 		}
 	}
 }
