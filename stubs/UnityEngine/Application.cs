@@ -47,9 +47,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 720;
         public static int height { get; private set; } = 1280;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-
-        /// <summary>Host: the phone's screen size in pixels.</summary>
-        public static void SetSize(int w, int h) { width = w; height = h; }
     }
 
     public static class SleepTimeout

@@ -20,9 +20,6 @@ namespace UnityEngine
         // Called at the start of every frame, before Start/Update (the periphery resets per-frame input there).
         public static event Action BeforeUpdate;
 
-        // Coroutines still running (waiting for a frame, a time, a download or another coroutine).
-        public static int PendingCoroutineWaits => coroutines.Count;
-
         public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
 
         public static void Frame()

@@ -46,7 +46,7 @@ namespace App.Tests
 		}
 
 		/// <summary>
-		/// Runs the Player on this session's data folder, with the Mobile Connect host mapped to this backend, and returns the
+		/// Runs the Player on this session's data folder, with the hosts the code names mapped to this backend, and returns the
 		/// screen after each command. A command may be a Func&lt;string&gt;: it is worked out once the commands before it are
 		/// done (e.g. a PIN the backend has just sent).
 		/// </summary>
@@ -54,7 +54,7 @@ namespace App.Tests
 		{
 			var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = root };
 			foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Player.dll"), "--data", DataFolder, "--streaming", streamingAssets,
-			                               "--host-map", "*.mobileconnect.ralvenor.com=" + Backend.BaseUrl })
+			                               "--host-map", "*.mobileconnect.ralvenor.com=" + Backend.BaseUrl, "--host-map", "maps.googleapis.com=" + Backend.BaseUrl })
 				start.ArgumentList.Add(arg);
 			using var player = Process.Start(start);
 			var output = new StringBuilder();

@@ -139,7 +139,7 @@ namespace Scripts.Pages
             input.FontColor = MyColors.grayText;
             input.MarginProperty.Right = Margins.MARGIN_RIGHT_PAGES * 0.25f;
             input.MarginProperty.Bottom = Margins.SEPARACION_CAMPOS_FORMULARIOS_LARGE;
-            input.InputTypeProperty = Gui3D.Base.TextInput.InputType.Numeric;
+            input.InputTypeProperty = Gui3D.Base.TextInput.InputType.NumbersAndPunctuation;
             // On losing focus the text is normalized to two decimals; unparseable text becomes
             // "0.00", e.g. "12.5" turns into "12.50" and "abc" into "0.00".
             input.LostFocus += (Gui3D.Base.TextInput sender) =>

@@ -526,7 +526,7 @@ namespace Scripts.Pages
                 saldoNumero.AligmentMode = CCText.AlignmentMode.Center;
                 saldoNumero.FontColor = MyLibs.MyStyle.MyColors.grayText;
                 saldoNumero.FontSize = 0.055f;
-                saldoNumero.InputTypeProperty = Gui3D.Base.TextInput.InputType.Numeric;
+                saldoNumero.InputTypeProperty = Gui3D.Base.TextInput.InputType.NumbersAndPunctuation;
                 // The key always exists because create adds every telefono from the same
                 // grupo.detalleNumero.
                 saldoNumero.Text = asignacionNumeros[x.telefono].ToString("#0.00");

@@ -348,7 +348,7 @@ namespace Scripts.Pages
 
             importeLeft = MyGameObject.Instantiate<MyCybenoTextInput>();
             importeLeft.create(MyCybenoTextInput.BackgroundColor.Gray);
-            importeLeft.InputTypeProperty = TextInput.InputType.Numeric;
+            importeLeft.InputTypeProperty = TextInput.InputType.NumbersAndPunctuation;
             importeLeft.Text = valor;
             importeLeft.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
             importeLeft.FontColor = MyColors.blueInput;
@@ -639,7 +639,7 @@ namespace Scripts.Pages
 
             importeRight = MyGameObject.Instantiate<MyCybenoTextInput>();
             importeRight.create(MyCybenoTextInput.BackgroundColor.Gray);
-            importeRight.InputTypeProperty = TextInput.InputType.Numeric;
+            importeRight.InputTypeProperty = TextInput.InputType.NumbersAndPunctuation;
             importeRight.Text = valor;
             importeRight.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS + 0.03f;
             importeRight.FontColor = MyColors.blueInput;

@@ -33,7 +33,7 @@ namespace Scripts.Pages.DataSharing
 		{
 			this.rootObject = rootObject;
 			// modalityId "1" selects MULTIDISPOSITIVO. Any other value, including an unexpected
-			// one, selects MULTICUENTA.
+			// one, selects MULTIUSUARIO.
 			tipoAsociacion = rootObject.infoDataSharing.modalityId.Equals("1") ? AsociacionPage.TipoAsociacion.MULTIDISPOSITIVO : AsociacionPage.TipoAsociacion.MULTIUSUARIO;
 
 			p = new PantallaModel(CodPantalla.dataSharing);
