@@ -338,7 +338,7 @@ namespace Backend
             {
                 if (Str(log, "tipo") is "AFILIACION" or "DTH") log["pan"] = Mask("4111111111" + new Random().Next(100000, 999999));
                 var ok = Cobrar(log);
-                url = (ok ? r.Form["URLOK"] : r.Form["URLKO"]) + "?tcamtlogid=" + id + "&codResultado=" + (ok ? "0" : "-2")
+                url = (r.Form.TryGetValue(ok ? "URLOK" : "URLKO", out var back) ? back : UrlRetorno + (ok ? "ok" : "ko")) + "?tcamtlogid=" + id + "&codResultado=" + (ok ? "0" : "-2")
                       + (log["tarjetaId"] != null ? "&tcppusuariotokenid=" + Str(log, "tarjetaId") : "");
             }
             return new Raw { Status = 302, Location = url };
@@ -381,7 +381,7 @@ namespace Backend
                     Activar(dest, p, Str(p, "claveCredito"));
                     Compra(dest, p, "TARJETA");
                     break;
-                case "AFILIACION":
+                case "AFILIACION" when u != null:
                 case "DTH" when u != null: // a TV payment keeps the card for the monthly charges
                     var id = NextId("tarjetaPGP");
                     log["tarjetaId"] = id;
