@@ -1029,9 +1029,9 @@ public class Bootstrap : MonoBehaviour {
 		
 		if(TopBar.alert_icon != null && TopBar.labelOfertas != null){
 			TopBar.labelOfertas.Text = string.Empty;
-			TopBar.alert_icon.gameObject.SetActive(false);
-			TopBar.labelOfertas.gameObject.SetActive(false);
-			TopBar.gridOfertas.gameObject.SetActive(false);
+			TopBar.alert_icon.active = false;
+			TopBar.labelOfertas.active = false;
+			TopBar.gridOfertas.active = false;
 		}
 		yield return new WaitForSeconds(0);
 	}
@@ -1068,12 +1068,12 @@ public class Bootstrap : MonoBehaviour {
 							TopBar.hamburgerIcon.setBackground (img_notificacion_path, true);
 							TopBar.hamburgerIcon.setBackgroundRendererSortingOrder (1);
 							TopBar.labelOfertas.Text = ofertas_nuevas.ToString();
-							TopBar.alert_icon.gameObject.SetActive(true);
+							TopBar.alert_icon.active = true;
 							
-							TopBar.labelOfertas.gameObject.SetActive(true);
+							TopBar.labelOfertas.active = true;
 							
 							
-							TopBar.gridOfertas.gameObject.SetActive(true);
+							TopBar.gridOfertas.active = true;
 							
 						}catch(Exception) {
 							

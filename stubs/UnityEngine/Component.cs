@@ -13,6 +13,8 @@ namespace UnityEngine
 
         public GameObject gameObject => owner;
         public Transform transform => owner?.transform;
+        // Unity 4's obsolete Component.active: its GameObject's own active state
+        public bool active { get => owner.activeSelf; set => owner.SetActive(value); }
 
         public T GetComponent<T>() where T : Component => owner.GetComponent<T>();
         public Component GetComponent(Type type) => owner.GetComponent(type);

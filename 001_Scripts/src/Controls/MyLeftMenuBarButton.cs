@@ -87,7 +87,7 @@ namespace Scripts.Controls
                 TopBar.alert_icon.MarginProperty.Left = -0.02f;
                 // The badge starts hidden; code elsewhere has to switch it on through
                 // TopBar.alert_icon.
-                TopBar.alert_icon.gameObject.SetActive(false);
+                TopBar.alert_icon.active = false;
                 this.horizontalStack.AddChildren(TopBar.alert_icon);
             }
             this.AddChildren(this.horizontalStack);

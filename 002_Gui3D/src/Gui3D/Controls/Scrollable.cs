@@ -313,7 +313,26 @@ namespace Gui3D.Controls
             // the project's layer settings, or NameToLayer returns -1.
             this.scrollCamera.GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer(visibleLayerName) | 1 << LayerMask.NameToLayer("AllOrthCameras");
             this.scrollCamera.GetComponent<Camera>().gameObject.layer = LayerMask.NameToLayer(visibleLayerName);
-            Helpers.setChildrenLayer(this.gameObject, visibleLayer);
+            this.setChildrenLayer(this.gameObject, visibleLayer);
+        }
+
+        void setChildrenLayer(GameObject go, int layer)
+        {
+            // Stops at a nested Scrollable so that an inner panel keeps the layer it assigned
+            // itself.
+            if (go.GetComponent<Scrollable>() == null)
+            {
+                for (var i = 0; i < go.transform.childCount; i++)
+                {
+                    if (go.GetComponent<Scrollable>() == null)
+                    {
+                        var child = go.transform.GetChild(i);
+                        child.gameObject.layer = layer;
+
+                        this.setChildrenLayer(child.gameObject, layer);
+                    }
+                }
+            }
         }
 
         /// <summary>
