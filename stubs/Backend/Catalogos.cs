@@ -1,5 +1,4 @@
 // Stand-in for the operator's backend: the catalogues of the "admon" server (first update, labels, countries, servers, packages, images, surveys).
-using System.IO.Compression;
 using System.Text;
 using System.Text.Json.Nodes;
 
@@ -44,14 +43,19 @@ namespace Backend
                 ["tcamtsisopid"] = i + 1, ["sistemaOperativo"] = Str(v, "sistemaOperativo"), ["version"] = Str(v, "version"), ["descripcion"] = Str(v, "sistemaOperativo"), ["url"] = HostIn(Str(v, "url"), r)
             }).ToArray())));
             On("GET /admon/serviciosadmon/paquetesV5/{pais}/{canal}/{so}/{x}/{equipo}/{prestacion}/{plan}", CatalogoPaquetes);
-            foreach (var tienda in new[] { "PlayStore", "AppStore" })
-                On("GET /director/migration/getMigrationURL" + tienda + "/{pais}", r => new JsonObject { ["urlPais"] = new JsonObject { ["urlMigracion"] = Str(Pais(r.Pais), "migracion") ?? "0" } }, false);
+            On("GET /director/migration/getMigrationURLPlayStore/{pais}", r => new JsonObject { ["urlPais"] = new JsonObject { ["urlMigracion"] = Str(Pais(r.Pais), "migracion") ?? "0" } }, false);
             On("GET /director/conteodescargas/conteodescargas/{pais}/{marca}/{modelo}/{so}/{versionSO}/{version}", r =>
             {
                 Arr(State, "descargas").Add(new JsonObject { ["pais"] = r["pais"], ["telefono"] = (string)r.Query["numTelefono"], ["so"] = r["so"], ["fecha"] = Now() });
                 return new JsonObject { ["codResultado"] = "0", ["mostrar"] = "0", ["descripcion"] = "" };
             }, false);
-            On("GET /img/{nombre}", r => new Raw { ContentType = "image/png", Bytes = Png(r["nombre"]) });
+            On("GET /img/{nombre}", r => new Raw { ContentType = "image/png", Bytes = Convert.FromBase64String(BlankPng) });
+            // The static map of the stores page (its host is mapped here): the centre asked for is kept, the map is the blank image.
+            On("GET /maps/api/staticmap", r =>
+            {
+                Arr(State, "mapas").Add((string)r.Query["center"]);
+                return new Raw { ContentType = "image/png", Bytes = Convert.FromBase64String(BlankPng) };
+            });
             On("ANY /web/{*pagina}", r => new Raw { ContentType = "text/html; charset=utf-8", Bytes = Encoding.UTF8.GetBytes("<html><body><h1>" + r["pagina"] + "</h1></body></html>") });
 
             // Survey after a payment: one survey per subscriber, offered until it is answered.
@@ -86,22 +90,6 @@ namespace Backend
                 Arr(State, "valoraciones").Add(new JsonObject { ["telefono"] = r["tel"], ["valoracion"] = r["valoracion"], ["so"] = r["so"], ["fecha"] = Now() });
                 return A();
             }, false);
-
-            // Captcha (the app never shows its captcha control): a code per request, checked once.
-            On("GET /admon/captcha/obtenerCodigo", r =>
-            {
-                var id = NextId("captcha").ToString();
-                var codigo = new Random().Next(10000, 99999).ToString();
-                ((JsonObject)(State["captchas"] ??= new JsonObject()))[id] = codigo;
-                return A(new JsonObject { ["captchaid"] = id, ["captchabase64"] = Convert.ToBase64String(Png("captcha")), ["estado"] = "ACTIVO", ["creado_el"] = Now(), ["creado_por"] = "BACKEND" });
-            });
-            On("GET /admon/captcha/validaCaptcha/{id}/{valor}", r =>
-            {
-                var c = State["captchas"]?[r["id"]]?.ToString();
-                if (c == null || c != r["valor"]) return A(null, -1, "Código incorrecto");
-                State["captchas"].AsObject().Remove(r["id"]);
-                return A(new JsonObject { ["captchaid"] = r["id"], ["estado"] = "VALIDADO", ["creado_el"] = "", ["creado_por"] = "", ["modificado_el"] = Now(), ["modificado_por"] = "BACKEND" });
-            });
         }
 
         /// <summary>
@@ -188,7 +176,7 @@ namespace Backend
                     rows = State["tiposPaquete"].AsArray().Select(t => (JsonNode)new JsonObject
                     {
                         ["areaPais"] = codPais, ["nombrePais"] = nombrePais, ["tcElrevanTipoPaqueteId"] = Str(t, "id"), ["nombre"] = Str(t, "nombre"),
-                        ["descripcion"] = Str(t, "descripcion"), ["nombreCanal"] = "ELREVAN", ["img64"] = Convert.ToBase64String(Png("tipo" + Str(t, "id"))), ["orden"] = Int(t, "orden")
+                        ["descripcion"] = Str(t, "descripcion"), ["nombreCanal"] = "ELREVAN", ["img64"] = BlankPng, ["orden"] = Int(t, "orden")
                     }).ToArray();
                     break;
                 case "TIPOLOGIAS":
@@ -313,48 +301,8 @@ namespace Backend
             return A(new JsonArray(rows));
         }
 
-        /// <summary>A small solid PNG whose colour comes from its name (banners, icons, base64 images).</summary>
-        static byte[] Png(string nombre, int w = 64, int h = 32)
-        {
-            var hash = (uint)nombre.Aggregate(17, (a, c) => a * 31 + c);
-            byte cr = (byte)(hash >> 16), cg = (byte)(hash >> 8), cb = (byte)hash;
-            var raw = new byte[h * (w * 3 + 1)];
-            for (int y = 0; y < h; y++)
-                for (int x = 0; x < w; x++)
-                {
-                    int i = y * (w * 3 + 1) + 1 + x * 3;
-                    raw[i] = cr; raw[i + 1] = cg; raw[i + 2] = cb;
-                }
-            var ms = new MemoryStream();
-            ms.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-            void chunk(string type, byte[] data)
-            {
-                var t = Encoding.ASCII.GetBytes(type);
-                ms.Write(BE(data.Length));
-                ms.Write(t); ms.Write(data);
-                ms.Write(BE((int)Crc(t.Concat(data).ToArray())));
-            }
-            var ihdr = BE(w).Concat(BE(h)).Concat(new byte[] { 8, 2, 0, 0, 0 }).ToArray();
-            chunk("IHDR", ihdr);
-            var z = new MemoryStream();
-            using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(raw);
-            chunk("IDAT", z.ToArray());
-            chunk("IEND", new byte[0]);
-            return ms.ToArray();
-        }
-
-        static byte[] BE(int v) => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
-
-        static uint Crc(byte[] data)
-        {
-            uint c = 0xFFFFFFFF;
-            foreach (var b in data)
-            {
-                c ^= b;
-                for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
-            }
-            return c ^ 0xFFFFFFFF;
-        }
+        /// <summary>The one blank placeholder image (a white 64x32 PNG) for every banner, icon, base64 image and map.</summary>
+        const string BlankPng = "iVBORw0KGgoAAAANSUhEUgAAAEAAAAAgCAIAAAAt/+nTAAAAM0lEQVR42u3PMQ0AAAwDoPo33WrYuQQckD4XAQEBAQEBAQEBAQEBAQEBAQEBAQEBAYGrAX6h6VrZbbgHAAAAAElFTkSuQmCC";
     }
 
     static class JsonExt

@@ -6,7 +6,7 @@ namespace Backend
 {
     public partial class BackendServer
     {
-        const string SaldoInsuficiente = "-4010", NoDisponible = "-4001", NoEncontrado = "-4020", DestinoInvalido = "-4040", SinPaquetes = "-7205";
+        const string SaldoInsuficiente = "-4010", NoDisponible = "-4001", NoEncontrado = "-4020", DestinoInvalido = "-4040";
 
         void MapSaldos()
         {
@@ -86,23 +86,6 @@ namespace Backend
                     o["origen"] = "BACKEND";
                     o["consumoGeneral"] = new JsonArray(Arr(l, "consumos").Select(c => ConsumoGeneral(r, l, c)).ToArray());
                 })));
-            On("GET /director/miconsumo/consumopaquetemth/{pais}/{tel}/" + tail, r => ConLinea(r, l =>
-            {
-                var activos = Arr(l, "paquetesContratados").Where(p => Vigente(p)).ToList();
-                if (activos.Count == 0) return MT(r, SinPaquetes, "No tiene paquetes contratados");
-                return MT(r).Also(o => o["paqueteList"] = new JsonArray(activos.Select(p => (JsonNode)new JsonObject
-                {
-                    ["codPaquete"] = Str(p, "codPaquete"), ["desPaquete"] = Str(p, "nombre"), ["fechaCompra"] = Str(p, "fechaCompra"), ["fechaVence"] = Str(p, "fechaVence"),
-                    ["palabraClave"] = Str(p, "palabraClave"),
-                    ["bonoList"] = new JsonArray(Arr(p, "bonos").Select((b, i) => (JsonNode)new JsonObject
-                    {
-                        ["codBono"] = (i + 1).ToString(), ["desBono"] = Str(b, "descripcion"), ["cantidadInicial"] = Qty(Num(b, "cantidad")),
-                        ["cantidadConsumida"] = Qty(Num(b, "consumido")), ["cantidadExcedente"] = "0",
-                        ["formatoCantidadInicial"] = Qty(Num(b, "cantidad")) + " " + Str(b, "unidad"), ["formatoCantidadConsumida"] = Qty(Num(b, "consumido")) + " " + Str(b, "unidad"),
-                        ["formatoCantidadExcedente"] = "0 " + Str(b, "unidad")
-                    }).ToArray())
-                }).ToArray()));
-            }));
             On("GET /director/miconsumo/consumopass/{pais}/{tel}/" + tail, r => ConLinea(r, l => MT(r).Also(o => o["listado"] = new JsonArray(Arr(l, "serviciosAdicionales").Select(s => (JsonNode)new JsonObject
             {
                 ["tipoConsumo"] = Str(s, "nombre"), ["cantidadInicial"] = Qty(Num(s, "inicial")), ["cantidadConsumida"] = Qty(Num(s, "consumido")), ["cantidadExcedente"] = Qty(Num(s, "excedente")),
@@ -232,7 +215,7 @@ namespace Backend
                     ["area"] = r["pais"], ["tcamtofertapersonalizadaid"] = Int(o, "id"), ["nombre"] = Str(o, "nombre"), ["descripcion"] = Str(o, "descripcion"),
                     ["tipo_oferta"] = Int(o, "tipo"), ["bono_mth"] = Str(o, "bono") ?? "", ["estado"] = "ACTIVA", ["orden"] = Int(o, "id"), ["fecha_finaliza"] = Str(o, "fin") ?? "",
                     ["creado_el"] = "", ["creado_por"] = "", ["modificado_el"] = "", ["modificado_por"] = "", ["cod_plan"] = Str(o, "codPlan") ?? "", ["suscripcion"] = 0,
-                    ["boton_rechazar"] = Int(o, "botonRechazar"), ["caduca"] = 0, ["img64"] = Convert.ToBase64String(Png("oferta" + Str(o, "id"))), ["num_celular"] = Int(l, "numTelefono"),
+                    ["boton_rechazar"] = Int(o, "botonRechazar"), ["caduca"] = 0, ["img64"] = BlankPng, ["num_celular"] = Int(l, "numTelefono"),
                     ["claves"] = new JsonArray((o["claves"]?.AsArray() ?? new JsonArray()).Select(c => (JsonNode)new JsonObject
                         { ["tcamtofertaclavesid"] = Int(o, "id") * 10 + 1, ["tcamtofertapersonalizadaid"] = Int(o, "id"), ["palabra_clave"] = c.ToString(), ["creado_el"] = "", ["creado_por"] = "", ["nombre"] = c.ToString(), ["descripcion"] = Str(o, "nombre") }).ToArray()),
                     ["detalle"] = new JsonArray((o["detalle"]?.AsArray() ?? new JsonArray()).Select((d, i) => (JsonNode)new JsonObject

@@ -95,7 +95,7 @@ namespace Backend
                 {
                     ["areaPais"] = r["pais"], ["nombrePais"] = Str(Pais(r.Pais), "nombre"), ["tcamtpushnotid"] = Str(n, "id"), ["asunto"] = Str(n, "asunto"), ["leido"] = "SI",
                     ["tipo"] = Str(n, "popup") ?? "BUZON", ["fechaProgramada"] = Str(n, "fecha"), ["cuerpo"] = Str(n, "cuerpo") ?? "",
-                    ["img64"] = Str(n, "imagen") == null ? "" : Convert.ToBase64String(Png(Str(n, "imagen"))), ["url"] = HostIn(Str(n, "url"), r) ?? ""
+                    ["img64"] = Str(n, "imagen") == null ? "" : BlankPng, ["url"] = HostIn(Str(n, "url"), r) ?? ""
                 });
             }));
             On("GET /admon/serviciosadmon/eliminaNotificacion/{pais}/{tel}/{id}", r => ConNotificaciones(r, l =>

@@ -10,7 +10,7 @@ namespace App.Tests
 		public void LoggingInWithThePhoneNumberGoesThroughMobileConnectToTheLinesDashboard()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(AppSession.ToLogin("Panam").Concat(new[] { "tap placeHolderIdenti", "type 61110001", "tap btnLoginContinuar" }).ToArray());
+			var screens = session.Screens(AppSession.ToLogin("Panam").Concat(new[] { "tap Número Cybeno", "type 61110001", "tap btnLoginContinuar" }).ToArray());
 			Assert.Contains("$ 14.50", screens[^1]);
 			Assert.Contains("61110001", screens[^1]);
 			lock (session.Backend.State)
@@ -24,7 +24,7 @@ namespace App.Tests
 		public void ANumberOfTheWrongLengthIsNotSentToMobileConnect()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(AppSession.ToLogin("Panam").Concat(new[] { "tap placeHolderIdenti", "type 6111000", "tap btnLoginContinuar" }).ToArray());
+			var screens = session.Screens(AppSession.ToLogin("Panam").Concat(new[] { "tap Número Cybeno", "type 6111000", "tap btnLoginContinuar" }).ToArray());
 			Assert.Contains("numeroCybenoNoValido", screens[^1]);
 			Assert.Null(session.Backend.State["codigosMC"]);
 		}
@@ -33,9 +33,9 @@ namespace App.Tests
 		public void RecoveringThePasswordSendsItToTheEmailAndAnUnknownEmailGetsTheBackendsMessage()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(AppSession.ToLogin("Panam").Concat(new[] { "tap placeHolderIdenti", "type beto@cybeno.pa", "tap btnLoginContinuar", "tap olvidoContrasena", "tap SÍ" }).ToArray());
+			var screens = session.Screens(AppSession.ToLogin("Panam").Concat(new[] { "tap Número Cybeno", "type beto@cybeno.pa", "tap btnLoginContinuar", "tap olvidoContrasena", "tap SÍ" }).ToArray());
 			Assert.Contains("correoExitoso", screens[^1]);
-			screens = session.Screens("tap soyClienteCybeno", "tap placeHolderIdenti", "type nadie@cybeno.pa", "tap btnLoginContinuar", "tap olvidoContrasena", "tap SÍ");
+			screens = session.Screens("tap soyClienteCybeno", "tap Número Cybeno", "type nadie@cybeno.pa", "tap btnLoginContinuar", "tap olvidoContrasena", "tap SÍ");
 			Assert.Contains("El correo nadie@cybeno.pa no está registrado", screens[^1]);
 			lock (session.Backend.State)
 				Assert.Contains(session.Backend.State["mensajesEnviados"].AsArray(), m => m["destino"].ToString() == "beto@cybeno.pa" && m["texto"].ToString().Contains("Cybeno123"));
@@ -68,7 +68,7 @@ namespace App.Tests
 			using var session = new AppSession();
 			var screens = session.Screens(AppSession.ToLogin("Panam").Cast<object>().Concat(new object[]
 			{
-				"tap placeHolderIdenti", "type 64440004", "tap btnLoginContinuar", "tap Images", "tap 129 1246", "tap SÍ",
+				"tap Número Cybeno", "type 64440004", "tap btnLoginContinuar", "tap Images", "tap 129 1246", "tap SÍ",
 				"tap 548 323", "type Pedro", "tap 548 409", "type Movil", "tap 548 581", "type pedro@cybeno.pa", "tap 548 667", "type Clave123", "tap 548 754", "type Clave123",
 				"tap Checkbox", "tap registrarmeUsuario", "tap ACEPTAR", "tap 464 299", (Func<string>)(() => "type " + session.Backend.Line("64440004")["pin"]),
 				"tap botonConfirmar", "tap ACEPTAR", "tap Images", "tap 129 1246",

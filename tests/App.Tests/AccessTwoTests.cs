@@ -87,6 +87,7 @@ namespace App.Tests
 			string screen = session.Play(With(AnaLogsIn(), Menu, Settings, "tap botonCambiarContrasena",
 				"tap 528 466", "type Cybeno123", "tap 528 558", "type Nueva456A", "tap 528 649", "type Nueva456A", "tap botonCambioContrasena"));
 			Assert.Contains("confirmacionCambio", screen);
+			Assert.DoesNotContain("@valor", screen);
 			Assert.Equal("Nueva456A", (string)session.Backend.User("ana@cybeno.pa")["clave"]);
 		}
 
@@ -204,8 +205,10 @@ namespace App.Tests
 			screen = session.Play(Menu, Help, "tap tiendasYPagos", "tap Tiendas", "tap MyCybenoTextInput", "type Mall", "tap 635 181");
 			Assert.Contains("Tienda Mall", screen);
 			Assert.DoesNotContain("Tienda Central", screen);
-			screen = session.Play(Menu, Help, "tap tiendasYPagos", "tap Tiendas", "tap 360 693", "tap SÍ");
+			screen = session.Play(Menu, Help, "tap tiendasYPagos", "tap Tiendas", "tap 360 693", "tap SÍ", "back", "tap 360 1040", "tap SÍ");
 			Assert.Contains("Map", screen);
+			lock (session.Backend.State)   // each store's map is asked for at its own place
+				Assert.Equal(new[] { "9.9333,-84.0833", "9.9400,-84.1000" }, session.Backend.State["mapas"].AsArray().Select(c => (string)c));
 			screen = session.Play(Menu, Help, "tap tiendasYPagos", "tap tiendasRA");
 			Assert.Contains("[browser] https://play.google.com/store/apps/details?id=com.ralvenor.miRA", screen);
 		}

@@ -35,7 +35,7 @@ namespace App.Tests
 		/// <summary>The commands that log in with e-mail and password from a fresh start.</summary>
 		public static string[] LogIn(string country, string email, string password)
 		{
-			return ToLogin(country).Concat(new[] { "tap placeHolderIdenti", "type " + email, "tap btnLoginContinuar", "tap contrasenaPlaceHo", "type " + password, "tap ingresar" }).ToArray();
+			return ToLogin(country).Concat(new[] { "tap Número Cybeno", "type " + email, "tap btnLoginContinuar", "tap Contraseña", "type " + password, "tap ingresar" }).ToArray();
 		}
 
 		/// <summary>Runs the Player on this session's data folder with the commands; returns the screen after the last one.</summary>

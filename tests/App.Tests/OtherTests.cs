@@ -146,6 +146,8 @@ namespace App.Tests
 				"tap botonAceptar", "tap SÍ", "tap ACEPTAR", "tap ACEPTAR",
 				"tap Images", "tap consultaServicios", "tap botonDataSharing", "tap Bolsa compartida", "tap tabDistribucionPendiente" }).ToArray()));
 			Assert.Contains("Distribución registrada", screens[^8]);
+			Assert.Contains(screens, s => s.Contains("mensajeConfirmacion"));
+			Assert.DoesNotContain(screens, s => s.Contains("@valor"));
 			Assert.Contains("63330007", screens[^1]);
 			var reparto = State(session, s => s["lineas"]["62220002"]["dataSharing"]["bolsas"][0]["distribuciones"]).AsArray();
 			var nuevo = reparto.First(d => (string)d["phone"] == "63330007");

@@ -41,6 +41,16 @@ namespace App.Tests
 		}
 
 		[Fact]
+		public void UntouchedFieldsAskForTheIdentifierAndThePasswordWithoutAskingTheBackend()
+		{
+			using var session = new AppSession();
+			var screens = session.Screens(AppSession.ToLogin("Panam").Concat(new[] { "tap btnLoginContinuar", "tap ACEPTAR", "tap Número Cybeno", "type ana@cybeno.pa", "tap btnLoginContinuar", "tap ingresar" }).ToArray());
+			Assert.Contains("ingreseNumeroEmail", screens[3]);
+			Assert.Contains("Contraseña vacia", screens[^1]);
+			Assert.DoesNotContain("Usuario o contraseña incorrectos", screens[^1]);
+		}
+
+		[Fact]
 		public void AWrongPasswordShowsTheBackendsMessage()
 		{
 			using var session = new AppSession();

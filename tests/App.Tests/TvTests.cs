@@ -41,8 +41,8 @@ namespace App.Tests
 			var steps = new List<object>(ToSignUpForm.Concat(AccountForm).Concat(PlanAddressDecodersTerms));
 			steps.AddRange(TypeTheSmsPin(session));
 			steps.AddRange(PayUpFrontByCard);
-			steps.AddRange(new[] { "tap ACEPTAR", "tap soyClienteCybeno", "tap placeHolderIdenti", "type laura@correo.cr", "tap btnLoginContinuar",
-				"tap contrasenaPlaceHo", "type Clave123", "tap ingresar" });
+			steps.AddRange(new[] { "tap ACEPTAR", "tap soyClienteCybeno", "tap Número Cybeno", "type laura@correo.cr", "tap btnLoginContinuar",
+				"tap Contraseña", "type Clave123", "tap ingresar" });
 			string screen = PlayLive(session, steps.ToArray());
 
 			var venta = session.Backend.State["dth"]["ventas"].AsArray().Single();

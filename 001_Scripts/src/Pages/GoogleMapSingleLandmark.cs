@@ -133,7 +133,7 @@ namespace Scripts.Pages
 			if (dict.Count == 0)
 				return string.Empty;
 			
-			StringBuilder sb = new StringBuilder();
+			StringBuilder sb = new StringBuilder("?");
 			
 			foreach (string key in dict.Keys)
 			{
@@ -143,7 +143,7 @@ namespace Scripts.Pages
 				sb.Append(@"&");
 			}
 			
-			// Drops the trailing '&'. Example: "a=1&b=2&" becomes "a=1&b=2".
+			// Drops the trailing '&'. Example: "?a=1&b=2&" becomes "?a=1&b=2".
 			string result = sb.ToString().Substring(0, sb.ToString().Length - 1);
 			
 			return result;
