@@ -26,8 +26,6 @@ namespace Backend
         public int Port { get; private set; }
         public string BaseUrl => "http://127.0.0.1:" + Port;
         public string DataFile { get; private set; }
-        /// <summary>Paths asked for that no route answers (kept for the tests and printed on the console).</summary>
-        public List<string> Unanswered { get; } = new List<string>();
 
         public static string DefaultDataFile => Path.Combine(AppContext.BaseDirectory, "data.json");
 
@@ -133,7 +131,6 @@ namespace Backend
             var route = routes.FirstOrDefault(r => Match(r, ctx.Request.Method, segs, req));
             if (route == null)
             {
-                lock (Unanswered) Unanswered.Add(ctx.Request.Method + " " + raw);
                 Console.WriteLine("backend: no route for " + ctx.Request.Method + " " + raw);
                 result = new Raw { Status = 404, ContentType = "application/json", Bytes = Encoding.UTF8.GetBytes(M("-1", "Servicio no disponible").ToJsonString(JsonOut)) };
             }

@@ -6,8 +6,8 @@ using UnityEngine;
 public sealed class CCText : MonoBehaviour
 {
     public enum AlignmentMode { Left, Center, Right, Justify }
-    public enum VerticalAnchorMode { Top, Middle, Bottom }
-    public enum HorizontalAnchorMode { Left, Center, Right }
+    public enum VerticalAnchorMode { Top, Middle }
+    public enum HorizontalAnchorMode { Left, Center }
 
     const float Tolerance = 0.001f;
     static readonly CCFont plainFont = new CCFont();

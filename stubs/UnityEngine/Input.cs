@@ -11,11 +11,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; internal set; }
         public Vector2 position { get; internal set; }
-        public Vector2 deltaPosition { get; internal set; }
-        public float deltaTime { get; internal set; }
-        public int tapCount { get; internal set; }
         public TouchPhase phase { get; internal set; }
     }
 
@@ -25,7 +21,6 @@ namespace UnityEngine
         static bool nextDown, nextUp, down, up, held;
         static Touch? nextTouch;
         static Touch[] current = new Touch[0];
-        static Vector2 lastTouch;
         static readonly List<KeyCode> nextKeys = new List<KeyCode>();
         static KeyCode[] keys = new KeyCode[0];
 
@@ -41,11 +36,9 @@ namespace UnityEngine
         }
 
         public static Vector3 mousePosition { get; private set; }
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
 
-        public static int touchCount => current.Length;
         public static Touch[] touches => (Touch[])current.Clone();
         public static Touch GetTouch(int index) => current[index];
 
@@ -64,9 +57,7 @@ namespace UnityEngine
         /// <summary>Host: one finger on the screen during the next frame (the mouse follows it).</summary>
         public static void HostTouch(Vector2 pos, TouchPhase phase)
         {
-            var delta = phase == TouchPhase.Began ? new Vector2(0, 0) : new Vector2(pos.x - lastTouch.x, pos.y - lastTouch.y);
-            lastTouch = pos;
-            nextTouch = new Touch { fingerId = 0, position = pos, deltaPosition = delta, deltaTime = Time.deltaTime, tapCount = 1, phase = phase };
+            nextTouch = new Touch { position = pos, phase = phase };
             HostSetMouse(pos, phase != TouchPhase.Ended && phase != TouchPhase.Canceled);
         }
 
@@ -84,14 +75,13 @@ namespace UnityEngine
         public string text { get; set; }
         public bool active { get; set; } = true;
         public bool done { get; private set; }
-        public TouchScreenKeyboardType type { get; private set; }
 
         public static bool visible => Current != null && Current.active && !Current.done;
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
         {
             if (Current != null) Current.active = false;
-            return Current = new TouchScreenKeyboard { text = text ?? "", type = keyboardType };
+            return Current = new TouchScreenKeyboard { text = text ?? "" };
         }
 
         /// <summary>Host: keys typed on the keyboard.</summary>

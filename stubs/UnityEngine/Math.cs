@@ -44,8 +44,8 @@ namespace UnityEngine
 
     public struct Vector4
     {
-        public float x, y, z, w;
-        public Vector4(float x, float y, float z) { this.x = x; this.y = y; this.z = z; w = 0; }
+        public float x, y, z;
+        public Vector4(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
     }
 

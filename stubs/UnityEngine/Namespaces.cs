@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.UI, UnityEngine.EventSystems and UnityEngine.Serialization are only named
+// Stand-in for the Unity engine: UnityEngine.EventSystems and UnityEngine.Serialization are only named
 // in using lines; one placeholder type in each lets those lines resolve.
-namespace UnityEngine.UI { internal static class Placeholder { } }
 namespace UnityEngine.EventSystems { internal static class Placeholder { } }
 namespace UnityEngine.Serialization { internal static class Placeholder { } }

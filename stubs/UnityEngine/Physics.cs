@@ -12,15 +12,12 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
         public Vector3 origin { get; set; }
         public Vector3 direction { get => dir; set => dir = value.normalized; }
-        public Vector3 GetPoint(float distance) => origin + dir * distance;
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
     }
 
     public struct Bounds
@@ -33,7 +30,6 @@ namespace UnityEngine
         public Vector3 max { get => center + extents; set => SetMinMax(min, value); }
         public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-        public void Encapsulate(Bounds bounds) { Encapsulate(bounds.min); Encapsulate(bounds.max); }
     }
 
     public struct Plane
@@ -96,7 +92,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         // distance along the ray to where it enters the collider; none when the ray starts inside (as PhysX)
@@ -106,7 +101,7 @@ namespace UnityEngine
         {
             hitInfo = default;
             if (!Hit(ray, out float d) || d > maxDistance) return false;
-            hitInfo = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d) };
+            hitInfo = new RaycastHit { collider = this, distance = d };
             return true;
         }
 

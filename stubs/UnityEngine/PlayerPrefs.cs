@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class PlayerPrefs
     {
-        // key -> [kind ("int", "float" or "string"), value]
+        // key -> [kind ("int" or "string"), value]
         static Dictionary<string, string[]> prefs;
         static readonly object gate = new object();
 
@@ -45,28 +45,15 @@ namespace UnityEngine
 
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Get(key, "int") is string s ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Get(key, "float") is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Get(key, "string") ?? defaultValue;
 
         public static void SetInt(string key, int value) => Set(key, "int", value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "string", value ?? "");
 
         public static bool HasKey(string key)
         {
             lock (gate) return Prefs.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (gate) if (Prefs.Remove(key)) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            lock (gate) { Prefs.Clear(); Save(); }
         }
 
         public static void Save()

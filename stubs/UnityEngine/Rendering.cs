@@ -60,9 +60,7 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public float x { get; set; }
-        public float y { get; set; }
+        public Rect(float x, float y, float width, float height) { this.width = width; this.height = height; }
         public float width { get; set; }
         public float height { get; set; }
     }
@@ -192,10 +190,8 @@ namespace UnityEngine
         public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
-            this.width = width; this.height = height; this.format = format;
+            this.width = width; this.height = height;
         }
-
-        public TextureFormat format { get; private set; }
 
         public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
@@ -303,15 +299,14 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        Vector3[] points = new Vector3[0];
         public bool useWorldSpace { get; set; } = true;
-        public void SetVertexCount(int count) => Array.Resize(ref points, Math.Max(0, count));
-        public void SetPosition(int index, Vector3 position) => points[index] = position;
+        public void SetVertexCount(int count) { }
+        public void SetPosition(int index, Vector3 position) { }
         public void SetWidth(float start, float end) { }
         public void SetColors(Color start, Color end) { }
     }
 
-    public enum LightType { Spot, Directional, Point }
+    public enum LightType { Point }
 
     public class Light : Behaviour
     {
