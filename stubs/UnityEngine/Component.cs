@@ -17,7 +17,6 @@ namespace UnityEngine
         public bool active { get => owner.activeSelf; set => owner.SetActive(value); }
 
         public T GetComponent<T>() where T : Component => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
         public Component GetComponent(string type) => owner.GetComponent(type);
         public T GetComponentInChildren<T>() where T : Component => owner.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() where T : Component => owner.GetComponentsInChildren<T>(false);

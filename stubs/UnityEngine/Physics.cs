@@ -91,7 +91,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         // distance along the ray to where it enters the collider; none when the ray starts inside (as PhysX)
@@ -208,7 +207,7 @@ namespace UnityEngine
             {
                 if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
                 foreach (var c in go.components.OfType<Collider>().ToArray())
-                    if (c.enabled && !c.destroyed && c.Raycast(ray, out var hit, maxDistance)) yield return hit;
+                    if (!c.destroyed && c.Raycast(ray, out var hit, maxDistance)) yield return hit;
             }
         }
 
