@@ -540,7 +540,7 @@ namespace Scripts.MyLibs
 
 		public static void createBorder(EmptySpace control, Color color, float borderWidth)
 		{			
-			// The container has the control's size and top-left alignment, so each border's margins
+			// The container has the control's size and fixed alignment, so each border's margins
 			// are absolute offsets inside it. For a 100x40 control with width 2, the bottom border
 			// sits at top 38 and the right border at left 98.
 			EmptySpace contenedor = MyGameObject.Instantiate<EmptySpace>();

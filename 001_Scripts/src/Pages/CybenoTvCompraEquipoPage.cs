@@ -82,8 +82,7 @@ namespace Scripts.Pages
                 txtSimple = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(
                     list,
                     "0",
-                    null,
-                    BaseDropDown.ButtonConfiguration.SmallWhite
+                    null, BaseDropDown.ButtonConfiguration.SmallWhite
                 );
                 txtSimple.labelColor = MyColors.barGray;
                 txtSimple.textAlignment = AlignmentMode.Left;
@@ -116,8 +115,7 @@ namespace Scripts.Pages
                 txtHibrido = BaseSpriteDropDown.create<SingleSpriteDropDown, CybenoBlackTextBox>(
                     list,
                     "0",
-                    null,
-                    BaseDropDown.ButtonConfiguration.SmallWhite
+                    null, BaseDropDown.ButtonConfiguration.SmallWhite
                 );
                 txtHibrido.labelColor = MyColors.barGray;
                 txtHibrido.textAlignment = AlignmentMode.Left;

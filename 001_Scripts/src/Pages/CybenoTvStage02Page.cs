@@ -532,7 +532,7 @@ namespace Scripts.Pages
 			botonCancelarDireccion.create (pantalla.getEtiqueta ("botonCancelarDireccion").valor, MyColorButton.ButtonColor.Green, full.x * .36f);
 			botonCancelarDireccion.createColiderBackground ();
 			botonCancelarDireccion.TapEvent += delegate(MyGameObject sender, EventArgs e) {
-				// Cancel goes back one page with the horizontal slide.
+				// Cancel goes back one page with the rightward move effect.
 				Navigation.navigateBackward (Navigation.Effect.HorizontalSlide, true, true);
 			};
 			hstack.AddChildren (botonCancelarDireccion);
