@@ -61,45 +61,33 @@ public class LeanTween : MonoBehaviour
 
     public static LTDescr scale(GameObject target, Vector3 to, float time)
     {
-        Vector3 from = Vector3.zero;
-        LTDescr d = Add(target, time);
-        d.begin = () => from = d.trans.localScale;
-        d.apply = e => d.trans.localScale = from + (to - from) * e;
-        return d;
+        return Add(target, time, tr => tr.localScale, (tr, from, e) => tr.localScale = from + (to - from) * e);
     }
 
     public static LTDescr scaleY(GameObject target, float to, float time)
     {
-        float from = 0;
-        LTDescr d = Add(target, time);
-        d.begin = () => from = d.trans.localScale.y;
-        d.apply = e => { Vector3 s = d.trans.localScale; s.y = from + (to - from) * e; d.trans.localScale = s; };
-        return d;
+        return Add(target, time, tr => tr.localScale.y, (tr, from, e) => { Vector3 s = tr.localScale; s.y = from + (to - from) * e; tr.localScale = s; });
     }
 
     public static LTDescr moveX(GameObject target, float to, float time)
     {
-        float from = 0;
-        LTDescr d = Add(target, time);
-        d.begin = () => from = d.trans.position.x;
-        d.apply = e => { Vector3 p = d.trans.position; p.x = from + (to - from) * e; d.trans.position = p; };
-        return d;
+        return Add(target, time, tr => tr.position.x, (tr, from, e) => { Vector3 p = tr.position; p.x = from + (to - from) * e; tr.position = p; });
     }
 
     /// <summary>Turns the object by add degrees about the world axis through its own position.</summary>
     public static LTDescr rotateAround(GameObject target, Vector3 axis, float add, float time)
     {
-        Quaternion from = Quaternion.identity;
-        LTDescr d = Add(target, time);
-        d.begin = () => from = d.trans.rotation;
-        d.apply = e => d.trans.rotation = Quaternion.AngleAxis(add * e, axis) * from;
-        return d;
+        return Add(target, time, tr => tr.rotation, (tr, from, e) => tr.rotation = Quaternion.AngleAxis(add * e, axis) * from);
     }
 
-    static LTDescr Add(GameObject target, float time)
+    /// <summary>A tween that reads its start value when it begins, then writes the eased step e (0..1) from it each frame.</summary>
+    static LTDescr Add<T>(GameObject target, float time, Func<Transform, T> read, Action<Transform, T, float> write)
     {
         init();
+        T from = default(T);
         var d = new LTDescr { id = ++lastId, trans = target.transform, time = time };
+        d.begin = () => from = read(d.trans);
+        d.apply = e => write(d.trans, from, e);
         tweens.Add(d);
         return d;
     }
