@@ -32,7 +32,6 @@ public class iTween : MonoBehaviour
     bool running, prepared;
     Vector3 from, to;
     Quaternion startRotation;
-    Space space;
     Renderer[] renderers;
     float[] fromAlpha;
     float toAlpha;
@@ -78,11 +77,8 @@ public class iTween : MonoBehaviour
 
     public static void RotateFrom(GameObject target, Hashtable args)
     {
-        bool local = Get(args, "islocal", false);
-        Transform tr = target.transform;
-        Vector3 back = local ? tr.localEulerAngles : tr.eulerAngles;
-        Vector3 start = Target(args, "rotation", back);
-        if (local) tr.localEulerAngles = start; else tr.eulerAngles = start;
+        Vector3 back = target.transform.eulerAngles;
+        target.transform.eulerAngles = Target(args, "rotation", back);
         Launch(target, Without(args, "rotation", back), "rotate", "to");
     }
 
@@ -104,7 +100,6 @@ public class iTween : MonoBehaviour
         t.delay = Get(args, "delay", 0f);
         t.easeType = Get(args, "easetype", EaseType.easeOutExpo);
         t.loopType = Get(args, "looptype", LoopType.none);
-        t.space = Get(args, "space", Space.Self);
         t.launchedAt = Time.time;
         live.Add(t);
     }
@@ -161,7 +156,7 @@ public class iTween : MonoBehaviour
                 if (other != this && other.running && other.kind == kind && other.method == method) { other.args = null; Destroy(other); }
             bool local = Get(args, "islocal", false);
             Transform tr = transform;
-            startRotation = local && kind == "rotate" ? tr.localRotation : tr.rotation;
+            startRotation = tr.rotation;
             switch (kind)
             {
                 case "move":
@@ -173,7 +168,7 @@ public class iTween : MonoBehaviour
                     to = method == "add" ? from + Amount() : Target(args, "scale", from);
                     break;
                 case "rotate":
-                    from = local ? tr.localEulerAngles : tr.eulerAngles;
+                    from = tr.eulerAngles;
                     to = method == "add" ? Amount() : Target(args, "rotation", from);
                     if (method == "to") to = from + new Vector3(Turn(from.x, to.x), Turn(from.y, to.y), Turn(from.z, to.z));
                     break;
@@ -197,7 +192,7 @@ public class iTween : MonoBehaviour
 
     Vector3 Amount()
     {
-        return args.ContainsKey("amount") ? (Vector3)args["amount"] : new Vector3(Get(args, "x", 0f), Get(args, "y", 0f), Get(args, "z", 0f));
+        return new Vector3(Get(args, "x", 0f), Get(args, "y", 0f), Get(args, "z", 0f));
     }
 
     void Apply(float e)
@@ -211,19 +206,17 @@ public class iTween : MonoBehaviour
                 if (local) tr.localPosition = now; else tr.position = now;
                 break;
             case "moveadd":
-                tr.position = from + (space == Space.Self ? startRotation * to : to) * e;
+                tr.position = from + startRotation * to * e;
                 break;
             case "scaleto":
             case "scaleadd":
                 tr.localScale = now;
                 break;
             case "rotateto":
-                if (local) tr.localEulerAngles = now; else tr.eulerAngles = now;
+                tr.eulerAngles = now;
                 break;
             case "rotateadd":
-                Quaternion turn = Quaternion.Euler(to * e);
-                if (local) tr.localRotation = startRotation * turn;
-                else tr.rotation = space == Space.Self ? startRotation * turn : turn * startRotation;
+                tr.rotation = startRotation * Quaternion.Euler(to * e);
                 break;
             case "colorto":
                 for (int i = 0; i < renderers.Length; i++)
@@ -261,12 +254,10 @@ public class iTween : MonoBehaviour
         }
     }
 
-    /// <summary>A Vector3 or Transform under key, else current with the "x", "y", "z" given replaced.</summary>
+    /// <summary>A Vector3 under key, else current with the "x", "y", "z" given replaced.</summary>
     static Vector3 Target(Hashtable args, string key, Vector3 current)
     {
-        object v = args[key];
-        if (v is Vector3) return (Vector3)v;
-        if (v is Transform) return key == "position" ? ((Transform)v).position : key == "scale" ? ((Transform)v).localScale : ((Transform)v).eulerAngles;
+        if (args[key] is Vector3) return (Vector3)args[key];
         return new Vector3(Get(args, "x", current.x), Get(args, "y", current.y), Get(args, "z", current.z));
     }
 
