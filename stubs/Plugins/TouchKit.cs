@@ -1,4 +1,4 @@
-// Stand-in for prime31 TouchKit (2015): gesture recognizers fed every frame, from a hidden TouchKit object, with the engine's touches (or the mouse when no touch was ever seen).
+// Stand-in for prime31 TouchKit (2015): gesture recognizers fed every frame, from a hidden TouchKit object, with the engine's touches.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +17,7 @@ public abstract class TKAbstractGestureRecognizer
     }
 }
 
-/// <summary>What the recognizers see of a touch (or of the mouse).</summary>
+/// <summary>What the recognizers see of a touch.</summary>
 internal struct TKTouch
 {
     public Vector2 position;
@@ -38,7 +38,6 @@ public class TKTapRecognizer : TKAbstractGestureRecognizer
     internal override void Feed(TKTouch[] touches)
     {
         if (touches.Length == 0) return; // no news this frame (the host only reports changes)
-        if (touches.Length > 1) { tracking = false; return; }
         TKTouch t = touches[0];
         if (t.phase == TouchPhase.Began) { tracking = true; start = t.position; startTime = Time.time; return; }
         if (!tracking) return;
@@ -74,7 +73,6 @@ public class TKSwipeRecognizer : TKAbstractGestureRecognizer
     internal override void Feed(TKTouch[] touches)
     {
         if (touches.Length == 0) return; // no news this frame (the host only reports changes)
-        if (touches.Length > 1) { tracking = false; return; }
         TKTouch t = touches[0];
         if (t.phase == TouchPhase.Began) { tracking = true; start = t.position; startTime = Time.time; variance = 0; return; }
         if (!tracking) return;
@@ -92,27 +90,13 @@ public class TKSwipeRecognizer : TKAbstractGestureRecognizer
     }
 }
 
-/// <summary>Two fingers moving apart or together; deltaScale is the change of their distance relative to where they began.</summary>
+/// <summary>Two fingers moving apart or together: the phone the engine plays has one finger (Input gives a single touch), so no pinch is ever made.</summary>
 public class TKPinchRecognizer : TKAbstractGestureRecognizer
 {
-    public event Action<TKPinchRecognizer> gestureCompleteEvent;
+    public event Action<TKPinchRecognizer> gestureCompleteEvent { add { } remove { } }
     public float deltaScale;
-    float startDistance;
-    bool tracking;
 
-    internal override void Feed(TKTouch[] touches)
-    {
-        if (touches.Length >= 2)
-        {
-            float distance = Distance(touches[0].position, touches[1].position);
-            if (!tracking) { tracking = true; startDistance = Math.Max(distance, 1f); }
-            deltaScale = distance / startDistance - 1;
-            if (!touches.Take(2).Any(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)) return;
-        }
-        else if (!tracking || touches.Length == 0) return;
-        tracking = false;
-        if (gestureCompleteEvent != null) gestureCompleteEvent(this);
-    }
+    internal override void Feed(TKTouch[] touches) { }
 }
 
 public class TouchKit : MonoBehaviour
@@ -122,8 +106,6 @@ public class TouchKit : MonoBehaviour
 
     static TouchKit driver;
     static readonly List<TKAbstractGestureRecognizer> recognizers = new List<TKAbstractGestureRecognizer>();
-    static bool touchSeen;
-    bool mouseHeld;
 
     public static void addGestureRecognizer(TKAbstractGestureRecognizer recognizer)
     {
@@ -134,19 +116,6 @@ public class TouchKit : MonoBehaviour
     void Update()
     {
         TKTouch[] touches = Input.touches.Select(t => new TKTouch { position = t.position, phase = t.phase }).ToArray();
-        touchSeen |= touches.Length > 0;
-        if (!touchSeen) touches = MouseTouch();
         foreach (TKAbstractGestureRecognizer r in recognizers.ToArray()) r.Feed(touches);
-    }
-
-    TKTouch[] MouseTouch()
-    {
-        TouchPhase phase;
-        if (Input.GetMouseButtonDown(0)) { phase = TouchPhase.Began; mouseHeld = true; }
-        else if (Input.GetMouseButtonUp(0) && mouseHeld) { phase = TouchPhase.Ended; mouseHeld = false; }
-        else if (mouseHeld) phase = TouchPhase.Moved;
-        else return new TKTouch[0];
-        Vector3 p = Input.mousePosition;
-        return new[] { new TKTouch { position = new Vector2(p.x, p.y), phase = phase } };
     }
 }
