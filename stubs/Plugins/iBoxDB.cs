@@ -431,8 +431,8 @@ namespace iBoxDB.LocalServer
                 return Convert.ChangeType(v, type, CultureInfo.InvariantCulture);
             }
 
-            // ---- queries: from <table> [where <cond>] [order by <col> [asc|desc], ...] ----
-            // cond: term { (| or ||) term }; term: factor { (& or &&) factor }; factor: ( cond ) | col op ?   (op: == != < <= > >=)
+            // ---- queries: from <table> [where <cond>] [order by <col> [asc], ...] ----
+            // cond: term { (| or ||) term }; term: factor { (& or &&) factor }; factor: ( cond ) | col (== or !=) ?
 
             IEnumerable<Dictionary<string, object>> Query(string ql, object[] args)
             {
@@ -445,17 +445,14 @@ namespace iBoxDB.LocalServer
                 if (q.TryWord("order"))
                 {
                     q.Word("by");
+                    var cmp = Comparer<object>.Create(Compare);
                     IOrderedEnumerable<Dictionary<string, object>> sorted = null;
                     do
                     {
                         string col = q.Name();
-                        bool desc = q.TryWord("desc");
-                        if (!desc) q.TryWord("asc");
+                        q.TryWord("asc");
                         Func<Dictionary<string, object>, object> get = r => { object v; r.TryGetValue(col, out v); return v; };
-                        var cmp = Comparer<object>.Create(Compare);
-                        sorted = sorted == null
-                            ? (desc ? rows.OrderByDescending(get, cmp) : rows.OrderBy(get, cmp))
-                            : (desc ? sorted.ThenByDescending(get, cmp) : sorted.ThenBy(get, cmp));
+                        sorted = sorted == null ? rows.OrderBy(get, cmp) : sorted.ThenBy(get, cmp);
                     } while (q.TrySymbol(","));
                     rows = sorted;
                 }
@@ -465,7 +462,7 @@ namespace iBoxDB.LocalServer
 
             sealed class Parser
             {
-                static readonly string[] Pairs = { "==", "!=", "<=", ">=", "&&", "||" };
+                static readonly string[] Pairs = { "==", "!=", "&&", "||" };
                 readonly List<string> tokens = new List<string>();
                 readonly object[] args;
                 readonly string ql;
@@ -553,7 +550,7 @@ namespace iBoxDB.LocalServer
                     }
                     string col = Name();
                     string op = Peek;
-                    if (op != "==" && op != "!=" && op != "<" && op != "<=" && op != ">" && op != ">=") throw Error("comparison expected");
+                    if (op != "==" && op != "!=") throw Error("comparison expected");
                     pos++;
                     if (!TrySymbol("?")) throw Error("'?' expected");
                     if (arg >= args.Length) throw Error("missing parameter " + (arg + 1));
@@ -562,16 +559,7 @@ namespace iBoxDB.LocalServer
                     {
                         object v;
                         row.TryGetValue(col, out v);
-                        int c = Compare(v, value);
-                        switch (op)
-                        {
-                            case "==": return c == 0;
-                            case "!=": return c != 0;
-                            case "<": return c < 0;
-                            case "<=": return c <= 0;
-                            case ">": return c > 0;
-                            default: return c >= 0;
-                        }
+                        return (Compare(v, value) == 0) == (op == "==");
                     };
                 }
             }
