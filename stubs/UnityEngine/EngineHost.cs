@@ -14,7 +14,6 @@ namespace UnityEngine
         static readonly List<(Object obj, float due)> destroyQueue = new List<(Object, float)>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
-        static readonly Dictionary<Type, PropertyInfo> isDoneProps = new Dictionary<Type, PropertyInfo>();
         static float fixedTime;
 
         // Called at the start of every frame, before Start/Update (the periphery resets per-frame input there).
@@ -216,18 +215,9 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return earlierFrame && Time.now >= co.resumeAt - 1e-4f;
                 case Coroutine nested: return earlierFrame && nested.done;
-                case null: return earlierFrame;
+                case WWW www: return earlierFrame && www.isDone;
             }
-            var type = co.waitFor.GetType();
-            if (!isDoneProps.TryGetValue(type, out var isDone))
-            {
-                isDone = type.GetProperty("isDone", BindingFlags.Instance | BindingFlags.Public);
-                isDoneProps[type] = isDone?.PropertyType == typeof(bool) ? isDone : null;
-                isDone = isDoneProps[type];
-            }
-            if (isDone == null) return earlierFrame;
-            try { return earlierFrame && (bool)isDone.GetValue(co.waitFor); }
-            catch (Exception e) { LogException(e); return true; }
+            return earlierFrame;
         }
     }
 }

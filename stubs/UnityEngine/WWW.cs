@@ -51,23 +51,8 @@ namespace UnityEngine
         public byte[] bytes => done ? data : new byte[0];
         public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
-        public string text
-        {
-            get
-            {
-                if (!done) return "";
-                Encoding enc = Encoding.UTF8;
-                if (responseHeaders.TryGetValue("Content-Type", out var ct))
-                {
-                    var charset = ct.Split(';');
-                    foreach (var part in charset)
-                        if (part.Trim().StartsWith("charset=", StringComparison.OrdinalIgnoreCase))
-                            try { enc = Encoding.GetEncoding(part.Trim().Substring(8).Trim('"')); } catch (ArgumentException) { }
-                }
-                var s = enc.GetString(data);
-                return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
-            }
-        }
+        // every reply the app reads as text is UTF-8 (the backend stand-in's JSON)
+        public string text => done ? Encoding.UTF8.GetString(data) : "";
 
         public WWW(string url) : this(url, null, null) { }
 
