@@ -163,35 +163,13 @@ namespace UnityEngine
             return null;
         }
 
-        // a unit cube (edge 1) or sphere (diameter 1) mesh, a MeshRenderer and the fitting collider
+        // a mesh as big as the unit cube (edge 1) or sphere (diameter 1), its 8 corners being all that is measured (nothing is
+        // drawn), a MeshRenderer and the fitting collider
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
-            var verts = new List<Vector3>();
-            var tris = new List<int>();
-            if (type == PrimitiveType.Cube)
-            {
-                for (int i = 0; i < 8; i++) verts.Add(new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f));
-                tris.AddRange(new[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 });
-            }
-            else if (type == PrimitiveType.Sphere)
-            {
-                const int rings = 12, segments = 24;
-                for (int r = 0; r <= rings; r++)
-                    for (int s = 0; s <= segments; s++)
-                    {
-                        float theta = Mathf.PI * r / rings, phi = 2 * Mathf.PI * s / segments;
-                        verts.Add(new Vector3(Mathf.Sin(theta) * Mathf.Cos(phi), Mathf.Cos(theta), Mathf.Sin(theta) * Mathf.Sin(phi)) * 0.5f);
-                    }
-                for (int r = 0; r < rings; r++)
-                    for (int s = 0; s < segments; s++)
-                    {
-                        int a = r * (segments + 1) + s, b = a + segments + 1;
-                        tris.AddRange(new[] { a, a + 1, b, b, a + 1, b + 1 });
-                    }
-            }
-            else throw new NotSupportedException("CreatePrimitive(" + type + ")");
-            go.AddComponent<MeshFilter>().mesh = new Mesh { name = type.ToString(), vertices = verts.ToArray(), triangles = tris.ToArray() };
+            var corners = Enumerable.Range(0, 8).Select(i => new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f)).ToArray();
+            go.AddComponent<MeshFilter>().mesh = new Mesh { name = type.ToString(), vertices = corners };
             go.AddComponent<MeshRenderer>();
             if (type == PrimitiveType.Cube) go.AddComponent<BoxCollider>();
             else go.AddComponent<SphereCollider>();

@@ -64,7 +64,7 @@ namespace UnityEngine
         }
 
         // Unity's Instantiate(Object): a GameObject (or a component's GameObject) is deep-copied with its whole
-        // hierarchy; other objects (materials, meshes, fonts...) are copied field by field.
+        // hierarchy; other objects (materials, fonts) are copied field by field.
         public static Object Instantiate(Object original)
         {
             if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -77,8 +77,6 @@ namespace UnityEngine
             if (original is GameObject source) return GameObjectCloner.Clone(source);
             var copy = (Object)original.MemberwiseClone();
             copy.id = --nextId;
-            foreach (var f in GameObjectCloner.AllFields(copy.GetType()))
-                if (f.GetValue(copy) is Array a) f.SetValue(copy, a.Clone());
             copy.objName = original.objName + "(Clone)";
             return copy;
         }

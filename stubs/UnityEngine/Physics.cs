@@ -8,10 +8,9 @@ namespace UnityEngine
 {
     public struct Ray
     {
-        Vector3 dir;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
-        public Vector3 origin { get; set; }
-        public Vector3 direction { get => dir; set => dir = value.normalized; }
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+        public Vector3 origin { get; }
+        public Vector3 direction { get; }
     }
 
     public struct RaycastHit
@@ -25,9 +24,9 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
         public Vector3 center { get; set; }
         public Vector3 extents { get; set; }
-        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
-        public Vector3 min { get => center - extents; set => SetMinMax(value, max); }
-        public Vector3 max { get => center + extents; set => SetMinMax(min, value); }
+        public Vector3 size => extents * 2f;
+        public Vector3 min => center - extents;
+        public Vector3 max => center + extents;
         public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
     }
@@ -35,8 +34,8 @@ namespace UnityEngine
     public struct Plane
     {
         public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
+        public Vector3 normal { get; }
+        public float distance { get; }
         public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(normal, point) + distance;
     }
 

@@ -87,34 +87,24 @@ namespace UnityEngine
         public void LookAt(Transform target) => rotation = Quaternion.LookRotation(target.position - position, Vector3.up);
 
         // ---- hierarchy ----
-        public Transform parent { get => parentT; set => SetParent(value, true); }
+        public Transform parent { get => parentT; set => SetParent(value); }
 
-        public void SetParent(Transform newParent, bool worldPositionStays)
+        // the world position, rotation and scale stay
+        void SetParent(Transform newParent)
         {
             if (newParent == this || (newParent is not null && newParent.IsChildOf(this))) return;
-            if (!worldPositionStays) { Reparent(newParent); return; }
             Vector3 wPos = position, wScale = lossyScale;
             Quaternion wRot = rotation;
-            Reparent(newParent);
+            bool wasActive = gameObject.activeInHierarchy;
+            AttachTo(newParent);
+            if (wasActive != gameObject.activeInHierarchy) gameObject.RunActivation(!wasActive);
             position = wPos;
             rotation = wRot;
             if (parentT is null) { localScl = wScale; return; }
             // local scale such that parent * localRotation * localScale matches the old world scale per axis
             var invLocal = Quaternion.Inverse(localRot);
-            float Axis(Vector3 axis, float s, int i)
-            {
-                var v = invLocal * parentT.InverseTransformVector(wRot * (axis * s));
-                return i == 0 ? v.x : i == 1 ? v.y : v.z;
-            }
-            localScl = new Vector3(Axis(Vector3.right, wScale.x, 0), Axis(Vector3.up, wScale.y, 1), Axis(Vector3.forward, wScale.z, 2));
-        }
-
-        void Reparent(Transform newParent)
-        {
-            var go = gameObject;
-            bool wasActive = go.activeInHierarchy;
-            AttachTo(newParent);
-            if (wasActive != go.activeInHierarchy) go.RunActivation(!wasActive);
+            Vector3 Local(Vector3 world) => invLocal * parentT.InverseTransformVector(wRot * world);
+            localScl = new Vector3(Local(Vector3.right * wScale.x).x, Local(Vector3.up * wScale.y).y, Local(Vector3.forward * wScale.z).z);
         }
 
         internal void AttachTo(Transform newParent)
