@@ -34,7 +34,7 @@ namespace iBoxDB.LocalServer
     /// One database file. File form: {"tables":{"name":{"keys":["k1",..],"rows":[{col:value,..},..]}},"ids":{"pos":last}}.
     /// Every change is appended at once as one JSON line to the .swp journal ({"put"|"del":table,...} or {"id":pos,"value":n});
     /// opening replays the journal, and the journal is folded into the .box file (written whole, then renamed over it)
-    /// on open, Commit, Dispose and whenever it grows large.
+    /// on open, Commit and Dispose.
     /// </summary>
     public class DB : IDisposable
     {
@@ -76,12 +76,10 @@ namespace iBoxDB.LocalServer
 
         public sealed class AutoBox : IBox
         {
-            const long JournalLimit = 1 << 20;
             readonly DB database;
             readonly string file;
             readonly Dictionary<string, Table> tables = new Dictionary<string, Table>();
             readonly SortedDictionary<int, long> ids = new SortedDictionary<int, long>();
-            readonly object gate = new object();
             FileStream journal;
 
             /// <summary>A table's key columns and rows, in insertion order, with an index by key.</summary>
@@ -152,94 +150,76 @@ namespace iBoxDB.LocalServer
             /// <summary>Cube() gives a view whose Commit folds the journal into the file.</summary>
             public IBox Cube() { Check(); return this; }
 
-            public void Commit() { lock (gate) { Check(); Fold(); } }
+            public void Commit() { Check(); Fold(); }
 
             void IDisposable.Dispose() { }
 
             internal void Close()
             {
-                lock (gate)
-                {
-                    if (journal == null) return;
-                    Fold();
-                    journal.Dispose();
-                    journal = null;
-                }
+                if (journal == null) return;
+                Fold();
+                journal.Dispose();
+                journal = null;
             }
 
             public List<T> Select<T>(string ql, params object[] args)
             {
-                lock (gate) return Query(ql, args).Select(Map<T>).ToList();
+                return Query(ql, args).Select(Map<T>).ToList();
             }
 
             public long SelectCount(string ql, params object[] args)
             {
-                lock (gate) return Query(ql, args).Count();
+                return Query(ql, args).Count();
             }
 
             public T SelectKey<T>(string table, params object[] key)
             {
-                lock (gate)
-                {
-                    var row = TableOf(table).Find(key);
-                    return row == null ? default(T) : Map<T>(row);
-                }
+                var row = TableOf(table).Find(key);
+                return row == null ? default(T) : Map<T>(row);
             }
 
             public bool Insert<T>(string table, T value)
             {
-                lock (gate)
-                {
-                    Table t = TableOf(table);
-                    var row = ToRow(value);
-                    if (t.Find(t.KeyOf(row)) != null) return false;
-                    t.Add(row);
-                    Log(new Dictionary<string, object> { { "put", table }, { "row", row } });
-                    return true;
-                }
+                Table t = TableOf(table);
+                var row = ToRow(value);
+                if (t.Find(t.KeyOf(row)) != null) return false;
+                t.Add(row);
+                Log(new Dictionary<string, object> { { "put", table }, { "row", row } });
+                return true;
             }
 
             public bool Update<T>(string table, T value)
             {
-                lock (gate)
-                {
-                    Table t = TableOf(table);
-                    var row = ToRow(value);
-                    return Replace(table, t, t.KeyOf(row), row);
-                }
+                Table t = TableOf(table);
+                var row = ToRow(value);
+                return Replace(table, t, t.KeyOf(row), row);
             }
 
             /// <summary>Replaces the row stored under key (one value, or object[] of the key's parts) by value.</summary>
             public bool Update<T>(string table, object key, T value)
             {
-                lock (gate) return Replace(table, TableOf(table), key as object[] ?? new[] { key }, ToRow(value));
+                return Replace(table, TableOf(table), key as object[] ?? new[] { key }, ToRow(value));
             }
 
             public bool Delete(string table, params object[] key)
             {
-                lock (gate)
-                {
-                    Table t = TableOf(table);
-                    var row = t.Find(key);
-                    if (row == null) return false;
-                    t.Remove(row);
-                    Log(new Dictionary<string, object> { { "del", table }, { "key", t.KeyOf(row) } });
-                    return true;
-                }
+                Table t = TableOf(table);
+                var row = t.Find(key);
+                if (row == null) return false;
+                t.Remove(row);
+                Log(new Dictionary<string, object> { { "del", table }, { "key", t.KeyOf(row) } });
+                return true;
             }
 
             /// <summary>Next value of the id sequence at position pos, advanced by step.</summary>
             public long NewId(byte pos, long step = 1)
             {
-                lock (gate)
-                {
-                    Check();
-                    long last;
-                    ids.TryGetValue(pos, out last);
-                    ids[pos] = last + step;
-                    Log(new Dictionary<string, object> { { "id", (long)pos }, { "value", last + step } });
-                    return last + step;
-                }
+                Check();
+                long last;
+                ids.TryGetValue(pos, out last);
+                ids[pos] = last + step;
+                Log(new Dictionary<string, object> { { "id", (long)pos }, { "value", last + step } });
+                return last + step;
             }
 
             bool Replace(string table, Table t, object[] key, Dictionary<string, object> row)
@@ -275,7 +255,6 @@ namespace iBoxDB.LocalServer
                 journal.Seek(0, SeekOrigin.End);
                 journal.Write(line, 0, line.Length);
                 journal.Flush();
-                if (journal.Length > JournalLimit) Fold();
             }
 
             /// <summary>Writes the whole database to the .box file (through a temporary file renamed over it), then empties the journal.</summary>

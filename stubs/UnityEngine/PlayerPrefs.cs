@@ -11,11 +11,10 @@ namespace UnityEngine
     {
         // key -> [kind ("int" or "string"), value]
         static Dictionary<string, string[]> prefs;
-        static readonly object gate = new object();
 
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
-        internal static void Forget() { lock (gate) prefs = null; }
+        internal static void Forget() { prefs = null; }
 
         static Dictionary<string, string[]> Prefs
         {
@@ -31,16 +30,13 @@ namespace UnityEngine
 
         static string Get(string key, string kind)
         {
-            lock (gate) return Prefs.TryGetValue(key, out var v) && v[0] == kind ? v[1] : null;
+            return Prefs.TryGetValue(key, out var v) && v[0] == kind ? v[1] : null;
         }
 
         static void Set(string key, string kind, string value)
         {
-            lock (gate)
-            {
-                Prefs[key] = new[] { kind, value };
-                Save();
-            }
+            Prefs[key] = new[] { kind, value };
+            Save();
         }
 
         public static int GetInt(string key) => GetInt(key, 0);
@@ -53,18 +49,15 @@ namespace UnityEngine
 
         public static bool HasKey(string key)
         {
-            lock (gate) return Prefs.ContainsKey(key);
+            return Prefs.ContainsKey(key);
         }
 
         public static void Save()
         {
-            lock (gate)
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-                var tmp = FilePath + ".tmp";
-                File.WriteAllText(tmp, JsonSerializer.Serialize(Prefs));
-                File.Move(tmp, FilePath, true);
-            }
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            var tmp = FilePath + ".tmp";
+            File.WriteAllText(tmp, JsonSerializer.Serialize(Prefs));
+            File.Move(tmp, FilePath, true);
         }
     }
 }
