@@ -141,27 +141,8 @@ namespace UnityEngine
                 .SelectMany(g => g.components).OfType<T>().Where(c => !c.destroyed).ToArray();
         }
 
-        // By name, or by path "a/b/c" (a leading '/' means from a root); only active objects are found.
-        public static GameObject Find(string name)
-        {
-            var parts = name.Split('/');
-            bool fromRoot = name.StartsWith("/");
-            var names = parts.Where(p => p.Length > 0).ToArray();
-            if (names.Length == 0) return null;
-            foreach (var go in EngineHost.AllGameObjects())
-            {
-                if (go.name != names[names.Length - 1] || !go.activeInHierarchy) continue;
-                var t = go.transform;
-                int i = names.Length - 2;
-                for (; i >= 0; i--)
-                {
-                    t = t.parent;
-                    if (t is null || t.gameObject.name != names[i]) break;
-                }
-                if (i < 0 && (!fromRoot || t.parent is null)) return go;
-            }
-            return null;
-        }
+        // by name; only active objects are found
+        public static GameObject Find(string name) => EngineHost.AllGameObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
 
         // a mesh as big as the unit cube (edge 1) or sphere (diameter 1), its 8 corners being all that is measured (nothing is
         // drawn), a MeshRenderer and the fitting collider

@@ -123,19 +123,12 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
-        // a direct child by name, or a path "a/b/c" below this transform
+        // a direct child by name
         public Transform Find(string name)
         {
-            var t = this;
-            foreach (var part in name.Split('/'))
-            {
-                Transform next = null;
-                foreach (var c in t.children)
-                    if (c.gameObject.name == part) { next = c; break; }
-                if (next is null) return null;
-                t = next;
-            }
-            return t;
+            foreach (var c in children)
+                if (c.gameObject.name == name) return c;
+            return null;
         }
         public Transform FindChild(string name) => Find(name);
 
