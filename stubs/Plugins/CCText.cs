@@ -109,9 +109,9 @@ public sealed class CCText : MonoBehaviour
         List<Line> lines = Wrap(adv);
         lineCount = lines.Count;
 
-        float boxLeft = horizontalAnchor == HorizontalAnchorMode.Left ? 0 : horizontalAnchor == HorizontalAnchorMode.Center ? -width / 2 : -width;
+        float boxLeft = horizontalAnchor == HorizontalAnchorMode.Left ? 0 : -width / 2;
         float height = lineCount * lineHeight;
-        float top = verticalAnchor == VerticalAnchorMode.Top ? 0 : verticalAnchor == VerticalAnchorMode.Middle ? height / 2 : height;
+        float top = verticalAnchor == VerticalAnchorMode.Top ? 0 : height / 2;
 
         var verts = new List<Vector3>();
         for (int l = 0; l < lines.Count; l++)

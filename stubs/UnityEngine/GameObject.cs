@@ -118,7 +118,7 @@ namespace UnityEngine
         public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         public Component GetComponent(string type) =>
-            components.FirstOrDefault(c => !c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type));
+            components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
 
         public T GetComponentInChildren<T>() where T : Component
         {

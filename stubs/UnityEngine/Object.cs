@@ -57,7 +57,6 @@ namespace UnityEngine
             foreach (var go in EngineHost.AllGameObjects())
             {
                 if (!go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) found.Add(go);
                 foreach (var c in go.components) if (type.IsInstanceOfType(c)) found.Add(c);
             }
             return found.ToArray();

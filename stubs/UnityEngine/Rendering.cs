@@ -33,16 +33,7 @@ namespace UnityEngine
             set => sharedMaterial = value;
         }
 
-        public Material[] materials
-        {
-            get
-            {
-                for (int i = 0; i < mats.Length; i++)
-                    if (mats[i] != null && mats[i].owner != this) mats[i] = new Material(mats[i]) { owner = this };
-                return (Material[])mats.Clone();
-            }
-            set => mats = (Material[])value.Clone();
-        }
+        public Material[] materials { set => mats = (Material[])value.Clone(); }
 
         // what it draws, in its transform's own space
         internal virtual Bounds? LocalBounds() => GetComponent<MeshFilter>()?.sharedMesh?.bounds;
