@@ -37,7 +37,6 @@ namespace UnityEngine
             }
             Broadcast("Update");
             RunCoroutines(false);
-            Broadcast("LateUpdate");
             ProcessDestroys();
             RunCoroutines(true);
             ProcessDestroys();
