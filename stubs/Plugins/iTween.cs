@@ -176,7 +176,7 @@ public class iTween : MonoBehaviour
                     renderers = (Get(args, "includechildren", true) ? GetComponentsInChildren<Renderer>(true) : new[] { GetComponent<Renderer>() })
                         .Where(r => r != null).ToArray();
                     fromAlpha = renderers.Select(r => r.material.color.a).ToArray();
-                    toAlpha = args.ContainsKey("amount") ? Get(args, "amount", 0f) : Get(args, "alpha", 0f);
+                    toAlpha = Get(args, "amount", 0f); // both FadeTo calls give "amount", which iTween takes before "alpha"
                     break;
             }
         }
@@ -266,7 +266,6 @@ public class iTween : MonoBehaviour
         object v = args[key];
         if (v == null) return otherwise;
         if (v is T) return (T)v;
-        if (typeof(T).IsEnum) return (T)(v is string ? Enum.Parse(typeof(T), (string)v, true) : Enum.ToObject(typeof(T), v));
         return (T)Convert.ChangeType(v, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
     }
 }
