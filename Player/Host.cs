@@ -19,19 +19,14 @@ namespace Player
 		Camera orthographic, topOrthographic, perspective;
 		DateTime settled = DateTime.Now;
 
-		public bool QuitRequested { get { return Application.QuitRequested; } }
-
-		/// <summary>The seed folder beside the app's scripts, looked up from the current folder and the program's.</summary>
+		/// <summary>The seed folder beside the app's scripts, looked up from the program's folder.</summary>
 		public static string FindStreamingAssets()
 		{
-			foreach (var start in new[] { Environment.CurrentDirectory, AppContext.BaseDirectory })
+			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
 			{
-				for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-				{
-					string path = Path.Combine(dir.FullName, "001_Scripts", "StreamingAssets");
-					if (Directory.Exists(path))
-						return path;
-				}
+				string path = Path.Combine(dir.FullName, "001_Scripts", "StreamingAssets");
+				if (Directory.Exists(path))
+					return path;
 			}
 			throw new DirectoryNotFoundException("001_Scripts/StreamingAssets not found");
 		}
@@ -101,7 +96,7 @@ namespace Player
 			int idle = 0;
 			var deadline = DateTime.Now.AddMinutes(1);
 			// A reply still on its way is waited for in wall-clock time (a loaded machine answers late), not cut off by the frame count.
-			for (int frame = 0; (frame < MaxFrames || WWW.Pending > 0 && DateTime.Now < deadline) && !QuitRequested; frame++)
+			for (int frame = 0; (frame < MaxFrames || WWW.Pending > 0 && DateTime.Now < deadline) && !Application.QuitRequested; frame++)
 			{
 				EngineHost.Frame();
 				// While a reply is awaited the frames keep the phone's pace, so the app's own timers don't run ahead of the network.
@@ -124,7 +119,6 @@ namespace Player
 			switch (verb)
 			{
 				case "screen":
-				case "":
 					break;
 				case "tap":
 					note = Tap(arg);
@@ -176,11 +170,9 @@ namespace Player
 			var since = DateTime.Now - settled;
 			if (since < TapPause)
 				System.Threading.Thread.Sleep(TapPause - since);
-			Input.HostSetMouse(point, true);
 			Input.HostTouch(point, TouchPhase.Began);
 			EngineHost.Frame();
 			Input.HostTouch(point, TouchPhase.Ended);
-			Input.HostSetMouse(point, false);
 			EngineHost.Frame();
 			Settle();
 			return null;

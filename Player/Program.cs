@@ -32,7 +32,7 @@ namespace Player
 			host.Start(Path.GetFullPath(data), streaming ?? Host.FindStreamingAssets());
 			Console.WriteLine(host.Screen());
 			string line;
-			while (!host.QuitRequested && (line = Console.ReadLine()) != null)
+			while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
 			{
 				if (line.Trim() == "quit")
 					break;
