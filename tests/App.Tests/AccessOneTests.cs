@@ -103,9 +103,9 @@ namespace App.Tests
 		public void AddingALineFromTheMenuAsksForThePinAndAssignsTheLineToTheAccount()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(AppSession.LogIn("Panam", "ana@cybeno.pa", "Cybeno123").Cast<object>().Concat(new object[]
+			var screens = session.Screens(AppSession.Home("Panam", "ana@cybeno.pa").Cast<object>().Concat(new object[]
 			{
-				"tap NO", "tap Images", "tap 129 1246", "tap 464 213", "type 64440004", "tap botonAgregar",
+				"tap Images", "tap 129 1246", "tap 464 213", "type 64440004", "tap botonAgregar",
 				"tap 464 299", (Func<string>)(() => "type " + session.Backend.Line("64440004")["pin"]), "tap botonAgregar",
 			}).ToArray());
 			Assert.Contains("operacionExitosa", screens[^1]);
@@ -117,9 +117,9 @@ namespace App.Tests
 		public void TheAddLinePageChecksThePhoneAndThePin()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(AppSession.LogIn("Panam", "ana@cybeno.pa", "Cybeno123").Concat(new[]
+			var screens = session.Screens(AppSession.Home("Panam", "ana@cybeno.pa").Concat(new[]
 			{
-				"tap NO", "tap Images", "tap 129 1246", "tap botonAgregar", "tap ACEPTAR", "tap 464 213", "type 6444000", "tap botonAgregar", "tap ACEPTAR",
+				"tap Images", "tap 129 1246", "tap botonAgregar", "tap ACEPTAR", "tap 464 213", "type 6444000", "tap botonAgregar", "tap ACEPTAR",
 				"tap 464 213", "type 4", "tap botonAgregar", "tap botonAgregar", "tap ACEPTAR", "tap 464 299", "type 0000", "tap botonAgregar",
 			}).ToArray());
 			Assert.Contains("telefonoErrorVacio", screens[12]);

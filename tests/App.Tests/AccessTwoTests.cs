@@ -11,12 +11,6 @@ namespace App.Tests
 		const string Settings = "tap 270 1246", Help = "tap 338 1246", Logout = "tap 406 1246";
 		const string Menu = "tap Images";
 
-		/// <summary>Ana (Panamá, one line 61110001 and one pending 61110005) logs in and answers the notifications question.</summary>
-		static string[] AnaLogsIn(string notificaciones = "NO")
-		{
-			return AppSession.LogIn("Panam", "ana@cybeno.pa", "Cybeno123").Append("tap " + notificaciones).ToArray();
-		}
-
 		static string[] With(string[] first, params string[] then)
 		{
 			return first.Concat(then).ToArray();
@@ -36,8 +30,9 @@ namespace App.Tests
 		[Fact]
 		public void ThePickerAsksForALineResendsThePinOfAPendingLineAndDeletesALine()
 		{
+			// Ana has one line, 61110001, and one pending, 61110005.
 			using var session = new AppSession();
-			string screen = session.Play(With(AnaLogsIn(),
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa",
 				"tap 61110001", "tap MyCybenoTextInput", "type 999", "tap 572 502", "tap botonContinuar"));
 			Assert.Contains("noCoincidencias", screen);
 			Assert.Contains("errorDebeElegirPiloto", screen);
@@ -69,7 +64,7 @@ namespace App.Tests
 		public void AnAccountLeftWithoutLinesIsLoggedOutFromTheAffiliatedNumbers()
 		{
 			using var session = new AppSession();
-			session.Play(AnaLogsIn());
+			session.Play(AppSession.Home("Panam", "ana@cybeno.pa"));
 			// Both lines are taken off the account elsewhere (another device, the call centre).
 			lock (session.Backend.State)
 				foreach (string tel in new[] { "61110001", "61110005" })
@@ -84,7 +79,7 @@ namespace App.Tests
 		public void ChangingThePasswordFromTheSettingsKeepsTheNewOneInTheBackend()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(With(AnaLogsIn(), Menu, Settings, "tap botonCambiarContrasena",
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", Menu, Settings, "tap botonCambiarContrasena",
 				"tap 528 466", "type Cybeno123", "tap 528 558", "type Nueva456A", "tap 528 649", "type Nueva456A", "tap botonCambioContrasena"));
 			Assert.Contains("confirmacionCambio", screen);
 			Assert.DoesNotContain("@valor", screen);
@@ -95,7 +90,7 @@ namespace App.Tests
 		public void ThePasswordChangeChecksTheFieldsAndShowsTheBackendsRefusal()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(With(AnaLogsIn(), Menu, Settings, "tap botonCambiarContrasena", "tap botonCambioContrasena"));
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", Menu, Settings, "tap botonCambiarContrasena", "tap botonCambioContrasena"));
 			Assert.Contains("contrasenaError", screen);
 			screen = session.Play(Menu, Settings, "tap botonCambiarContrasena",
 				"tap 528 466", "type Wrong999", "tap 528 558", "type Nueva456A", "tap 528 649", "type Nueva456A", "tap botonCambioContrasena");
@@ -123,7 +118,7 @@ namespace App.Tests
 		public void TheSettingsSwitchPushNotificationsAndRestoreTheAppWithoutLosingTheSession()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(With(AnaLogsIn("SÍ"), Menu, Settings, "tap MyCheckButton"));
+			string screen = session.Play(With(AppSession.LogIn("Panam", "ana@cybeno.pa", "Cybeno123"), "tap SÍ", Menu, Settings, "tap MyCheckButton"));
 			Assert.Contains("descripcionNotificaciones", screen);
 			Assert.Null(session.Backend.Line("61110001")["pushToken"]);
 			screen = session.Play(Menu, Settings, "tap MyCheckButton", "tap restaurarApp", "tap SÍ");
@@ -140,7 +135,7 @@ namespace App.Tests
 		public void LoggingOutFromTheLeftMenuShowsTheCountryPageAgain()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(With(AnaLogsIn(), Menu, Logout, "tap SÍ"));
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", Menu, Logout, "tap SÍ"));
 			Assert.Contains("soyClienteCybeno", screen);
 			Assert.Contains("Panamá", screen);
 			Assert.Contains("soyClienteCybeno", session.Play());
@@ -150,7 +145,7 @@ namespace App.Tests
 		public void ASessionTheBackendNoLongerKnowsExpiresAtTheNextStart()
 		{
 			using var session = new AppSession();
-			session.Play(AnaLogsIn());
+			session.Play(AppSession.Home("Panam", "ana@cybeno.pa"));
 			lock (session.Backend.State)
 				session.Backend.State.Remove("sesiones");
 			string screen = session.Play();
@@ -162,7 +157,7 @@ namespace App.Tests
 		public void TheNewsShowTheLinesOwnBannerAndOpenItsLink()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(With(AnaLogsIn(), Menu, "tap novedades", "tap 360 713"));
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", Menu, "tap novedades", "tap 360 713"));
 			// Ana's line is prepaid (codUso 3): its own banner is "Prepago: paquetes", linked to promo4.
 			Assert.Contains("[browser] " + session.Backend.BaseUrl + "/web/promo4", screen);
 		}
@@ -172,8 +167,8 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			// Carla (63330003) has a pop-up notification whose button opens the inbox over the portal of apps.
-			string screen = session.Play(With(AppSession.LogIn("Panam", "carla@cybeno.pa", "Cybeno123"),
-				"tap NO", "tap irABuzon", "back", "back", "tap Cybeno TV"));
+			string screen = session.Play(AppSession.Home("Panam", "carla@cybeno.pa",
+				"tap irABuzon", "back", "back", "tap Cybeno TV"));
 			Assert.Contains("[browser] market://details?id=com.cybeno.tv", screen);
 			// The pop-up comes back at each start while unread; the portal's own entry leads to the dashboard.
 			screen = session.Play("tap irABuzon", "back", "back", "tap Cybeno");
@@ -184,7 +179,7 @@ namespace App.Tests
 		public void TheRoamingAndFaqTreesFollowTheCataloguesOrder()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(With(AnaLogsIn(), Menu, "tap roaming"));
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", Menu, "tap roaming"));
 			Assert.True(screen.IndexOf("Tarifas de roaming") < screen.IndexOf("Activar roaming"), screen);
 			screen = session.Play(Menu, "tap roaming", "tap Tarifas", "tap Centroam");
 			Assert.Contains("Llamadas a $0.25 el minuto", screen);
@@ -198,7 +193,7 @@ namespace App.Tests
 		public void TheStoresAreSearchedAndMappedAndTheStoresAppIsOpened()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(With(AnaLogsIn(), Menu, Help, "tap tiendasYPagos", "tap Tiendas"));
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", Menu, Help, "tap tiendasYPagos", "tap Tiendas"));
 			Assert.Contains("Tienda Central", screen);
 			Assert.Contains("Avenida Central, calle 1", screen);
 			Assert.Contains("Tienda Mall", screen);

@@ -38,6 +38,12 @@ namespace App.Tests
 			return ToLogin(country).Concat(new[] { "tap Número Cybeno", "type " + email, "tap btnLoginContinuar", "tap Contraseña", "type " + password, "tap ingresar" }).ToArray();
 		}
 
+		/// <summary>Logs in from a fresh start and declines the notifications question, leaving the dashboard, then the commands.</summary>
+		public static string[] Home(string country, string email, params string[] then)
+		{
+			return LogIn(country, email, "Cybeno123").Append("tap NO").Concat(then).ToArray();
+		}
+
 		/// <summary>Runs the Player on this session's data folder with the commands; returns the screen after the last one.</summary>
 		public string Play(params string[] commands)
 		{

@@ -6,19 +6,13 @@ namespace App.Tests
 {
 	public class BalancesTests
 	{
-		/// <summary>Logs in from a fresh start, declines the first login's question about notifications, then goes on.</summary>
-		static string[] LogIn(string country, string email, params string[] then)
-		{
-			return AppSession.LogIn(country, email, "Cybeno123").Append("tap NO").Concat(then).ToArray();
-		}
-
 		[Fact]
 		public void PostpaidAndHybridLinesGetTheirOwnDashboardTabs()
 		{
 			using (var session = new AppSession())
 			{
 				// Postpaid: consumption, bills and operations; the footer shows the bill due.
-				string screen = session.Play(LogIn("Panam", "beto@cybeno.pa", "tap operacionesTab"));
+				string screen = session.Play(AppSession.Home("Panam", "beto@cybeno.pa", "tap operacionesTab"));
 				foreach (string text in new[] { "consumosTab", "facturasTab", "operacionesTab", "compraSaldo", "ultimasLlamadas" })
 					Assert.Contains(text, screen);
 				Assert.DoesNotContain("saldosTab", screen);
@@ -30,7 +24,7 @@ namespace App.Tests
 			using (var session = new AppSession())
 			{
 				// Hybrid: bills and balances; the popup notification of its new bill is closed first.
-				string screen = session.Play(LogIn("Panam", "carla@cybeno.pa", "tap 653 321", "tap saldosTab"));
+				string screen = session.Play(AppSession.Home("Panam", "carla@cybeno.pa", "tap 653 321", "tap saldosTab"));
 				Assert.Contains("facturasTab", screen);
 				Assert.DoesNotContain("operacionesTab", screen);
 				Assert.Contains("$ 7.00", screen);
@@ -42,7 +36,7 @@ namespace App.Tests
 		public void NicaraguasPostpaidPrepaidLineShowsTheAmountToPrepayAndItsDueDate()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LogIn("Nicaragua", "luis@cybeno.ni"));
+			string screen = session.Play(AppSession.Home("Nicaragua", "luis@cybeno.ni"));
 			Assert.Contains("C$ 55.50", screen);
 			Assert.Contains("25/12/2030", screen);
 			screen = session.Play("tap facturasTab");
@@ -54,7 +48,7 @@ namespace App.Tests
 		public void MyAccountShowsTheLinesCustomerPlanAndBalancesThenItsRecurrentCharges()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LogIn("Panam", "beto@cybeno.pa", "tap Images", "tap miCuenta"));
+			string screen = session.Play(AppSession.Home("Panam", "beto@cybeno.pa", "tap Images", "tap miCuenta"));
 			foreach (string text in new[] { "Alberto Ruiz", "beto@cybeno.pa", "Samsung Galaxy A15", "$ 45.50", "300104", "400104", "Pospago Ilimitado 20" })
 				Assert.Contains(text, screen);
 			screen = session.Play("tap Images", "tap miCuenta", "tap botonCobroRecurrente");
@@ -66,7 +60,7 @@ namespace App.Tests
 		public void TappingAConsumptionShowsItsDetailByPlanAndPackage()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LogIn("Panam", "beto@cybeno.pa", "tap detalleConsumo"));
+			string screen = session.Play(AppSession.Home("Panam", "beto@cybeno.pa", "tap detalleConsumo"));
 			foreach (string text in new[] { "tituloConsumosDetalle Internet", "Pospago Ilimitado 20", "3000", "7240", "29%" })
 				Assert.Contains(text, screen);
 		}
@@ -75,7 +69,7 @@ namespace App.Tests
 		public void ThePrepaidBalanceTabListsTheBolsas()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LogIn("Panam", "ana@cybeno.pa", "tap saldosTab"));
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", "tap saldosTab"));
 			foreach (string text in new[] { "saldoDisponible", "$ 14.50", "Saldo principal", "$ 12.50", "31/12/2030", "Saldo promocional", "$ 2.00" })
 				Assert.Contains(text, screen);
 		}
@@ -84,7 +78,7 @@ namespace App.Tests
 		public void ABillsChargesOpenInAPopupThatSendsTheBillByEmail()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LogIn("Panam", "beto@cybeno.pa", "tap facturasTab", "drag 360 1000 360 400", "drag 360 1000 360 400", "tap Junio 2025"));
+			string screen = session.Play(AppSession.Home("Panam", "beto@cybeno.pa", "tap facturasTab", "drag 360 1000 360 400", "drag 360 1000 360 400", "tap Junio 2025"));
 			foreach (string text in new[] { "F-1041", "Renta mensual del plan", "$ 36.40", "Impuestos", "$ 9.10", "botonEnviarEmail" })
 				Assert.Contains(text, screen);
 			Assert.DoesNotContain("$ $", screen);
@@ -97,7 +91,7 @@ namespace App.Tests
 		public void TheBillDueAlertIsSubscribedWithItsDaysAndCancelledAfterAQuestion()
 		{
 			using var session = new AppSession();
-			session.Play(LogIn("Panam", "beto@cybeno.pa", "tap facturasTab", "drag 360 1000 360 800", "tap MyCheckButton", "tap 1", "tap 5", "tap botonGuardarAlerta", "tap ACEPTAR"));
+			session.Play(AppSession.Home("Panam", "beto@cybeno.pa", "tap facturasTab", "drag 360 1000 360 800", "tap MyCheckButton", "tap 1", "tap 5", "tap botonGuardarAlerta", "tap ACEPTAR"));
 			Assert.Equal("5", (string)session.Backend.Line("62220002")["alertaFacturas"]["dias"]);
 			string screen = session.Play("tap facturasTab", "drag 360 1000 360 800", "tap MyCheckButton");
 			Assert.Contains("preguntaCancelarAlertaFactura", screen);
@@ -109,7 +103,7 @@ namespace App.Tests
 		public void NonCyclicInvoicesListOnlyTheOtherDocuments()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LogIn("Panam", "beto@cybeno.pa", "tap facturasTab", "drag 360 1000 360 800", "tap tituloFacturasNoCiclicas"));
+			string screen = session.Play(AppSession.Home("Panam", "beto@cybeno.pa", "tap facturasTab", "drag 360 1000 360 800", "tap tituloFacturasNoCiclicas"));
 			foreach (string text in new[] { "D-1042", "$ 10.00", "PENDIENTE", "10/05/2025" })
 				Assert.Contains(text, screen);
 			Assert.DoesNotContain("F-1041", screen);

@@ -6,16 +6,10 @@ namespace App.Tests
 {
 	public class OtherTests
 	{
-		/// <summary>Logs in from a fresh start, declines the push notifications question, then runs the commands.</summary>
-		static string[] LoggedIn(string country, string email, params string[] commands)
-		{
-			return AppSession.LogIn(country, email, "Cybeno123").Append("tap NO").Concat(commands).ToArray();
-		}
-
 		/// <summary>Carla's line (the "a la medida" group's pilot): logged in, with the bill notice that greets her closed.</summary>
 		static string[] CarlaIn(params string[] commands)
 		{
-			return LoggedIn("Panam", "carla@cybeno.pa", new[] { "tap 653 321", "tap Images", "tap consultaServicios", "tap botonPlanesAlaMedida" }.Concat(commands).ToArray());
+			return AppSession.Home("Panam", "carla@cybeno.pa", new[] { "tap 653 321", "tap Images", "tap consultaServicios", "tap botonPlanesAlaMedida" }.Concat(commands).ToArray());
 		}
 
 		static JsonNode State(AppSession session, Func<JsonObject, JsonNode> read)
@@ -32,7 +26,7 @@ namespace App.Tests
 		public void SmartControlTurnsBalanceIntoData()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(LoggedIn("El Salvador", "ines@cybeno.sv",
+			var screens = session.Screens(AppSession.Home("El Salvador", "ines@cybeno.sv",
 				ToSmartControl.Concat(new[] { "tap MyCybenoTextInput", "type 2", "tap botonCambio", "tap SÍ", "tap ACEPTAR" }).ToArray()));
 			Assert.Contains("200 MB", screens[^4]);            // the quote for $ 2.00
 			Assert.Contains("mensajeConfirmacionHeader $ 2.00", screens[^3]);
@@ -46,7 +40,7 @@ namespace App.Tests
 		public void SmartControlAsksForAnAmountAndQuotesNoMoreThanTheBalance()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(LoggedIn("El Salvador", "ines@cybeno.sv",
+			var screens = session.Screens(AppSession.Home("El Salvador", "ines@cybeno.sv",
 				ToSmartControl.Concat(new[] { "tap botonCambio", "tap Aceptar", "tap MyCybenoTextInput", "type 99" }).ToArray()));
 			Assert.Contains("errorCantidadRequerida", screens[^4]);
 			Assert.Contains("Saldo insuficiente para la conversión", screens[^1]);
@@ -61,7 +55,7 @@ namespace App.Tests
 		public void AReferralIsSavedAndListedAmongTheNumbersNotYetPorted()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(LoggedIn("Panam", "ana@cybeno.pa", ToReferralForm.Concat(new[] {
+			var screens = session.Screens(AppSession.Home("Panam", "ana@cybeno.pa", ToReferralForm.Concat(new[] {
 				"tap 553 432", "type 66554433", "tap 553 502", "type Pedro Gomez", "tap botonGuardarReferido", "tap SÍ", "tap ACEPTAR",
 				"tap Images", "tap referidos", "tap botonConsultaReferidos", "tap labelNumerosSinPortar" }).ToArray()));
 			Assert.Contains("Referido Pedro Gomez registrado", screens[^6]);
@@ -75,7 +69,7 @@ namespace App.Tests
 		public void AReferralNeedsAFullNumberOfSomeoneWhoIsNotACustomer()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(LoggedIn("Panam", "ana@cybeno.pa", ToReferralForm.Concat(new[] {
+			var screens = session.Screens(AppSession.Home("Panam", "ana@cybeno.pa", ToReferralForm.Concat(new[] {
 				"tap botonGuardarReferido", "tap ACEPTAR",
 				"tap 553 432", "type 6655", "tap ACEPTAR",
 				"tap 553 432", "clear", "type 62220002", "tap 553 502", "type Beto", "tap botonGuardarReferido", "tap SÍ" }).ToArray()));
@@ -92,7 +86,7 @@ namespace App.Tests
 		public void RequestingTheBenefitOfThePlanIsConfirmed()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LoggedIn("Panam", "ana@cybeno.pa", "tap Images", "tap misBeneficios", "tap botonSolicitar"));
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", "tap Images", "tap misBeneficios", "tap botonSolicitar"));
 			Assert.Contains("mensajeConfirmacionPrepago", screen);
 			Assert.Contains("ofertaPrepago", session.Backend.Line("61110001")["beneficiosSolicitados"].AsArray().Select(b => (string)b));
 		}
@@ -101,7 +95,7 @@ namespace App.Tests
 		public void ABenefitAlreadyRequestedShowsTheErrorMessage()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LoggedIn("Panam", "ana@cybeno.pa", "tap Images", "tap misBeneficios", "tap botonSolicitar", "tap ACEPTAR",
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", "tap Images", "tap misBeneficios", "tap botonSolicitar", "tap ACEPTAR",
 				"tap Images", "tap misBeneficios", "tap botonSolicitar"));
 			Assert.Contains("mensajeError", screen);
 			Assert.Single(session.Backend.Line("61110001")["beneficiosSolicitados"].AsArray());
@@ -116,7 +110,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			// The popup's own button sits below the page's button of the same name.
-			var screens = session.Screens(LoggedIn("Panam", "ana@cybeno.pa", ToCybenoCode.Concat(new[] { "tap botonCrearCodigo", "tap 360 793", "tap ACEPTAR" })
+			var screens = session.Screens(AppSession.Home("Panam", "ana@cybeno.pa", ToCybenoCode.Concat(new[] { "tap botonCrearCodigo", "tap 360 793", "tap ACEPTAR" })
 				.Concat(ToCybenoCode).Concat(new[] { "tap botonModificarCodigo" }).ToArray()));
 			string codigo = (string)session.Backend.Line("61110001")["codigoCybeno"];
 			Assert.Contains("labelCodigoCybeno", screens[^2]);
@@ -128,7 +122,7 @@ namespace App.Tests
 		public void ACybenoCodeNeedsTheTermsAccepted()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LoggedIn("Panam", "ana@cybeno.pa", ToCybenoCode.Concat(new[] { "tap botonCrearCodigo", "tap MyCheckButton", "tap 360 793" }).ToArray()));
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", ToCybenoCode.Concat(new[] { "tap botonCrearCodigo", "tap MyCheckButton", "tap 360 793" }).ToArray()));
 			Assert.Contains("errorDebeAceptarTerminos", screen);
 			Assert.Null(session.Backend.Line("61110001")["codigoCybeno"]);
 		}
@@ -141,7 +135,7 @@ namespace App.Tests
 		public void SharingTheBonusWithAnAddedNumberLeavesItPending()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(LoggedIn("Panam", "beto@cybeno.pa", ToAssociation.Concat(new[] {
+			var screens = session.Screens(AppSession.Home("Panam", "beto@cybeno.pa", ToAssociation.Concat(new[] {
 				"tap 397 434", "type 63330007", "tap 649 434", "tap botonSiguiente", "tap Bolsa compartida", "tap botonSiguiente",
 				"tap botonAceptar", "tap SÍ", "tap ACEPTAR", "tap ACEPTAR",
 				"tap Images", "tap consultaServicios", "tap botonDataSharing", "tap Bolsa compartida", "tap tabDistribucionPendiente" }).ToArray()));
@@ -159,7 +153,7 @@ namespace App.Tests
 		public void SharedNumbersMustBeOtherLinesOnceEachAndNoMoreThanThePlanAllows()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(LoggedIn("Panam", "beto@cybeno.pa", ToAssociation.Concat(new[] {
+			var screens = session.Screens(AppSession.Home("Panam", "beto@cybeno.pa", ToAssociation.Concat(new[] {
 				"tap 397 434", "type 62220002", "tap ACEPTAR",
 				"tap 397 434", "clear", "type 61110006", "tap ACEPTAR",
 				"tap 397 434", "clear", "type 63330007", "tap 649 434",
@@ -216,7 +210,7 @@ namespace App.Tests
 		public void TheSurveyAfterAPurchaseIsAnsweredAndSaved()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(LoggedIn("El Salvador", "ines@cybeno.sv", BuyAPackage.Concat(new[] {
+			var screens = session.Screens(AppSession.Home("El Salvador", "ines@cybeno.sv", BuyAPackage.Concat(new[] {
 				"tap SÍ", "tap Satisfecho", "tap 585 901", "tap CybenoTextInput", "type Todo bien", "tap botonEnviar" }).ToArray()));
 			Assert.Contains("participarLabel", screens[^7]);
 			Assert.Contains("¿Qué tan satisfecho está con la transacción?", screens[^6]);
@@ -230,7 +224,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			// Closed unanswered, the survey is offered again after the next purchase; declined, it is saved as "-999".
-			var screens = session.Screens(LoggedIn("El Salvador", "ines@cybeno.sv", BuyAPackage.Concat(new[] { "tap SÍ", "tap 585 901", "tap ACEPTAR", "tap 609 366" })
+			var screens = session.Screens(AppSession.Home("El Salvador", "ines@cybeno.sv", BuyAPackage.Concat(new[] { "tap SÍ", "tap 585 901", "tap ACEPTAR", "tap 609 366" })
 				.Concat(BuyAPackage).Concat(new[] { "tap NO" }).ToArray()));
 			Assert.Contains("errorEncuesta", screens[^11]);
 			Assert.Contains("participarLabel", screens[^2]);
@@ -244,7 +238,7 @@ namespace App.Tests
 		public void ASocialNetworkOpensInTheBrowserOnceTheChargeNoticeIsAccepted()
 		{
 			using var session = new AppSession();
-			var screens = session.Screens(LoggedIn("Panam", "ana@cybeno.pa", "tap Images", "tap 338 1246", "tap redesSociales",
+			var screens = session.Screens(AppSession.Home("Panam", "ana@cybeno.pa", "tap Images", "tap 338 1246", "tap redesSociales",
 				"tap Facebook", "tap NO", "tap Facebook", "tap SÍ"));
 			Assert.Contains("avisoCobro", screens[^4]);
 			Assert.DoesNotContain("[browser]", screens[^3]);
@@ -255,7 +249,7 @@ namespace App.Tests
 		public void AboutShowsTheVersion()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LoggedIn("Panam", "ana@cybeno.pa", "tap Images", "tap 338 1246", "tap Acerca de"));
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", "tap Images", "tap 338 1246", "tap Acerca de"));
 			Assert.Contains("Ralvenor Moviles Centroamerica", screen);
 			Assert.Contains("Version 3.8.0", screen);
 		}
@@ -264,7 +258,7 @@ namespace App.Tests
 		public void OpeningTheSupportChatLogsTheVisit()
 		{
 			using var session = new AppSession();
-			session.Play(LoggedIn("Panam", "ana@cybeno.pa", "tap soporteChat"));
+			session.Play(AppSession.Home("Panam", "ana@cybeno.pa", "tap soporteChat"));
 			var visita = State(session, s => s["ingresosChat"]).AsArray();
 			Assert.Equal("61110001", (string)Assert.Single(visita)["telefono"]);
 		}

@@ -6,12 +6,6 @@ namespace App.Tests
 {
 	public class PackagesTests
 	{
-		/// <summary>Logs in from a fresh start, declines the push notifications question, then runs the commands.</summary>
-		static string[] LoggedIn(string country, string email, params string[] commands)
-		{
-			return AppSession.LogIn(country, email, "Cybeno123").Append("tap NO").Concat(commands).ToArray();
-		}
-
 		static JsonArray List(JsonObject line, string name) => line[name].AsArray();
 
 		static bool Has(JsonObject line, string list, string key, string value) => List(line, list).Any(x => (string)x[key] == value);
@@ -20,7 +14,7 @@ namespace App.Tests
 		public void BuyingAPackageFromTheBalanceTakesItsPriceAndActivatesIt()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LoggedIn("Panam", "ana@cybeno.pa",
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa",
 				"tap botonesCompra", "tap Internet", "tap botonCompra", "tap botonConSaldo", "tap SÍ"));
 			Assert.Contains("labelCompraExitosa", screen);
 			var line = session.Backend.Line("61110001");
@@ -33,7 +27,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			// Internet 30 días 10 GB costs $ 15.00; the line has $ 14.50.
-			string screen = session.Play(LoggedIn("Panam", "ana@cybeno.pa",
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa",
 				"tap botonesCompra", "tap Internet", "tap 124 1063", "tap botonConSaldo", "tap SÍ"));
 			Assert.Contains("botonCompraError", screen);
 			Assert.Empty(List(session.Backend.Line("61110001"), "paquetesContratados"));
@@ -44,7 +38,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			string[] byCard = { "tap botonesCompra", "tap Internet", "tap botonCompra", "tap botonTarjetaCredito", "tap botonCompra", "tap SÍ" };
-			Assert.Contains("denegada", session.Play(LoggedIn("Panam", "ana@cybeno.pa", byCard)));
+			Assert.Contains("denegada", session.Play(AppSession.Home("Panam", "ana@cybeno.pa", byCard)));
 			Assert.Empty(List(session.Backend.Line("61110001"), "paquetesContratados"));
 
 			session.Backend.PayCards = true;
@@ -58,7 +52,7 @@ namespace App.Tests
 		public void ARecurrentPackageIsScheduledListedAndCancelled()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LoggedIn("Panam", "ana@cybeno.pa",
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa",
 				"tap botonesCompra", "tap Internet", "tap botonCompraRecurrente", "tap botonGuardar", "tap SÍ", "tap NO", "tap ACEPTAR",
 				"tap Images", "tap consultaServicios", "drag 360 1000 360 300", "tap botonVerHistorial", "tap labelPaquetesAlta"));
 			Assert.Contains("Internet 1 día 500 MB", screen);
@@ -77,7 +71,7 @@ namespace App.Tests
 		public void AGiftNeedsTheOtherNumberAndPutsThePackageOnThatLine()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LoggedIn("Panam", "ana@cybeno.pa",
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa",
 				"tap botonesCompra", "tap Internet", "tap botonCompraTercero", "tap botonEnviarPaqueteTercero"));
 			Assert.Contains("errorTelefonoTerceroVacio", screen);
 
@@ -92,7 +86,7 @@ namespace App.Tests
 		public void AcceptingAPersonalizedOfferAppliesItsPackage()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LoggedIn("Panam", "ana@cybeno.pa", "tap Images", "tap misOfertas", "tap botonSolicitarBono", "tap SÍ"));
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", "tap Images", "tap misOfertas", "tap botonSolicitarBono", "tap SÍ"));
 			Assert.Contains("mensajeConfirmacionBono", screen);
 			var line = session.Backend.Line("61110001");
 			Assert.Equal("ACEPTADA", (string)List(line, "ofertas").Single()["estado"]);
@@ -103,7 +97,7 @@ namespace App.Tests
 		public void TheAdditionalServicesShowTheirUsage()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LoggedIn("Panam", "ana@cybeno.pa", "tap Images", "tap consultaServicios", "tap botonServicios"));
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", "tap Images", "tap consultaServicios", "tap botonServicios"));
 			Assert.Contains("Spotify", screen);
 			Assert.Contains("300 MB/1024 MB", screen);
 		}
@@ -112,7 +106,7 @@ namespace App.Tests
 		public void SwitchingOnAServiceIsKeptOnTheLine()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LoggedIn("Panam", "ana@cybeno.pa",
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa",
 				"tap Images", "tap consultaServicios", "tap misServicios", "tap Roaming internacional", "tap MyCheckButton", "tap SÍ"));
 			Assert.Contains("Solicitud aplicada al servicio Roaming internacional", screen);
 			Assert.Equal("ACTIVO", (string)List(session.Backend.Line("61110001"), "servicios").Single(s => (string)s["codigo"] == "ROAMING")["estado"]);
@@ -122,7 +116,7 @@ namespace App.Tests
 		public void ABlockedLineInElSalvadorIsOfferedOnlyTheUnblockingAndUnblocksIt()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(LoggedIn("El Salvador", "ines@cybeno.sv", "tap Images", "tap consultaServicios", "tap misServicios"));
+			string screen = session.Play(AppSession.Home("El Salvador", "ines@cybeno.sv", "tap Images", "tap consultaServicios", "tap misServicios"));
 			Assert.Contains("botonNavegacion", screen);
 			Assert.DoesNotContain("Roaming internacional", screen);
 

@@ -10,12 +10,6 @@ namespace App.Tests
 	{
 		static readonly string Year = ((DateTime.Now.Year + 3) % 100).ToString("00");
 
-		/// <summary>Logs in from a fresh start and declines the notifications question, leaving the dashboard.</summary>
-		static string[] Home(string country, string email)
-		{
-			return AppSession.LogIn(country, email, "Cybeno123").Append("tap NO").ToArray();
-		}
-
 		/// <summary>Fills the Panamá new-card fields below the phone: type, number, holder, expiry (drop-downs at the given points), CVV.</summary>
 		static string[] NewCard(string holder, string month, string year)
 		{
@@ -40,7 +34,7 @@ namespace App.Tests
 		public void PayingABillWithANewCardInPanamaIsDeclinedUntilTheCardPays()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(Home("Panam", "beto@cybeno.pa").Concat(PayBillWithNewCard).ToArray());
+			string screen = session.Play(AppSession.Home("Panam", "beto@cybeno.pa").Concat(PayBillWithNewCard).ToArray());
 			Assert.Contains("Transacción denegada por el emisor de la tarjeta MSJ: -4050", screen);
 			Assert.Equal(55.5, Debe(session.Backend.Line("62220002")));
 
@@ -55,7 +49,7 @@ namespace App.Tests
 			using var session = new AppSession();
 			session.Backend.PayCards = true;
 			string[] payPart = PayBillWithNewCard.Take(1).Concat(new[] { "tap 45.50", "clear", "type 20" }).Concat(PayBillWithNewCard.Skip(1)).ToArray();
-			string screen = session.Play(Home("Panam", "beto@cybeno.pa").Concat(payPart).Concat(new[] { "tap ACEPTAR" }).Concat(PayBillWithNewCard.SkipLast(1)).ToArray());
+			string screen = session.Play(AppSession.Home("Panam", "beto@cybeno.pa").Concat(payPart).Concat(new[] { "tap ACEPTAR" }).Concat(PayBillWithNewCard.SkipLast(1)).ToArray());
 			Assert.Contains("TituloBloqueoFacturas", screen);
 			Assert.Contains("Segundos", screen);
 			Assert.Equal(35.5, Debe(session.Backend.Line("62220002")));
@@ -72,7 +66,7 @@ namespace App.Tests
 			using var session = new AppSession();
 			session.Backend.PayCards = true;
 			string[] pay = { "tap pagoFactura", "tap misTarjetasRegistradas", "tap botonPagar", "tap SÍ" };
-			string screen = session.Play(Home("Panam", "beto@cybeno.pa").Concat(pay.Take(2)).Concat(new[] { "tap 45.50", "clear", "type 20" }).Concat(pay.Skip(2)).ToArray());
+			string screen = session.Play(AppSession.Home("Panam", "beto@cybeno.pa").Concat(pay.Take(2)).Concat(new[] { "tap 45.50", "clear", "type 20" }).Concat(pay.Skip(2)).ToArray());
 			Assert.Contains("Pago aplicado. Autorización 1001", screen);
 
 			string[] screens = Screens(session, pay.Append("tap SÍ").ToArray());
@@ -86,7 +80,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			string[] pay = { "tap pagoFactura", "tap botonPagar", "tap SÍ" };
-			Assert.Contains("Transacción denegada por el emisor de la tarjeta MSJ: 190", session.Play(Home("Guatemala", "elena@cybeno.gt").Concat(pay).ToArray()));
+			Assert.Contains("Transacción denegada por el emisor de la tarjeta MSJ: 190", session.Play(AppSession.Home("Guatemala", "elena@cybeno.gt").Concat(pay).ToArray()));
 
 			session.Backend.PayCards = true;
 			Assert.Contains("pagoExitoso numAutorizacion 1001", session.Play(pay));
@@ -98,7 +92,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			string[] topUp = { "tap compraSaldo", "tap MyCybenoTextInput", "type 51110001", "tap botonComprar", "tap SÍ" };
-			Assert.Contains("Transacción denegada por el emisor de la tarjeta MSJ: 190", session.Play(Home("Guatemala", "diego@cybeno.gt").Concat(topUp).ToArray()));
+			Assert.Contains("Transacción denegada por el emisor de la tarjeta MSJ: 190", session.Play(AppSession.Home("Guatemala", "diego@cybeno.gt").Concat(topUp).ToArray()));
 			Assert.Equal(12.5, Saldo(session.Backend.Line("51110001")));
 
 			session.Backend.PayCards = true;
@@ -111,7 +105,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			session.Backend.PayCards = true;
-			string screen = session.Play(Home("Panam", "ana@cybeno.pa").Concat(new[]
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa").Concat(new[]
 			{
 				"tap compraSaldo", "tap misTarjetasRegistradas", "tap MyCybenoTextInput", "type 61110005", "tap 1", "tap 5", "tap botonComprar", "tap SÍ"
 			}).ToArray());
@@ -124,7 +118,7 @@ namespace App.Tests
 		public void TheNewCardTopUpFormChecksEachField()
 		{
 			using var session = new AppSession();
-			session.Play(Home("Panam", "ana@cybeno.pa"));
+			session.Play(AppSession.Home("Panam", "ana@cybeno.pa"));
 			Check(session,
 				(new[] { "tap compraSaldo", "tap botonComprar" }, "telefonoErrorVacio"),
 				(new[] { "tap ACEPTAR", "tap MyCybenoTextInput", "type 6111" }, "telefonoError"),
@@ -140,7 +134,7 @@ namespace App.Tests
 		public void TheLastTopUpsListTheLinesTopUpsNewestFirst()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(Home("Panam", "ana@cybeno.pa").Concat(Operations).Append("tap ultimasRecargas").ToArray());
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa").Concat(Operations).Append("tap ultimasRecargas").ToArray());
 			int newest = screen.IndexOf("28/05/2025 10:30"), older = screen.IndexOf("15/05/2025 16:05");
 			Assert.True(newest >= 0 && older > newest, screen);
 			Assert.Contains("Recarga en punto de venta", screen);
@@ -151,7 +145,7 @@ namespace App.Tests
 		public void AnSosTopUpInPanamaNeedsAnOfferAndCreditsTheLine()
 		{
 			using var session = new AppSession();
-			session.Play(Home("Panam", "ana@cybeno.pa"));
+			session.Play(AppSession.Home("Panam", "ana@cybeno.pa"));
 			string[] screens = Screens(session, Operations.Concat(new[]
 			{
 				"tap recargaSOS", "tap botonEnviarRecarga", "tap ACEPTAR", "tap Seleccionar Monto", "tap 3.00", "tap botonEnviarRecarga", "tap SÍ"
@@ -167,7 +161,7 @@ namespace App.Tests
 		public void AnSosTopUpOutsidePanamaChecksTheTypedAmountAgainstTheLinesLimits()
 		{
 			using var session = new AppSession();
-			session.Play(Home("Guatemala", "diego@cybeno.gt"));
+			session.Play(AppSession.Home("Guatemala", "diego@cybeno.gt"));
 			Check(session,
 				(Operations.Concat(new[] { "tap recargaSOS", "tap botonEnviarRecarga" }).ToArray(), "errorCampoVacio"),
 				(new[] { "tap ACEPTAR", "tap MyCybenoTextInput", "type 0" }, "errorMontoCero"),
@@ -181,7 +175,7 @@ namespace App.Tests
 		public void PassingBalanceMovesTheAmountAndTheFeeOutOfTheLine()
 		{
 			using var session = new AppSession();
-			session.Play(Home("Panam", "ana@cybeno.pa"));
+			session.Play(AppSession.Home("Panam", "ana@cybeno.pa"));
 			string[] screens = Screens(session, Operations.Concat(new[]
 			{
 				"tap botonPasaSaldo", "tap MyCybenoTextInput", "type 61110005", "tap MyCybenoTextInput", "type 2", "tap botonGuardarPasaSaldo", "tap SÍ"
@@ -197,7 +191,7 @@ namespace App.Tests
 		public void PassingBalanceRefusesAMissingOrOwnNumberAndMoreThanTheBalance()
 		{
 			using var session = new AppSession();
-			session.Play(Home("Panam", "ana@cybeno.pa"));
+			session.Play(AppSession.Home("Panam", "ana@cybeno.pa"));
 			Check(session,
 				(Operations.Concat(new[] { "tap botonPasaSaldo", "tap botonGuardarPasaSaldo" }).ToArray(), "errorTelefonoVacio"),
 				(new[] { "tap ACEPTAR", "tap MyCybenoTextInput", "type 61110001", "tap botonGuardarPasaSaldo" }, "errorTelefonoSesion"),

@@ -10,12 +10,6 @@ namespace App.Tests
 	{
 		static readonly string Year = ((DateTime.Now.Year + 3) % 100).ToString("00");
 
-		/// <summary>Logs in from a fresh start and declines the notifications question, leaving the dashboard.</summary>
-		static string[] Home(string country, string email, params string[] then)
-		{
-			return AppSession.LogIn(country, email, "Cybeno123").Append("tap NO").Concat(then).ToArray();
-		}
-
 		/// <summary>The left menu's "Consulta servicios" submenu scrolled to its end (recurrent top-ups, favourite numbers).</summary>
 		static readonly string[] ConsultaServiciosEnd = { "tap Images", "tap consultaServicios", "drag 360 1000 360 400" };
 
@@ -46,7 +40,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			string[] add = { "tap botonAgregar", "tap MyCybenoPlaceholderTextInput", "type 61234567", "tap 483 494", "tap Familia", "tap botonGuardar" };
-			string[] commands = Home("Panam", "ana@cybeno.pa", Favoritos).Concat(add).Concat(new[] { "tap SÍ", "tap ACEPTAR" }).Concat(Favoritos).ToArray();
+			string[] commands = AppSession.Home("Panam", "ana@cybeno.pa", Favoritos).Concat(add).Concat(new[] { "tap SÍ", "tap ACEPTAR" }).Concat(Favoritos).ToArray();
 			string[] screens = session.Screens(commands.Concat(new[] { "tap 652 528", "tap SÍ" }).ToArray());
 			Assert.Contains("labelConfirmarAgregar Familia 61234567", screens[commands.Length - Favoritos.Length - 3]);
 			Assert.Contains("61234567", screens[commands.Length - 1]);
@@ -61,7 +55,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			string[] edit = { "tap 558 528", "tap 61119999", "clear", "type 6111999", "tap botonGuardar" };
-			string[] commands = Home("Panam", "ana@cybeno.pa", Favoritos).Concat(edit).ToArray();
+			string[] commands = AppSession.Home("Panam", "ana@cybeno.pa", Favoritos).Concat(edit).ToArray();
 			string[] screens = session.Screens(commands.Concat(new[] { "tap ACEPTAR", "tap 6111999", "clear", "type 61119998", "tap botonGuardar", "tap SÍ" }).ToArray());
 			Assert.Contains("telefonoError", screens[commands.Length - 1]);
 			Assert.Contains("Número modificado", screens[^1]);
@@ -72,7 +66,7 @@ namespace App.Tests
 		public void LastCallsListTheLinesCalls()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(Home("Panam", "ana@cybeno.pa", "tap saldosTab", "drag 360 1100 360 300", "tap ultimasLlamadas"));
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", "tap saldosTab", "drag 360 1100 360 300", "tap ultimasLlamadas"));
 			foreach (string text in new[] { "02/06/2025", "60001234", "09:15", "3:20 min", "60005678", "0:45 min" })
 				Assert.Contains(text, screen);
 		}
@@ -81,7 +75,7 @@ namespace App.Tests
 		public void ANotificationIsReadFromTheInboxAndDeleted()
 		{
 			using var session = new AppSession();
-			string[] screens = session.Screens(Home("Panam", "ana@cybeno.pa", "tap Images", "tap 202 1246", "tap Bienvenido", "tap botonEliminar"));
+			string[] screens = session.Screens(AppSession.Home("Panam", "ana@cybeno.pa", "tap Images", "tap 202 1246", "tap Bienvenido", "tap botonEliminar"));
 			Assert.Contains("Gracias por usar la app Cybeno.", screens[^2]);
 			Assert.Contains("Nuevos paquetes", screens[^1]);
 			Assert.DoesNotContain("Bienvenido a Cybeno", screens[^1]);
@@ -92,7 +86,7 @@ namespace App.Tests
 		public void AnUnreadPopupNotificationShowsAtStartAndLeadsToTheInbox()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(Home("Panam", "carla@cybeno.pa"));
+			string screen = session.Play(AppSession.Home("Panam", "carla@cybeno.pa"));
 			Assert.Contains("Ya puedes pagar tu factura de mayo.", screen);
 			screen = session.Play("tap irABuzon");
 			foreach (string subject in new[] { "Bienvenido a Cybeno", "Nuevos paquetes", "Tu factura está lista" })
@@ -104,7 +98,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			session.Backend.PayCards = true;
-			string screen = session.Play(Home("Panam", "ana@cybeno.pa", FormasDePago).Concat(NuevaTarjeta).Append("tap ACEPTAR").ToArray());
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", FormasDePago).Concat(NuevaTarjeta).Append("tap ACEPTAR").ToArray());
 			foreach (string text in new[] { "Mi Visa", "************1111", "Mi Master", "************4444", "MASTERCARD" })
 				Assert.Contains(text, screen);
 			var tarjeta = List(session.Backend.User("ana@cybeno.pa"), "tarjetas")[1]!;
@@ -116,7 +110,7 @@ namespace App.Tests
 		public void ACardNeedsItsAliasAndIsDeclinedUntilTheIssuerAccepts()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(Home("Panam", "ana@cybeno.pa", FormasDePago).Concat(new[] { "tap botonAgregar", "tap botonGuardar" }).ToArray());
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", FormasDePago).Concat(new[] { "tap botonAgregar", "tap botonGuardar" }).ToArray());
 			Assert.Contains("errorNombreRequerido", screen);
 
 			screen = session.Play(FormasDePago.Concat(NuevaTarjeta).ToArray());
@@ -128,7 +122,7 @@ namespace App.Tests
 		public void AGatewayCardIsDeletedAndANewOneIsAddedOnceTheGatewayAccepts()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(Home("Guatemala", "diego@cybeno.gt", FormasDePago).Concat(new[] { "tap btnEliminarTarjeta", "tap SÍ" }).ToArray());
+			string screen = session.Play(AppSession.Home("Guatemala", "diego@cybeno.gt", FormasDePago).Concat(new[] { "tap btnEliminarTarjeta", "tap SÍ" }).ToArray());
 			Assert.Contains("Tarjeta eliminada con exito", screen);
 			Assert.Equal("ELIMINADA", List(session.Backend.User("diego@cybeno.gt"), "tarjetasPGP")[0]!["estado"]!.ToString());
 
@@ -145,7 +139,7 @@ namespace App.Tests
 		public void ARecurrentBillPaymentIsScheduledOnTheSavedCardWithoutPayingToday()
 		{
 			using var session = new AppSession();
-			string[] screens = session.Screens(Home("Panam", "beto@cybeno.pa", PagoRecurrente).Append("tap NO").ToArray());
+			string[] screens = session.Screens(AppSession.Home("Panam", "beto@cybeno.pa", PagoRecurrente).Append("tap NO").ToArray());
 			Assert.Contains("mensajeAplicarPagoHoy $ 55.50", screens[^2]);
 			var pago = Assert.Single(List(session.Backend.Line("62220002"), "pagosRecurrentes"))!;
 			Assert.Equal("ACTIVO", pago["estado"]!.ToString());
@@ -160,7 +154,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			string[] save = { "tap MyCybenoTextInput", "type 61110001", "tap botonGuardar", "tap SÍ" };
-			string[] screens = session.Screens(Home("Panam", "ana@cybeno.pa", RecargaRecurrente).Concat(save).Append("tap NO").ToArray());
+			string[] screens = session.Screens(AppSession.Home("Panam", "ana@cybeno.pa", RecargaRecurrente).Concat(save).Append("tap NO").ToArray());
 			Assert.Contains("¿Desea aplicar hoy la recarga?", screens[^2]);
 			string screen = session.Play(ConsultaServiciosEnd.Concat(new[] { "tap recurrenciasSuscritas", "tap labelRecargasActivas" }).ToArray());
 			foreach (string text in new[] { "61110001", "labelFrecuenciaDiaria 1", "1.00" })
@@ -177,7 +171,7 @@ namespace App.Tests
 		public void ARecurrentTopUpWantsAValidNumber()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(Home("Panam", "ana@cybeno.pa", RecargaRecurrente).Append("tap botonGuardar").ToArray());
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", RecargaRecurrente).Append("tap botonGuardar").ToArray());
 			Assert.Contains("errorTelefonoRequerido", screen);
 			screen = session.Play(RecargaRecurrente.Concat(new[] { "tap MyCybenoTextInput", "type 6111", "tap botonGuardar" }).ToArray());
 			Assert.Contains("errorTelefonoIncorrecto", screen);
@@ -188,7 +182,7 @@ namespace App.Tests
 		public void ATodaysRecurrentChargeThatIsDeclinedShowsInThePaymentHistory()
 		{
 			using var session = new AppSession();
-			string screen = session.Play(Home("Panam", "beto@cybeno.pa", PagoRecurrente).Append("tap SÍ").ToArray());
+			string screen = session.Play(AppSession.Home("Panam", "beto@cybeno.pa", PagoRecurrente).Append("tap SÍ").ToArray());
 			Assert.Contains("cobroRecurrenteActivado - DENEGADA", screen);
 
 			screen = session.Play("tap facturasTab", "drag 360 1100 360 300", "tap historialPagos");
@@ -201,7 +195,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			session.Backend.PayCards = true;
-			session.Play(Home("Panam", "beto@cybeno.pa", PagoRecurrente).Append("tap SÍ").ToArray());
+			session.Play(AppSession.Home("Panam", "beto@cybeno.pa", PagoRecurrente).Append("tap SÍ").ToArray());
 			Assert.Equal(0, List(session.Backend.Line("62220002"), "facturas").Sum(f => f!["saldo"]!.GetValue<double>()));
 
 			string screen = session.Play("tap Images", "tap miCuenta", "tap botonCobroRecurrente");

@@ -86,7 +86,7 @@ namespace App.Tests
 		}
 
 		/// <summary>The TV customer of Costa Rica logs in (and declines push notifications).</summary>
-		static readonly string[] TeresaLogsIn = AppSession.LogIn("Costa Rica", "tv@cybeno.cr", "Cybeno123").Append("tap NO").ToArray();
+		static readonly string[] TeresaLogsIn = AppSession.Home("Costa Rica", "tv@cybeno.cr");
 
 		[Fact]
 		public void ATvCustomerChangesPlanAddressAndDecodersFromItsAccount()
@@ -129,7 +129,7 @@ namespace App.Tests
 		{
 			using var session = new AppSession();
 			// A service order has no line: no question about the line's notifications stays on top of the state.
-			string screen = session.Play(AppSession.LogIn("Costa Rica", "orden@cybeno.cr", "Cybeno123").Append("tap NO").ToArray());
+			string screen = session.Play(AppSession.Home("Costa Rica", "orden@cybeno.cr"));
 			Assert.Contains("OS500: PENDIENTE", screen);
 			Assert.DoesNotContain("preguntaNotificacion", screen);
 			Assert.Contains("OS500: PENDIENTE", session.Play("screen"));
