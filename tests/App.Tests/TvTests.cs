@@ -43,7 +43,7 @@ namespace App.Tests
 			steps.AddRange(PayUpFrontByCard);
 			steps.AddRange(new[] { "tap ACEPTAR", "tap soyClienteCybeno", "tap Número Cybeno", "type laura@correo.cr", "tap btnLoginContinuar",
 				"tap Contraseña", "type Clave123", "tap ingresar" });
-			string screen = PlayLive(session, steps.ToArray());
+			string screen = session.Screens(steps.ToArray())[^1];
 
 			var venta = session.Backend.State["dth"]["ventas"].AsArray().Single();
 			Assert.Contains((string)venta["orden"]["id_orden_servicio"] + ": PENDIENTE", screen);
@@ -56,16 +56,17 @@ namespace App.Tests
 		public void TheSignUpFormRefusesASymbolInTheIdABadEmailAShortNumberAWeakPasswordAndAMismatch()
 		{
 			using var session = new AppSession();
-			string output = PlayLive(session, ToSignUpForm.Concat(new[]
+			string[] steps = ToSignUpForm.Concat(new[]
 			{
 				"tap 268 589", "type 114_560", "tap ACEPTAR", "tap 268 730", "type laura@correo", "tap ACEPTAR", "tap 268 871", "type 8888777", "tap ACEPTAR",
 				"tap 268 1153", "type abcdef", "tap ACEPTAR", "drag 360 1000 360 500", "tap 268 1052", "type abcdeg",
-			}).ToArray());
-			Assert.Contains("errorNumeroIdentificacion", After(output, "type 114_560"));
-			Assert.Contains("errorEmail", After(output, "type laura@correo"));
-			Assert.Contains("errorNumeroDeContacto", After(output, "type 8888777"));
-			Assert.Contains("labelContrasenaRequiereNumero", After(output, "type abcdef"));
-			Assert.Contains("errorConfirmarPass", After(output, "type abcdeg"));
+			}).ToArray();
+			string[] screens = session.Screens(steps);
+			Assert.Contains("errorNumeroIdentificacion", After(steps, screens, "type 114_560"));
+			Assert.Contains("errorEmail", After(steps, screens, "type laura@correo"));
+			Assert.Contains("errorNumeroDeContacto", After(steps, screens, "type 8888777"));
+			Assert.Contains("labelContrasenaRequiereNumero", After(steps, screens, "type abcdef"));
+			Assert.Contains("errorConfirmarPass", After(steps, screens, "type abcdeg"));
 		}
 
 		[Fact]
@@ -78,10 +79,10 @@ namespace App.Tests
 			steps.AddRange(PlanAddressDecodersTerms.TakeLast(3));
 			steps.AddRange(TypeTheSmsPin(session));
 			steps.AddRange(PayUpFrontByCard);
-			string output = PlayLive(session, steps.ToArray());
-			Assert.Contains("errorPopUpTerminos", After(output, "tap etiquetaAceptarPopUpTerminos"));
-			Assert.Contains("errorPinIncorrecto", After(output, "tap botonAceptarPin"));
-			Assert.Contains("Transacción denegada por el emisor de la tarjeta", After(output, "tap SÍ"));
+			string[] screens = session.Screens(steps.ToArray());
+			Assert.Contains("errorPopUpTerminos", After(steps, screens, "tap etiquetaAceptarPopUpTerminos"));
+			Assert.Contains("errorPinIncorrecto", After(steps, screens, "tap botonAceptarPin"));
+			Assert.Contains("Transacción denegada por el emisor de la tarjeta", After(steps, screens, "tap SÍ"));
 			Assert.Empty(session.Backend.State["dth"]["ventas"].AsArray());
 		}
 
@@ -147,20 +148,7 @@ namespace App.Tests
 				return (string)session.Backend.State["mensajesEnviados"].AsArray().Last(m => (string)m["destino"] == telefono)["texto"];
 		}
 
-		/// <summary>What the Player printed after the first run of a command.</summary>
-		static string After(string output, string command)
-		{
-			int at = output.IndexOf("> " + command + "\n", StringComparison.Ordinal);
-			Assert.True(at >= 0, "never ran: " + command);
-			int end = output.IndexOf("\n> ", at + 2, StringComparison.Ordinal);
-			return end < 0 ? output.Substring(at) : output.Substring(at, end - at);
-		}
-
-		/// <summary>Everything the Player printed after each step, behind the step's echo (a step worked out later shows an empty echo).</summary>
-		static string PlayLive(AppSession session, params object[] steps)
-		{
-			string[] screens = session.Screens(steps);
-			return string.Concat(steps.Select((step, i) => "> " + (step as string ?? "") + "\n" + screens[i] + "\n"));
-		}
+		/// <summary>The screen after the first run of a command.</summary>
+		static string After(IList<object> steps, string[] screens, string command) => screens[steps.IndexOf(command)];
 	}
 }
