@@ -233,9 +233,7 @@ namespace Backend
                 {
                     ["codResultado"] = cod,
                     ["mostrar"] = mostrar && !string.IsNullOrEmpty(descripcion) ? "1" : "0",
-                    ["descripcion"] = descripcion ?? "",
-                    ["origen"] = "BACKEND", ["clase"] = "", ["metodo"] = "", ["modulo"] = "", ["excepcion"] = "",
-                    ["tuxedoEjecutado"] = "", ["tuxedoRespuesta"] = "", ["estadoRecarga"] = "", ["tipoExcepcion"] = ""
+                    ["descripcion"] = descripcion ?? ""
                 }
             };
             if (token != null) o["token"] = token;

@@ -1,5 +1,4 @@
 // Stand-in for the operator's backend: the catalogues of the "admon" server (first update, labels, countries, servers, packages, images, surveys).
-using System.Text;
 using System.Text.Json.Nodes;
 
 namespace Backend
@@ -27,7 +26,6 @@ namespace Backend
                 if (c == null) return A(null, -1, "País no configurado");
                 return A(new JsonObject
                 {
-                    ["intentos_fallidos"] = 3, ["ciclo_cambio_clave"] = 90, ["max_historico_clave"] = 3, ["tiempo_reciclaje_clave"] = 30,
                     ["clave_requiere_numero"] = Int(c, "numero"), ["clave_requiere_letra"] = Int(c, "letra"), ["clave_requiere_mayuscula"] = Int(c, "mayuscula"),
                     ["clave_requiere_minuscula"] = Int(c, "minuscula"), ["clave_requiere_especial"] = Int(c, "especial"),
                     ["clave_longitud_min"] = Int(c, "min"), ["clave_longitud_max"] = Int(c, "max"), ["area"] = r["pais"]
@@ -44,11 +42,6 @@ namespace Backend
             }).ToArray())));
             On("GET /admon/serviciosadmon/paquetesV5/{pais}/{canal}/{so}/{x}/{equipo}/{prestacion}/{plan}", CatalogoPaquetes);
             On("GET /director/migration/getMigrationURLPlayStore/{pais}", r => new JsonObject { ["urlPais"] = new JsonObject { ["urlMigracion"] = Str(Pais(r.Pais), "migracion") ?? "0" } }, false);
-            On("GET /director/conteodescargas/conteodescargas/{pais}/{marca}/{modelo}/{so}/{versionSO}/{version}", r =>
-            {
-                Arr(State, "descargas").Add(new JsonObject { ["pais"] = r["pais"], ["telefono"] = (string)r.Query["numTelefono"], ["so"] = r["so"], ["fecha"] = Now() });
-                return new JsonObject { ["codResultado"] = "0", ["mostrar"] = "0", ["descripcion"] = "" };
-            }, false);
             On("GET /img/{nombre}", r => new Raw { ContentType = "image/png", Bytes = Convert.FromBase64String(BlankPng) });
             // The static map of the stores page (its host is mapped here): the centre asked for is kept, the map is the blank image.
             On("GET /maps/api/staticmap", r =>
@@ -56,7 +49,6 @@ namespace Backend
                 Arr(State, "mapas").Add((string)r.Query["center"]);
                 return new Raw { ContentType = "image/png", Bytes = Convert.FromBase64String(BlankPng) };
             });
-            On("ANY /web/{*pagina}", r => new Raw { ContentType = "text/html; charset=utf-8", Bytes = Encoding.UTF8.GetBytes("<html><body><h1>" + r["pagina"] + "</h1></body></html>") });
 
             // Survey after a payment: one survey per subscriber, offered until it is answered.
             On("GET /admon/serviciosadmon/realizarEncuesta/{pais}/{abonado}", r =>
@@ -228,15 +220,12 @@ namespace Backend
             return etiquetas.Select((kv, i) =>
             {
                 var valor = HostIn(kv.Value is JsonObject o ? Str(o, "valor") : kv.Value.ToString(), r);
-                var id = codPantalla * 1000 + i + 1;
                 return (JsonNode)new JsonObject
                 {
-                    ["tcamtpais"] = r.Pais, ["areapais"] = r["pais"], ["nombrecanal"] = "ELREVAN", ["tcamtpantallaid"] = codPantalla,
-                    ["id_dispositivo_pantalla"] = codPantalla, ["nombrepantalla"] = pantalla, ["tcamtopetid"] = id, ["id_dispositivo"] = id.ToString(),
-                    ["nombre"] = kv.Key, ["etiqueta"] = valor, ["tipo"] = "TEXTO", ["activo"] = "SI",
+                    ["areapais"] = r["pais"], ["nombrecanal"] = "ELREVAN", ["id_dispositivo_pantalla"] = codPantalla, ["nombrepantalla"] = pantalla,
+                    ["id_dispositivo"] = (codPantalla * 1000 + i + 1).ToString(), ["nombre"] = kv.Key, ["activo"] = "SI",
                     ["activoLateral"] = (kv.Value is JsonObject o2 ? Str(o2, "activoLateral") : null) ?? "NO",
-                    ["listadoProducto"] = new JsonArray(new JsonObject { ["tcamtproductoid"] = 1, ["cod_uso"] = 1, ["etiqueta"] = valor, ["orden"] = (i + 1).ToString() }),
-                    ["cantListadoProducto"] = 1
+                    ["listadoProducto"] = new JsonArray(new JsonObject { ["cod_uso"] = 1, ["etiqueta"] = valor, ["orden"] = (i + 1).ToString() })
                 };
             }).ToArray();
         }

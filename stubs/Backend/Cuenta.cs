@@ -13,14 +13,13 @@ namespace Backend
         void MapCuenta()
         {
             On("GET /director/loginv2/loginUsuario/{usuario}/{clave}/{pais}/ELREVAN/{ip}/{marca}/{modelo}/{so}/{version}", Login);
-            foreach (var op in new[] { "autenticarinfoclientepermisos", "autenticarinfocliente" })
-                On("GET /director/loginv2/" + op + "/{pais}/{tel}/{clave}/ELREVAN/{marca}/{modelo}/{so}/{version}", r =>
-                {
-                    var line = Lineas[r["tel"]]?.AsObject();
-                    if (line == null || Int(line, "pais") != r.Pais) return M(NumeroNoExiste.ToString(), "El número " + r["tel"] + " no pertenece a Cybeno");
-                    if (Str(line, "estado") == "PENDIENTE DE ASIGNAR") return M("-9410", "La línea " + r["tel"] + " está pendiente de validar con PIN");
-                    return Info(line, NewToken(Str(line, "usuario"), r["tel"]));
-                }, false);
+            On("GET /director/loginv2/autenticarinfoclientepermisos/{pais}/{tel}/{clave}/ELREVAN/{marca}/{modelo}/{so}/{version}", r =>
+            {
+                var line = Lineas[r["tel"]]?.AsObject();
+                if (line == null || Int(line, "pais") != r.Pais) return M(NumeroNoExiste.ToString(), "El número " + r["tel"] + " no pertenece a Cybeno");
+                if (Str(line, "estado") == "PENDIENTE DE ASIGNAR") return M("-9410", "La línea " + r["tel"] + " está pendiente de validar con PIN");
+                return Info(line, NewToken(Str(line, "usuario"), r["tel"]));
+            }, false);
             On("GET /director/login/validatokensesion/{pais}/{tel}/ELREVAN/{token}", r => new JsonObject { ["resultado"] = TokenOk(r) ? "OK" : "ERROR" }, false);
             On("GET /director/login/gestiontoken/{pais}/{tel}/ELREVAN/{so}", r =>
             {
@@ -64,7 +63,6 @@ namespace Backend
                     ["id_token"] = Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"sub\":\"" + tel + "\",\"phone_number\":\"" + tel + "\"}"))
                 };
             }, false);
-            On("GET /{cc}/userportal", r => new Raw { ContentType = "text/html; charset=utf-8", Bytes = Encoding.UTF8.GetBytes("<html><body><h1>Mobile Connect</h1><p>Registro de usuario</p></body></html>") }, false);
 
             // Accounts, lines and PINs (admon).
             On("GET /admon/moduloseguridad/recordarClave/{correo}/{pais}", r =>
@@ -112,32 +110,23 @@ namespace Backend
                 }
                 return A();
             });
-            On("GET /admon/moduloseguridad/validarPin/{correo}/{numero}/{pin}/{pais}/ELREVAN", r =>
+            On("GET /admon/moduloseguridad/validarPin/{correo}/{numero}/{pin}/{pais}/ELREVAN", r => ConLineaDeCuenta(r, line =>
             {
-                var line = Lineas[r["numero"]]?.AsObject();
-                if (line == null || !string.Equals(Str(line, "usuario"), r["correo"].Trim(), StringComparison.OrdinalIgnoreCase))
-                    return A(null, NumeroNoExiste, "El número " + r["numero"] + " no está asociado a su cuenta");
                 if (Str(line, "pin") != r["pin"].Trim()) return A(null, PinIncorrecto, "El PIN ingresado es incorrecto");
                 line["estado"] = "ASIGNADO";
                 return A();
-            });
-            On("GET /admon/moduloseguridad/recordarPin/{numero}/{correo}/{pais}/ELREVAN", r =>
+            }));
+            On("GET /admon/moduloseguridad/recordarPin/{numero}/{correo}/{pais}/ELREVAN", r => ConLineaDeCuenta(r, line =>
             {
-                var line = Lineas[r["numero"]]?.AsObject();
-                if (line == null || !string.Equals(Str(line, "usuario"), r["correo"].Trim(), StringComparison.OrdinalIgnoreCase))
-                    return A(null, NumeroNoExiste, "El número " + r["numero"] + " no está asociado a su cuenta");
                 Enviar(r["numero"], "Su PIN Cybeno es " + Str(line, "pin"));
                 return A();
-            });
-            On("GET /admon/moduloseguridad/eliminarNumero/{x}/{numero}/{correo}/{y}/{pais}/ELREVAN", r =>
+            }));
+            On("GET /admon/moduloseguridad/eliminarNumero/{x}/{numero}/{correo}/{y}/{pais}/ELREVAN", r => ConLineaDeCuenta(r, line =>
             {
-                var line = Lineas[r["numero"]]?.AsObject();
-                if (line == null || !string.Equals(Str(line, "usuario"), r["correo"].Trim(), StringComparison.OrdinalIgnoreCase))
-                    return A(null, NumeroNoExiste, "El número " + r["numero"] + " no está asociado a su cuenta");
                 line["usuario"] = null;
                 line["estado"] = "DISPONIBLE";
                 return A();
-            });
+            }));
             On("GET /admon/moduloseguridad/obtenerNumeros/{correo}/{pais}", r =>
             {
                 var u = FindUser(r["correo"]);
@@ -235,6 +224,15 @@ namespace Backend
             ["estado"] = Str(l, "estado"), ["pin"] = "", ["creado_el"] = "", ["creado_por"] = "ELREVAN", ["modificado_el"] = "", ["modificado_por"] = "",
             ["numero_padre"] = 0, ["uso"] = Str(l, "codUso")
         };
+
+        /// <summary>Runs a handler on the line {numero} when it belongs to the account {correo}; else -9411.</summary>
+        JsonObject ConLineaDeCuenta(Req r, Func<JsonObject, JsonObject> f)
+        {
+            var line = Lineas[r["numero"]]?.AsObject();
+            if (line == null || !string.Equals(Str(line, "usuario"), r["correo"].Trim(), StringComparison.OrdinalIgnoreCase))
+                return A(null, NumeroNoExiste, "El número " + r["numero"] + " no está asociado a su cuenta");
+            return f(line);
+        }
 
         IEnumerable<JsonObject> LineasDe(JsonObject u) =>
             Lineas.Select(kv => kv.Value.AsObject()).Where(l => string.Equals(Str(l, "usuario"), Str(u, "email"), StringComparison.OrdinalIgnoreCase));

@@ -36,12 +36,10 @@ namespace Backend
                 return CobroDirecto(r, l, "PAQUETE", Str(r.Body, "numTelefono"), Num(p, "precio"), TarjetaGuardada(r, Str(r.Body["tarjetaCredito"], "tokenTarjeta")), false, "CompraPaquete", null, Str(p, "id"));
             }));
             // Other countries: saved gateway cards charged by token.
-            foreach (var v in new[] { "", "/{verificar}" })
-                On("GET /director/consultasaldos/pagoParcialTotalTokenPGP/{pais}/{tel}/{destino}/{importe}/ELREVAN/{ver}/{cliente}/{correo}/{tarjeta}/{token}" + v, r => ConLinea(r, l =>
-                    CobroDirecto(r, l, "FACTURA", r["destino"], ParseNum(r["importe"]), TarjetaPGP(r, r["tarjeta"]), r["verificar"] == "1", "PagoFactura")));
-            foreach (var v in new[] { "Verificar/{pais}/{tel}/{destino}/{monto}/ELREVAN/{ver}/{correo}/{tarjeta}/{token}/{verificar}", "/{pais}/{tel}/{destino}/{monto}/ELREVAN/{ver}/{correo}/{tarjeta}/{token}" })
-                On("GET /director/recargas/compraRecargasTokenPGP" + v, r => ConLinea(r, l =>
-                    CobroDirecto(r, l, "RECARGA", r["destino"], MontoRecarga(r.Pais, r["monto"]), TarjetaPGP(r, r["tarjeta"]), r["verificar"] == "1", "CompraSaldo")));
+            On("GET /director/consultasaldos/pagoParcialTotalTokenPGP/{pais}/{tel}/{destino}/{importe}/ELREVAN/{ver}/{cliente}/{correo}/{tarjeta}/{token}/{verificar}", r => ConLinea(r, l =>
+                CobroDirecto(r, l, "FACTURA", r["destino"], ParseNum(r["importe"]), TarjetaPGP(r, r["tarjeta"]), r["verificar"] == "1", "PagoFactura")));
+            On("GET /director/recargas/compraRecargasTokenPGPVerificar/{pais}/{tel}/{destino}/{monto}/ELREVAN/{ver}/{correo}/{tarjeta}/{token}/{verificar}", r => ConLinea(r, l =>
+                CobroDirecto(r, l, "RECARGA", r["destino"], MontoRecarga(r.Pais, r["monto"]), TarjetaPGP(r, r["tarjeta"]), r["verificar"] == "1", "CompraSaldo")));
             On("GET /director/paquetes/comprapaquetetokenpgp/{pais}/{tel}/{paquete}/ELREVAN/{ver}/{correo}/{tarjeta}/{token}", r => ConLinea(r, l =>
             {
                 var p = Paquete(r["paquete"]);
@@ -87,34 +85,17 @@ namespace Backend
                 Arr(u, "tarjetas").Add(new JsonObject
                 {
                     ["token"] = "TK" + NextId("tarjeta"), ["numero"] = Mask(numero), ["alias"] = Str(t, "mascaraTarjeta") ?? Mask(numero), ["estado"] = Str(t, "estado") ?? "ACTIVA",
-                    ["tipo"] = TipoDeNumero(numero), ["titular"] = Str(t, "nombreTitular"), ["mes"] = Str(t, "mesExpira"), ["anio"] = Str(t, "anoExpira")
+                    ["tipo"] = TipoDeNumero(numero), ["titular"] = Str(t, "nombreTitular")
                 });
                 return MT(r, "0", "Tarjeta registrada");
             }));
-            On("POST /director/misservicios/modificartarjetacredito", r => ConUsuario(r, u =>
-            {
-                var t = r.Body["tarjetaCredito"];
-                var card = Arr(u, "tarjetas").FirstOrDefault(x => Str(x, "token") == Str(t, "tokenTarjeta"));
-                if (card == null) return MT(r, NoEncontrado, "La tarjeta no existe");
-                if (!string.IsNullOrEmpty(Str(t, "mascaraTarjeta"))) card["alias"] = Str(t, "mascaraTarjeta");
-                if (!string.IsNullOrEmpty(Str(t, "estado"))) card["estado"] = Str(t, "estado");
-                if (!string.IsNullOrEmpty(Str(t, "nombreTitular"))) card["titular"] = Str(t, "nombreTitular");
-                if (!string.IsNullOrEmpty(Str(t, "mesExpira"))) card["mes"] = Str(t, "mesExpira");
-                if (!string.IsNullOrEmpty(Str(t, "anoExpira"))) card["anio"] = Str(t, "anoExpira");
-                return MT(r, "0", "Tarjeta modificada");
-            }));
+            On("POST /director/misservicios/modificartarjetacredito", r => ConUsuario(r, u => ModificarTarjeta(r, Arr(u, "tarjetas"), r.Body["tarjetaCredito"], "tokenTarjeta", "Tarjeta modificada",
+                "alias", "mascaraTarjeta", "estado", "estado", "titular", "nombreTitular")));
             // A new TV customer (no session, no account yet) has no saved cards.
             On("POST /director/misservicios/consultartarjetasregistradaspgp", r => UsuarioDe(r) == null && string.IsNullOrEmpty(r["token"]) ? MT(r).Also(o => o["tarjetaRegistrada"] = new JsonArray()) : ConUsuario(r, u => MT(r).Also(o => o["tarjetaRegistrada"] = new JsonArray(Arr(u, "tarjetasPGP")
                 .Where(t => Str(t, "estado") != "ELIMINADA").Select(t => TarjetaRegistrada(t, u)).ToArray()))));
-            On("POST /director/misservicios/modificartarjetaregistradapgp", r => ConUsuario(r, u =>
-            {
-                var t = r.Body["tarjeta"];
-                var card = Arr(u, "tarjetasPGP").FirstOrDefault(x => Str(x, "token") == Str(t, "token"));
-                if (card == null) return MT(r, NoEncontrado, "La tarjeta no existe");
-                if (!string.IsNullOrEmpty(Str(t, "estado"))) card["estado"] = Str(t, "estado");
-                if (!string.IsNullOrEmpty(Str(t, "destoken"))) card["alias"] = Str(t, "destoken");
-                return MT(r);
-            }));
+            On("POST /director/misservicios/modificartarjetaregistradapgp", r => ConUsuario(r, u => ModificarTarjeta(r, Arr(u, "tarjetasPGP"), r.Body["tarjeta"], "token", null,
+                "estado", "estado", "alias", "destoken")));
             // The delete body carries the card's token in "token" and the session's in "tokenUsuario"; it answers "APROBADA".
             On("POST /director/misservicios/eliminartarjetapgp", r =>
             {
@@ -222,6 +203,16 @@ namespace Backend
             return null;
         }
 
+        /// <summary>Changes a saved card (found by the body's {campoToken}): each (card field, body field) pair the body sends non-empty is copied.</summary>
+        JsonObject ModificarTarjeta(Req r, JsonArray tarjetas, JsonNode t, string campoToken, string descripcion, params string[] pares)
+        {
+            var card = tarjetas.FirstOrDefault(x => Str(x, "token") == Str(t, campoToken));
+            if (card == null) return MT(r, NoEncontrado, "La tarjeta no existe");
+            for (int i = 0; i < pares.Length; i += 2)
+                if (!string.IsNullOrEmpty(Str(t, pares[i + 1]))) card[pares[i]] = Str(t, pares[i + 1]);
+            return MT(r, "0", descripcion);
+        }
+
         static string TipoDeNumero(string n) => n == null ? "" : n.StartsWith("4") ? "VISA" : n.StartsWith("5") ? "MASTERCARD" : n.StartsWith("3") ? "AMEX" : "OTRA";
         static string Mask(string n) => string.IsNullOrEmpty(n) || n.Length < 4 ? "****" : new string('*', n.Length - 4) + n.Substring(n.Length - 4);
 
@@ -314,7 +305,7 @@ namespace Backend
                 ["codMon"] = Str(Pais(Int(log, "pais")), "codMon") ?? "840", ["timeTrans"] = DateTime.Now.ToString("yyyyMMddHHmmss"), ["idioma"] = "ES",
                 ["ipOrigen"] = "127.0.0.1", ["firmToken"] = Firma(id, importe), ["urlOK"] = UrlRetorno + "ok", ["urlKO"] = UrlRetorno + "ko",
                 ["sNombreEvento"] = Str(log, "tipo"), ["emailUsuario"] = Str(log, "email"), ["urlpgp"] = "http://" + r.Host + "/pgp/pago", ["sIdWindow"] = "1",
-                ["tcamtlogid"] = Int(log, "id"), ["destoken"] = Str(log, "alias")
+                ["destoken"] = Str(log, "alias")
             };
         }
 
@@ -402,15 +393,9 @@ namespace Backend
             return true;
         }
 
-        JsonObject RespuestaCobro(JsonNode log) => new JsonObject
+        static JsonObject RespuestaCobro(JsonNode log) => new JsonObject
         {
-            ["moneda"] = Moneda(Int(log, "pais")), ["token"] = Str(log, "tarjeta") ?? "", ["desToken"] = Str(log, "alias") ?? "", ["emailUsuario"] = Str(log, "email"),
-            ["idtm"] = "1", ["idVersion"] = "1.0", ["idEntidad"] = "CYBENO", ["idComercio"] = "ELREVAN" + Str(log, "pais"), ["opcToken"] = Str(log, "tipo") == "AFILIACION" ? "A" : "P",
-            ["idPedido"] = Str(log, "id"), ["impTrans"] = Money(Num(log, "monto")), ["codMon"] = Str(Pais(Int(log, "pais")), "codMon") ?? "840", ["ipOrigen"] = "127.0.0.1",
-            ["idUsuario"] = Str(log, "email"), ["codResolucion"] = Str(log, "codResolucion") ?? "", ["numAut"] = Str(log, "numAut") ?? "", ["numSia"] = Str(log, "id"),
-            ["desResolucion"] = Str(log, "estado"), ["ffHHTrans"] = Str(log, "fecha") + " " + Str(log, "hora"), ["idServicio"] = Str(log, "tipo"), ["pan"] = Str(log, "pan") ?? "",
-            ["firmtoken"] = "", ["fechSia"] = Str(log, "fecha"), ["fechPro"] = Str(log, "fecha"), ["impTransDcc"] = "", ["codMonDcc"] = "", ["lote"] = "1", ["fecCad"] = "",
-            ["processCode"] = "00", ["sesionComercio"] = "", ["datosImprimir"] = "", ["urlPuce"] = "", ["url_auth_peti"] = "",
+            ["codResolucion"] = Str(log, "codResolucion") ?? "", ["numAut"] = Str(log, "numAut") ?? "", ["desResolucion"] = Str(log, "estado"), ["pan"] = Str(log, "pan") ?? "",
             ["mensaje_error"] = Str(log, "estado") == "PENDIENTE" ? "Transacción no completada" : Str(log, "mensaje_error")
         };
 

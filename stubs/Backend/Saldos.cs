@@ -82,10 +82,7 @@ namespace Backend
             }));
             foreach (var p in new[] { "/{pais}/{tel}/" + tail, "/{pais}/{tel}/{fecha}/{a}/{b}/{empresa}/" + tail })
                 On("GET /director/miconsumo/consumogeneral" + p, r => ConLinea(r, l => MT(r).Also(o =>
-                {
-                    o["origen"] = "BACKEND";
-                    o["consumoGeneral"] = new JsonArray(Arr(l, "consumos").Select(c => ConsumoGeneral(r, l, c)).ToArray());
-                })));
+                    o["consumoGeneral"] = new JsonArray(Arr(l, "consumos").Select(c => ConsumoGeneral(r, l, c)).ToArray()))));
             On("GET /director/miconsumo/consumopass/{pais}/{tel}/" + tail, r => ConLinea(r, l => MT(r).Also(o => o["listado"] = new JsonArray(Arr(l, "serviciosAdicionales").Select(s => (JsonNode)new JsonObject
             {
                 ["tipoConsumo"] = Str(s, "nombre"), ["cantidadInicial"] = Qty(Num(s, "inicial")), ["cantidadConsumida"] = Qty(Num(s, "consumido")), ["cantidadExcedente"] = Qty(Num(s, "excedente")),
@@ -477,11 +474,11 @@ namespace Backend
             bool inf = c["infinito"] is JsonValue v && (bool)v;
             JsonObject detalle(string nombre, double i, double u, string vence, string grupo) => new JsonObject
             {
-                ["tipoConsumo"] = nombre, ["tipo"] = Str(c, "tipoConsumo"), ["tipoRed"] = "", ["tipoAgrupacion"] = grupo, ["codigoPass"] = "", ["codServSuplIdProdOfer"] = "", ["codProdContratado"] = "",
+                ["tipoConsumo"] = nombre, ["tipo"] = Str(c, "tipoConsumo"), ["tipoAgrupacion"] = grupo,
                 ["cantidadInicial"] = Qty(i), ["cantidadConsumida"] = Qty(u), ["cantidadExcedente"] = "0", ["cantidadAcumuladoDisponible"] = Qty(Math.Max(0, i - u)),
                 ["cantidadDisponible"] = Qty(Math.Max(0, i - u)), ["formatoCantidadExcedente"] = Fmt(r, c, 0), ["formatoCantidadInicial"] = Fmt(r, c, i),
                 ["formatoCantidadConsumida"] = Fmt(r, c, u), ["formatoCantidadAcumuladoDisponible"] = Fmt(r, c, Math.Max(0, i - u)), ["formatoCantidadDisponible"] = Fmt(r, c, Math.Max(0, i - u)),
-                ["cantidadContratada"] = Qty(i), ["flagInfinito"] = inf ? "1" : "0", ["flagGratuito"] = "0", ["flagDefaultInfinito"] = "0", ["fechaVencimiento"] = vence,
+                ["flagInfinito"] = inf ? "1" : "0", ["flagGratuito"] = "0", ["flagDefaultInfinito"] = "0", ["fechaVencimiento"] = vence,
                 ["codigosTipBonos"] = "", ["fechaRenovacion"] = Str(c, "renovacion") ?? "1", ["flagRecurrente"] = "0", ["consumoDetalle"] = new JsonArray()
             };
             var paquetes = Arr(l, "paquetesContratados").Where(Vigente).SelectMany(p => Arr(p, "bonos").Where(b => Str(b, "tipoConsumo") == Str(c, "tipoConsumo"))

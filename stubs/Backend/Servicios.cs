@@ -272,11 +272,6 @@ namespace Backend
                 return MT(r, "0", "Distribución aplicada");
             }));
 
-            On("GET /admon/serviciosadmon/geofencing/{pais}/{so}/{tel}/{estado}/{dispositivo}/{push}/{lat}/{lon}", r => ConNotificaciones(r, l =>
-            {
-                l["geofencing"] = r["estado"] == "ALTA" ? new JsonObject { ["latitud"] = r["lat"], ["longitud"] = r["lon"], ["dispositivo"] = r["dispositivo"] } : null;
-                return A();
-            }));
             On("GET /director/openchat/prueba/{pais}/ELREVAN/registroIngresoChatInbenta/{tel}/{equipo}/{evento}/{ip}/{ver}/{x}", r =>
             {
                 var id = NextId("chat").ToString();
