@@ -31,11 +31,8 @@ namespace Backend
                     ["clave_longitud_min"] = Int(c, "min"), ["clave_longitud_max"] = Int(c, "max"), ["area"] = r["pais"]
                 });
             });
-            On("GET /admon/serviciosadmon/obtenerTiemposCache", r => A(new JsonArray(State["tiemposCache"].AsObject().Select((kv, i) => (JsonNode)new JsonObject
-            {
-                ["tcamtopcionlogid"] = i + 1, ["nombre"] = kv.Key, ["descripcion"] = kv.Key, ["creado_el"] = "", ["creado_por"] = "", ["modificado_el"] = "", ["modificado_por"] = "",
-                ["aplica_cache"] = (int)kv.Value > 0 ? 1 : 0, ["tiempo_expiracion_cache"] = (int)kv.Value, ["tiempo_expiracion_redis"] = 0
-            }).ToArray())));
+            On("GET /admon/serviciosadmon/obtenerTiemposCache", r => A(new JsonArray(State["tiemposCache"].AsObject().Select(kv => (JsonNode)new JsonObject
+                { ["nombre"] = kv.Key, ["tiempo_expiracion_cache"] = (int)kv.Value }).ToArray())));
             On("GET /admon/serviciosadmon/versionapp", r => A(new JsonArray(State["versionesApp"].AsArray().Select((v, i) => (JsonNode)new JsonObject
             {
                 ["tcamtsisopid"] = i + 1, ["sistemaOperativo"] = Str(v, "sistemaOperativo"), ["version"] = Str(v, "version"), ["descripcion"] = Str(v, "sistemaOperativo"), ["url"] = HostIn(Str(v, "url"), r)
@@ -63,12 +60,12 @@ namespace Backend
                 var preguntas = enc["preguntas"].AsArray().Select((p, i) => (JsonNode)new JsonObject
                 {
                     ["tcamtpreguntaid"] = Int(p, "id"), ["orden"] = (i + 1).ToString(), ["descripcion"] = Str(p, "descripcion"), ["tipo_dato"] = Str(p, "tipo_dato"),
-                    ["expresion_regular"] = Str(p, "expresion_regular") ?? "", ["cnt_respuestas"] = p["respuestas"]?.AsArray().Count ?? 0,
+                    ["expresion_regular"] = Str(p, "expresion_regular") ?? "",
                     // An open question carries one answer entry: the id its free text is saved under.
                     ["respuestas"] = new JsonArray((p["respuestas"]?.AsArray() is JsonArray rs && rs.Count > 0 ? rs.Select(x => x.ToString()) : Str(p, "tipo_dato") == "ABIERTO" ? new[] { "" } : new string[0]).Select((x, j) => (JsonNode)new JsonObject
                         { ["tcamtrespuestaid"] = Int(p, "id") * 10 + j + 1, ["orden"] = (j + 1).ToString(), ["descripcion"] = x }).ToArray())
                 }).ToArray();
-                return A(new JsonArray(new JsonObject { ["area"] = r["pais"], ["nombre"] = Str(enc, "nombre"), ["tcamtencuestaid"] = Int(enc, "id"), ["cnt_preguntas"] = preguntas.Length, ["preguntas"] = new JsonArray(preguntas) }));
+                return A(new JsonArray(new JsonObject { ["area"] = r["pais"], ["nombre"] = Str(enc, "nombre"), ["tcamtencuestaid"] = Int(enc, "id"), ["preguntas"] = new JsonArray(preguntas) }));
             });
             On("GET /admon/serviciosadmon/guardarEncuesta/{pais}/{encuesta}/{cliente}/{abonado}/{nombre}/{tel}/{situacion}/{*respuestas}", r =>
             {
@@ -97,8 +94,7 @@ namespace Backend
             var lista = new JsonArray();
             void add(string nombre, string url, int uso = 0) => lista.Add(new JsonObject
             {
-                ["nombrePais"] = Str(pais, "nombre"), ["areaPais"] = r["pais"], ["nombreCatalogo"] = nombre, ["servicioCatalogo"] = url,
-                ["versionCatalogo"] = version, ["cod_uso"] = uso.ToString()
+                ["nombrePais"] = Str(pais, "nombre"), ["areaPais"] = r["pais"], ["nombreCatalogo"] = nombre, ["servicioCatalogo"] = url, ["cod_uso"] = uso.ToString()
             });
             if (!canal.Equals("ELREVAN", StringComparison.OrdinalIgnoreCase) || (fecha.Length == 14 && string.CompareOrdinal(fecha, version) >= 0))
                 return A(lista, 0).Also(o => o["fecha"] = version);
@@ -128,7 +124,7 @@ namespace Backend
                 case "PAISES":
                     rows = State["paises"].AsArray().Select(p => (JsonNode)new JsonObject
                     {
-                        ["TcElrevanPais"] = Str(p, "codPais"), ["areaPais"] = Str(p, "codPais"), ["nombrePais"] = Str(p, "nombre"), ["longitud_numero"] = Str(p, "maxNumero"),
+                        ["areaPais"] = Str(p, "codPais"), ["nombrePais"] = Str(p, "nombre"), ["longitud_numero"] = Str(p, "maxNumero"),
                         ["url_condiciones"] = HostIn(Str(p, "url"), r), ["cantVencimiento"] = Str(p, "cantVencimiento"), ["registro"] = Str(p, "registro"), ["porc_encuesta"] = Str(p, "porcEncuesta")
                     }).ToArray();
                     break;
@@ -140,7 +136,7 @@ namespace Backend
                     break;
                 case "TIPOFAQ":
                     rows = State["faq"].AsArray().Select(t => (JsonNode)new JsonObject
-                    { ["tcamtpais"] = r.Pais, ["areapais"] = codPais, ["tcamtfaqtipoid"] = Int(t, "id"), ["nombretipo"] = Str(t, "nombre"), ["tipo_vista"] = Str(t, "tipo") }).ToArray();
+                    { ["areapais"] = codPais, ["tcamtfaqtipoid"] = Int(t, "id"), ["nombretipo"] = Str(t, "nombre"), ["tipo_vista"] = Str(t, "tipo") }).ToArray();
                     break;
                 case "FAQ":
                     var tipoFaq = State["faq"].AsArray().FirstOrDefault(t => Str(t, "id") == parte);
@@ -148,7 +144,7 @@ namespace Backend
                     break;
                 case "PRODUCTO":
                     rows = State["productos"].AsArray().Select((p, i) => (JsonNode)new JsonObject
-                    { ["tcElrevanProductoId"] = (i + 1).ToString(), ["areaPais"] = codPais, ["nombrePais"] = nombrePais, ["nombreProducto"] = Str(p, "nombre"), ["estado"] = "ALTA", ["coduso"] = Str(p, "codUso") }).ToArray();
+                    { ["areaPais"] = codPais, ["nombrePais"] = nombrePais, ["nombreProducto"] = Str(p, "nombre"), ["estado"] = "ALTA", ["coduso"] = Str(p, "codUso") }).ToArray();
                     break;
                 case "SERVICIOSHLR":
                     rows = State["serviciosHlr"].AsArray().Select(s => (JsonNode)new JsonObject
@@ -160,7 +156,7 @@ namespace Backend
                 case "TARJETASVALIDAS":
                     rows = State["tarjetasValidas"].AsArray().Select(t => (JsonNode)new JsonObject
                     {
-                        ["areapais"] = codPais, ["nombrepais"] = nombrePais, ["tcamttarjetacreditoid"] = Str(t, "id"), ["nombre"] = Str(t, "nombre"),
+                        ["areapais"] = codPais, ["tcamttarjetacreditoid"] = Str(t, "id"), ["nombre"] = Str(t, "nombre"),
                         ["estado"] = "ALTA", ["longitud_tarjeta"] = Str(t, "longitud"), ["longitud_cvv"] = Str(t, "cvv")
                     }).ToArray();
                     break;
@@ -168,7 +164,7 @@ namespace Backend
                     rows = State["tiposPaquete"].AsArray().Select(t => (JsonNode)new JsonObject
                     {
                         ["areaPais"] = codPais, ["nombrePais"] = nombrePais, ["tcElrevanTipoPaqueteId"] = Str(t, "id"), ["nombre"] = Str(t, "nombre"),
-                        ["descripcion"] = Str(t, "descripcion"), ["nombreCanal"] = "ELREVAN", ["img64"] = BlankPng, ["orden"] = Int(t, "orden")
+                        ["descripcion"] = Str(t, "descripcion"), ["img64"] = BlankPng, ["orden"] = Int(t, "orden")
                     }).ToArray();
                     break;
                 case "TIPOLOGIAS":
@@ -206,7 +202,7 @@ namespace Backend
         }
 
         /// <summary>A server row pointing back at this server, as the client reached it.</summary>
-        static JsonNode Servidor(Req r, int tipo) => new JsonObject { ["ip"] = "http://" + r.Host, ["puerto"] = r.Host.Contains(':') ? r.Host.Split(':')[1] : "80", ["tipo"] = tipo };
+        static JsonNode Servidor(Req r, int tipo) => new JsonObject { ["ip"] = "http://" + r.Host, ["tipo"] = tipo };
 
         /// <summary>
         /// The labels of one screen. Each label's value is data (by default its own name); a value may be a
@@ -236,7 +232,7 @@ namespace Backend
             var hijos = (o["hijos"]?.AsArray() ?? new JsonArray()).Select(h => FaqNodo(h, tipo, codPais, nombrePais, Int(o, "id"))).ToArray();
             var n = new JsonObject
             {
-                ["areapais"] = codPais, ["nombrepais"] = nombrePais, ["tcamtfaqtipoid"] = Int(tipo, "id"), ["nombretipo"] = Str(tipo, "nombre"),
+                ["areapais"] = codPais, ["tcamtfaqtipoid"] = Int(tipo, "id"), ["nombretipo"] = Str(tipo, "nombre"),
                 ["tcamtfaqid"] = Int(o, "id"), ["nombre"] = Str(o, "nombre"), ["descripcion"] = Str(o, "descripcion") ?? "", ["tipo_vista"] = Int(tipo, "tipo"),
                 ["listadoTotalHijos"] = hijos.Length, ["orden"] = Int(o, "orden"), ["latitud"] = Str(o, "latitud") ?? "", ["longitud"] = Str(o, "longitud") ?? "",
                 ["listadoHijos"] = new JsonArray(hijos)
@@ -247,10 +243,10 @@ namespace Backend
 
         static JsonNode Tipologia(JsonNode t, string codPais, string nombrePais, string padre) => new JsonObject
         {
-            ["area"] = codPais, ["nombre"] = nombrePais, ["tcamtproductoid"] = 1, ["cod_uso"] = Int(t, "codUso"), ["nombreProducto"] = "Móvil", ["orden"] = Int(t, "id"),
-            ["tcamtnodostipoid"] = Int(t, "id"), ["nombreNodo"] = Str(t, "nombre"), ["cnt_nodos"] = t["hijos"]?.AsArray().Count ?? 0, ["tcamtnodospadreid"] = padre,
+            ["area"] = codPais, ["nombre"] = nombrePais, ["cod_uso"] = Int(t, "codUso"), ["nombreProducto"] = "Móvil", ["orden"] = Int(t, "id"),
+            ["tcamtnodostipoid"] = Int(t, "id"), ["nombreNodo"] = Str(t, "nombre"), ["tcamtnodospadreid"] = padre,
             ["tcamttipologiaid"] = Str(t, "tipologia") ?? "", ["mascara"] = "", ["sn_habilitado"] = "1", ["sn_obligatorio"] = "1", ["etiqueta"] = "Detalle", ["longitud"] = "200",
-            ["sn_habilitado2"] = "0", ["sn_obligatorio2"] = "0", ["etiqueta2"] = "", ["longitud2"] = "0", ["tieneTipologia"] = Str(t, "tipologia") != null,
+            ["sn_habilitado2"] = "0", ["sn_obligatorio2"] = "0", ["etiqueta2"] = "", ["longitud2"] = "0",
             ["nodosHijos"] = new JsonArray((t["hijos"]?.AsArray() ?? new JsonArray()).Select(h => Tipologia(h, codPais, nombrePais, Str(t, "id"))).ToArray())
         };
 
@@ -262,28 +258,22 @@ namespace Backend
         {
             int equipo = int.TryParse(r["equipo"], out var e) ? e : 0;
             var canal = r["canal"].Replace("FS", "");
-            var nombrePais = Str(Pais(r.Pais), "nombre");
-            var tipos = State["tiposPaquete"].AsArray();
             var rows = State["paquetes"].AsArray()
                 .Where(p => (Str(p, "canal") ?? "ELREVAN").Equals(canal, StringComparison.OrdinalIgnoreCase)
                             && (p["codUso"] == null || p["codUso"].AsArray().Any(u => (int)u == equipo)))
                 .Select(p =>
                 {
-                    var tipo = tipos.FirstOrDefault(t => Str(t, "id") == Str(p, "tipo"));
-                    var bolsas = (p["bolsas"]?.AsArray() ?? new JsonArray()).Select(b => (JsonNode)new JsonObject
-                        { ["tcamtpaqueteid"] = Int(p, "id"), ["tcamtbolsaid"] = (int)b, ["cod_bolsa"] = (int)b, ["nombre"] = "Bolsa " + b }).ToArray();
+                    var bolsas = (p["bolsas"]?.AsArray() ?? new JsonArray()).Select(b => (JsonNode)new JsonObject { ["cod_bolsa"] = (int)b }).ToArray();
                     return (JsonNode)new JsonObject
                     {
-                        ["areapais"] = r["pais"], ["nombrepais"] = nombrePais, ["tcamtpais"] = r.Pais, ["tcamtcanalid"] = 1, ["sistemaoperativo"] = r["so"], ["nivel_so"] = "1",
-                        ["tcamttipopaqueteid"] = Int(p, "tipo"), ["nombretipopaquete"] = Str(tipo, "nombre"), ["descripciontipopaquete"] = Str(tipo, "descripcion"),
+                        ["tcamttipopaqueteid"] = Int(p, "tipo"),
                         ["tcamtsubtipopaqueteid"] = p["subtipo"] == null ? null : Int(p, "subtipo"), ["nombre_subtipo"] = Str(p, "nombreSubtipo") ?? "",
                         ["orden_subtipo"] = Int(p, "ordenSubtipo"), ["tcamtpaqueteid"] = Int(p, "id"), ["titulo"] = Str(p, "titulo"), ["descripcion"] = Str(p, "descripcion"),
                         ["sms_cargo"] = Str(p, "smsCargo") ?? "", ["precio"] = Num(p, "precio"), ["preciof"] = Amount(r.Pais, Num(p, "precio")),
-                        ["nivel_bolsa"] = Int(p, "nivelBolsa"), ["orden"] = Int(p, "orden"), ["sn_req_sub_tipo_paquete"] = p["subtipo"] == null ? 0 : 1,
-                        ["nombresubtipopaquete"] = Str(p, "nombreSubtipo") ?? "", ["tipo_compra_paquete"] = equipo == 2 && Int(p, "tipoCompra") == 1 ? 0 : Int(p, "tipoCompra"),
+                        ["nivel_bolsa"] = Int(p, "nivelBolsa"), ["orden"] = Int(p, "orden"), ["tipo_compra_paquete"] = equipo == 2 && Int(p, "tipoCompra") == 1 ? 0 : Int(p, "tipoCompra"),
                         ["sn_recurrente"] = Int(p, "snRecurrente"), ["sn_terceros"] = Int(p, "snTerceros"), ["sn_credito"] = Int(p, "snCredito"),
                         ["sn_recurrente_credito"] = Int(p, "snRecurrenteCredito"), ["sn_factura"] = equipo == 3 ? 0 : Int(p, "snFactura"),
-                        ["listadoTotalBolsa"] = bolsas.Length, ["listadoBolsa"] = new JsonArray(bolsas),
+                        ["listadoBolsa"] = new JsonArray(bolsas),
                         ["clave_tercero"] = Str(p, "claveTercero") ?? "", ["clave_factura"] = Str(p, "claveFactura") ?? "", ["clave_credito"] = Str(p, "claveCredito") ?? ""
                     };
                 }).ToArray();

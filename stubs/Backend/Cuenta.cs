@@ -84,7 +84,6 @@ namespace Backend
                     Usuarios.Add(u);
                 }
                 u["nombre"] = r["nombre"]; u["apellido"] = r["apellido"]; u["clave"] = r["clave"]; u["pais"] = r.Pais; u["estado"] = "ACTIVO";
-                u["creado_el"] = Now();
                 return A();
             });
             On("GET /admon/moduloseguridad/asignarNumero/{correo}/{numero}/{padre}/ELREVAN/{pais}", r =>
@@ -208,9 +207,7 @@ namespace Backend
 
         static JsonObject Usuario(JsonObject u) => new JsonObject
         {
-            ["secusuarioid"] = Math.Abs(Str(u, "email").GetHashCode() % 100000), ["usuario"] = Str(u, "email"), ["nombre"] = Str(u, "nombre"), ["apellido"] = Str(u, "apellido"),
-            ["clave"] = "", ["email"] = Str(u, "email"), ["expira"] = 0, ["bloqueado"] = 0, ["intentos_fallidos"] = 0, ["creado_el"] = Str(u, "creado_el") ?? "",
-            ["creado_por"] = Str(u, "creado_por") ?? "ELREVAN", ["estado"] = Str(u, "estado") ?? "ACTIVO", ["usuario_ldap"] = 0, ["area"] = Str(u, "pais") ?? "",
+            ["nombre"] = Str(u, "nombre"), ["apellido"] = Str(u, "apellido"), ["email"] = Str(u, "email"), ["creado_por"] = Str(u, "creado_por") ?? "ELREVAN",
             ["tipo_usuario"] = Str(u, "tipo_usuario") ?? "RESIDENCIAL"
         };
 
@@ -219,10 +216,9 @@ namespace Backend
         {
             ["secusuariovpnid"] = (int)(long.Parse(Str(l, "numTelefono")) % 1000000), ["secusuarioid"] = Math.Abs(Str(u, "email").GetHashCode() % 100000), ["area"] = Str(l, "pais"),
             ["cod_cuenta"] = Int(l, "codCuenta"), ["cod_cliente"] = Int(l, "codCliente"), ["num_abonado"] = Int(l, "numAbonado"), ["num_celular"] = Int(l, "numTelefono"),
-            ["nombre_cuenta"] = Str(l, "nombreCliente"), ["nombre_cliente"] = Str(l, "nombreCliente"), ["cod_tipo"] = Int(l, "codUso"), ["cod_segmento"] = 1,
+            ["nombre_cuenta"] = Str(l, "nombreCliente"), ["nombre_cliente"] = Str(l, "nombreCliente"), ["cod_tipo"] = Int(l, "codUso"),
             ["des_segmento"] = "RESIDENCIAL", ["cod_categoria"] = Str(l, "codUso"), ["des_categoria"] = Str(l, "desPlan"), ["es_piloto"] = 1,
-            ["estado"] = Str(l, "estado"), ["pin"] = "", ["creado_el"] = "", ["creado_por"] = "ELREVAN", ["modificado_el"] = "", ["modificado_por"] = "",
-            ["numero_padre"] = 0, ["uso"] = Str(l, "codUso")
+            ["estado"] = Str(l, "estado"), ["pin"] = "", ["creado_el"] = "", ["creado_por"] = "ELREVAN", ["numero_padre"] = 0
         };
 
         /// <summary>Runs a handler on the line {numero} when it belongs to the account {correo}; else -9411.</summary>

@@ -73,11 +73,7 @@ namespace Backend
                 return M().Also(o =>
                 {
                     o["numAutorizacion"] = Str(log, "numAut"); o["referencia"] = Str(log, "id"); o["idLogTrans"] = Str(log, "id");
-                    o["respAcreditacion"] = new JsonObject
-                    {
-                        ["cod_error"] = "0", ["desc_error"] = "", ["autorizacion"] = Str(log, "numAut"), ["referencia"] = Str(log, "id"), ["codResolucion"] = "000",
-                        ["desResolucion"] = "APROBADA", ["mensaje_error"] = null, ["tcamtlogid"] = Int(log, "id")
-                    };
+                    o["respAcreditacion"] = Acreditacion(log);
                 });
             }, false);
             On("POST /director/DTH/pagofinanciadocredix", r =>
@@ -172,34 +168,16 @@ namespace Backend
                 var os = "OS" + NextId("ordenDth");
                 return MT(r, "0", "Compra registrada. Orden " + os).Also(o => o["oSiD"] = os);
             }));
-            On("POST /director/DTH2/obtenerafiliacionda", r => ConTv(r, (l, tv) =>
+            // The app reads only the card (its token) the automatic debit is on.
+            On("POST /director/DTH2/obtenerafiliacionda", r => ConTv(r, (l, tv) => M().Also(o =>
             {
-                var da = tv["debitoAutomatico"];
-                return M().Also(o =>
-                {
-                    o["respuesta"] = new JsonObject { ["clase"] = "", ["codResultado"] = da == null ? "-1" : "0", ["descripcion"] = da == null ? "Sin afiliación" : "Afiliado", ["metodo"] = "" };
-                    if (da != null)
-                        o["cliente"] = new JsonObject
-                        {
-                            ["codArea"] = r.Pais.ToString(), ["codCliente"] = Str(l, "codCliente"), ["correo"] = Str(l, "usuario"), ["creadoEl"] = "", ["creadoPor"] = "ELREVAN",
-                            ["desToken"] = Str(da, "desToken"), ["estado"] = "ACTIVO", ["fechaCobro"] = Str(da, "fechaCobro") ?? "01", ["fechaVencimiento"] = Str(da, "fechaVencimiento") ?? "",
-                            ["idCliente"] = Str(l, "codCliente"), ["marcaTarjeta"] = Str(da, "marcaTarjeta"), ["modificadoEl"] = "", ["modificadoPor"] = "",
-                            ["montoCobro"] = Money(Num(State["dth"]["planes"].AsArray().FirstOrDefault(p => Str(p, "cod") == Str(tv, "planActivo")), "precio")),
-                            ["nombres"] = Str(l, "nombreCliente"), ["numeroAbonado"] = Str(l, "numAbonado"), ["numeroTarjeta"] = Str(da, "numeroTarjeta"), ["primerApellido"] = "",
-                            ["segundoApellido"] = "", ["telefono"] = r["numTelefono"], ["telefonoNotificaciones"] = r["numTelefono"], ["tipoCliente"] = Str(l, "tipoClienteDTH"),
-                            ["token"] = Str(da, "token")
-                        };
-                });
-            }));
+                if (tv["debitoAutomatico"] is JsonNode da) o["cliente"] = new JsonObject { ["token"] = Str(da, "token") };
+            })));
             On("POST /director/DTH2/modificartokenda", r => ConTv(r, (l, tv) =>
             {
                 var p = r.Body["pago"];
                 if (p == null || string.IsNullOrEmpty(Str(p, "token"))) return MT(r, TarjetaInvalida, "Debe elegir una tarjeta");
-                tv["debitoAutomatico"] = new JsonObject
-                {
-                    ["token"] = Str(p, "token"), ["desToken"] = Str(p, "desToken"), ["numeroTarjeta"] = Str(p, "numeroTarjeta"), ["marcaTarjeta"] = Str(p, "marcaTarjeta"),
-                    ["fechaVencimiento"] = Str(p, "fechaVencimiento"), ["fechaCobro"] = Str(p, "fechaCobro")
-                };
+                tv["debitoAutomatico"] = new JsonObject { ["token"] = Str(p, "token") };
                 return MT(r, "0", "Débito automático actualizado");
             }));
         }

@@ -268,14 +268,15 @@ namespace Backend
             var aut = Str(log, "numAut");
             var o = MT(r, "0", (clase == "CompraPaquete" ? "Compra exitosa" : tipo == "FACTURA" ? "Pago aplicado" : "Recarga aplicada") + ". Autorización " + aut);
             o["numAutorizacion"] = aut; o["referencia"] = Str(log, "id"); o["idLogTrans"] = Str(log, "id");
-            if (clase != "CompraPaquete")
-                o["respAcreditacion"] = new JsonObject
-                {
-                    ["cod_error"] = "0", ["desc_error"] = "", ["autorizacion"] = aut, ["referencia"] = Str(log, "id"), ["codResolucion"] = "000",
-                    ["desResolucion"] = "APROBADA", ["mensaje_error"] = null, ["tcamtlogid"] = Int(log, "id")
-                };
+            if (clase != "CompraPaquete") o["respAcreditacion"] = Acreditacion(log);
             return o;
         }
+
+        /// <summary>The crediting of an approved charge, as the payment pages read it.</summary>
+        static JsonObject Acreditacion(JsonNode log) => new JsonObject
+        {
+            ["cod_error"] = "0", ["autorizacion"] = Str(log, "numAut"), ["codResolucion"] = Str(log, "codResolucion"), ["desResolucion"] = Str(log, "estado")
+        };
 
         /// <summary>Parameters of the gateway form (urlpgp and the signed fields); the charge happens when the web view posts the form.</summary>
         JsonObject Pasarela(Req r, JsonObject l, string tipo, string destino, double monto, bool verificar, string email, string tipoTarjeta, string alias = null, string extra = null)

@@ -49,15 +49,8 @@ namespace Backend
             {
                 var l = Lineas[r["tel"]]?.AsObject();
                 if (l == null) return A(null, NumeroNoExiste, "El número " + r["tel"] + " no existe");
-                var alta = r["estado"] == "ALTA";
-                l["alertaFacturas"] = alta ? new JsonObject { ["dias"] = r["dias"], ["dispositivo"] = r["dispositivo"], ["push"] = r["push"] } : null;
-                return A(new JsonObject
-                {
-                    ["tcamtalertasfacturasid"] = NextId("alerta"), ["tcamtpais"] = r.Pais, ["tcamtsisop"] = int.TryParse(r["so"], out var so) ? so : 0,
-                    ["cod_cliente"] = Int(l, "codCliente"), ["num_abonado"] = Int(l, "numAbonado"), ["num_celular"] = Int(l, "numTelefono"),
-                    ["fecha_suscripcion"] = Now(), ["dispositivoid"] = r["dispositivo"], ["token"] = r["push"], ["estado"] = r["estado"],
-                    ["creado_por"] = "ELREVAN", ["creado_el"] = Now(), ["modificado_por"] = "", ["modificado_el"] = ""
-                });
+                l["alertaFacturas"] = r["estado"] == "ALTA" ? new JsonObject { ["dias"] = r["dias"], ["dispositivo"] = r["dispositivo"], ["push"] = r["push"] } : null;
+                return A();
             });
             On("GET /director/micuenta/cuentaconsumo/{pais}/{tel}/" + tail, r => ConLinea(r, l =>
             {
