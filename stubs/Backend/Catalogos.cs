@@ -104,7 +104,7 @@ namespace Backend
                 if (nombre == "OPCIONESETIQUETAS")
                     foreach (var pantalla in State["etiquetas"].AsObject()) add(nombre, baseUrl + "/" + pantalla.Key);
                 else if (nombre == "PUBLICIDAD")
-                    foreach (var uso in new[] { 0, 2, 3, 10 }) add(nombre, baseUrl + "/" + uso, uso);
+                    foreach (var uso in State["publicidad"].AsArray().Select(p => Int(p, "codUso")).Distinct()) add(nombre, baseUrl + "/" + uso, uso);
                 else if (nombre == "FAQ")
                     foreach (var tipo in State["faq"].AsArray()) add(nombre, baseUrl + "/" + Int(tipo, "id"));
                 else add(nombre, baseUrl);
@@ -179,7 +179,7 @@ namespace Backend
                             ["url"] = "http://" + r.Host + "/img/" + Str(p, "imagen") + ".png", ["animacion"] = "0", ["caduca"] = "NO",
                             ["inicio"] = "20200101000000", ["fin"] = "30000101000000", ["vinculo"] = HostIn(Str(p, "vinculo"), r)
                         })).ToArray();
-                    return A(new JsonArray(rows)).Also(o => o["codEquipo"] = uso);
+                    break;
                 case "REDES":
                     rows = State["redes"].AsArray().Select((x, i) => (JsonNode)new JsonObject
                     {

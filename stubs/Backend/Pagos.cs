@@ -437,7 +437,8 @@ namespace Backend
             var aplicar = Str(b, "aplicarHoy");
             // The app sends the top-up frequency as a key (0 daily, 1 weekly, 2 fortnightly, 3 monthly) and reads it back by name;
             // day and hour not sent (a deactivation) stay as they were. A daily top-up sends its number of days instead of a day.
-            var frecuencia = int.TryParse(Str(b, "frecuenciaSuscripcion"), out var fk) && fk >= 0 && fk < 4 ? new[] { "DIARIA", "SEMANAL", "QUINCENAL", "MENSUAL" }[fk]
+            var frecuencias = new[] { "DIARIA", "SEMANAL", "QUINCENAL", "MENSUAL" };
+            var frecuencia = int.TryParse(Str(b, "frecuenciaSuscripcion"), out var fk) && fk >= 0 && fk < 4 ? frecuencias[fk]
                 : Str(b, "frecuenciaSuscripcion") ?? Str(s, "frecuencia") ?? "MENSUAL";
             var dia = int.TryParse(Str(b, "diaInicioSuscripcion") ?? Str(b, "vencimientoSuscripcion"), out var d) ? d : s == null ? 1 : Int(s, "dia");
             // Asked first when the app asks (-1), or, for a top-up sent without a choice, when its first run falls today.
@@ -448,7 +449,7 @@ namespace Backend
             s["destino"] = Str(b, "numTelefonoDestino"); s["tarjeta"] = tokenTarjeta; s["mascara"] = Str(card, "numero");
             s["estado"] = alta ? "ACTIVO" : "INACTIVO"; s["dia"] = dia;
             if (int.TryParse(Str(b, "horaInicioSuscripcion"), out var h)) s["hora"] = h;
-            s["proxima"] = DateTime.Today.AddMonths(1).ToString("dd/MM/yyyy");
+            s["proxima"] = ProximaEjecucion(Array.IndexOf(frecuencias, frecuencia).ToString(), dia).ToString("dd/MM/yyyy");
             if (recarga) { s["monto"] = monto; s["codRecarga"] = Str(b, "codRecarga"); s["frecuencia"] = frecuencia; s["vence"] = Str(b, "vencimientoSuscripcion"); }
             else s["ciclo"] = Str(dest, "codCiclo");
             var o = MT(r).Also(x => { x["suscripcionExitosa"] = "1"; x["saldoActual"] = Amount(Int(l, "pais"), monto); x["idLogTrans"] = ""; });

@@ -174,13 +174,13 @@ namespace Backend
                     var p = Paquete(Str(s, "codPaquete"));
                     return (JsonNode)new JsonObject
                     {
-                        ["tcamtsuscripcionpaqueteid"] = Int(s, "id"), ["area"] = r["pais"], ["nombre_pais"] = Str(Pais(r.Pais), "nombre"), ["tcamtpaqueteid"] = Int(s, "codPaquete"),
-                        ["nombre_paquete"] = Str(p, "titulo"), ["descripcion_paquete"] = Str(p, "descripcion"), ["costo_paquete"] = Num(p, "precio"), ["preciof"] = Amount(r.Pais, Num(p, "precio")),
+                        ["tcamtsuscripcionpaqueteid"] = Int(s, "id"), ["area"] = r["pais"], ["tcamtpaqueteid"] = Int(s, "codPaquete"),
+                        ["nombre_paquete"] = Str(p, "titulo"), ["descripcion_paquete"] = Str(p, "descripcion"), ["preciof"] = Amount(r.Pais, Num(p, "precio")),
                         ["estado_paquete"] = "ALTA", ["num_celular"] = Int(l, "numTelefono"), ["estado"] = Str(s, "estado"), ["tipo_recurrencia"] = Int(s, "tipoRecurrencia"),
-                        ["des_recurrencia"] = Recurrencia(Str(s, "tipoRecurrencia")), ["dia_recurrencia"] = Int(s, "dia"), ["fecha_inicio_suscripcion"] = Str(s, "inicio"),
-                        ["fecha_finaliza_suscripcion"] = "", ["fecha_proxima_ejecucion"] = Str(s, "proxima"), ["dias_restantes"] = 0,
+                        ["des_recurrencia"] = Recurrencia(Str(s, "tipoRecurrencia")), ["dia_recurrencia"] = Int(s, "dia"), ["fecha_proxima_ejecucion"] = Str(s, "proxima"),
+                        ["dias_restantes"] = DateTime.TryParseExact(Str(s, "proxima"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var px) ? (px - DateTime.Today).Days : 0,
                         ["nombre_tipo_paquete"] = Str(State["tiposPaquete"].AsArray().FirstOrDefault(t => Str(t, "id") == Str(p, "tipo")), "nombre"),
-                        ["sn_compra_recurrente"] = 1, ["hora_recurrencia"] = Int(s, "hora"), ["tipo_compra_paquete"] = Int(p, "tipoCompra"),
+                        ["sn_compra_recurrente"] = Int(p, "snRecurrente"), ["hora_recurrencia"] = Int(s, "hora"), ["tipo_compra_paquete"] = Int(p, "tipoCompra"),
                         ["token_tarjeta_afiliada"] = Str(s, "tarjeta") ?? "null", ["nombre_subtipo_paquete"] = Str(p, "nombreSubtipo") ?? ""
                     };
                 }).ToArray()));
@@ -419,7 +419,7 @@ namespace Backend
             var alta = r["estado"] == "ALTA";
             if (alta && r["obviar"] == "0")
                 return MT(r, "-5555", "¿Desea comprar también hoy el paquete " + Str(p, "titulo") + " por " + Amount(r.Pais, Num(p, "precio")) + "?");
-            if (s == null) subs.Add(s = new JsonObject { ["id"] = NextId("suscripcion"), ["codPaquete"] = Str(p, "id"), ["inicio"] = DateTime.Now.ToString("dd/MM/yyyy") });
+            if (s == null) subs.Add(s = new JsonObject { ["id"] = NextId("suscripcion"), ["codPaquete"] = Str(p, "id") });
             s["estado"] = r["estado"]; s["tipoRecurrencia"] = r["recurrencia"]; s["dia"] = int.TryParse(r["dia"], out var d) ? d : 0;
             s["hora"] = int.TryParse(r["hora"], out var h) ? h : 0; s["tarjeta"] = tarjeta == "null" ? null : tarjeta;
             s["proxima"] = ProximaEjecucion(r["recurrencia"], Int(s, "dia")).ToString("yyyy-MM-dd");
@@ -436,20 +436,14 @@ namespace Backend
             }
             return MT(r).Also(o =>
             {
-                o["compraAplicada"] = aplicada; o["faltaDeSaldo"] = falta; o["paqueteConfigurado"] = true;
-                o["paquete"] = new JsonObject
-                {
-                    ["tcamtsuscripcionpaqueteid"] = Int(s, "id"), ["tcamtpais"] = r.Pais, ["tcamtpaqueteid"] = Int(p, "id"), ["num_celular"] = Int(l, "numTelefono"), ["origen"] = "ELREVAN",
-                    ["estado"] = Str(s, "estado"), ["tipo_recurrencia"] = Int(s, "tipoRecurrencia"), ["dia_recurrencia"] = Int(s, "dia"), ["fecha_inicio_suscripcion"] = Str(s, "inicio"),
-                    ["fecha_finaliza_suscripcion"] = "", ["fecha_proxima_ejecucion"] = Str(s, "proxima"), ["creado_el"] = Str(s, "inicio"), ["creado_por"] = "ELREVAN",
-                    ["modificado_el"] = Now(), ["modificado_por"] = "ELREVAN"
-                };
+                o["compraAplicada"] = aplicada; o["faltaDeSaldo"] = falta;
+                o["paquete"] = new JsonObject { ["fecha_proxima_ejecucion"] = Str(s, "proxima") };
             });
         }
 
         /// <summary>
-        /// Next run of a subscription: daily every {dia} days; weekly (1) and fortnightly (2) on weekday {dia} (1 = Sunday);
-        /// monthly (3) on day {dia} of the month.
+        /// Next run of a subscription (package, top-up or bill payment): daily every {dia} days; weekly (1) and fortnightly (2)
+        /// on weekday {dia} (1 = Sunday); monthly (3) on day {dia} of the month.
         /// </summary>
         static DateTime ProximaEjecucion(string recurrencia, int dia)
         {

@@ -161,17 +161,14 @@ namespace Backend
             On("GET /director/midatasharing/obtdatasharinginfo/{pais}/{tel}/" + tail, r => ConDataSharing(r, (l, ds) => MT(r).Also(o =>
             {
                 o["multiploDistribucion"] = Int(ds, "multiplo");
-                o["postPaidInfoDataSharing"] = new JsonObject { ["code"] = 0, ["everythingMigrated"] = true, ["message"] = "", ["postPaid"] = Str(l, "codUso") != "3", ["step"] = Int(ds, "multiplo") };
+                o["postPaidInfoDataSharing"] = new JsonObject { ["everythingMigrated"] = true, ["postPaid"] = Str(l, "codUso") != "3", ["step"] = Int(ds, "multiplo") };
                 o["infoDataSharing"] = new JsonObject
                 {
-                    ["code"] = "0", ["component"] = "DATASHARING", ["componentId"] = "1", ["customerId"] = Str(l, "codCliente"), ["distributionId"] = "1",
-                    ["modality"] = Str(ds, "modalidad"), ["modalityId"] = Str(ds, "modalidad") == "MULTIDISPOSITIVO" ? "1" : "2",
-                    ["userAmount"] = Int(ds, "maxUsuarios").ToString(),
+                    ["modalityId"] = Str(ds, "modalidad") == "MULTIDISPOSITIVO" ? "1" : "2", ["userAmount"] = Int(ds, "maxUsuarios").ToString(),
                     ["bonusList"] = new JsonArray(Arr(ds, "bolsas").Select(b => (JsonNode)new JsonObject
                     {
                         ["active"] = Distribuciones(b, "ACTIVE"), ["pending"] = Distribuciones(b, "PENDING"), ["amount"] = Qty(Num(b, "amount")), ["amountType"] = Str(b, "amountType"),
-                        ["bonus"] = Str(b, "id"), ["component"] = "DATASHARING", ["id"] = Str(b, "id"), ["isFirstTime"] = Arr(b, "distribuciones").Count == 0,
-                        ["name"] = Str(b, "nombre"), ["status"] = "ACTIVE"
+                        ["bonus"] = Str(b, "id"), ["id"] = Str(b, "id"), ["name"] = Str(b, "nombre")
                     }).ToArray())
                 };
             })));
@@ -186,7 +183,7 @@ namespace Backend
                 var ok = n != null && Int(n, "pais") == r.Pais && r["numero"] != r["tel"];
                 return MT(r, ok ? "0" : DestinoInvalido, ok ? null : "El número " + r["numero"] + " no puede recibir datos compartidos").Also(o =>
                 {
-                    o["valido"] = ok; o["subscriberId"] = ok ? Int(n, "numAbonado") : 0;
+                    o["subscriberId"] = ok ? Int(n, "numAbonado") : 0;
                     if (ok && !Arr(ds, "secundarios").Any(s => s.ToString() == r["numero"])) Arr(ds, "secundarios").Add(r["numero"]);
                 });
             }));
@@ -217,7 +214,7 @@ namespace Backend
                         b["distribuciones"] = new JsonArray(g.Select(d => (JsonNode)new JsonObject
                         {
                             ["phone"] = Str(d, "phone"), ["subscriberId"] = Str(d, "subscriberId"), ["quota"] = ParseNum(Str(d, "quota")), ["quotaType"] = Str(d, "quotaType") ?? Str(b, "amountType"),
-                            ["estado"] = "PENDING", ["tipo"] = op == "distribuirbolsaauto" ? "AUTO" : "MANUAL"
+                            ["estado"] = "PENDING", ["tipo"] = Str(r.Body, "distributionTypeId")
                         }).ToArray());
                     }
                     return MT(r, "0", "Distribución registrada").Also(o => o["bolsasValidadas"] = new JsonArray(reparto.Select(g => (JsonNode)new JsonObject { ["idBolsa"] = g.Key, ["afectada"] = true }).ToArray()));
@@ -308,9 +305,8 @@ namespace Backend
 
         static JsonArray Distribuciones(JsonNode b, string estado) => new JsonArray(Arr(b, "distribuciones").Where(d => (Str(d, "estado") ?? "ACTIVE") == estado).Select((d, i) => (JsonNode)new JsonObject
         {
-            ["bonus"] = Str(b, "nombre"), ["bonusId"] = Str(b, "id"), ["bonusType"] = "DATOS", ["distributionId"] = (i + 1).ToString(), ["distributionStatus"] = estado,
-            ["distributionType"] = Str(d, "tipo") ?? "MANUAL", ["id"] = (i + 1).ToString(), ["phone"] = Str(d, "phone"), ["quota"] = Qty(Num(d, "quota")),
-            ["quotaType"] = Str(d, "quotaType"), ["subscriberId"] = Str(d, "subscriberId"), ["subscriptionStatus"] = "ACTIVE"
+            ["bonusId"] = Str(b, "id"), ["distributionType"] = Str(d, "tipo") ?? "1", ["id"] = (i + 1).ToString(), ["phone"] = Str(d, "phone"),
+            ["quota"] = Qty(Num(d, "quota")), ["quotaType"] = Str(d, "quotaType"), ["subscriberId"] = Str(d, "subscriberId")
         }).ToArray());
     }
 }
