@@ -59,7 +59,11 @@ namespace Backend
                 var log = State["pgpLogs"]?[r["id"]];
                 if (log == null || (Str(log, "telefono") != r["tel"] && !string.Equals(Str(log, "email"), r["correo"], StringComparison.OrdinalIgnoreCase)))
                     return M(NoEncontrado, "La transacción " + r["id"] + " no existe");
-                return M().Also(o => o["respuestaCobroPGP"] = RespuestaCobro(log));
+                return M().Also(o => o["respuestaCobroPGP"] = new JsonObject
+                {
+                    ["codResolucion"] = Str(log, "codResolucion") ?? "", ["numAut"] = Str(log, "numAut") ?? "", ["desResolucion"] = Str(log, "estado"), ["pan"] = Str(log, "pan") ?? "",
+                    ["mensaje_error"] = Str(log, "estado") == "PENDIENTE" ? "Transacción no completada" : Str(log, "mensaje_error")
+                });
             }, false);
             On("GET /director/commons/getParameter/{pais}/{piloto}/ELREVAN/{ver}/{agrupacion}/{nombre}", r =>
             {
@@ -393,12 +397,6 @@ namespace Backend
                 });
             return true;
         }
-
-        static JsonObject RespuestaCobro(JsonNode log) => new JsonObject
-        {
-            ["codResolucion"] = Str(log, "codResolucion") ?? "", ["numAut"] = Str(log, "numAut") ?? "", ["desResolucion"] = Str(log, "estado"), ["pan"] = Str(log, "pan") ?? "",
-            ["mensaje_error"] = Str(log, "estado") == "PENDIENTE" ? "Transacción no completada" : Str(log, "mensaje_error")
-        };
 
         JsonNode Recurrente(JsonNode s, bool recarga)
         {

@@ -45,13 +45,11 @@ namespace Backend
                     ["moneda"] = Moneda(r.Pais), ["codCliente"] = Str(l, "codCliente")
                 });
             }));
-            On("GET /admon/serviciosadmon/suscripcionAlertaFacturas/{pais}/{so}/{cliente}/{abonado}/{tel}/{estado}/{dispositivo}/{push}/{equipo}/{dias}", r =>
+            On("GET /admon/serviciosadmon/suscripcionAlertaFacturas/{pais}/{so}/{cliente}/{abonado}/{tel}/{estado}/{dispositivo}/{push}/{equipo}/{dias}", r => ConNotificaciones(r, l =>
             {
-                var l = Lineas[r["tel"]]?.AsObject();
-                if (l == null) return A(null, NumeroNoExiste, "El número " + r["tel"] + " no existe");
                 l["alertaFacturas"] = r["estado"] == "ALTA" ? new JsonObject { ["dias"] = r["dias"], ["dispositivo"] = r["dispositivo"], ["push"] = r["push"] } : null;
                 return A();
-            });
+            }));
             On("GET /director/micuenta/cuentaconsumo/{pais}/{tel}/" + tail, r => ConLinea(r, l =>
             {
                 var pend = Arr(l, "facturas").Where(f => Str(f, "tipo") == "FACTURA CICLO").Sum(f => Num(f, "saldo"));
@@ -165,10 +163,8 @@ namespace Backend
             }));
             On("GET /director/paquetes/configurarPaquete/{id}/{pais}/{paquete}/{cliente}/{abonado}/{tel}/{uso}/{estado}/{recurrencia}/{dia}/{hora}/{obviar}/" + tail, r => ConLinea(r, l => Suscripcion(r, l, null)));
             On("GET /director/paquetes/configurarPaquete/{id}/{pais}/{paquete}/{cliente}/{abonado}/{tel}/{uso}/{estado}/{recurrencia}/{dia}/{hora}/{obviar}/" + tail + "/{tarjeta}/{correo}", r => ConLinea(r, l => Suscripcion(r, l, r["tarjeta"])));
-            On("GET /admon/serviciosadmon/suscripcionPaquetes/{pais}/{tel}", r =>
+            On("GET /admon/serviciosadmon/suscripcionPaquetes/{pais}/{tel}", r => ConNotificaciones(r, l =>
             {
-                var l = Lineas[r["tel"]]?.AsObject();
-                if (l == null) return A(null, NumeroNoExiste, "El número " + r["tel"] + " no existe");
                 return A(new JsonArray(Arr(l, "suscripcionesPaquetes").Select(s =>
                 {
                     var p = Paquete(Str(s, "codPaquete"));
@@ -177,29 +173,25 @@ namespace Backend
                         ["tcamtsuscripcionpaqueteid"] = Int(s, "id"), ["area"] = r["pais"], ["tcamtpaqueteid"] = Int(s, "codPaquete"),
                         ["nombre_paquete"] = Str(p, "titulo"), ["descripcion_paquete"] = Str(p, "descripcion"), ["preciof"] = Amount(r.Pais, Num(p, "precio")),
                         ["estado_paquete"] = "ALTA", ["num_celular"] = Int(l, "numTelefono"), ["estado"] = Str(s, "estado"), ["tipo_recurrencia"] = Int(s, "tipoRecurrencia"),
-                        ["des_recurrencia"] = Recurrencia(Str(s, "tipoRecurrencia")), ["dia_recurrencia"] = Int(s, "dia"), ["fecha_proxima_ejecucion"] = Str(s, "proxima"),
+                        ["dia_recurrencia"] = Int(s, "dia"), ["fecha_proxima_ejecucion"] = Str(s, "proxima"),
                         ["dias_restantes"] = DateTime.TryParseExact(Str(s, "proxima"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var px) ? (px - DateTime.Today).Days : 0,
                         ["nombre_tipo_paquete"] = Str(State["tiposPaquete"].AsArray().FirstOrDefault(t => Str(t, "id") == Str(p, "tipo")), "nombre"),
                         ["sn_compra_recurrente"] = Int(p, "snRecurrente"), ["hora_recurrencia"] = Int(s, "hora"), ["tipo_compra_paquete"] = Int(p, "tipoCompra"),
                         ["token_tarjeta_afiliada"] = Str(s, "tarjeta") ?? "null", ["nombre_subtipo_paquete"] = Str(p, "nombreSubtipo") ?? ""
                     };
                 }).ToArray()));
-            });
-            On("GET /admon/serviciosadmon/historialCompras/{pais}/{tel}", r =>
+            }));
+            On("GET /admon/serviciosadmon/historialCompras/{pais}/{tel}", r => ConNotificaciones(r, l =>
             {
-                var l = Lineas[r["tel"]]?.AsObject();
-                if (l == null) return A(null, NumeroNoExiste, "El número " + r["tel"] + " no existe");
                 return A(new JsonArray(Arr(l, "historialCompras").Reverse().Select(h => (JsonNode)new JsonObject
                 {
                     ["area"] = r["pais"], ["nombre_pais"] = Str(Pais(r.Pais), "nombre"), ["tcamtsuscripcionpaqueteid"] = Int(h, "suscripcion"), ["tcamtpaqueteid"] = Int(h, "codPaquete"),
                     ["nombre_paquete"] = Str(h, "nombre"), ["num_celular"] = Int(l, "numTelefono"), ["tipo_recurrencia"] = Int(h, "tipoRecurrencia"), ["hora_recurrencia"] = 0,
                     ["des_recurrencia"] = Str(h, "medio"), ["fecha_ejecucion"] = Str(h, "fecha"), ["costo_paquete"] = Amount(r.Pais, Num(h, "precio")), ["estado"] = Str(h, "estado") ?? "EXITOSO"
                 }).ToArray()));
-            });
-            On("GET /admon/serviciosadmon/ofertaPersonalizada/{pais}/ELREVAN/{tel}/{planScl}/{planAA}", r =>
+            }));
+            On("GET /admon/serviciosadmon/ofertaPersonalizada/{pais}/ELREVAN/{tel}/{planScl}/{planAA}", r => ConNotificaciones(r, l =>
             {
-                var l = Lineas[r["tel"]]?.AsObject();
-                if (l == null) return A(null, NumeroNoExiste, "El número " + r["tel"] + " no existe");
                 return A(new JsonArray(Arr(l, "ofertas").Where(o => Str(o, "estado") == "ACTIVA").Select(o => (JsonNode)new JsonObject
                 {
                     ["area"] = r["pais"], ["tcamtofertapersonalizadaid"] = Int(o, "id"), ["nombre"] = Str(o, "nombre"), ["descripcion"] = Str(o, "descripcion"),
@@ -211,7 +203,7 @@ namespace Backend
                     ["detalle"] = new JsonArray((o["detalle"]?.AsArray() ?? new JsonArray()).Select((d, i) => (JsonNode)new JsonObject
                         { ["tcamtofertadetalleid"] = Int(o, "id") * 10 + i, ["tcamtofertapersonalizadaid"] = Int(o, "id"), ["tipo_valor"] = Str(d, "tipo"), ["valor_actual"] = Str(d, "actual"), ["valor_sugerido"] = Str(d, "sugerido"), ["creado_el"] = "", ["creado_por"] = "" }).ToArray())
                 }).ToArray()));
-            });
+            }));
             On("GET /director/paquetes/comprapaqueteclave/{pais}/{tel}/{oferta}/{resultado}/{clave}/{plan}/" + tail, r => ConLinea(r, l =>
             {
                 var o = Arr(l, "ofertas").FirstOrDefault(x => Str(x, "id") == r["oferta"] && Str(x, "estado") == "ACTIVA");
@@ -402,8 +394,6 @@ namespace Backend
 
         static bool Vigente(JsonNode p) =>
             !DateTime.TryParseExact(Str(p, "fechaVence"), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) || d >= DateTime.Today;
-
-        static string Recurrencia(string tipo) => tipo switch { "0" => "DIARIA", "1" => "SEMANAL", "2" => "QUINCENAL", "3" => "MENSUAL", _ => "RECURRENTE" };
 
         /// <summary>
         /// Schedules, edits or cancels a package subscription. A new or re-activated one first answers -5555

@@ -291,6 +291,7 @@ namespace Backend
             return null;
         }
 
+        /// <summary>Runs a handler on the line of {tel} for the admon routes (notifications, bill alert, subscriptions, offers); an unknown number answers -9411.</summary>
         JsonObject ConNotificaciones(Req r, Func<JsonObject, JsonObject> f)
         {
             var l = Lineas[r["tel"]]?.AsObject();
