@@ -7,7 +7,7 @@ namespace Backend
     {
         /// <summary>The catalogue services the version list hands out, by catalogue name.</summary>
         static readonly string[] Catalogos = { "PAISES", "SERVIDORES", "TIPOFAQ", "FAQ", "OPCIONESETIQUETAS", "PRODUCTO", "SERVICIOSHLR",
-                                               "TARJETASVALIDAS", "TIPOPAQUETE", "TIPOLOGIAS", "PUBLICIDAD", "REDES", "PORTALAPLICACIONES" };
+                                               "TARJETASVALIDAS", "TIPOPAQUETE", "PUBLICIDAD", "REDES", "PORTALAPLICACIONES" };
 
         void MapCatalogos()
         {
@@ -167,9 +167,6 @@ namespace Backend
                         ["descripcion"] = Str(t, "descripcion"), ["img64"] = BlankPng, ["orden"] = Int(t, "orden")
                     }).ToArray();
                     break;
-                case "TIPOLOGIAS":
-                    rows = State["tipologias"].AsArray().Select(t => Tipologia(t, codPais, nombrePais, "")).ToArray();
-                    break;
                 case "PUBLICIDAD":
                     var uso = int.Parse(parte ?? "0");
                     rows = State["publicidad"].AsArray().Where(p => Int(p, "codUso") == uso)
@@ -240,15 +237,6 @@ namespace Backend
             if (padre != null) n["tcamtfaqid_padre"] = padre;
             return n;
         }
-
-        static JsonNode Tipologia(JsonNode t, string codPais, string nombrePais, string padre) => new JsonObject
-        {
-            ["area"] = codPais, ["nombre"] = nombrePais, ["cod_uso"] = Int(t, "codUso"), ["nombreProducto"] = "Móvil", ["orden"] = Int(t, "id"),
-            ["tcamtnodostipoid"] = Int(t, "id"), ["nombreNodo"] = Str(t, "nombre"), ["tcamtnodospadreid"] = padre,
-            ["tcamttipologiaid"] = Str(t, "tipologia") ?? "", ["mascara"] = "", ["sn_habilitado"] = "1", ["sn_obligatorio"] = "1", ["etiqueta"] = "Detalle", ["longitud"] = "200",
-            ["sn_habilitado2"] = "0", ["sn_obligatorio2"] = "0", ["etiqueta2"] = "", ["longitud2"] = "0",
-            ["nodosHijos"] = new JsonArray((t["hijos"]?.AsArray() ?? new JsonArray()).Select(h => Tipologia(h, codPais, nombrePais, Str(t, "id"))).ToArray())
-        };
 
         /// <summary>
         /// Packages on sale for the line type (codEquipo) and channel asked for. Only a line with a balance
