@@ -15,7 +15,7 @@ using Microsoft.Extensions.Logging;
 namespace Backend
 {
     /// <summary>
-    /// The backend stand-in. Start(port, dataFile) serves on 127.0.0.1:port (0 = a free port) until Stop().
+    /// The backend stand-in. Start(port) serves on 127.0.0.1:port (0 = a free port) until Stop().
     /// State is the data file's JSON, changed in memory by the requests; lock on it when reading it
     /// from another thread. Card charges stay declined unless PayCards is set.
     /// </summary>
@@ -25,18 +25,14 @@ namespace Backend
         public bool PayCards { get; set; }
         public int Port { get; private set; }
         public string BaseUrl => "http://127.0.0.1:" + Port;
-        public string DataFile { get; private set; }
-
-        public static string DefaultDataFile => Path.Combine(AppContext.BaseDirectory, "data.json");
 
         WebApplication app;
         readonly List<Route> routes = new List<Route>();
 
-        public static BackendServer Start(int port = 8085, string dataFile = null)
+        public static BackendServer Start(int port = 8085)
         {
             var s = new BackendServer();
-            s.DataFile = dataFile ?? DefaultDataFile;
-            s.State = JsonNode.Parse(File.ReadAllText(s.DataFile)).AsObject();
+            s.State = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json"))).AsObject();
             s.Prepare();
             s.MapCatalogos(); s.MapCuenta(); s.MapSaldos(); s.MapPagos(); s.MapServicios(); s.MapDth();
             var b = WebApplication.CreateSlimBuilder();
