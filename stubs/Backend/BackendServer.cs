@@ -88,7 +88,7 @@ namespace Backend
         class Raw { public int Status = 200; public string ContentType; public byte[] Bytes; public string Location; }
 
         /// <summary>
-        /// Adds a route. The pattern is "METHOD /a/b/{name}/..." (METHOD may be ANY); literal segments match
+        /// Adds a route. The pattern is "METHOD /a/b/{name}/..."; literal segments match
         /// without case, {name} takes one segment. A {token} segment (or the token of a JSON body) is checked
         /// against the session of the line in {tel} (or the body's numTelefono): -1107 when it does not match.
         /// </summary>
@@ -164,7 +164,7 @@ namespace Backend
 
         static bool Match(Route r, string method, string[] segs, Req req)
         {
-            if (r.Method != "ANY" && !r.Method.Equals(method, StringComparison.OrdinalIgnoreCase)) return false;
+            if (!r.Method.Equals(method, StringComparison.OrdinalIgnoreCase)) return false;
             var rest = r.Segs[^1].StartsWith("{*");
             if (rest ? segs.Length < r.Segs.Length - 1 : r.Segs.Length != segs.Length) return false;
             var p = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);

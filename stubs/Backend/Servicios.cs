@@ -275,7 +275,7 @@ namespace Backend
                 Arr(State, "ingresosChat").Add(new JsonObject { ["id"] = id, ["telefono"] = r["tel"], ["equipo"] = r["equipo"], ["fecha"] = Now() });
                 return new JsonObject { ["logid"] = id };
             }, false);
-            On("ANY /chat", r => new Raw { ContentType = "text/html; charset=utf-8", Bytes = System.Text.Encoding.UTF8.GetBytes("<html><body><h1>Chat Cybeno</h1><p>" + r.Query["numero"] + "</p></body></html>") }, false);
+            On("GET /chat", r => new Raw { ContentType = "text/html; charset=utf-8", Bytes = System.Text.Encoding.UTF8.GetBytes("<html><body><h1>Chat Cybeno</h1><p>" + r.Query["numero"] + "</p></body></html>") }, false);
         }
 
         JsonObject ListaFavoritos(string codigo) => State["listasFavoritos"].AsArray().FirstOrDefault(x => Str(x, "codigo") == codigo)?.AsObject();
