@@ -129,7 +129,8 @@ namespace Backend
                     }).ToArray();
                     break;
                 case "SERVIDORES":
-                    rows = new JsonNode[] { Servidor(r, 0), Servidor(r, 1) };
+                    // Both servers (tipo 0 and 1) point back at this server, as the client reached it.
+                    rows = new[] { 0, 1 }.Select(t => (JsonNode)new JsonObject { ["ip"] = "http://" + r.Host, ["tipo"] = t }).ToArray();
                     break;
                 case "OPCIONESETIQUETAS":
                     rows = Etiquetas(r, parte);
@@ -197,9 +198,6 @@ namespace Backend
             }
             return A(new JsonArray(rows));
         }
-
-        /// <summary>A server row pointing back at this server, as the client reached it.</summary>
-        static JsonNode Servidor(Req r, int tipo) => new JsonObject { ["ip"] = "http://" + r.Host, ["tipo"] = tipo };
 
         /// <summary>
         /// The labels of one screen. Each label's value is data (by default its own name); a value may be a

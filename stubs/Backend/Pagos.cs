@@ -176,22 +176,17 @@ namespace Backend
             Error = ValidarTarjeta(r["numero"], r["tipoTarjeta"], r["mes"], r["anio"], r["cvv"]), Pan = Mask(r["numero"]), Tipo = r["tipoTarjeta"]
         };
 
-        Tarjeta TarjetaGuardada(Req r, string token)
-        {
-            var u = UsuarioDe(r);
-            var t = u == null ? null : Arr(u, "tarjetas").FirstOrDefault(x => Str(x, "token") == token);
-            if (t == null) return new Tarjeta { Error = "La tarjeta seleccionada no existe" };
-            if (Str(t, "estado") != "ACTIVA") return new Tarjeta { Error = "La tarjeta seleccionada no está activa" };
-            return new Tarjeta { Token = token, Pan = Str(t, "numero"), Tipo = Str(t, "tipo") };
-        }
+        Tarjeta TarjetaGuardada(Req r, string token) => TarjetaDe(UsuarioDe(r), "tarjetas", token);
 
-        Tarjeta TarjetaPGP(Req r, string token)
+        Tarjeta TarjetaPGP(Req r, string token) => TarjetaDe(FindUser(r["correo"]) ?? FindUser(Str(Lineas[r["tel"]], "usuario")), "tarjetasPGP", token);
+
+        /// <summary>A saved card of the user's list (Panamá's tarjetas or the gateway's tarjetasPGP); only an ACTIVA one can be charged.</summary>
+        static Tarjeta TarjetaDe(JsonObject u, string lista, string token)
         {
-            var u = FindUser(r["correo"]) ?? FindUser(Str(Lineas[r["tel"]], "usuario"));
-            var t = u == null ? null : Arr(u, "tarjetasPGP").FirstOrDefault(x => Str(x, "token") == token);
+            var t = u == null ? null : Arr(u, lista).FirstOrDefault(x => Str(x, "token") == token);
             if (t == null) return new Tarjeta { Error = "La tarjeta seleccionada no existe" };
             if (Str(t, "estado") != "ACTIVA") return new Tarjeta { Error = "La tarjeta seleccionada no está activa" };
-            return new Tarjeta { Token = token, Pan = Str(t, "numero"), Tipo = Str(t, "emisor") };
+            return new Tarjeta { Token = token, Pan = Str(t, "numero"), Tipo = Str(t, "tipo") ?? Str(t, "emisor") };
         }
 
         /// <summary>Checks a card against the valid card types (length, CVV length) and its expiry.</summary>
