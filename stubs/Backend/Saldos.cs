@@ -68,7 +68,7 @@ namespace Backend
                 }).ToArray());
                 var fin = l["financiamiento"];
                 o["saldoFinanciamiento"] = fin == null ? "" : Amount(r.Pais, Num(fin, "saldo"));
-                o["numCuota"] = Str(fin, "numCuota") ?? ""; o["montoCuota"] = fin == null ? "" : Amount(r.Pais, Num(fin, "montoCuota"));
+                o["numCuota"] = Str(fin, "numCuota") ?? "";
                 return o;
             }));
             foreach (var p in new[] { "/{pais}/{tel}/" + tail, "/{pais}/{tel}/{fecha}/{a}/{b}/{empresa}/" + tail })
@@ -281,18 +281,12 @@ namespace Backend
             var o = MT(r);
             o["factura"] = new JsonArray(lista.Select(f => (JsonNode)new JsonObject
             {
-                ["serie"] = Str(f, "serie"), ["numFactura"] = Str(f, "numFactura"), ["numProceso"] = Str(f, "numProceso"), ["fechaEmision"] = Str(f, "emision"),
-                ["fechaVencimiento"] = Str(f, "vencimiento"), ["codTipoDocumento"] = ciclo ? "1" : "2", ["tipoDocumento"] = Str(f, "tipo"),
-                ["monto"] = Amount(r.Pais, Num(f, "monto")), ["moneda"] = Moneda(r.Pais), ["periodo"] = Str(f, "periodo"), ["cicloFact"] = Str(l, "codCiclo") ?? "",
+                ["numFactura"] = Str(f, "numFactura"), ["numProceso"] = Str(f, "numProceso"), ["fechaEmision"] = Str(f, "emision"), ["fechaVencimiento"] = Str(f, "vencimiento"),
+                ["tipoDocumento"] = Str(f, "tipo"), ["monto"] = Amount(r.Pais, Num(f, "monto")), ["moneda"] = Moneda(r.Pais),
                 ["estado"] = Num(f, "saldo") > 0 ? "PENDIENTE" : "PAGADA", ["saldo"] = Amount(r.Pais, Num(f, "saldo"))
             }).ToArray());
-            o["cantidadRegistrosResultado"] = lista.Count.ToString();
             o["saldoPagar"] = Amount(r.Pais, lista.Sum(f => Num(f, "saldo")));
             o["saldoMora"] = Amount(r.Pais, Mora(l));
-            var fin = l["financiamiento"];
-            o["saldoFinanciamiento"] = fin == null ? "" : Amount(r.Pais, Num(fin, "saldo"));
-            o["numCuota"] = Str(fin, "numCuota") ?? "";
-            o["montoCuota"] = fin == null ? "" : Amount(r.Pais, Num(fin, "montoCuota"));
             return o;
         }
 
