@@ -188,12 +188,10 @@ namespace Backend
         {
             var u = FindUser(Str(l, "usuario"));
             var o = M("0", null, token);
-            foreach (var k in new[] { "codUso", "codCiclo", "codCliente", "codCuenta", "numAbonado", "codPrestacion", "codPlan", "desPlan", "nombreCliente", "codSituacion",
-                                      "tipoPlanSmart", "codBolsaPasoSaldo", "numTelefono", "esFullStack", "tipoClienteDTH", "codPlanAA", "codPlanSCL" })
+            foreach (var k in new[] { "codUso", "codCliente", "codCuenta", "numAbonado", "codPrestacion", "codPlan", "desPlan", "nombreCliente", "codSituacion", "codBolsaPasoSaldo", "numTelefono", "esFullStack", "tipoClienteDTH", "codPlanAA", "codPlanSCL" })
                 o[k] = Str(l, k) ?? "";
             foreach (var k in new[] { "aplicaPortSaldos", "pospagoPrep", "aplicaBloqueoNav", "aplicaTugo", "aplicaPlanMedida" })
                 o[k] = (Str(l, k) ?? "false").ToLowerInvariant();
-            o["esEmpresa"] = u != null && Str(u, "tipo_usuario") != "RESIDENCIAL" ? "1" : "0";
             o["correoCliente"] = Str(l, "correo") ?? Str(u, "email") ?? "";
             o["costoPasaSaldo"] = Num(l, "costoPasaSaldo");
             o["montoMinRecargaSOS"] = Num(l, "montoMinRecargaSOS");

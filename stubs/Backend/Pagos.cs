@@ -402,7 +402,6 @@ namespace Backend
                 ["dia_recurrencia"] = Int(s, "dia"), ["hora_recurrencia"] = Int(s, "hora")
             };
             if (recarga) o["importe"] = Money(Num(s, "monto"));
-            else o["fechaCicloFacturacion"] = Str(s, "ciclo") ?? "";
             return o;
         }
 
@@ -443,8 +442,7 @@ namespace Backend
             s["estado"] = alta ? "ACTIVO" : "INACTIVO"; s["dia"] = dia;
             if (int.TryParse(Str(b, "horaInicioSuscripcion"), out var h)) s["hora"] = h;
             s["proxima"] = ProximaEjecucion(Array.IndexOf(frecuencias, frecuencia).ToString(), dia).ToString("dd/MM/yyyy");
-            if (recarga) { s["monto"] = monto; s["codRecarga"] = Str(b, "codRecarga"); s["frecuencia"] = frecuencia; s["vence"] = Str(b, "vencimientoSuscripcion"); }
-            else s["ciclo"] = Str(dest, "codCiclo");
+            if (recarga) { s["monto"] = monto; s["frecuencia"] = frecuencia; }
             var o = MT(r).Also(x => { x["suscripcionExitosa"] = "1"; x["saldoActual"] = Amount(Int(l, "pais"), monto); x["idLogTrans"] = ""; });
             if (alta && aplicar == "1" && monto > 0)
             {
