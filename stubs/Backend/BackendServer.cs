@@ -15,7 +15,7 @@ using Microsoft.Extensions.Logging;
 namespace Backend
 {
     /// <summary>
-    /// The backend stand-in. Start(port, dataFile) serves on 127.0.0.1:port (0 = a free port) until Stop().
+    /// The backend stand-in. Start(port) serves on 127.0.0.1:port (0 = a free port) until Stop().
     /// State is the data file's JSON, changed in memory by the requests; lock on it when reading it
     /// from another thread. Card charges stay declined unless PayCards is set.
     /// </summary>
@@ -25,18 +25,14 @@ namespace Backend
         public bool PayCards { get; set; }
         public int Port { get; private set; }
         public string BaseUrl => "http://127.0.0.1:" + Port;
-        public string DataFile { get; private set; }
-
-        public static string DefaultDataFile => Path.Combine(AppContext.BaseDirectory, "data.json");
 
         WebApplication app;
         readonly List<Route> routes = new List<Route>();
 
-        public static BackendServer Start(int port = 8085, string dataFile = null)
+        public static BackendServer Start(int port = 8085)
         {
             var s = new BackendServer();
-            s.DataFile = dataFile ?? DefaultDataFile;
-            s.State = JsonNode.Parse(File.ReadAllText(s.DataFile)).AsObject();
+            s.State = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json"))).AsObject();
             s.Prepare();
             s.MapCatalogos(); s.MapCuenta(); s.MapSaldos(); s.MapPagos(); s.MapServicios(); s.MapDth();
             var b = WebApplication.CreateSlimBuilder();
@@ -92,7 +88,7 @@ namespace Backend
         class Raw { public int Status = 200; public string ContentType; public byte[] Bytes; public string Location; }
 
         /// <summary>
-        /// Adds a route. The pattern is "METHOD /a/b/{name}/..." (METHOD may be ANY); literal segments match
+        /// Adds a route. The pattern is "METHOD /a/b/{name}/..."; literal segments match
         /// without case, {name} takes one segment. A {token} segment (or the token of a JSON body) is checked
         /// against the session of the line in {tel} (or the body's numTelefono): -1107 when it does not match.
         /// </summary>
@@ -168,7 +164,7 @@ namespace Backend
 
         static bool Match(Route r, string method, string[] segs, Req req)
         {
-            if (r.Method != "ANY" && !r.Method.Equals(method, StringComparison.OrdinalIgnoreCase)) return false;
+            if (!r.Method.Equals(method, StringComparison.OrdinalIgnoreCase)) return false;
             var rest = r.Segs[^1].StartsWith("{*");
             if (rest ? segs.Length < r.Segs.Length - 1 : r.Segs.Length != segs.Length) return false;
             var p = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -233,9 +229,7 @@ namespace Backend
                 {
                     ["codResultado"] = cod,
                     ["mostrar"] = mostrar && !string.IsNullOrEmpty(descripcion) ? "1" : "0",
-                    ["descripcion"] = descripcion ?? "",
-                    ["origen"] = "BACKEND", ["clase"] = "", ["metodo"] = "", ["modulo"] = "", ["excepcion"] = "",
-                    ["tuxedoEjecutado"] = "", ["tuxedoRespuesta"] = "", ["estadoRecarga"] = "", ["tipoExcepcion"] = ""
+                    ["descripcion"] = descripcion ?? ""
                 }
             };
             if (token != null) o["token"] = token;

@@ -1,5 +1,4 @@
 // Stand-in for the operator's backend: the catalogues of the "admon" server (first update, labels, countries, servers, packages, images, surveys).
-using System.Text;
 using System.Text.Json.Nodes;
 
 namespace Backend
@@ -8,7 +7,7 @@ namespace Backend
     {
         /// <summary>The catalogue services the version list hands out, by catalogue name.</summary>
         static readonly string[] Catalogos = { "PAISES", "SERVIDORES", "TIPOFAQ", "FAQ", "OPCIONESETIQUETAS", "PRODUCTO", "SERVICIOSHLR",
-                                               "TARJETASVALIDAS", "TIPOPAQUETE", "TIPOLOGIAS", "PUBLICIDAD", "REDES", "PORTALAPLICACIONES" };
+                                               "TARJETASVALIDAS", "TIPOPAQUETE", "PUBLICIDAD", "REDES", "PORTALAPLICACIONES" };
 
         void MapCatalogos()
         {
@@ -27,28 +26,19 @@ namespace Backend
                 if (c == null) return A(null, -1, "País no configurado");
                 return A(new JsonObject
                 {
-                    ["intentos_fallidos"] = 3, ["ciclo_cambio_clave"] = 90, ["max_historico_clave"] = 3, ["tiempo_reciclaje_clave"] = 30,
                     ["clave_requiere_numero"] = Int(c, "numero"), ["clave_requiere_letra"] = Int(c, "letra"), ["clave_requiere_mayuscula"] = Int(c, "mayuscula"),
                     ["clave_requiere_minuscula"] = Int(c, "minuscula"), ["clave_requiere_especial"] = Int(c, "especial"),
                     ["clave_longitud_min"] = Int(c, "min"), ["clave_longitud_max"] = Int(c, "max"), ["area"] = r["pais"]
                 });
             });
-            On("GET /admon/serviciosadmon/obtenerTiemposCache", r => A(new JsonArray(State["tiemposCache"].AsObject().Select((kv, i) => (JsonNode)new JsonObject
-            {
-                ["tcamtopcionlogid"] = i + 1, ["nombre"] = kv.Key, ["descripcion"] = kv.Key, ["creado_el"] = "", ["creado_por"] = "", ["modificado_el"] = "", ["modificado_por"] = "",
-                ["aplica_cache"] = (int)kv.Value > 0 ? 1 : 0, ["tiempo_expiracion_cache"] = (int)kv.Value, ["tiempo_expiracion_redis"] = 0
-            }).ToArray())));
+            On("GET /admon/serviciosadmon/obtenerTiemposCache", r => A(new JsonArray(State["tiemposCache"].AsObject().Select(kv => (JsonNode)new JsonObject
+                { ["nombre"] = kv.Key, ["tiempo_expiracion_cache"] = (int)kv.Value }).ToArray())));
             On("GET /admon/serviciosadmon/versionapp", r => A(new JsonArray(State["versionesApp"].AsArray().Select((v, i) => (JsonNode)new JsonObject
             {
                 ["tcamtsisopid"] = i + 1, ["sistemaOperativo"] = Str(v, "sistemaOperativo"), ["version"] = Str(v, "version"), ["descripcion"] = Str(v, "sistemaOperativo"), ["url"] = HostIn(Str(v, "url"), r)
             }).ToArray())));
             On("GET /admon/serviciosadmon/paquetesV5/{pais}/{canal}/{so}/{x}/{equipo}/{prestacion}/{plan}", CatalogoPaquetes);
             On("GET /director/migration/getMigrationURLPlayStore/{pais}", r => new JsonObject { ["urlPais"] = new JsonObject { ["urlMigracion"] = Str(Pais(r.Pais), "migracion") ?? "0" } }, false);
-            On("GET /director/conteodescargas/conteodescargas/{pais}/{marca}/{modelo}/{so}/{versionSO}/{version}", r =>
-            {
-                Arr(State, "descargas").Add(new JsonObject { ["pais"] = r["pais"], ["telefono"] = (string)r.Query["numTelefono"], ["so"] = r["so"], ["fecha"] = Now() });
-                return new JsonObject { ["codResultado"] = "0", ["mostrar"] = "0", ["descripcion"] = "" };
-            }, false);
             On("GET /img/{nombre}", r => new Raw { ContentType = "image/png", Bytes = Convert.FromBase64String(BlankPng) });
             // The static map of the stores page (its host is mapped here): the centre asked for is kept, the map is the blank image.
             On("GET /maps/api/staticmap", r =>
@@ -56,7 +46,6 @@ namespace Backend
                 Arr(State, "mapas").Add((string)r.Query["center"]);
                 return new Raw { ContentType = "image/png", Bytes = Convert.FromBase64String(BlankPng) };
             });
-            On("ANY /web/{*pagina}", r => new Raw { ContentType = "text/html; charset=utf-8", Bytes = Encoding.UTF8.GetBytes("<html><body><h1>" + r["pagina"] + "</h1></body></html>") });
 
             // Survey after a payment: one survey per subscriber, offered until it is answered.
             On("GET /admon/serviciosadmon/realizarEncuesta/{pais}/{abonado}", r =>
@@ -71,12 +60,12 @@ namespace Backend
                 var preguntas = enc["preguntas"].AsArray().Select((p, i) => (JsonNode)new JsonObject
                 {
                     ["tcamtpreguntaid"] = Int(p, "id"), ["orden"] = (i + 1).ToString(), ["descripcion"] = Str(p, "descripcion"), ["tipo_dato"] = Str(p, "tipo_dato"),
-                    ["expresion_regular"] = Str(p, "expresion_regular") ?? "", ["cnt_respuestas"] = p["respuestas"]?.AsArray().Count ?? 0,
+                    ["expresion_regular"] = Str(p, "expresion_regular") ?? "",
                     // An open question carries one answer entry: the id its free text is saved under.
                     ["respuestas"] = new JsonArray((p["respuestas"]?.AsArray() is JsonArray rs && rs.Count > 0 ? rs.Select(x => x.ToString()) : Str(p, "tipo_dato") == "ABIERTO" ? new[] { "" } : new string[0]).Select((x, j) => (JsonNode)new JsonObject
                         { ["tcamtrespuestaid"] = Int(p, "id") * 10 + j + 1, ["orden"] = (j + 1).ToString(), ["descripcion"] = x }).ToArray())
                 }).ToArray();
-                return A(new JsonArray(new JsonObject { ["area"] = r["pais"], ["nombre"] = Str(enc, "nombre"), ["tcamtencuestaid"] = Int(enc, "id"), ["cnt_preguntas"] = preguntas.Length, ["preguntas"] = new JsonArray(preguntas) }));
+                return A(new JsonArray(new JsonObject { ["area"] = r["pais"], ["nombre"] = Str(enc, "nombre"), ["tcamtencuestaid"] = Int(enc, "id"), ["preguntas"] = new JsonArray(preguntas) }));
             });
             On("GET /admon/serviciosadmon/guardarEncuesta/{pais}/{encuesta}/{cliente}/{abonado}/{nombre}/{tel}/{situacion}/{*respuestas}", r =>
             {
@@ -105,8 +94,7 @@ namespace Backend
             var lista = new JsonArray();
             void add(string nombre, string url, int uso = 0) => lista.Add(new JsonObject
             {
-                ["nombrePais"] = Str(pais, "nombre"), ["areaPais"] = r["pais"], ["nombreCatalogo"] = nombre, ["servicioCatalogo"] = url,
-                ["versionCatalogo"] = version, ["cod_uso"] = uso.ToString()
+                ["nombrePais"] = Str(pais, "nombre"), ["areaPais"] = r["pais"], ["nombreCatalogo"] = nombre, ["servicioCatalogo"] = url, ["cod_uso"] = uso.ToString()
             });
             if (!canal.Equals("ELREVAN", StringComparison.OrdinalIgnoreCase) || (fecha.Length == 14 && string.CompareOrdinal(fecha, version) >= 0))
                 return A(lista, 0).Also(o => o["fecha"] = version);
@@ -116,7 +104,7 @@ namespace Backend
                 if (nombre == "OPCIONESETIQUETAS")
                     foreach (var pantalla in State["etiquetas"].AsObject()) add(nombre, baseUrl + "/" + pantalla.Key);
                 else if (nombre == "PUBLICIDAD")
-                    foreach (var uso in new[] { 0, 2, 3, 10 }) add(nombre, baseUrl + "/" + uso, uso);
+                    foreach (var uso in State["publicidad"].AsArray().Select(p => Int(p, "codUso")).Distinct()) add(nombre, baseUrl + "/" + uso, uso);
                 else if (nombre == "FAQ")
                     foreach (var tipo in State["faq"].AsArray()) add(nombre, baseUrl + "/" + Int(tipo, "id"));
                 else add(nombre, baseUrl);
@@ -136,19 +124,20 @@ namespace Backend
                 case "PAISES":
                     rows = State["paises"].AsArray().Select(p => (JsonNode)new JsonObject
                     {
-                        ["TcElrevanPais"] = Str(p, "codPais"), ["areaPais"] = Str(p, "codPais"), ["nombrePais"] = Str(p, "nombre"), ["longitud_numero"] = Str(p, "maxNumero"),
+                        ["areaPais"] = Str(p, "codPais"), ["nombrePais"] = Str(p, "nombre"), ["longitud_numero"] = Str(p, "maxNumero"),
                         ["url_condiciones"] = HostIn(Str(p, "url"), r), ["cantVencimiento"] = Str(p, "cantVencimiento"), ["registro"] = Str(p, "registro"), ["porc_encuesta"] = Str(p, "porcEncuesta")
                     }).ToArray();
                     break;
                 case "SERVIDORES":
-                    rows = new JsonNode[] { Servidor(r, 0), Servidor(r, 1) };
+                    // Both servers (tipo 0 and 1) point back at this server, as the client reached it.
+                    rows = new[] { 0, 1 }.Select(t => (JsonNode)new JsonObject { ["ip"] = "http://" + r.Host, ["tipo"] = t }).ToArray();
                     break;
                 case "OPCIONESETIQUETAS":
                     rows = Etiquetas(r, parte);
                     break;
                 case "TIPOFAQ":
                     rows = State["faq"].AsArray().Select(t => (JsonNode)new JsonObject
-                    { ["tcamtpais"] = r.Pais, ["areapais"] = codPais, ["tcamtfaqtipoid"] = Int(t, "id"), ["nombretipo"] = Str(t, "nombre"), ["tipo_vista"] = Str(t, "tipo") }).ToArray();
+                    { ["areapais"] = codPais, ["tcamtfaqtipoid"] = Int(t, "id"), ["nombretipo"] = Str(t, "nombre"), ["tipo_vista"] = Str(t, "tipo") }).ToArray();
                     break;
                 case "FAQ":
                     var tipoFaq = State["faq"].AsArray().FirstOrDefault(t => Str(t, "id") == parte);
@@ -156,7 +145,7 @@ namespace Backend
                     break;
                 case "PRODUCTO":
                     rows = State["productos"].AsArray().Select((p, i) => (JsonNode)new JsonObject
-                    { ["tcElrevanProductoId"] = (i + 1).ToString(), ["areaPais"] = codPais, ["nombrePais"] = nombrePais, ["nombreProducto"] = Str(p, "nombre"), ["estado"] = "ALTA", ["coduso"] = Str(p, "codUso") }).ToArray();
+                    { ["areaPais"] = codPais, ["nombrePais"] = nombrePais, ["nombreProducto"] = Str(p, "nombre"), ["estado"] = "ALTA", ["coduso"] = Str(p, "codUso") }).ToArray();
                     break;
                 case "SERVICIOSHLR":
                     rows = State["serviciosHlr"].AsArray().Select(s => (JsonNode)new JsonObject
@@ -168,7 +157,7 @@ namespace Backend
                 case "TARJETASVALIDAS":
                     rows = State["tarjetasValidas"].AsArray().Select(t => (JsonNode)new JsonObject
                     {
-                        ["areapais"] = codPais, ["nombrepais"] = nombrePais, ["tcamttarjetacreditoid"] = Str(t, "id"), ["nombre"] = Str(t, "nombre"),
+                        ["areapais"] = codPais, ["tcamttarjetacreditoid"] = Str(t, "id"), ["nombre"] = Str(t, "nombre"),
                         ["estado"] = "ALTA", ["longitud_tarjeta"] = Str(t, "longitud"), ["longitud_cvv"] = Str(t, "cvv")
                     }).ToArray();
                     break;
@@ -176,11 +165,8 @@ namespace Backend
                     rows = State["tiposPaquete"].AsArray().Select(t => (JsonNode)new JsonObject
                     {
                         ["areaPais"] = codPais, ["nombrePais"] = nombrePais, ["tcElrevanTipoPaqueteId"] = Str(t, "id"), ["nombre"] = Str(t, "nombre"),
-                        ["descripcion"] = Str(t, "descripcion"), ["nombreCanal"] = "ELREVAN", ["img64"] = BlankPng, ["orden"] = Int(t, "orden")
+                        ["descripcion"] = Str(t, "descripcion"), ["img64"] = BlankPng, ["orden"] = Int(t, "orden")
                     }).ToArray();
-                    break;
-                case "TIPOLOGIAS":
-                    rows = State["tipologias"].AsArray().Select(t => Tipologia(t, codPais, nombrePais, "")).ToArray();
                     break;
                 case "PUBLICIDAD":
                     var uso = int.Parse(parte ?? "0");
@@ -191,7 +177,7 @@ namespace Backend
                             ["url"] = "http://" + r.Host + "/img/" + Str(p, "imagen") + ".png", ["animacion"] = "0", ["caduca"] = "NO",
                             ["inicio"] = "20200101000000", ["fin"] = "30000101000000", ["vinculo"] = HostIn(Str(p, "vinculo"), r)
                         })).ToArray();
-                    return A(new JsonArray(rows)).Also(o => o["codEquipo"] = uso);
+                    break;
                 case "REDES":
                     rows = State["redes"].AsArray().Select((x, i) => (JsonNode)new JsonObject
                     {
@@ -213,9 +199,6 @@ namespace Backend
             return A(new JsonArray(rows));
         }
 
-        /// <summary>A server row pointing back at this server, as the client reached it.</summary>
-        static JsonNode Servidor(Req r, int tipo) => new JsonObject { ["ip"] = "http://" + r.Host, ["puerto"] = r.Host.Contains(':') ? r.Host.Split(':')[1] : "80", ["tipo"] = tipo };
-
         /// <summary>
         /// The labels of one screen. Each label's value is data (by default its own name); a value may be a
         /// string or {valor, activoLateral}; "{host}" in a value becomes this server's address.
@@ -228,15 +211,12 @@ namespace Backend
             return etiquetas.Select((kv, i) =>
             {
                 var valor = HostIn(kv.Value is JsonObject o ? Str(o, "valor") : kv.Value.ToString(), r);
-                var id = codPantalla * 1000 + i + 1;
                 return (JsonNode)new JsonObject
                 {
-                    ["tcamtpais"] = r.Pais, ["areapais"] = r["pais"], ["nombrecanal"] = "ELREVAN", ["tcamtpantallaid"] = codPantalla,
-                    ["id_dispositivo_pantalla"] = codPantalla, ["nombrepantalla"] = pantalla, ["tcamtopetid"] = id, ["id_dispositivo"] = id.ToString(),
-                    ["nombre"] = kv.Key, ["etiqueta"] = valor, ["tipo"] = "TEXTO", ["activo"] = "SI",
+                    ["areapais"] = r["pais"], ["nombrecanal"] = "ELREVAN", ["id_dispositivo_pantalla"] = codPantalla, ["nombrepantalla"] = pantalla,
+                    ["id_dispositivo"] = (codPantalla * 1000 + i + 1).ToString(), ["nombre"] = kv.Key, ["activo"] = "SI",
                     ["activoLateral"] = (kv.Value is JsonObject o2 ? Str(o2, "activoLateral") : null) ?? "NO",
-                    ["listadoProducto"] = new JsonArray(new JsonObject { ["tcamtproductoid"] = 1, ["cod_uso"] = 1, ["etiqueta"] = valor, ["orden"] = (i + 1).ToString() }),
-                    ["cantListadoProducto"] = 1
+                    ["listadoProducto"] = new JsonArray(new JsonObject { ["cod_uso"] = 1, ["etiqueta"] = valor, ["orden"] = (i + 1).ToString() })
                 };
             }).ToArray();
         }
@@ -247,7 +227,7 @@ namespace Backend
             var hijos = (o["hijos"]?.AsArray() ?? new JsonArray()).Select(h => FaqNodo(h, tipo, codPais, nombrePais, Int(o, "id"))).ToArray();
             var n = new JsonObject
             {
-                ["areapais"] = codPais, ["nombrepais"] = nombrePais, ["tcamtfaqtipoid"] = Int(tipo, "id"), ["nombretipo"] = Str(tipo, "nombre"),
+                ["areapais"] = codPais, ["tcamtfaqtipoid"] = Int(tipo, "id"), ["nombretipo"] = Str(tipo, "nombre"),
                 ["tcamtfaqid"] = Int(o, "id"), ["nombre"] = Str(o, "nombre"), ["descripcion"] = Str(o, "descripcion") ?? "", ["tipo_vista"] = Int(tipo, "tipo"),
                 ["listadoTotalHijos"] = hijos.Length, ["orden"] = Int(o, "orden"), ["latitud"] = Str(o, "latitud") ?? "", ["longitud"] = Str(o, "longitud") ?? "",
                 ["listadoHijos"] = new JsonArray(hijos)
@@ -255,15 +235,6 @@ namespace Backend
             if (padre != null) n["tcamtfaqid_padre"] = padre;
             return n;
         }
-
-        static JsonNode Tipologia(JsonNode t, string codPais, string nombrePais, string padre) => new JsonObject
-        {
-            ["area"] = codPais, ["nombre"] = nombrePais, ["tcamtproductoid"] = 1, ["cod_uso"] = Int(t, "codUso"), ["nombreProducto"] = "Móvil", ["orden"] = Int(t, "id"),
-            ["tcamtnodostipoid"] = Int(t, "id"), ["nombreNodo"] = Str(t, "nombre"), ["cnt_nodos"] = t["hijos"]?.AsArray().Count ?? 0, ["tcamtnodospadreid"] = padre,
-            ["tcamttipologiaid"] = Str(t, "tipologia") ?? "", ["mascara"] = "", ["sn_habilitado"] = "1", ["sn_obligatorio"] = "1", ["etiqueta"] = "Detalle", ["longitud"] = "200",
-            ["sn_habilitado2"] = "0", ["sn_obligatorio2"] = "0", ["etiqueta2"] = "", ["longitud2"] = "0", ["tieneTipologia"] = Str(t, "tipologia") != null,
-            ["nodosHijos"] = new JsonArray((t["hijos"]?.AsArray() ?? new JsonArray()).Select(h => Tipologia(h, codPais, nombrePais, Str(t, "id"))).ToArray())
-        };
 
         /// <summary>
         /// Packages on sale for the line type (codEquipo) and channel asked for. Only a line with a balance
@@ -273,28 +244,22 @@ namespace Backend
         {
             int equipo = int.TryParse(r["equipo"], out var e) ? e : 0;
             var canal = r["canal"].Replace("FS", "");
-            var nombrePais = Str(Pais(r.Pais), "nombre");
-            var tipos = State["tiposPaquete"].AsArray();
             var rows = State["paquetes"].AsArray()
                 .Where(p => (Str(p, "canal") ?? "ELREVAN").Equals(canal, StringComparison.OrdinalIgnoreCase)
                             && (p["codUso"] == null || p["codUso"].AsArray().Any(u => (int)u == equipo)))
                 .Select(p =>
                 {
-                    var tipo = tipos.FirstOrDefault(t => Str(t, "id") == Str(p, "tipo"));
-                    var bolsas = (p["bolsas"]?.AsArray() ?? new JsonArray()).Select(b => (JsonNode)new JsonObject
-                        { ["tcamtpaqueteid"] = Int(p, "id"), ["tcamtbolsaid"] = (int)b, ["cod_bolsa"] = (int)b, ["nombre"] = "Bolsa " + b }).ToArray();
+                    var bolsas = (p["bolsas"]?.AsArray() ?? new JsonArray()).Select(b => (JsonNode)new JsonObject { ["cod_bolsa"] = (int)b }).ToArray();
                     return (JsonNode)new JsonObject
                     {
-                        ["areapais"] = r["pais"], ["nombrepais"] = nombrePais, ["tcamtpais"] = r.Pais, ["tcamtcanalid"] = 1, ["sistemaoperativo"] = r["so"], ["nivel_so"] = "1",
-                        ["tcamttipopaqueteid"] = Int(p, "tipo"), ["nombretipopaquete"] = Str(tipo, "nombre"), ["descripciontipopaquete"] = Str(tipo, "descripcion"),
+                        ["tcamttipopaqueteid"] = Int(p, "tipo"),
                         ["tcamtsubtipopaqueteid"] = p["subtipo"] == null ? null : Int(p, "subtipo"), ["nombre_subtipo"] = Str(p, "nombreSubtipo") ?? "",
                         ["orden_subtipo"] = Int(p, "ordenSubtipo"), ["tcamtpaqueteid"] = Int(p, "id"), ["titulo"] = Str(p, "titulo"), ["descripcion"] = Str(p, "descripcion"),
                         ["sms_cargo"] = Str(p, "smsCargo") ?? "", ["precio"] = Num(p, "precio"), ["preciof"] = Amount(r.Pais, Num(p, "precio")),
-                        ["nivel_bolsa"] = Int(p, "nivelBolsa"), ["orden"] = Int(p, "orden"), ["sn_req_sub_tipo_paquete"] = p["subtipo"] == null ? 0 : 1,
-                        ["nombresubtipopaquete"] = Str(p, "nombreSubtipo") ?? "", ["tipo_compra_paquete"] = equipo == 2 && Int(p, "tipoCompra") == 1 ? 0 : Int(p, "tipoCompra"),
+                        ["nivel_bolsa"] = Int(p, "nivelBolsa"), ["orden"] = Int(p, "orden"), ["tipo_compra_paquete"] = equipo == 2 && Int(p, "tipoCompra") == 1 ? 0 : Int(p, "tipoCompra"),
                         ["sn_recurrente"] = Int(p, "snRecurrente"), ["sn_terceros"] = Int(p, "snTerceros"), ["sn_credito"] = Int(p, "snCredito"),
                         ["sn_recurrente_credito"] = Int(p, "snRecurrenteCredito"), ["sn_factura"] = equipo == 3 ? 0 : Int(p, "snFactura"),
-                        ["listadoTotalBolsa"] = bolsas.Length, ["listadoBolsa"] = new JsonArray(bolsas),
+                        ["listadoBolsa"] = new JsonArray(bolsas),
                         ["clave_tercero"] = Str(p, "claveTercero") ?? "", ["clave_factura"] = Str(p, "claveFactura") ?? "", ["clave_credito"] = Str(p, "claveCredito") ?? ""
                     };
                 }).ToArray();

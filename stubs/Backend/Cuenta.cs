@@ -13,14 +13,13 @@ namespace Backend
         void MapCuenta()
         {
             On("GET /director/loginv2/loginUsuario/{usuario}/{clave}/{pais}/ELREVAN/{ip}/{marca}/{modelo}/{so}/{version}", Login);
-            foreach (var op in new[] { "autenticarinfoclientepermisos", "autenticarinfocliente" })
-                On("GET /director/loginv2/" + op + "/{pais}/{tel}/{clave}/ELREVAN/{marca}/{modelo}/{so}/{version}", r =>
-                {
-                    var line = Lineas[r["tel"]]?.AsObject();
-                    if (line == null || Int(line, "pais") != r.Pais) return M(NumeroNoExiste.ToString(), "El número " + r["tel"] + " no pertenece a Cybeno");
-                    if (Str(line, "estado") == "PENDIENTE DE ASIGNAR") return M("-9410", "La línea " + r["tel"] + " está pendiente de validar con PIN");
-                    return Info(line, NewToken(Str(line, "usuario"), r["tel"]));
-                }, false);
+            On("GET /director/loginv2/autenticarinfoclientepermisos/{pais}/{tel}/{clave}/ELREVAN/{marca}/{modelo}/{so}/{version}", r =>
+            {
+                var line = Lineas[r["tel"]]?.AsObject();
+                if (line == null || Int(line, "pais") != r.Pais) return M(NumeroNoExiste.ToString(), "El número " + r["tel"] + " no pertenece a Cybeno");
+                if (Str(line, "estado") == "PENDIENTE DE ASIGNAR") return M("-9410", "La línea " + r["tel"] + " está pendiente de validar con PIN");
+                return Info(line, NewToken(Str(line, "usuario"), r["tel"]));
+            }, false);
             On("GET /director/login/validatokensesion/{pais}/{tel}/ELREVAN/{token}", r => new JsonObject { ["resultado"] = TokenOk(r) ? "OK" : "ERROR" }, false);
             On("GET /director/login/gestiontoken/{pais}/{tel}/ELREVAN/{so}", r =>
             {
@@ -64,7 +63,6 @@ namespace Backend
                     ["id_token"] = Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"sub\":\"" + tel + "\",\"phone_number\":\"" + tel + "\"}"))
                 };
             }, false);
-            On("GET /{cc}/userportal", r => new Raw { ContentType = "text/html; charset=utf-8", Bytes = Encoding.UTF8.GetBytes("<html><body><h1>Mobile Connect</h1><p>Registro de usuario</p></body></html>") }, false);
 
             // Accounts, lines and PINs (admon).
             On("GET /admon/moduloseguridad/recordarClave/{correo}/{pais}", r =>
@@ -86,7 +84,6 @@ namespace Backend
                     Usuarios.Add(u);
                 }
                 u["nombre"] = r["nombre"]; u["apellido"] = r["apellido"]; u["clave"] = r["clave"]; u["pais"] = r.Pais; u["estado"] = "ACTIVO";
-                u["creado_el"] = Now();
                 return A();
             });
             On("GET /admon/moduloseguridad/asignarNumero/{correo}/{numero}/{padre}/ELREVAN/{pais}", r =>
@@ -112,32 +109,23 @@ namespace Backend
                 }
                 return A();
             });
-            On("GET /admon/moduloseguridad/validarPin/{correo}/{numero}/{pin}/{pais}/ELREVAN", r =>
+            On("GET /admon/moduloseguridad/validarPin/{correo}/{numero}/{pin}/{pais}/ELREVAN", r => ConLineaDeCuenta(r, line =>
             {
-                var line = Lineas[r["numero"]]?.AsObject();
-                if (line == null || !string.Equals(Str(line, "usuario"), r["correo"].Trim(), StringComparison.OrdinalIgnoreCase))
-                    return A(null, NumeroNoExiste, "El número " + r["numero"] + " no está asociado a su cuenta");
                 if (Str(line, "pin") != r["pin"].Trim()) return A(null, PinIncorrecto, "El PIN ingresado es incorrecto");
                 line["estado"] = "ASIGNADO";
                 return A();
-            });
-            On("GET /admon/moduloseguridad/recordarPin/{numero}/{correo}/{pais}/ELREVAN", r =>
+            }));
+            On("GET /admon/moduloseguridad/recordarPin/{numero}/{correo}/{pais}/ELREVAN", r => ConLineaDeCuenta(r, line =>
             {
-                var line = Lineas[r["numero"]]?.AsObject();
-                if (line == null || !string.Equals(Str(line, "usuario"), r["correo"].Trim(), StringComparison.OrdinalIgnoreCase))
-                    return A(null, NumeroNoExiste, "El número " + r["numero"] + " no está asociado a su cuenta");
                 Enviar(r["numero"], "Su PIN Cybeno es " + Str(line, "pin"));
                 return A();
-            });
-            On("GET /admon/moduloseguridad/eliminarNumero/{x}/{numero}/{correo}/{y}/{pais}/ELREVAN", r =>
+            }));
+            On("GET /admon/moduloseguridad/eliminarNumero/{x}/{numero}/{correo}/{y}/{pais}/ELREVAN", r => ConLineaDeCuenta(r, line =>
             {
-                var line = Lineas[r["numero"]]?.AsObject();
-                if (line == null || !string.Equals(Str(line, "usuario"), r["correo"].Trim(), StringComparison.OrdinalIgnoreCase))
-                    return A(null, NumeroNoExiste, "El número " + r["numero"] + " no está asociado a su cuenta");
                 line["usuario"] = null;
                 line["estado"] = "DISPONIBLE";
                 return A();
-            });
+            }));
             On("GET /admon/moduloseguridad/obtenerNumeros/{correo}/{pais}", r =>
             {
                 var u = FindUser(r["correo"]);
@@ -200,12 +188,10 @@ namespace Backend
         {
             var u = FindUser(Str(l, "usuario"));
             var o = M("0", null, token);
-            foreach (var k in new[] { "codUso", "codCiclo", "codCliente", "codCuenta", "numAbonado", "codPrestacion", "codPlan", "desPlan", "nombreCliente", "codSituacion",
-                                      "tipoPlanSmart", "codBolsaPasoSaldo", "numTelefono", "esFullStack", "tipoClienteDTH", "codPlanAA", "codPlanSCL" })
+            foreach (var k in new[] { "codUso", "codCliente", "codCuenta", "numAbonado", "codPrestacion", "codPlan", "desPlan", "nombreCliente", "codSituacion", "codBolsaPasoSaldo", "numTelefono", "esFullStack", "tipoClienteDTH", "codPlanAA", "codPlanSCL" })
                 o[k] = Str(l, k) ?? "";
             foreach (var k in new[] { "aplicaPortSaldos", "pospagoPrep", "aplicaBloqueoNav", "aplicaTugo", "aplicaPlanMedida" })
                 o[k] = (Str(l, k) ?? "false").ToLowerInvariant();
-            o["esEmpresa"] = u != null && Str(u, "tipo_usuario") != "RESIDENCIAL" ? "1" : "0";
             o["correoCliente"] = Str(l, "correo") ?? Str(u, "email") ?? "";
             o["costoPasaSaldo"] = Num(l, "costoPasaSaldo");
             o["montoMinRecargaSOS"] = Num(l, "montoMinRecargaSOS");
@@ -219,9 +205,7 @@ namespace Backend
 
         static JsonObject Usuario(JsonObject u) => new JsonObject
         {
-            ["secusuarioid"] = Math.Abs(Str(u, "email").GetHashCode() % 100000), ["usuario"] = Str(u, "email"), ["nombre"] = Str(u, "nombre"), ["apellido"] = Str(u, "apellido"),
-            ["clave"] = "", ["email"] = Str(u, "email"), ["expira"] = 0, ["bloqueado"] = 0, ["intentos_fallidos"] = 0, ["creado_el"] = Str(u, "creado_el") ?? "",
-            ["creado_por"] = Str(u, "creado_por") ?? "ELREVAN", ["estado"] = Str(u, "estado") ?? "ACTIVO", ["usuario_ldap"] = 0, ["area"] = Str(u, "pais") ?? "",
+            ["nombre"] = Str(u, "nombre"), ["apellido"] = Str(u, "apellido"), ["email"] = Str(u, "email"), ["creado_por"] = Str(u, "creado_por") ?? "ELREVAN",
             ["tipo_usuario"] = Str(u, "tipo_usuario") ?? "RESIDENCIAL"
         };
 
@@ -230,11 +214,19 @@ namespace Backend
         {
             ["secusuariovpnid"] = (int)(long.Parse(Str(l, "numTelefono")) % 1000000), ["secusuarioid"] = Math.Abs(Str(u, "email").GetHashCode() % 100000), ["area"] = Str(l, "pais"),
             ["cod_cuenta"] = Int(l, "codCuenta"), ["cod_cliente"] = Int(l, "codCliente"), ["num_abonado"] = Int(l, "numAbonado"), ["num_celular"] = Int(l, "numTelefono"),
-            ["nombre_cuenta"] = Str(l, "nombreCliente"), ["nombre_cliente"] = Str(l, "nombreCliente"), ["cod_tipo"] = Int(l, "codUso"), ["cod_segmento"] = 1,
+            ["nombre_cuenta"] = Str(l, "nombreCliente"), ["nombre_cliente"] = Str(l, "nombreCliente"), ["cod_tipo"] = Int(l, "codUso"),
             ["des_segmento"] = "RESIDENCIAL", ["cod_categoria"] = Str(l, "codUso"), ["des_categoria"] = Str(l, "desPlan"), ["es_piloto"] = 1,
-            ["estado"] = Str(l, "estado"), ["pin"] = "", ["creado_el"] = "", ["creado_por"] = "ELREVAN", ["modificado_el"] = "", ["modificado_por"] = "",
-            ["numero_padre"] = 0, ["uso"] = Str(l, "codUso")
+            ["estado"] = Str(l, "estado"), ["pin"] = "", ["creado_el"] = "", ["creado_por"] = "ELREVAN", ["numero_padre"] = 0
         };
+
+        /// <summary>Runs a handler on the line {numero} when it belongs to the account {correo}; else -9411.</summary>
+        JsonObject ConLineaDeCuenta(Req r, Func<JsonObject, JsonObject> f)
+        {
+            var line = Lineas[r["numero"]]?.AsObject();
+            if (line == null || !string.Equals(Str(line, "usuario"), r["correo"].Trim(), StringComparison.OrdinalIgnoreCase))
+                return A(null, NumeroNoExiste, "El número " + r["numero"] + " no está asociado a su cuenta");
+            return f(line);
+        }
 
         IEnumerable<JsonObject> LineasDe(JsonObject u) =>
             Lineas.Select(kv => kv.Value.AsObject()).Where(l => string.Equals(Str(l, "usuario"), Str(u, "email"), StringComparison.OrdinalIgnoreCase));

@@ -36,12 +36,10 @@ namespace Backend
                 return CobroDirecto(r, l, "PAQUETE", Str(r.Body, "numTelefono"), Num(p, "precio"), TarjetaGuardada(r, Str(r.Body["tarjetaCredito"], "tokenTarjeta")), false, "CompraPaquete", null, Str(p, "id"));
             }));
             // Other countries: saved gateway cards charged by token.
-            foreach (var v in new[] { "", "/{verificar}" })
-                On("GET /director/consultasaldos/pagoParcialTotalTokenPGP/{pais}/{tel}/{destino}/{importe}/ELREVAN/{ver}/{cliente}/{correo}/{tarjeta}/{token}" + v, r => ConLinea(r, l =>
-                    CobroDirecto(r, l, "FACTURA", r["destino"], ParseNum(r["importe"]), TarjetaPGP(r, r["tarjeta"]), r["verificar"] == "1", "PagoFactura")));
-            foreach (var v in new[] { "Verificar/{pais}/{tel}/{destino}/{monto}/ELREVAN/{ver}/{correo}/{tarjeta}/{token}/{verificar}", "/{pais}/{tel}/{destino}/{monto}/ELREVAN/{ver}/{correo}/{tarjeta}/{token}" })
-                On("GET /director/recargas/compraRecargasTokenPGP" + v, r => ConLinea(r, l =>
-                    CobroDirecto(r, l, "RECARGA", r["destino"], MontoRecarga(r.Pais, r["monto"]), TarjetaPGP(r, r["tarjeta"]), r["verificar"] == "1", "CompraSaldo")));
+            On("GET /director/consultasaldos/pagoParcialTotalTokenPGP/{pais}/{tel}/{destino}/{importe}/ELREVAN/{ver}/{cliente}/{correo}/{tarjeta}/{token}/{verificar}", r => ConLinea(r, l =>
+                CobroDirecto(r, l, "FACTURA", r["destino"], ParseNum(r["importe"]), TarjetaPGP(r, r["tarjeta"]), r["verificar"] == "1", "PagoFactura")));
+            On("GET /director/recargas/compraRecargasTokenPGPVerificar/{pais}/{tel}/{destino}/{monto}/ELREVAN/{ver}/{correo}/{tarjeta}/{token}/{verificar}", r => ConLinea(r, l =>
+                CobroDirecto(r, l, "RECARGA", r["destino"], MontoRecarga(r.Pais, r["monto"]), TarjetaPGP(r, r["tarjeta"]), r["verificar"] == "1", "CompraSaldo")));
             On("GET /director/paquetes/comprapaquetetokenpgp/{pais}/{tel}/{paquete}/ELREVAN/{ver}/{correo}/{tarjeta}/{token}", r => ConLinea(r, l =>
             {
                 var p = Paquete(r["paquete"]);
@@ -61,7 +59,11 @@ namespace Backend
                 var log = State["pgpLogs"]?[r["id"]];
                 if (log == null || (Str(log, "telefono") != r["tel"] && !string.Equals(Str(log, "email"), r["correo"], StringComparison.OrdinalIgnoreCase)))
                     return M(NoEncontrado, "La transacción " + r["id"] + " no existe");
-                return M().Also(o => o["respuestaCobroPGP"] = RespuestaCobro(log));
+                return M().Also(o => o["respuestaCobroPGP"] = new JsonObject
+                {
+                    ["codResolucion"] = Str(log, "codResolucion") ?? "", ["numAut"] = Str(log, "numAut") ?? "", ["desResolucion"] = Str(log, "estado"), ["pan"] = Str(log, "pan") ?? "",
+                    ["mensaje_error"] = Str(log, "estado") == "PENDIENTE" ? "Transacción no completada" : Str(log, "mensaje_error")
+                });
             }, false);
             On("GET /director/commons/getParameter/{pais}/{piloto}/ELREVAN/{ver}/{agrupacion}/{nombre}", r =>
             {
@@ -87,34 +89,17 @@ namespace Backend
                 Arr(u, "tarjetas").Add(new JsonObject
                 {
                     ["token"] = "TK" + NextId("tarjeta"), ["numero"] = Mask(numero), ["alias"] = Str(t, "mascaraTarjeta") ?? Mask(numero), ["estado"] = Str(t, "estado") ?? "ACTIVA",
-                    ["tipo"] = TipoDeNumero(numero), ["titular"] = Str(t, "nombreTitular"), ["mes"] = Str(t, "mesExpira"), ["anio"] = Str(t, "anoExpira")
+                    ["tipo"] = TipoDeNumero(numero), ["titular"] = Str(t, "nombreTitular")
                 });
                 return MT(r, "0", "Tarjeta registrada");
             }));
-            On("POST /director/misservicios/modificartarjetacredito", r => ConUsuario(r, u =>
-            {
-                var t = r.Body["tarjetaCredito"];
-                var card = Arr(u, "tarjetas").FirstOrDefault(x => Str(x, "token") == Str(t, "tokenTarjeta"));
-                if (card == null) return MT(r, NoEncontrado, "La tarjeta no existe");
-                if (!string.IsNullOrEmpty(Str(t, "mascaraTarjeta"))) card["alias"] = Str(t, "mascaraTarjeta");
-                if (!string.IsNullOrEmpty(Str(t, "estado"))) card["estado"] = Str(t, "estado");
-                if (!string.IsNullOrEmpty(Str(t, "nombreTitular"))) card["titular"] = Str(t, "nombreTitular");
-                if (!string.IsNullOrEmpty(Str(t, "mesExpira"))) card["mes"] = Str(t, "mesExpira");
-                if (!string.IsNullOrEmpty(Str(t, "anoExpira"))) card["anio"] = Str(t, "anoExpira");
-                return MT(r, "0", "Tarjeta modificada");
-            }));
+            On("POST /director/misservicios/modificartarjetacredito", r => ConUsuario(r, u => ModificarTarjeta(r, Arr(u, "tarjetas"), r.Body["tarjetaCredito"], "tokenTarjeta", "Tarjeta modificada",
+                "alias", "mascaraTarjeta", "estado", "estado", "titular", "nombreTitular")));
             // A new TV customer (no session, no account yet) has no saved cards.
             On("POST /director/misservicios/consultartarjetasregistradaspgp", r => UsuarioDe(r) == null && string.IsNullOrEmpty(r["token"]) ? MT(r).Also(o => o["tarjetaRegistrada"] = new JsonArray()) : ConUsuario(r, u => MT(r).Also(o => o["tarjetaRegistrada"] = new JsonArray(Arr(u, "tarjetasPGP")
                 .Where(t => Str(t, "estado") != "ELIMINADA").Select(t => TarjetaRegistrada(t, u)).ToArray()))));
-            On("POST /director/misservicios/modificartarjetaregistradapgp", r => ConUsuario(r, u =>
-            {
-                var t = r.Body["tarjeta"];
-                var card = Arr(u, "tarjetasPGP").FirstOrDefault(x => Str(x, "token") == Str(t, "token"));
-                if (card == null) return MT(r, NoEncontrado, "La tarjeta no existe");
-                if (!string.IsNullOrEmpty(Str(t, "estado"))) card["estado"] = Str(t, "estado");
-                if (!string.IsNullOrEmpty(Str(t, "destoken"))) card["alias"] = Str(t, "destoken");
-                return MT(r);
-            }));
+            On("POST /director/misservicios/modificartarjetaregistradapgp", r => ConUsuario(r, u => ModificarTarjeta(r, Arr(u, "tarjetasPGP"), r.Body["tarjeta"], "token", null,
+                "estado", "estado", "alias", "destoken")));
             // The delete body carries the card's token in "token" and the session's in "tokenUsuario"; it answers "APROBADA".
             On("POST /director/misservicios/eliminartarjetapgp", r =>
             {
@@ -191,22 +176,17 @@ namespace Backend
             Error = ValidarTarjeta(r["numero"], r["tipoTarjeta"], r["mes"], r["anio"], r["cvv"]), Pan = Mask(r["numero"]), Tipo = r["tipoTarjeta"]
         };
 
-        Tarjeta TarjetaGuardada(Req r, string token)
-        {
-            var u = UsuarioDe(r);
-            var t = u == null ? null : Arr(u, "tarjetas").FirstOrDefault(x => Str(x, "token") == token);
-            if (t == null) return new Tarjeta { Error = "La tarjeta seleccionada no existe" };
-            if (Str(t, "estado") != "ACTIVA") return new Tarjeta { Error = "La tarjeta seleccionada no está activa" };
-            return new Tarjeta { Token = token, Pan = Str(t, "numero"), Tipo = Str(t, "tipo") };
-        }
+        Tarjeta TarjetaGuardada(Req r, string token) => TarjetaDe(UsuarioDe(r), "tarjetas", token);
 
-        Tarjeta TarjetaPGP(Req r, string token)
+        Tarjeta TarjetaPGP(Req r, string token) => TarjetaDe(FindUser(r["correo"]) ?? FindUser(Str(Lineas[r["tel"]], "usuario")), "tarjetasPGP", token);
+
+        /// <summary>A saved card of the user's list (Panamá's tarjetas or the gateway's tarjetasPGP); only an ACTIVA one can be charged.</summary>
+        static Tarjeta TarjetaDe(JsonObject u, string lista, string token)
         {
-            var u = FindUser(r["correo"]) ?? FindUser(Str(Lineas[r["tel"]], "usuario"));
-            var t = u == null ? null : Arr(u, "tarjetasPGP").FirstOrDefault(x => Str(x, "token") == token);
+            var t = u == null ? null : Arr(u, lista).FirstOrDefault(x => Str(x, "token") == token);
             if (t == null) return new Tarjeta { Error = "La tarjeta seleccionada no existe" };
             if (Str(t, "estado") != "ACTIVA") return new Tarjeta { Error = "La tarjeta seleccionada no está activa" };
-            return new Tarjeta { Token = token, Pan = Str(t, "numero"), Tipo = Str(t, "emisor") };
+            return new Tarjeta { Token = token, Pan = Str(t, "numero"), Tipo = Str(t, "tipo") ?? Str(t, "emisor") };
         }
 
         /// <summary>Checks a card against the valid card types (length, CVV length) and its expiry.</summary>
@@ -220,6 +200,16 @@ namespace Backend
             if (a < 100) a += 2000;
             if (new DateTime(a, m, 1).AddMonths(1) <= DateTime.Today) return "La tarjeta está vencida";
             return null;
+        }
+
+        /// <summary>Changes a saved card (found by the body's {campoToken}): each (card field, body field) pair the body sends non-empty is copied.</summary>
+        JsonObject ModificarTarjeta(Req r, JsonArray tarjetas, JsonNode t, string campoToken, string descripcion, params string[] pares)
+        {
+            var card = tarjetas.FirstOrDefault(x => Str(x, "token") == Str(t, campoToken));
+            if (card == null) return MT(r, NoEncontrado, "La tarjeta no existe");
+            for (int i = 0; i < pares.Length; i += 2)
+                if (!string.IsNullOrEmpty(Str(t, pares[i + 1]))) card[pares[i]] = Str(t, pares[i + 1]);
+            return MT(r, "0", descripcion);
         }
 
         static string TipoDeNumero(string n) => n == null ? "" : n.StartsWith("4") ? "VISA" : n.StartsWith("5") ? "MASTERCARD" : n.StartsWith("3") ? "AMEX" : "OTRA";
@@ -277,14 +267,15 @@ namespace Backend
             var aut = Str(log, "numAut");
             var o = MT(r, "0", (clase == "CompraPaquete" ? "Compra exitosa" : tipo == "FACTURA" ? "Pago aplicado" : "Recarga aplicada") + ". Autorización " + aut);
             o["numAutorizacion"] = aut; o["referencia"] = Str(log, "id"); o["idLogTrans"] = Str(log, "id");
-            if (clase != "CompraPaquete")
-                o["respAcreditacion"] = new JsonObject
-                {
-                    ["cod_error"] = "0", ["desc_error"] = "", ["autorizacion"] = aut, ["referencia"] = Str(log, "id"), ["codResolucion"] = "000",
-                    ["desResolucion"] = "APROBADA", ["mensaje_error"] = null, ["tcamtlogid"] = Int(log, "id")
-                };
+            if (clase != "CompraPaquete") o["respAcreditacion"] = Acreditacion(log);
             return o;
         }
+
+        /// <summary>The crediting of an approved charge, as the payment pages read it.</summary>
+        static JsonObject Acreditacion(JsonNode log) => new JsonObject
+        {
+            ["cod_error"] = "0", ["autorizacion"] = Str(log, "numAut"), ["codResolucion"] = Str(log, "codResolucion"), ["desResolucion"] = Str(log, "estado")
+        };
 
         /// <summary>Parameters of the gateway form (urlpgp and the signed fields); the charge happens when the web view posts the form.</summary>
         JsonObject Pasarela(Req r, JsonObject l, string tipo, string destino, double monto, bool verificar, string email, string tipoTarjeta, string alias = null, string extra = null)
@@ -314,7 +305,7 @@ namespace Backend
                 ["codMon"] = Str(Pais(Int(log, "pais")), "codMon") ?? "840", ["timeTrans"] = DateTime.Now.ToString("yyyyMMddHHmmss"), ["idioma"] = "ES",
                 ["ipOrigen"] = "127.0.0.1", ["firmToken"] = Firma(id, importe), ["urlOK"] = UrlRetorno + "ok", ["urlKO"] = UrlRetorno + "ko",
                 ["sNombreEvento"] = Str(log, "tipo"), ["emailUsuario"] = Str(log, "email"), ["urlpgp"] = "http://" + r.Host + "/pgp/pago", ["sIdWindow"] = "1",
-                ["tcamtlogid"] = Int(log, "id"), ["destoken"] = Str(log, "alias")
+                ["destoken"] = Str(log, "alias")
             };
         }
 
@@ -402,18 +393,6 @@ namespace Backend
             return true;
         }
 
-        JsonObject RespuestaCobro(JsonNode log) => new JsonObject
-        {
-            ["moneda"] = Moneda(Int(log, "pais")), ["token"] = Str(log, "tarjeta") ?? "", ["desToken"] = Str(log, "alias") ?? "", ["emailUsuario"] = Str(log, "email"),
-            ["idtm"] = "1", ["idVersion"] = "1.0", ["idEntidad"] = "CYBENO", ["idComercio"] = "ELREVAN" + Str(log, "pais"), ["opcToken"] = Str(log, "tipo") == "AFILIACION" ? "A" : "P",
-            ["idPedido"] = Str(log, "id"), ["impTrans"] = Money(Num(log, "monto")), ["codMon"] = Str(Pais(Int(log, "pais")), "codMon") ?? "840", ["ipOrigen"] = "127.0.0.1",
-            ["idUsuario"] = Str(log, "email"), ["codResolucion"] = Str(log, "codResolucion") ?? "", ["numAut"] = Str(log, "numAut") ?? "", ["numSia"] = Str(log, "id"),
-            ["desResolucion"] = Str(log, "estado"), ["ffHHTrans"] = Str(log, "fecha") + " " + Str(log, "hora"), ["idServicio"] = Str(log, "tipo"), ["pan"] = Str(log, "pan") ?? "",
-            ["firmtoken"] = "", ["fechSia"] = Str(log, "fecha"), ["fechPro"] = Str(log, "fecha"), ["impTransDcc"] = "", ["codMonDcc"] = "", ["lote"] = "1", ["fecCad"] = "",
-            ["processCode"] = "00", ["sesionComercio"] = "", ["datosImprimir"] = "", ["urlPuce"] = "", ["url_auth_peti"] = "",
-            ["mensaje_error"] = Str(log, "estado") == "PENDIENTE" ? "Transacción no completada" : Str(log, "mensaje_error")
-        };
-
         JsonNode Recurrente(JsonNode s, bool recarga)
         {
             var o = new JsonObject
@@ -423,7 +402,6 @@ namespace Backend
                 ["dia_recurrencia"] = Int(s, "dia"), ["hora_recurrencia"] = Int(s, "hora")
             };
             if (recarga) o["importe"] = Money(Num(s, "monto"));
-            else o["fechaCicloFacturacion"] = Str(s, "ciclo") ?? "";
             return o;
         }
 
@@ -451,7 +429,8 @@ namespace Backend
             var aplicar = Str(b, "aplicarHoy");
             // The app sends the top-up frequency as a key (0 daily, 1 weekly, 2 fortnightly, 3 monthly) and reads it back by name;
             // day and hour not sent (a deactivation) stay as they were. A daily top-up sends its number of days instead of a day.
-            var frecuencia = int.TryParse(Str(b, "frecuenciaSuscripcion"), out var fk) && fk >= 0 && fk < 4 ? new[] { "DIARIA", "SEMANAL", "QUINCENAL", "MENSUAL" }[fk]
+            var frecuencias = new[] { "DIARIA", "SEMANAL", "QUINCENAL", "MENSUAL" };
+            var frecuencia = int.TryParse(Str(b, "frecuenciaSuscripcion"), out var fk) && fk >= 0 && fk < 4 ? frecuencias[fk]
                 : Str(b, "frecuenciaSuscripcion") ?? Str(s, "frecuencia") ?? "MENSUAL";
             var dia = int.TryParse(Str(b, "diaInicioSuscripcion") ?? Str(b, "vencimientoSuscripcion"), out var d) ? d : s == null ? 1 : Int(s, "dia");
             // Asked first when the app asks (-1), or, for a top-up sent without a choice, when its first run falls today.
@@ -462,9 +441,8 @@ namespace Backend
             s["destino"] = Str(b, "numTelefonoDestino"); s["tarjeta"] = tokenTarjeta; s["mascara"] = Str(card, "numero");
             s["estado"] = alta ? "ACTIVO" : "INACTIVO"; s["dia"] = dia;
             if (int.TryParse(Str(b, "horaInicioSuscripcion"), out var h)) s["hora"] = h;
-            s["proxima"] = DateTime.Today.AddMonths(1).ToString("dd/MM/yyyy");
-            if (recarga) { s["monto"] = monto; s["codRecarga"] = Str(b, "codRecarga"); s["frecuencia"] = frecuencia; s["vence"] = Str(b, "vencimientoSuscripcion"); }
-            else s["ciclo"] = Str(dest, "codCiclo");
+            s["proxima"] = ProximaEjecucion(Array.IndexOf(frecuencias, frecuencia).ToString(), dia).ToString("dd/MM/yyyy");
+            if (recarga) { s["monto"] = monto; s["frecuencia"] = frecuencia; }
             var o = MT(r).Also(x => { x["suscripcionExitosa"] = "1"; x["saldoActual"] = Amount(Int(l, "pais"), monto); x["idLogTrans"] = ""; });
             if (alta && aplicar == "1" && monto > 0)
             {

@@ -45,20 +45,11 @@ namespace Backend
                     ["moneda"] = Moneda(r.Pais), ["codCliente"] = Str(l, "codCliente")
                 });
             }));
-            On("GET /admon/serviciosadmon/suscripcionAlertaFacturas/{pais}/{so}/{cliente}/{abonado}/{tel}/{estado}/{dispositivo}/{push}/{equipo}/{dias}", r =>
+            On("GET /admon/serviciosadmon/suscripcionAlertaFacturas/{pais}/{so}/{cliente}/{abonado}/{tel}/{estado}/{dispositivo}/{push}/{equipo}/{dias}", r => ConNotificaciones(r, l =>
             {
-                var l = Lineas[r["tel"]]?.AsObject();
-                if (l == null) return A(null, NumeroNoExiste, "El número " + r["tel"] + " no existe");
-                var alta = r["estado"] == "ALTA";
-                l["alertaFacturas"] = alta ? new JsonObject { ["dias"] = r["dias"], ["dispositivo"] = r["dispositivo"], ["push"] = r["push"] } : null;
-                return A(new JsonObject
-                {
-                    ["tcamtalertasfacturasid"] = NextId("alerta"), ["tcamtpais"] = r.Pais, ["tcamtsisop"] = int.TryParse(r["so"], out var so) ? so : 0,
-                    ["cod_cliente"] = Int(l, "codCliente"), ["num_abonado"] = Int(l, "numAbonado"), ["num_celular"] = Int(l, "numTelefono"),
-                    ["fecha_suscripcion"] = Now(), ["dispositivoid"] = r["dispositivo"], ["token"] = r["push"], ["estado"] = r["estado"],
-                    ["creado_por"] = "ELREVAN", ["creado_el"] = Now(), ["modificado_por"] = "", ["modificado_el"] = ""
-                });
-            });
+                l["alertaFacturas"] = r["estado"] == "ALTA" ? new JsonObject { ["dias"] = r["dias"], ["dispositivo"] = r["dispositivo"], ["push"] = r["push"] } : null;
+                return A();
+            }));
             On("GET /director/micuenta/cuentaconsumo/{pais}/{tel}/" + tail, r => ConLinea(r, l =>
             {
                 var pend = Arr(l, "facturas").Where(f => Str(f, "tipo") == "FACTURA CICLO").Sum(f => Num(f, "saldo"));
@@ -77,15 +68,12 @@ namespace Backend
                 }).ToArray());
                 var fin = l["financiamiento"];
                 o["saldoFinanciamiento"] = fin == null ? "" : Amount(r.Pais, Num(fin, "saldo"));
-                o["numCuota"] = Str(fin, "numCuota") ?? ""; o["montoCuota"] = fin == null ? "" : Amount(r.Pais, Num(fin, "montoCuota"));
+                o["numCuota"] = Str(fin, "numCuota") ?? "";
                 return o;
             }));
             foreach (var p in new[] { "/{pais}/{tel}/" + tail, "/{pais}/{tel}/{fecha}/{a}/{b}/{empresa}/" + tail })
                 On("GET /director/miconsumo/consumogeneral" + p, r => ConLinea(r, l => MT(r).Also(o =>
-                {
-                    o["origen"] = "BACKEND";
-                    o["consumoGeneral"] = new JsonArray(Arr(l, "consumos").Select(c => ConsumoGeneral(r, l, c)).ToArray());
-                })));
+                    o["consumoGeneral"] = new JsonArray(Arr(l, "consumos").Select(c => ConsumoGeneral(r, l, c)).ToArray()))));
             On("GET /director/miconsumo/consumopass/{pais}/{tel}/" + tail, r => ConLinea(r, l => MT(r).Also(o => o["listado"] = new JsonArray(Arr(l, "serviciosAdicionales").Select(s => (JsonNode)new JsonObject
             {
                 ["tipoConsumo"] = Str(s, "nombre"), ["cantidadInicial"] = Qty(Num(s, "inicial")), ["cantidadConsumida"] = Qty(Num(s, "consumido")), ["cantidadExcedente"] = Qty(Num(s, "excedente")),
@@ -175,41 +163,35 @@ namespace Backend
             }));
             On("GET /director/paquetes/configurarPaquete/{id}/{pais}/{paquete}/{cliente}/{abonado}/{tel}/{uso}/{estado}/{recurrencia}/{dia}/{hora}/{obviar}/" + tail, r => ConLinea(r, l => Suscripcion(r, l, null)));
             On("GET /director/paquetes/configurarPaquete/{id}/{pais}/{paquete}/{cliente}/{abonado}/{tel}/{uso}/{estado}/{recurrencia}/{dia}/{hora}/{obviar}/" + tail + "/{tarjeta}/{correo}", r => ConLinea(r, l => Suscripcion(r, l, r["tarjeta"])));
-            On("GET /admon/serviciosadmon/suscripcionPaquetes/{pais}/{tel}", r =>
+            On("GET /admon/serviciosadmon/suscripcionPaquetes/{pais}/{tel}", r => ConNotificaciones(r, l =>
             {
-                var l = Lineas[r["tel"]]?.AsObject();
-                if (l == null) return A(null, NumeroNoExiste, "El número " + r["tel"] + " no existe");
                 return A(new JsonArray(Arr(l, "suscripcionesPaquetes").Select(s =>
                 {
                     var p = Paquete(Str(s, "codPaquete"));
                     return (JsonNode)new JsonObject
                     {
-                        ["tcamtsuscripcionpaqueteid"] = Int(s, "id"), ["area"] = r["pais"], ["nombre_pais"] = Str(Pais(r.Pais), "nombre"), ["tcamtpaqueteid"] = Int(s, "codPaquete"),
-                        ["nombre_paquete"] = Str(p, "titulo"), ["descripcion_paquete"] = Str(p, "descripcion"), ["costo_paquete"] = Num(p, "precio"), ["preciof"] = Amount(r.Pais, Num(p, "precio")),
+                        ["tcamtsuscripcionpaqueteid"] = Int(s, "id"), ["area"] = r["pais"], ["tcamtpaqueteid"] = Int(s, "codPaquete"),
+                        ["nombre_paquete"] = Str(p, "titulo"), ["descripcion_paquete"] = Str(p, "descripcion"), ["preciof"] = Amount(r.Pais, Num(p, "precio")),
                         ["estado_paquete"] = "ALTA", ["num_celular"] = Int(l, "numTelefono"), ["estado"] = Str(s, "estado"), ["tipo_recurrencia"] = Int(s, "tipoRecurrencia"),
-                        ["des_recurrencia"] = Recurrencia(Str(s, "tipoRecurrencia")), ["dia_recurrencia"] = Int(s, "dia"), ["fecha_inicio_suscripcion"] = Str(s, "inicio"),
-                        ["fecha_finaliza_suscripcion"] = "", ["fecha_proxima_ejecucion"] = Str(s, "proxima"), ["dias_restantes"] = 0,
+                        ["dia_recurrencia"] = Int(s, "dia"), ["fecha_proxima_ejecucion"] = Str(s, "proxima"),
+                        ["dias_restantes"] = DateTime.TryParseExact(Str(s, "proxima"), "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var px) ? (px - DateTime.Today).Days : 0,
                         ["nombre_tipo_paquete"] = Str(State["tiposPaquete"].AsArray().FirstOrDefault(t => Str(t, "id") == Str(p, "tipo")), "nombre"),
-                        ["sn_compra_recurrente"] = 1, ["hora_recurrencia"] = Int(s, "hora"), ["tipo_compra_paquete"] = Int(p, "tipoCompra"),
+                        ["sn_compra_recurrente"] = Int(p, "snRecurrente"), ["hora_recurrencia"] = Int(s, "hora"), ["tipo_compra_paquete"] = Int(p, "tipoCompra"),
                         ["token_tarjeta_afiliada"] = Str(s, "tarjeta") ?? "null", ["nombre_subtipo_paquete"] = Str(p, "nombreSubtipo") ?? ""
                     };
                 }).ToArray()));
-            });
-            On("GET /admon/serviciosadmon/historialCompras/{pais}/{tel}", r =>
+            }));
+            On("GET /admon/serviciosadmon/historialCompras/{pais}/{tel}", r => ConNotificaciones(r, l =>
             {
-                var l = Lineas[r["tel"]]?.AsObject();
-                if (l == null) return A(null, NumeroNoExiste, "El número " + r["tel"] + " no existe");
                 return A(new JsonArray(Arr(l, "historialCompras").Reverse().Select(h => (JsonNode)new JsonObject
                 {
                     ["area"] = r["pais"], ["nombre_pais"] = Str(Pais(r.Pais), "nombre"), ["tcamtsuscripcionpaqueteid"] = Int(h, "suscripcion"), ["tcamtpaqueteid"] = Int(h, "codPaquete"),
                     ["nombre_paquete"] = Str(h, "nombre"), ["num_celular"] = Int(l, "numTelefono"), ["tipo_recurrencia"] = Int(h, "tipoRecurrencia"), ["hora_recurrencia"] = 0,
                     ["des_recurrencia"] = Str(h, "medio"), ["fecha_ejecucion"] = Str(h, "fecha"), ["costo_paquete"] = Amount(r.Pais, Num(h, "precio")), ["estado"] = Str(h, "estado") ?? "EXITOSO"
                 }).ToArray()));
-            });
-            On("GET /admon/serviciosadmon/ofertaPersonalizada/{pais}/ELREVAN/{tel}/{planScl}/{planAA}", r =>
+            }));
+            On("GET /admon/serviciosadmon/ofertaPersonalizada/{pais}/ELREVAN/{tel}/{planScl}/{planAA}", r => ConNotificaciones(r, l =>
             {
-                var l = Lineas[r["tel"]]?.AsObject();
-                if (l == null) return A(null, NumeroNoExiste, "El número " + r["tel"] + " no existe");
                 return A(new JsonArray(Arr(l, "ofertas").Where(o => Str(o, "estado") == "ACTIVA").Select(o => (JsonNode)new JsonObject
                 {
                     ["area"] = r["pais"], ["tcamtofertapersonalizadaid"] = Int(o, "id"), ["nombre"] = Str(o, "nombre"), ["descripcion"] = Str(o, "descripcion"),
@@ -221,7 +203,7 @@ namespace Backend
                     ["detalle"] = new JsonArray((o["detalle"]?.AsArray() ?? new JsonArray()).Select((d, i) => (JsonNode)new JsonObject
                         { ["tcamtofertadetalleid"] = Int(o, "id") * 10 + i, ["tcamtofertapersonalizadaid"] = Int(o, "id"), ["tipo_valor"] = Str(d, "tipo"), ["valor_actual"] = Str(d, "actual"), ["valor_sugerido"] = Str(d, "sugerido"), ["creado_el"] = "", ["creado_por"] = "" }).ToArray())
                 }).ToArray()));
-            });
+            }));
             On("GET /director/paquetes/comprapaqueteclave/{pais}/{tel}/{oferta}/{resultado}/{clave}/{plan}/" + tail, r => ConLinea(r, l =>
             {
                 var o = Arr(l, "ofertas").FirstOrDefault(x => Str(x, "id") == r["oferta"] && Str(x, "estado") == "ACTIVA");
@@ -299,18 +281,12 @@ namespace Backend
             var o = MT(r);
             o["factura"] = new JsonArray(lista.Select(f => (JsonNode)new JsonObject
             {
-                ["serie"] = Str(f, "serie"), ["numFactura"] = Str(f, "numFactura"), ["numProceso"] = Str(f, "numProceso"), ["fechaEmision"] = Str(f, "emision"),
-                ["fechaVencimiento"] = Str(f, "vencimiento"), ["codTipoDocumento"] = ciclo ? "1" : "2", ["tipoDocumento"] = Str(f, "tipo"),
-                ["monto"] = Amount(r.Pais, Num(f, "monto")), ["moneda"] = Moneda(r.Pais), ["periodo"] = Str(f, "periodo"), ["cicloFact"] = Str(l, "codCiclo") ?? "",
+                ["numFactura"] = Str(f, "numFactura"), ["numProceso"] = Str(f, "numProceso"), ["fechaEmision"] = Str(f, "emision"), ["fechaVencimiento"] = Str(f, "vencimiento"),
+                ["tipoDocumento"] = Str(f, "tipo"), ["monto"] = Amount(r.Pais, Num(f, "monto")), ["moneda"] = Moneda(r.Pais),
                 ["estado"] = Num(f, "saldo") > 0 ? "PENDIENTE" : "PAGADA", ["saldo"] = Amount(r.Pais, Num(f, "saldo"))
             }).ToArray());
-            o["cantidadRegistrosResultado"] = lista.Count.ToString();
             o["saldoPagar"] = Amount(r.Pais, lista.Sum(f => Num(f, "saldo")));
             o["saldoMora"] = Amount(r.Pais, Mora(l));
-            var fin = l["financiamiento"];
-            o["saldoFinanciamiento"] = fin == null ? "" : Amount(r.Pais, Num(fin, "saldo"));
-            o["numCuota"] = Str(fin, "numCuota") ?? "";
-            o["montoCuota"] = fin == null ? "" : Amount(r.Pais, Num(fin, "montoCuota"));
             return o;
         }
 
@@ -413,8 +389,6 @@ namespace Backend
         static bool Vigente(JsonNode p) =>
             !DateTime.TryParseExact(Str(p, "fechaVence"), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) || d >= DateTime.Today;
 
-        static string Recurrencia(string tipo) => tipo switch { "0" => "DIARIA", "1" => "SEMANAL", "2" => "QUINCENAL", "3" => "MENSUAL", _ => "RECURRENTE" };
-
         /// <summary>
         /// Schedules, edits or cancels a package subscription. A new or re-activated one first answers -5555
         /// (whether to buy it today too); the retry says 1 (buy now) or 2 (only schedule).
@@ -429,7 +403,7 @@ namespace Backend
             var alta = r["estado"] == "ALTA";
             if (alta && r["obviar"] == "0")
                 return MT(r, "-5555", "¿Desea comprar también hoy el paquete " + Str(p, "titulo") + " por " + Amount(r.Pais, Num(p, "precio")) + "?");
-            if (s == null) subs.Add(s = new JsonObject { ["id"] = NextId("suscripcion"), ["codPaquete"] = Str(p, "id"), ["inicio"] = DateTime.Now.ToString("dd/MM/yyyy") });
+            if (s == null) subs.Add(s = new JsonObject { ["id"] = NextId("suscripcion"), ["codPaquete"] = Str(p, "id") });
             s["estado"] = r["estado"]; s["tipoRecurrencia"] = r["recurrencia"]; s["dia"] = int.TryParse(r["dia"], out var d) ? d : 0;
             s["hora"] = int.TryParse(r["hora"], out var h) ? h : 0; s["tarjeta"] = tarjeta == "null" ? null : tarjeta;
             s["proxima"] = ProximaEjecucion(r["recurrencia"], Int(s, "dia")).ToString("yyyy-MM-dd");
@@ -446,20 +420,14 @@ namespace Backend
             }
             return MT(r).Also(o =>
             {
-                o["compraAplicada"] = aplicada; o["faltaDeSaldo"] = falta; o["paqueteConfigurado"] = true;
-                o["paquete"] = new JsonObject
-                {
-                    ["tcamtsuscripcionpaqueteid"] = Int(s, "id"), ["tcamtpais"] = r.Pais, ["tcamtpaqueteid"] = Int(p, "id"), ["num_celular"] = Int(l, "numTelefono"), ["origen"] = "ELREVAN",
-                    ["estado"] = Str(s, "estado"), ["tipo_recurrencia"] = Int(s, "tipoRecurrencia"), ["dia_recurrencia"] = Int(s, "dia"), ["fecha_inicio_suscripcion"] = Str(s, "inicio"),
-                    ["fecha_finaliza_suscripcion"] = "", ["fecha_proxima_ejecucion"] = Str(s, "proxima"), ["creado_el"] = Str(s, "inicio"), ["creado_por"] = "ELREVAN",
-                    ["modificado_el"] = Now(), ["modificado_por"] = "ELREVAN"
-                };
+                o["compraAplicada"] = aplicada; o["faltaDeSaldo"] = falta;
+                o["paquete"] = new JsonObject { ["fecha_proxima_ejecucion"] = Str(s, "proxima") };
             });
         }
 
         /// <summary>
-        /// Next run of a subscription: daily every {dia} days; weekly (1) and fortnightly (2) on weekday {dia} (1 = Sunday);
-        /// monthly (3) on day {dia} of the month.
+        /// Next run of a subscription (package, top-up or bill payment): daily every {dia} days; weekly (1) and fortnightly (2)
+        /// on weekday {dia} (1 = Sunday); monthly (3) on day {dia} of the month.
         /// </summary>
         static DateTime ProximaEjecucion(string recurrencia, int dia)
         {
@@ -477,11 +445,11 @@ namespace Backend
             bool inf = c["infinito"] is JsonValue v && (bool)v;
             JsonObject detalle(string nombre, double i, double u, string vence, string grupo) => new JsonObject
             {
-                ["tipoConsumo"] = nombre, ["tipo"] = Str(c, "tipoConsumo"), ["tipoRed"] = "", ["tipoAgrupacion"] = grupo, ["codigoPass"] = "", ["codServSuplIdProdOfer"] = "", ["codProdContratado"] = "",
+                ["tipoConsumo"] = nombre, ["tipo"] = Str(c, "tipoConsumo"), ["tipoAgrupacion"] = grupo,
                 ["cantidadInicial"] = Qty(i), ["cantidadConsumida"] = Qty(u), ["cantidadExcedente"] = "0", ["cantidadAcumuladoDisponible"] = Qty(Math.Max(0, i - u)),
                 ["cantidadDisponible"] = Qty(Math.Max(0, i - u)), ["formatoCantidadExcedente"] = Fmt(r, c, 0), ["formatoCantidadInicial"] = Fmt(r, c, i),
                 ["formatoCantidadConsumida"] = Fmt(r, c, u), ["formatoCantidadAcumuladoDisponible"] = Fmt(r, c, Math.Max(0, i - u)), ["formatoCantidadDisponible"] = Fmt(r, c, Math.Max(0, i - u)),
-                ["cantidadContratada"] = Qty(i), ["flagInfinito"] = inf ? "1" : "0", ["flagGratuito"] = "0", ["flagDefaultInfinito"] = "0", ["fechaVencimiento"] = vence,
+                ["flagInfinito"] = inf ? "1" : "0", ["flagGratuito"] = "0", ["flagDefaultInfinito"] = "0", ["fechaVencimiento"] = vence,
                 ["codigosTipBonos"] = "", ["fechaRenovacion"] = Str(c, "renovacion") ?? "1", ["flagRecurrente"] = "0", ["consumoDetalle"] = new JsonArray()
             };
             var paquetes = Arr(l, "paquetesContratados").Where(Vigente).SelectMany(p => Arr(p, "bonos").Where(b => Str(b, "tipoConsumo") == Str(c, "tipoConsumo"))
