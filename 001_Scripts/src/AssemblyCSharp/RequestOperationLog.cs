@@ -225,8 +225,14 @@ namespace AssemblyCSharp
 						reintentoLabel = reintentoLabel.Replace ("@valor", this.numReintento + "/" + Script.maxReintentosOperacion);
 
 
-						// A retry only replaces webClient; no coroutine waits on it.
+						// A retry replaces webClient and waits on it within this routine.
 						webClient = new WWW (servidores [this.servidorActual].direccion + uri);
+
+						IEnumerator reintento = waitRequestOperacion<T> (webClient);
+						while (reintento.MoveNext ()) {
+							yield return reintento.Current;
+						}
+						yield break;
 
 					}
 
