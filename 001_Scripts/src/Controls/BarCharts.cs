@@ -24,6 +24,7 @@ namespace Scripts.Controls
         public static float separation { get; set; }
 
         protected GameObject bar;
+        private bool scalesAlongX;
 
         private readonly float animationTime = 1.5f;
         private readonly float delayTime = 0.25f;
@@ -87,6 +88,7 @@ namespace Scripts.Controls
             // In this overload, width is put on y and the bar is rotated 90 degrees about z, so
             // local x ends up pointing up the screen.
             bar.transform.localScale = new Vector3(0, barWidth, 0.1f);
+            scalesAlongX = true;
             bar.transform.parent = this.transform;
 
             MeshFilter meshFilter = bar.GetComponent<MeshFilter>();
@@ -101,8 +103,8 @@ namespace Scripts.Controls
         }
 
         /// <summary>
-        /// Animated mode tweens local x to barHeight, which matches the texture overload's rotated
-        /// bar. The instant path sets local y instead, which matches the colour overload.
+        /// Animated mode tweens local x to barHeight for the texture overload's rotated bar and
+        /// local y for the colour overload. The instant path sets local y, which matches the colour overload.
         /// </summary>
         public void animate(bool animated) 
         {
@@ -110,7 +112,7 @@ namespace Scripts.Controls
             {
                 iTween.ScaleTo(this.bar, new Hashtable()
                 {
-                    {"x",this.barHeight},
+                    {scalesAlongX ? "x" : "y",this.barHeight},
                     {"time", this.animationTime},
                     {"delay", this.delayTime},
                     {"easetype", iTween.EaseType.easeInOutQuad}
