@@ -236,6 +236,12 @@ namespace Scripts.Controls
                     this.label.Text = this.defaultLabel;
                 }
             }
+            else if (this.disabledTextureGo.activeSelf)
+            {
+                this.disabledTextureGo.SetActive(false);
+                this.mouseDownTextureGo.SetActive(this._isOpen);
+                this.mouseUpTextureGo.SetActive(!this._isOpen);
+            }
 
         }
 
