@@ -51,9 +51,11 @@ public class iTween : MonoBehaviour
     /// <summary>Gets a GameObject ready for tweens; nothing to prepare here.</summary>
     public static void Init(GameObject target) { }
 
-    public static void Stop()
+    /// <summary>Stops the tweens on target, and on its children with includechildren.</summary>
+    public static void Stop(GameObject target, bool includechildren)
     {
-        foreach (iTween t in live.ToArray()) if (t != null) { t.args = null; Destroy(t); }
+        foreach (iTween t in live.ToArray())
+            if (t != null && (t.gameObject == target || includechildren && t.transform.IsChildOf(target.transform))) { t.args = null; Destroy(t); }
     }
 
     public static void MoveTo(GameObject target, Hashtable args) { Launch(target, args, "move", "to"); }

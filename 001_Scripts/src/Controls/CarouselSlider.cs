@@ -341,6 +341,7 @@ namespace Scripts.Controls
                                   new Hashtable()
                     {
                         { "x", this.originalImage.transform.localPosition.x },
+                        { "islocal", true },
                         { "time", this.animationTime },
                         { "easetype", iTween.EaseType.easeInOutQuad }
                     });
@@ -367,6 +368,7 @@ namespace Scripts.Controls
                     iTween.MoveTo(this.originalImage.gameObject, new Hashtable()
                     {
                         { "x", newPos},
+                        { "islocal", true },
                         { "time", this.animationTime },
                         { "easetype", iTween.EaseType.easeInOutQuad },
                         { "oncomplete", "animationComplete" },
@@ -398,11 +400,12 @@ namespace Scripts.Controls
         /// </summary>
         private void animationComplete()
         {
-            // This stops every running iTween, not only this control's tweens. Errors are ignored
+            // This stops the running iTweens of both images only. Errors are ignored
             // so the cleanup still runs.
             try
             {
-                iTween.Stop();
+                iTween.Stop(this.originalImage.gameObject, true);
+                iTween.Stop(this.altImage.gameObject, true);
             }
             catch (Exception)
             {
