@@ -85,8 +85,8 @@ namespace Scripts.Controls
 						content = new EtiquetasModel(CodPantalla.planesFamilia,"btnVerDist").valor;
 				}
 				MyColorButton pagoBtn = MyGameObject.Instantiate<MyColorButton>();
-				// vigenciaConsumoContainer must not be null here, or ToLowerInvariant throws.
-				pagoBtn.create(content.Replace("@valor",vigenciaConsumoContainer.ToLowerInvariant()), MyColorButton.ButtonColor.EmptyGreen , 0.48f);
+				// A null vigenciaConsumoContainer fills @valor with an empty string.
+				pagoBtn.create(content.Replace("@valor",(vigenciaConsumoContainer ?? string.Empty).ToLowerInvariant()), MyColorButton.ButtonColor.EmptyGreen , 0.48f);
 				pagoBtn.createColiderBackground ();
 				pagoBtn.TapEvent += (MyGameObject sender, EventArgs e) => {
 					if(dthItem){
@@ -177,9 +177,9 @@ namespace Scripts.Controls
 				
 				PlanesFamiliaPage.TipoBolsa tipoBolsa = PlanesFamiliaPage.TipoBolsa.Datos;
 				bool valid = false;
-				// The regex matched an upper-cased value, but this switch is case-sensitive; any
-				// other casing sets nothing and the method returns without navigating.
-				switch(consumo.tipoConsumo)
+				// The regex matched an upper-cased value, so this switch compares the upper-cased
+				// value too.
+				switch(consumo.tipoConsumo.ToUpperInvariant())
 				{
 				case "DATOS COMPARTIDOS":
 					valid = true;
