@@ -156,14 +156,18 @@ namespace Scripts.Controls
                     LineasSecundaria linea = etiqueta.lineasSecundarias.FirstOrDefault(x =>
                                     x.tipoLinea.ToUpperInvariant().Equals("PRINCIPAL"));
 
-                    if (!string.IsNullOrEmpty(linea.formatoCantidadDisponible))
+                    if (linea != null && !string.IsNullOrEmpty(linea.formatoCantidadDisponible))
                     {
                         // The available amount is split on spaces into tokens, such as a number
                         // and its unit. Each token becomes its own label in the row.
                         formatoCantidadDisponible = linea.formatoCantidadDisponible.Trim().Split(' ');
                     }
+                    else if (linea == null && !string.IsNullOrEmpty(etiqueta.formatoCantidadDisponible))
+                    {
+                        formatoCantidadDisponible = etiqueta.formatoCantidadDisponible.Trim().Split(' ');
+                    }
 
-                    btnFormat = linea.formatoCantidadInicial;
+                    btnFormat = linea != null ? linea.formatoCantidadInicial : etiqueta.formatoCantidadInicial;
                 }
                 else
                 {
@@ -221,7 +225,7 @@ namespace Scripts.Controls
                 for (int j = 0; j < (consumoDetalle == null ? 0 : consumoDetalle.Count); j++)
                 {
                     if (consumoDetalle[j].flagInfinito != null && consumoDetalle[j].tipoAgrupacion.Equals("3") && consumoDetalle[j].flagInfinito.Equals("1")
-                        && consumoDetalle[j].flagDefaultInfinito.Equals("1"))
+                        && "1".Equals(consumoDetalle[j].flagDefaultInfinito))
                     {
                         defaultTipoConsumo = consumoDetalle[j].tipoConsumo;
                         infinityDefault = true;
