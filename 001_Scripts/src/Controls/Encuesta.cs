@@ -7,6 +7,7 @@ using Scripts.MyLibs.MyStyle;
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace Scripts.Controls
@@ -247,6 +248,13 @@ namespace Scripts.Controls
                     }
                     else if (respuestasCliente[offsetPregunta].tipo == TipoPregunta.Abierta)
                     {
+                        string patron = respuestasCliente[offsetPregunta].expresionRegular;
+                        if (patron != null && patron.Trim().Length > 0 && !Regex.IsMatch(preguntaAbierta.Text ?? string.Empty, patron))
+                        {
+                            MyMessageBox.Notification(pantalla.getEtiqueta("errorRespusestaInvalida").valor, "Aceptar", "Cybeno", null);
+                            correctCenter();
+                            return;
+                        }
                         respuestasCliente[offsetPregunta].respuesta = preguntaAbierta.Text;
                     }
 
@@ -421,8 +429,8 @@ namespace Scripts.Controls
 
                 cuerpoPregunta.AddChildren(preguntaAbierta);
                 formulario.addValidator(preguntaAbierta, new RequiredValidator(pantalla.getEtiqueta("errorEncuesta").valor));
-                // When a regular expression is present, only a second required check is added; the
-                // pattern itself is not applied.
+                // When a regular expression is present, a second required check is added here; the
+                // pattern itself is applied in validatePregunta.
                 if (respuestasCliente[offsetPregunta].expresionRegular != null && respuestasCliente[offsetPregunta].expresionRegular.Trim().Length > 0)
                 {
                     formulario.addValidator(preguntaAbierta, new RequiredValidator(pantalla.getEtiqueta("errorRespusestaInvalida").valor));
