@@ -152,7 +152,8 @@ namespace Scripts.Controls
               CybenoTvStage01Page page = MyGameObject.Instantiate<CybenoTvStage01Page>();
               // Change-plan also passes the current package code, taken from rootObject.planActivo
               // when the button is tapped.
-              page.paqueteActual = rootObject.planActivo.codigoPaquete;
+              if (rootObject.planActivo != null)
+                page.paqueteActual = rootObject.planActivo.codigoPaquete;
               page.create(ref form, rtObject, CybenoTvStage01Page.OpType.CambioPlan);
               Navigation.navigateForwardTo(page);
             };
@@ -179,11 +180,11 @@ namespace Scripts.Controls
       // is non-null here; a null decoder list simply shows no decoder rows.
       if (rootObject.decosContratados != null) {
         // Puts decoders whose tipoEquipo is "P" ahead of the rest so the main unit is listed
-        // first. Any pair where either side has a null tipoEquipo compares as equal, and List.Sort
+        // first. Any pair where either side is null or has a null tipoEquipo compares as equal, and List.Sort
         // is not stable, so the order among equal entries is not preserved.
         rootObject.decosContratados.Sort(delegate(RequestObtenerInfoClienteBackgroundDTH.DecoContratado x, RequestObtenerInfoClienteBackgroundDTH.DecoContratado y)
         {
-          if (x.tipoEquipo==null || y.tipoEquipo == null)
+          if (x == null || y == null || x.tipoEquipo==null || y.tipoEquipo == null)
             return 0;
           else if (x.tipoEquipo.Equals("P") && !y.tipoEquipo.Equals("P"))
             return -1;
