@@ -39,8 +39,8 @@ namespace Scripts.Controls
             }
 
 
-            // Text after the last tag is never captured, because the lazy post group matches
-            // empty.
+            // The lazy post group matches empty, so text after the last tag is added after the
+            // loop.
             MatchCollection matches = rgx.Matches(text);
             if (matches.Count > 0)
             {
@@ -73,6 +73,12 @@ namespace Scripts.Controls
                         }
                         this.addTextboxToVs(tmpPost);
                     }
+                }
+                Match lastMatch = matches[matches.Count - 1];
+                string tail = text.Substring(lastMatch.Index + lastMatch.Length);
+                if (tail.Trim().Length > 0)
+                {
+                    this.addTextboxToVs(tail.Replace(escapeString, "\n"));
                 }
             }
             else
