@@ -69,12 +69,13 @@ namespace Scripts.Controls
 
 				if (!isNew) {
 
-					// This selection drops the state filter, so it takes the highest id among all
-					// subscriptions for this phone, which need not be the active one found above.
+					// This selection applies the same state filter, so it takes the highest id among
+					// the active subscriptions for this phone.
 					// First() cannot throw here because the Any check already proved at least one
 					// match.
 					suscripcion = consultaCobroRecurrenteRootObject.suscripcion.Where(x => 
 						x.numTelefonoDestino.ToString ().Equals (Session.telefono)
+						&& x.descripcionEstado != null && x.descripcionEstado.ToUpperInvariant ().Equals ("ACTIVO")
 					).OrderByDescending(x => 
 						x.id
 					).First();
@@ -325,10 +326,10 @@ namespace Scripts.Controls
 				options.Add(new BaseDropDown.DropDownOption("1", pantalla.getEtiqueta("labelActivo").valor));
 				options.Add(new BaseDropDown.DropDownOption("0", pantalla.getEtiqueta("labelInactivo").valor));
 
-				// This comparison is exact and case-sensitive, unlike the ToUpperInvariant test
-				// that decided isNew, so a state such as "Activo" preselects "0" (inactive).
-				estadoDropDown = BaseSpriteDropDown.create<SingleSpriteDropDown,CybenoBlackTextBox>(options, suscripcion.descripcionEstado.Equals("ACTIVO") ? "1" : "0" , null,  BaseSpriteDropDown.ButtonConfiguration.MediumWhite);
-				estadoDropDown.setKey(suscripcion.descripcionEstado.Equals("ACTIVO") ? "1" : "0");
+				// This comparison ignores letter case, like the ToUpperInvariant test that decided
+				// isNew, so a state such as "Activo" preselects "1" (active).
+				estadoDropDown = BaseSpriteDropDown.create<SingleSpriteDropDown,CybenoBlackTextBox>(options, suscripcion.descripcionEstado != null && suscripcion.descripcionEstado.ToUpperInvariant().Equals("ACTIVO") ? "1" : "0" , null,  BaseSpriteDropDown.ButtonConfiguration.MediumWhite);
+				estadoDropDown.setKey(suscripcion.descripcionEstado != null && suscripcion.descripcionEstado.ToUpperInvariant().Equals("ACTIVO") ? "1" : "0");
 				estadoDropDown.MarginProperty.Top = marginTop;
 				estadoDropDown.labelColor = MyColors.blue;
 				estadoDropDown.textAlignment = CCText.AlignmentMode.Left;
