@@ -71,6 +71,7 @@ namespace Scripts.Controls {
                 // laid out without a picture; the exception is swallowed on purpose so a bad image
                 // never blocks the message.
                 nova = Convert.FromBase64String(imagenRecibida);
+                if (nova.Length == 0) { nova = null; }
             }catch(Exception e) { }
 
             PantallaModel modeloPantalla = new PantallaModel(CodPantalla.menuPrincipal);
