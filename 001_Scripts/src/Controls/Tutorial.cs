@@ -105,7 +105,7 @@ namespace Scripts.Controls
 				DestroyImmediate(textBox.gameObject);
 			}
 			
-			Vector3 localPlanePosition = target.transform.TransformPoint(target.transform.localPosition.x, target.transform.localPosition.y, 0);
+			Vector3 localPlanePosition = new Vector3(target.transform.position.x, target.transform.position.y, 0);
 	
 			// Left plane width runs from the screen's left edge to the target's left edge.
 			Vector2 planeDiemntions = new Vector2(localPlanePosition.x - bottomLeft.x - target.ActualDimentions.x / 2, screenDimentions.y);
@@ -120,7 +120,7 @@ namespace Scripts.Controls
 			/*****************************************************
 			 * RIGHT PLANE
 			 * ***************************************************/
-			planeDiemntions = new Vector2(topRight.x + localPlanePosition.x, screenDimentions.y);
+			planeDiemntions = new Vector2(topRight.x - localPlanePosition.x - target.ActualDimentions.x / 2, screenDimentions.y);
 
 			planePostition = new Vector3(target.transform.localPosition.x + target.ActualDimentions.x / 2 + planeDiemntions.x / 2, 0,  0.5f);
 		
