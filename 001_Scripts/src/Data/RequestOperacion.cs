@@ -30,6 +30,7 @@ namespace Scripts.Data
         private string _loadingLabel = string.Empty;
         protected int servidorActual;
         private WWW webClient;
+        private Dictionary<string, string> requestHeaders;
         private MyMessageBox dialogo = null;
 
         //Methodssss
@@ -212,6 +213,7 @@ namespace Scripts.Data
         /// </typeparam>
         public void init<T>(Dictionary<string, string> headersMC = null)
         {
+            requestHeaders = null;
             if (headersMC != null)
             {
                 var cloneHeaders = new Dictionary<string, string>();
@@ -219,6 +221,7 @@ namespace Scripts.Data
                 {
                     cloneHeaders.Add(kVPair.Key, kVPair.Value);
                 }
+                requestHeaders = cloneHeaders;
             }
 
             var performRequest = true;
@@ -264,7 +267,7 @@ namespace Scripts.Data
                     {
                         dialogo = MyMessageBox.Loading(loadingLabel, null, null, forcedTitle, forceHideLoadingIcon);
                     }
-                    webClient = new WWW(servidores[servidorActual].direccion + uri);
+                    webClient = crearWWW();
                     Coroutiner.StartCoroutine(waitRequestOperacion<T>(webClient));
                 }
                 else
@@ -296,6 +299,12 @@ namespace Scripts.Data
         {
             yield return true;
             webRequestParsedCallback();
+        }
+
+        private WWW crearWWW()
+        {
+            var url = servidores[servidorActual].direccion + uri;
+            return requestHeaders == null ? new WWW(url) : new WWW(url, null, requestHeaders);
         }
 
         private IEnumerator waitRequestOperacion<T>(WWW www)
@@ -346,7 +355,7 @@ namespace Scripts.Data
                             reintentoLabel = reintentoLabel.Replace("@valor",
                                 numReintento + "/" + Script.maxReintentosOperacion);
                             dialogo.Text = reintentoLabel;
-                            webClient = new WWW(servidores[servidorActual].direccion + uri);
+                            webClient = crearWWW();
                             Coroutiner.StartCoroutine(waitRequestOperacion<T>(webClient));
                         }
                     }
