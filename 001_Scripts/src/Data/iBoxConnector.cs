@@ -34,7 +34,7 @@ namespace Scripts.Data
 				sourcePath = System.IO.Path.Combine(global::UnityEngine.Application.streamingAssetsPath, DBNAME);
 				filePath = System.IO.Path.Combine(global::UnityEngine.Application.persistentDataPath, DBNAME);
 
-				if(!File.Exists(filePath)) { 
+				if(!File.Exists(filePath) && global::UnityEngine.Application.platform == RuntimePlatform.Android) { 
 					// On Android the seed database sits inside the APK, so it is read through a
 					// jar URL, blocking until it loads.
 					WWW loader = new WWW("jar:file://" + global::UnityEngine.Application.dataPath + "!/assets/" + DBNAME);
