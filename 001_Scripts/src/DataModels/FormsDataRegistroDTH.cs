@@ -192,9 +192,8 @@ namespace Scripts.DataModels
         public double getPrecioDecoPorTipo(string tipo){
 
 
-			// Checks the shared instance but then reads this object's array, so both must be the
-			// same object for the guard to hold.
-			if(getInstance().decodificadores == null){
+			// Checks and reads this object's own array.
+			if(this.decodificadores == null){
 				return 0;	
 			}
 
