@@ -87,6 +87,7 @@ namespace Scripts.DataModels
             catch (Exception e)
             {
                 MyLibs.MyHelpers.WriteLog(e);
+                throw;
             }
         }
 
