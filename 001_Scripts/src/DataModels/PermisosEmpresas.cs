@@ -30,6 +30,7 @@ namespace Scripts.DataModels
             }
             catch (Exception ex)
             {
+                MyLibs.MyHelpers.WriteLog(ex);
             }
         }
 
@@ -55,7 +56,7 @@ namespace Scripts.DataModels
             }
             catch (Exception ex)
             {
-                
+                MyLibs.MyHelpers.WriteLog(ex);
             }
         }
 
