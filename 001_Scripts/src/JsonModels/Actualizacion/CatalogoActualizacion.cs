@@ -164,13 +164,13 @@ namespace Scripts.JsonModels.Actualizacion
                            continue;
                         }
 
-                     // A blank areaPais or cod_uso is stored as 0; any other text that is not a
-                     // whole number throws FormatException from int.Parse.
+                     // A missing or blank areaPais or cod_uso, or text that is not a whole number,
+                     // is stored as 0.
                      CatalogosModel ca = new CatalogosModel(
                                                                 f.nombreCatalogo,
                                                                 f.servicioCatalogo,
-                                                                f.areaPais.Trim().Length == 0 ? 0 : int.Parse(f.areaPais),
-                                                                f.cod_uso.Trim().Length == 0 ? 0 : int.Parse(f.cod_uso));
+                                                                parseEntero(f.areaPais),
+                                                                parseEntero(f.cod_uso));
                      ca.insert();
                   }
 
@@ -421,6 +421,15 @@ namespace Scripts.JsonModels.Actualizacion
             CatalogoActualizacion.actualizacionEnProceso = false;
             this.processCompleted();
          }
+      }
+
+      /// <summary>
+      /// Parses a whole number, giving 0 for missing, blank or non-numeric text.
+      /// </summary>
+      private static int parseEntero(string valor)
+      {
+         int resultado;
+         return valor != null && int.TryParse(valor.Trim(), out resultado) ? resultado : 0;
       }
 
       /// <summary>
