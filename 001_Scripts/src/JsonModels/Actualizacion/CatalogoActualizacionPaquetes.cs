@@ -107,6 +107,12 @@ namespace Scripts.JsonModels.Actualizacion
                 catch (Exception)
                 {
                     updateCompleted = false;
+                    if (callback != null)
+                    {
+                        Action pendingCallback = callback;
+                        callback = null;
+                        pendingCallback();
+                    }
                 }
             }
             else
@@ -168,8 +174,9 @@ namespace Scripts.JsonModels.Actualizacion
 
             if (callback != null)
             {
-                callback();
+                Action pendingCallback = callback;
                 callback = null;
+                pendingCallback();
             }
         }
 
