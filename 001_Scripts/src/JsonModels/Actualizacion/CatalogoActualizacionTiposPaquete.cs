@@ -53,7 +53,7 @@ namespace Scripts.JsonModels.Actualizacion
                     // Package types are replaced only when the reply holds at least one type.
                     if (tiposPaquete != null && tiposPaquete.retorno != null && tiposPaquete.retorno.Count > 0)
                     {
-                        TiposPaqueteModel.deleteAll(catalogo.codPais);
+                        var nuevos = new List<TiposPaqueteModel>();
                         foreach (var tipoPaquete in tiposPaquete.retorno)
                         {
                             byte[] imageBytes = null;
@@ -72,7 +72,12 @@ namespace Scripts.JsonModels.Actualizacion
                             tpm.nombre = tipoPaquete.nombre;
                             tpm.image = imageBytes;
                             tpm.orden = tipoPaquete.orden;
-                            tpm.insert();
+                            nuevos.Add(tpm);
+                        }
+                        TiposPaqueteModel.deleteAll(catalogo.codPais);
+                        foreach (var nuevo in nuevos)
+                        {
+                            nuevo.insert();
                         }
                     }
                     updateCompleted = true;
