@@ -510,12 +510,13 @@ namespace Scripts.MyLibs
 				}
 
 				// The number is the first one in the text. The unit is the text after the first
-				// space, or everything after the first character when there is no space. For
+				// space, or the text after the number when there is no space. For
 				// example, "4GB" gives {"4", "GB"}, and "300 MB" gives {"300", "MB"}.
 				string numberSpeed  = obtenerNumeroRegExp(valor);
 				int posicionEspacio = valor.IndexOf(" ", StringComparison.InvariantCulture);
 				if(posicionEspacio == -1){
-					posicionEspacio = 0;
+					int posicionNumero = valor.IndexOf(numberSpeed, StringComparison.InvariantCulture);
+					posicionEspacio = posicionNumero >= 0 ? posicionNumero + numberSpeed.Length - 1 : 0;
 				}
 				string strSpeed = valor.Substring(posicionEspacio + 1);
 				
