@@ -360,12 +360,12 @@ namespace Scripts.MyLibs
 
         public static string getUrlCalcualrSaldoDatosPortar(int tipo, float cantidad)
         {
-            return "/director/recargas/calcularaprovisionamientoport/" + Session.codPais + "/" + Session.telefono + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + tipo.ToString() + "/" + cantidad.ToString("0.00") + "/" + Uri.EscapeDataString(Session.token);
+            return "/director/recargas/calcularaprovisionamientoport/" + Session.codPais + "/" + Session.telefono + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + tipo.ToString() + "/" + cantidad.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "/" + Uri.EscapeDataString(Session.token);
         }
 
         public static string getUrlRealizarAjustePortabilidad(int tipo, float cantidad)
         {
-            return "/director/recargas/realizarajusteport/" + Session.codPais + "/" + Session.telefono + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + tipo.ToString() + "/" + cantidad.ToString("0.00") + "/" + Uri.EscapeDataString(Session.token);
+            return "/director/recargas/realizarajusteport/" + Session.codPais + "/" + Session.telefono + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + tipo.ToString() + "/" + cantidad.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "/" + Uri.EscapeDataString(Session.token);
         }
 
         public static string getUrlSaldoPostpagoPrepagado()
@@ -563,7 +563,7 @@ namespace Scripts.MyLibs
 
         public static string getUrlPlanesAlaMedidaAsignacionSaldo(string numDestino, float montoDistribuir)
         {
-            return "/director/misservicios/asignacionsaldos/" + Session.codPais + "/" + Session.telefono + "/" + Session.telefono + "/" + numDestino + "/" + montoDistribuir + "/" + "ELREVAN" + "/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + Uri.EscapeDataString(Session.token);
+            return "/director/misservicios/asignacionsaldos/" + Session.codPais + "/" + Session.telefono + "/" + Session.telefono + "/" + numDestino + "/" + montoDistribuir.ToString(System.Globalization.CultureInfo.InvariantCulture) + "/" + "ELREVAN" + "/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + Uri.EscapeDataString(Session.token);
         }
 
         public static string getUrlObtenerCodigoCaptcha()
