@@ -8,6 +8,7 @@ using Scripts.JsonModels.Operacion;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -145,8 +146,8 @@ namespace Scripts.Pages
             input.LostFocus += (Gui3D.Base.TextInput sender) =>
             {
                 float valor = 0;
-                float.TryParse(sender.Text, out valor);
-                sender.Text = valor.ToString("#0.00");
+                float.TryParse(sender.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out valor);
+                sender.Text = valor.ToString("#0.00", CultureInfo.InvariantCulture);
             };
 
             formulario.addValidator(input, new RequiredValidator(p.getEtiqueta("mensajeSaldoVacio").valor));
@@ -158,9 +159,9 @@ namespace Scripts.Pages
                 {
                     return false;
                 }
-                // float.Parse runs against the current culture, so a separator that differs from
-                // the one ToString wrote can throw here.
-                return (float.Parse(input.Text) != 0);
+                // The text is read with the invariant culture, matching the dot the focus handler writes.
+                float monto;
+                return float.TryParse(input.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out monto) && (monto != 0);
             }, p.getEtiqueta("mensajeSaldoVacio").valor));
             formulario.addValidator(input, new CustomValidator(() =>
             {
@@ -170,7 +171,12 @@ namespace Scripts.Pages
                 }
                 // With no available balance the ceiling is -1, so every positive amount fails as
                 // exceeding the balance.
-                return float.Parse(input.Text) <= (rootObject.saldoDisponibleAsignacionSaldos.HasValue ? rootObject.saldoDisponibleAsignacionSaldos.Value : -1);
+                float monto;
+                if (!float.TryParse(input.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out monto))
+                {
+                    return false;
+                }
+                return monto <= (rootObject.saldoDisponibleAsignacionSaldos.HasValue ? rootObject.saldoDisponibleAsignacionSaldos.Value : -1);
             }, p.getEtiqueta("mensajeSaldoExcedente").valor));
 
             fieldStack.AddChildren(input);
@@ -189,7 +195,7 @@ namespace Scripts.Pages
                 {
                     // The amount is parsed once here and the same value feeds both the
                     // confirmation text and the request URL, so what is confirmed is what is sent.
-                    float valor = float.Parse(input.Text);
+                    float valor = float.Parse(input.Text, NumberStyles.Float, CultureInfo.InvariantCulture);
                     // @valor and @telefono are placeholders in the label text; both must stay in
                     // the label for the confirmation to show the amount and line.
                     MyMessageBox.Question(p.getEtiqueta("mensajeConfirmacionAsignacion").valor.Replace("@valor", "$ " + valor.ToString("#0.00")).Replace("@telefono", lineasDisponibles.Text)).Callback +=
