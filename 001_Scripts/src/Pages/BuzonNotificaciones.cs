@@ -164,9 +164,9 @@ namespace Scripts.Pages
                             if (query.Length == 0 || r.asunto.ToUpperInvariant().Contains(query))
                             {
                                 SubMenuItem si = MyGameObject.Instantiate<SubMenuItem>();
-                                // Unread items ("NO") are drawn blue and all others white; a null
-                                // leido throws here.
-                                if (r.leido.Equals("NO"))
+                                // Unread items ("NO") are drawn blue and all others white, including
+                                // a null leido.
+                                if ("NO".Equals(r.leido))
                                 {
                                     si.create(r.asunto, null, SubMenuItem.SubMenuItemColor.Blue, null);
                                 }
