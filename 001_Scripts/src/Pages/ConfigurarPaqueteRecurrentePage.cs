@@ -38,12 +38,12 @@ namespace Scripts.Pages
         /// <summary>
         /// When the user returns from another page, for example after managing cards, the card list
         /// is reloaded and the first active card is selected. This happens only when the add-on
-        /// allows credit cards, and it assumes tarjetasComboBox was created.
+        /// allows credit cards and tarjetasComboBox was created.
         /// </summary>
         public override void navigatedBackToPage()
         {
             base.navigatedBackToPage();
-            if (paquete.aplicaTarjetaCredito == 1)
+            if (paquete.aplicaTarjetaCredito == 1 && this.tarjetasComboBox != null)
             {
                 RequestConsultarTarjetasAfiliadas.PostRootObject postRootObject = new RequestConsultarTarjetasAfiliadas.PostRootObject();
                 postRootObject.canal = "ELREVAN";
