@@ -231,7 +231,7 @@ namespace Scripts.Pages
                                         listaReferidosIndex.Add(referido.numReferido);
                                         listaReferidosName.Add(referido.nomReferido);
                                         listaReferidosPremio.Add(referido.premioId);
-                                        listaReferidoFecha.Add(referido.fechaPremiacion);
+                                        listaReferidoFecha.Add(referido.fechaPremiacion ?? string.Empty);
                                     }
                                 }
                                 else if (referido.fechaPortabilidad == null || referido.fechaPortabilidad.Trim().Length == 0)
@@ -239,7 +239,7 @@ namespace Scripts.Pages
                                     listaReferidosIndex.Add(referido.numReferido);
                                     listaReferidosName.Add(referido.nomReferido);
                                     listaReferidosPremio.Add(referido.premioId);
-                                    listaReferidoFecha.Add(referido.fechaPremiacion);
+                                    listaReferidoFecha.Add(referido.fechaPremiacion ?? string.Empty);
                                 }
                             }
                         }
