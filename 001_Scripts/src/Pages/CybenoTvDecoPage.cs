@@ -18,8 +18,8 @@ namespace Scripts.Pages
     public class CybenoTvDecoPage : MyPage
     {
         /// <summary>
-        /// Index into imgsDecos and decodificadores of the chosen main decoder; -1 when the
-        /// response had no decos list.
+        /// Index into imgsDecos of the chosen main decoder; -1 when the response had no decos
+        /// list or no main decoder tile.
         /// </summary>
         int decoSelected;
         CuadroDeco[] imgsDecos;
@@ -185,6 +185,10 @@ namespace Scripts.Pages
                 foreach (var imgDeco in imgsDecos)
                 {
                     imgDeco.ActualDimentions = new Vector3(imgDeco.ActualDimentions.x, maxHeigth, imgDeco.ActualDimentions.z);
+                }
+                if (imgsDecos.Count == 0)
+                {
+                    decoSelected = -1;
                 }
             }
             this.imgsDecos = imgsDecos.ToArray();
@@ -379,14 +383,18 @@ namespace Scripts.Pages
             if (formsData != null)
             {
                 var deco = formsData.decodificador;
-                if (deco != null)
+                if (deco != null && decodificadores != null)
                 {
                     var i = 0;
                     var key = deco.cod_articulo;
-                    // The match is searched in decodificadores, but that index is used on
-                    // imgsDecos, so the two agree only under the ordering noted above.
+                    // The match is searched among the decos that got a tile, so i counts tiles
+                    // and is used directly on imgsDecos.
                     foreach (var decodificador in decodificadores)
                     {
+                        if (string.IsNullOrEmpty(decodificador.titulo) || string.IsNullOrEmpty(decodificador.descripcion) || !decodificador.tipo_equipo.Equals("P"))
+                        {
+                            continue;
+                        }
                         if (key == decodificador.cod_articulo)
                         {
                             if (decoSelected != -1)
@@ -454,9 +462,24 @@ namespace Scripts.Pages
             int cantidadSimple;
             int cantidadHibrido;
             FormsDataRegistroDTH.getInstance().registrarDecodificadores(
-            decoSelected != -1 ? decodificadores[decoSelected] : null,
+            decoSelected != -1 ? decoDeCuadro(decoSelected) : null,
             txtSimple != null ? (int.TryParse(txtSimple.ChosenKey, out cantidadSimple) ? cantidadSimple : 0) : 0,
             txtHibrido != null ? (int.TryParse(txtHibrido.ChosenKey, out cantidadHibrido) ? cantidadHibrido : 0) : 0, decodificadores != null ? decodificadores : null);
+        }
+
+        /// <summary>
+        /// Returns the deco shown in the tile at the given index of imgsDecos.
+        /// </summary>
+        private Deco decoDeCuadro(int indice)
+        {
+            foreach (var deco in decodificadores)
+            {
+                if (!string.IsNullOrEmpty(deco.titulo) && !string.IsNullOrEmpty(deco.descripcion) && deco.tipo_equipo.Equals("P") && indice-- == 0)
+                {
+                    return deco;
+                }
+            }
+            return null;
         }
     }
 }
