@@ -36,6 +36,7 @@ namespace Scripts.Pages
         private RequestConsultarTarjetasAfiliadas.RootObject rootTarjetasAfiliadas;
         private RequestConsultarTarjetasAfiliadasPGP.RootObject rootTarjetasAfiliadasPGP;
         private RequestCrearUsuario requestUsuario;
+        private int intentoPgp;
 
         public CybenoTvPagoContadoPage()
         {
@@ -572,7 +573,7 @@ namespace Scripts.Pages
                 // This currency comes from the decoder, while the amount line on the page uses the
                 // package's currency. There is no space between currency and amount, so USD and
                 // 25.5 give "USD25.50".
-                var moneda = FormsDataRegistroDTH.getInstance().decodificador.moneda;
+                var moneda = FormsDataRegistroDTH.getInstance().decodificador != null ? FormsDataRegistroDTH.getInstance().decodificador.moneda : string.Empty;
                 moneda = !string.IsNullOrEmpty(moneda) ? moneda : string.Empty;
                 var body = pantalla.getEtiqueta("confirmarVenta").valor.Replace("@valor", moneda + monto.ToString("0.00"));
                 var msg = MyMessageBox.Question(body);
@@ -630,7 +631,7 @@ namespace Scripts.Pages
 
                 // This flow mirrors the right tab, but it confirms the new-card type and then goes
                 // through the gateway.
-                var moneda = FormsDataRegistroDTH.getInstance().decodificador.moneda;
+                var moneda = FormsDataRegistroDTH.getInstance().decodificador != null ? FormsDataRegistroDTH.getInstance().decodificador.moneda : string.Empty;
                 moneda = !string.IsNullOrEmpty(moneda) ? moneda : string.Empty;
                 var body = pantalla.getEtiqueta("confirmarVenta").valor.Replace("@valor", moneda + monto.ToString("0.00"));
                 var msg = MyMessageBox.Question(body);
@@ -960,11 +961,15 @@ namespace Scripts.Pages
                         }
                         postData.AppendFormat("IDUSUARIO={0}", response.parametros.idUsuario);
 
-                        // A handler is added on every payment attempt and never removed. A second
-                        // attempt on the same page therefore runs the earlier handlers again for
-                        // the same callback.
+                        // A handler is added on every payment attempt. Only the handler of the
+                        // latest attempt acts; earlier ones return without doing anything.
+                        var intento = ++intentoPgp;
                         webView.OnCompleted += (webViewSender, webViewEventArgs) =>
                             {
+                                if (intento != intentoPgp)
+                                {
+                                    return;
+                                }
                                 if (webViewEventArgs != null && webViewEventArgs.Object != null)
                                 {
                                     var urlCallBacked = (string)webViewEventArgs.Object;
