@@ -433,7 +433,7 @@ namespace Scripts.Pages
 			rootObject.importeTotal = monto.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			// The instalment count sent is the key of the selected radio, which is the raw period
 			// string.
-			rootObject.numCuotas = opt.getSelectedSibling().key;
+			rootObject.numCuotas = opt != null && opt.getSelectedSibling() != null ? opt.getSelectedSibling().key : "0";
 
 			try{
 				requestCredix = new RequestCredixDTH
