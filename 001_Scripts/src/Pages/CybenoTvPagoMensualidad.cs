@@ -29,6 +29,7 @@ namespace Scripts.Pages
 		RequestConsultarTarjetasAfiliadas.RootObject rootTarjetasAfiliadas;
 		RequestConsultarTarjetasAfiliadasPGP.RootObject rootTarjetasAfiliadasPGP;
 		RequestCrearUsuario requestUsuario;
+		private EventHandler<Sharer.CompletedEventArgs> webViewCompletadoHandler;
 
 		public CybenoTvPagoMensualidad () {
 		}
@@ -427,7 +428,12 @@ namespace Scripts.Pages
 					}
 					postParameters.AppendFormat ("IDUSUARIO={0}", requestPGPRootObject.parametros.idUsuario);
 					
-					webView.OnCompleted += (object webViewSender, Sharer.CompletedEventArgs webViewEventArgs) =>{
+					// The handler of an earlier opening that never reached the return address is removed
+					// first; MyWebView clears it itself after a completion.
+					if(webViewCompletadoHandler != null){
+						webView.OnCompleted -= webViewCompletadoHandler;
+					}
+					webViewCompletadoHandler = (object webViewSender, Sharer.CompletedEventArgs webViewEventArgs) =>{
 						if(webViewEventArgs != null && webViewEventArgs.Object != null){
 							string urlCallBacked = (string)webViewEventArgs.Object;
 							string codResultado = MyHelpers.getCodResultadoPGP(urlCallBacked);
@@ -489,6 +495,7 @@ namespace Scripts.Pages
 							MyMessageBox.Notification("Error MSJ: "+MyHelpers.codResultadoDefault, "Aceptar", "Cybeno");
 						}
 					};
+					webView.OnCompleted += webViewCompletadoHandler;
 					webView.Init (webView.gameObject.name, requestPGPRootObject.parametros.urlpgp, postParameters.ToString());
 				}, pantalla.getEtiqueta ("etiquetaRealizandoCobro").valor);
 			}
