@@ -280,7 +280,7 @@ namespace Scripts.Pages
             row.AddChildren(itemText);
             itemText = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
             string decodificadorPrecio = decodificador != null && decodificador.moneda != null ? decodificador.moneda : string.Empty;
-            decodificadorPrecio += " " + decodificador.precio.ToString("0.00");
+            decodificadorPrecio += " " + (decodificador != null ? decodificador.precio.ToString("0.00") : string.Empty);
             itemText.create(decodificadorPrecio
                 , width * 0.9f * 0.3f, 0);
             itemText.FontColor = MyColors.barGray;
