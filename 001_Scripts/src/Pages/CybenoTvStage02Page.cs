@@ -265,6 +265,7 @@ namespace Scripts.Pages
 		
 			MyCybenoTextInput txtNumIdentificacion = null;
 			SingleSpriteDropDown txtIdentificacion = null;
+			Dictionary<string, string> idDictionary = new Dictionary<string, string> ();
 		
 			// The ID document fields exist only for a logged-in new contract or a new plan. In
 			// every other case txtIdentificacion and txtNumIdentificacion stay null. The check
@@ -326,7 +327,6 @@ namespace Scripts.Pages
 				// Dictionary.Add throws on a duplicate code. Entries with an empty code or
 				// description are dropped, so an empty or null list leaves the dropdown with no
 				// options.
-				Dictionary<string, string> idDictionary = new Dictionary<string, string> ();
 				if (idRootObject != null && idRootObject.identificaciones != null) {
 					foreach (RequestObtenerTiposIdDTH.Identificacion map in idRootObject.identificaciones) {
 						if (!string.IsNullOrEmpty (map.codIdentificacion) && !string.IsNullOrEmpty (map.descripcion)) {
@@ -622,12 +622,12 @@ namespace Scripts.Pages
 			}
 		
 			tmpString = formData.cuentaTipoDocumento;
-			if (!string.IsNullOrEmpty (tmpString) && provinciaDictionary.ContainsKey (tmpString) && txtIdentificacion != null) {
+			if (!string.IsNullOrEmpty (tmpString) && idDictionary.ContainsKey (tmpString) && txtIdentificacion != null) {
 				txtIdentificacion.setKey (tmpString);
 			}
 		
 			tmpString = formData.cuentaNumeroDocumento;
-			if (!string.IsNullOrEmpty (tmpString) && provinciaDictionary.ContainsKey (tmpString) && txtNumIdentificacion != null) {
+			if (!string.IsNullOrEmpty (tmpString) && txtNumIdentificacion != null) {
 				txtNumIdentificacion.Text = tmpString;
 			}
 			
@@ -641,9 +641,13 @@ namespace Scripts.Pages
 					}
 				}
 			}
-			// Region options are filled after the layout is centred and after the saved-value
-			// restores above have run.
+			// Region options are filled after the layout is centred. The saved region is restored
+			// once they are set.
 			txtProvincia.setOptions (provinciaDictionary);
+			tmpString = formData.direccionProvincia;
+			if (!string.IsNullOrEmpty (tmpString) && provinciaDictionary.ContainsKey (tmpString)) {
+				txtProvincia.setKey (tmpString);
+			}
 			
 			
 			// Choosing a region empties canton, distrito and comuna and reloads cantons for that
