@@ -275,16 +275,16 @@ namespace Scripts.Pages.DataSharing
 
 
 
-                // If there are more pre-assigned numbers than fit, the list takes all the
+                // If there are more numbers than fit, the list takes all the
                 // available height and scrolls. Otherwise it is sized to its content: 3 numbers
                 // give 0.2181 × 3 + 0.2 = 0.8543.
-                if (listNumerosAsignados.Count > height)
+                if (this.listadoNumeros.phoneDto.Count > height)
                 {
                     numerosDisponibles.ActualDimentions = new Vector3(0.6f, mainStack.ActualDimentions.y - gridTitles.ActualDimentions.y - (label2.ActualDimentions.y + label2.MarginProperty.Bottom) - (label.ActualDimentions.y + label.MarginProperty.Bottom) - (botonera.ActualDimentions.y + menuStack.MarginProperty.Bottom) - (circleNavigationControl.ActualDimentions.y + circleNavigationControl.MarginProperty.Bottom));
                 }
                 else
                 {
-                    numerosDisponibles.ActualDimentions = new Vector3(0.6f, PHONE_HEIGHT * listNumerosAsignados.Count + 0.2f);
+                    numerosDisponibles.ActualDimentions = new Vector3(0.6f, PHONE_HEIGHT * this.listadoNumeros.phoneDto.Count + 0.2f);
                 }
                 
                 numerosDisponibles.MarginProperty.Right = 0.05f;
