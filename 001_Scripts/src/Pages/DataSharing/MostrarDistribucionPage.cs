@@ -174,7 +174,6 @@ namespace Scripts.Pages.DataSharing
 				
 				GameObject.DestroyImmediate(pivot);
 				wrapperExpandido = null;
-				isAnimating = false; 
 			}
 			
 			// Tapping the already open header only collapses it, through the else branch. Tapping
