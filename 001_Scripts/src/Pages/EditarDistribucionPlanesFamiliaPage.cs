@@ -289,12 +289,12 @@ namespace Scripts.Pages
 
                 stack = Instantiate<HorizontalStack>();
 
-                rightLowerTextBox = Instantiate<CybenoWhiteTextBox>();
-                rightLowerTextBox.create(pantalla.getEtiqueta("aplicaCambios").valor, ActualDimentions.x * margin * 0.5f, 0, 0);
-                rightLowerTextBox.FontSize = fontSize;
-                rightLowerTextBox.FontColor = MyColors.barGray;
-                rightLowerTextBox.AligmentMode = CCText.AlignmentMode.Left;
-                stack.AddChildren(rightLowerTextBox);
+                CybenoWhiteTextBox aplicaCambiosTextBox = Instantiate<CybenoWhiteTextBox>();
+                aplicaCambiosTextBox.create(pantalla.getEtiqueta("aplicaCambios").valor, ActualDimentions.x * margin * 0.5f, 0, 0);
+                aplicaCambiosTextBox.FontSize = fontSize;
+                aplicaCambiosTextBox.FontColor = MyColors.barGray;
+                aplicaCambiosTextBox.AligmentMode = CCText.AlignmentMode.Left;
+                stack.AddChildren(aplicaCambiosTextBox);
 
                 stack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
                 stack.ActualDimentions = new Vector3(ActualDimentions.x * margin, stack.ActualDimentions.y, stack.ActualDimentions.z);
@@ -555,10 +555,10 @@ namespace Scripts.Pages
                 }
 
                 leftUpperTextBox.Text = string.Format("{0:0.0} {1}", sumPercentages, bolsa.amountType);
-                rightUpperTextBox.Text = string.Format("{0:0.0} {1}", sum, bolsa.amountType);
-                // The split bar is scaled against maxPoints, which equals the amount when step is
-                // 1. With a main quota of 4 and maxPoints 10, it shows 40.
-                bar.setPercentage((int)(100 * ((sumPercentages * 1d) / (maxPoints * 1d))));
+                rightUpperTextBox.Text = string.Format("{0:0.0} {1}", sum * step, bolsa.amountType);
+                // The split bar is scaled against the whole allowance. With a main quota of 4 and
+                // an amount of 10, it shows 40.
+                bar.setPercentage((int)(100 * ((sumPercentages * 1d) / (bolsa._amount * 1d))));
             }
 
             correctCenter(false);
@@ -600,17 +600,17 @@ namespace Scripts.Pages
             PlanesFamiliaBarContainer principal = lineasDistribucion.GetComponentsInChildren<PlanesFamiliaBarContainer>().First(x => !x.editable);
             RequestDataSharingObtenerInfo.Distributions distPrincipal = (RequestDataSharingObtenerInfo.Distributions)principal.menuPlaceHolder;
             // The main line gets whatever the secondary lines leave over. Here sum is a count of
-            // bar parts subtracted from an amount, so the two line up only when step is 1. For
+            // bar parts, so it is scaled by step before being subtracted from the amount. For
             // example, with amount 10, step 1 and secondary parts 6, the main line gets 4.
-            distPrincipal._quota = bolsa._amount - sum;
+            distPrincipal._quota = bolsa._amount - sum * step;
 
             principal.setBarActualParts((int)distPrincipal._quota / step);
             leftUpperTextBox.Text = string.Format("{0:0.0} {1}", distPrincipal._quota, bolsa.amountType);
             principal.setAsignadosText(leftUpperTextBox.Text, false);
-            rightUpperTextBox.Text = string.Format("{0:0.0} {1}", sum, bolsa.amountType);
-            // The split bar is scaled against maxPoints, which equals the amount when step is 1.
-            // With a main quota of 4 and maxPoints 10, it shows 40.
-            bar.setPercentage((int)(100 * ((distPrincipal._quota * 1d) / (maxPoints * 1d))));
+            rightUpperTextBox.Text = string.Format("{0:0.0} {1}", sum * step, bolsa.amountType);
+            // The split bar is scaled against the whole allowance. With a main quota of 4 and an
+            // amount of 10, it shows 40.
+            bar.setPercentage((int)(100 * ((distPrincipal._quota * 1d) / (bolsa._amount * 1d))));
         }
     }
 }
