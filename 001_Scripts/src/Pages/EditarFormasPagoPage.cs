@@ -31,6 +31,7 @@ namespace Scripts.Pages
 		bool esEdicion;
 		MyWebView webView;
 		TarjetaTokenizadaModel tarjetaDebitoAutomatico;
+		EventHandler<CompletedEventArgs> webViewCompletedHandler;
 		
 		public EditarFormasPagoPage():base()
 		{
@@ -678,10 +679,13 @@ namespace Scripts.Pages
 							}
 							urlcompleta.AppendFormat("IDUSUARIO={0}", rootObj.parametros.idUsuario);
 
-							// This handler is added each time the gateway is opened and never
-							// removed. A second run on the same page leaves an earlier handler
-							// attached as well.
-							webView.OnCompleted += new EventHandler<CompletedEventArgs>(delegate (object webViewSender, CompletedEventArgs webViewEventArgs) {						
+							// This handler is added each time the gateway is opened. The handler
+							// from an earlier opening on the same page is removed first.
+							if (webViewCompletedHandler != null)
+							{
+								webView.OnCompleted -= webViewCompletedHandler;
+							}
+							webViewCompletedHandler = new EventHandler<CompletedEventArgs>(delegate (object webViewSender, CompletedEventArgs webViewEventArgs) {						
 								if(webViewEventArgs != null && webViewEventArgs.Object != null){
 									var urlCallBacked = (string)webViewEventArgs.Object;
 									// The result code is read from the URL the gateway returns.
@@ -778,6 +782,7 @@ namespace Scripts.Pages
 									MyMessageBox.Notification(new EtiquetasModel(CodPantalla.errores, "errorResp").valor + " MSJ: " + MyHelpers.codResultadoDefault, "Aceptar", "Cybeno");
 								}
 							});
+							webView.OnCompleted += webViewCompletedHandler;
 							webView.Init(webView.gameObject.name, rootObj.parametros.urlpgp, urlcompleta.ToString());
 						}, reqpgp, p.getEtiqueta("mensajeCargando").valor);
 					}
