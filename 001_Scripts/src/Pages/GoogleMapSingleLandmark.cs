@@ -154,6 +154,13 @@ namespace Scripts.Pages
 			// Any plane from an earlier zoom is destroyed, so each refresh leaves only one map
 			// plane.
 			if (image.backgroundPlaneGo!=null) {
+				Renderer oldRenderer = image.backgroundPlaneGo.GetComponent<Renderer>();
+				if (oldRenderer!=null && oldRenderer.sharedMaterial!=null) {
+					if (oldRenderer.sharedMaterial.mainTexture!=null) {
+						GameObject.Destroy(oldRenderer.sharedMaterial.mainTexture);
+					}
+					GameObject.Destroy(oldRenderer.sharedMaterial);
+				}
 				GameObject.Destroy(image.backgroundPlaneGo);
 				image.backgroundPlaneGo = null;
 			}
