@@ -189,7 +189,7 @@ namespace Scripts.Pages
 
                         donut.createFree(string.Empty, string.Empty, "Textures/ElrevanTextures/Gradients/gradGreen", margin, consumoPadre);
                     }
-                    else if (consumoPadre.tipoConsumo.ToUpperInvariant().Equals("INTEGRAL"))
+                    else if (consumoPadre.tipoConsumo != null && consumoPadre.tipoConsumo.ToUpperInvariant().Equals("INTEGRAL"))
                     {
                         donut = DonutChart.Instantiate<DonutChart>();
                         // INTEGRAL parents get a text-only ring. Its font sizes are left unscaled,
@@ -223,7 +223,7 @@ namespace Scripts.Pages
                         // For shared DATOS, VOZ, DINERO or SMS plans with individual distribution,
                         // an extra label argument is passed to the ring. The pattern is
                         // case-sensitive and must match the whole tipoConsumo string.
-                        donut.create(porcentajeDisponible, string.Empty, consumoPadre.formatoCantidadDisponible, "Textures/ElrevanTextures/Gradients/gradGreen", margin, Regex.IsMatch(consumoPadre.tipoConsumo, @"^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") && !string.IsNullOrEmpty(consumoPadre.tipoDistribucion) && consumoPadre.tipoDistribucion.Equals("INDIVIDUAL") ? " EAsignados" : null, consumoPadre);
+                        donut.create(porcentajeDisponible, string.Empty, consumoPadre.formatoCantidadDisponible, "Textures/ElrevanTextures/Gradients/gradGreen", margin, consumoPadre.tipoConsumo != null && Regex.IsMatch(consumoPadre.tipoConsumo, @"^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") && !string.IsNullOrEmpty(consumoPadre.tipoDistribucion) && consumoPadre.tipoDistribucion.Equals("INDIVIDUAL") ? " EAsignados" : null, consumoPadre);
                     }
 
                     if (donut != null)
@@ -274,7 +274,7 @@ namespace Scripts.Pages
 
                 // For shared plans with group distribution, a single bar for the whole parent
                 // replaces the per-item blocks. This branch and the per-item loop never both run.
-                if (consumoPadre != null && Regex.IsMatch(consumoPadre.tipoConsumo, @"^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") && !string.IsNullOrEmpty(consumoPadre.tipoDistribucion) && consumoPadre.tipoDistribucion.Equals("GRUPAL"))
+                if (consumoPadre != null && consumoPadre.tipoConsumo != null && Regex.IsMatch(consumoPadre.tipoConsumo, @"^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") && !string.IsNullOrEmpty(consumoPadre.tipoDistribucion) && consumoPadre.tipoDistribucion.Equals("GRUPAL"))
                 {
 
                     Vector3 tituloDim = new Vector3(ActualDimentions.x, 0.2f);
@@ -1000,13 +1000,14 @@ namespace Scripts.Pages
             SuscripcionesActivasMTH placehoder = chart.menuPlaceHolder as SuscripcionesActivasMTH;
 
             DateTime vence;
-            // If parsing fails, vence keeps DateTime's default value. The field is overwritten at
-            // line 910 either way.
-            DateTime.TryParse(placehoder.subscriptionValidUntil, out vence);
+            // If parsing fails, the field keeps its original text.
+            bool fechaValida = DateTime.TryParse(placehoder.subscriptionValidUntil, out vence);
 
-            // Because the field is overwritten here with a formatted value, it is never empty at
-            // line 1014. The expiry column is therefore always filled.
-            placehoder.subscriptionValidUntil = vence.ToString("dd/MM/yyyy mm:ss tt");
+            // When parsing succeeds, the field is overwritten here with a formatted value.
+            if (fechaValida)
+            {
+                placehoder.subscriptionValidUntil = vence.ToString("dd/MM/yyyy hh:mm tt");
+            }
 
             // "@valor" in the title label is replaced by the promotion name.
             string titulo = new EtiquetasModel(CodPantalla.misConsumos, "tituloConsumosDetalle").valor.Trim().Replace("@valor", placehoder.promotion);
@@ -1371,6 +1372,10 @@ namespace Scripts.Pages
                                 if (mes_actual == 12)
                                 {
                                     resulr = 3;
+                                }
+                                else if (diaRenovacion > numDiasMes(mes_actual + 1, anio_actual))
+                                {
+                                    resulr = numDiasMes(mes_actual + 1, anio_actual) == 29 ? 8 : 7;
                                 }
                                 else
                                 {
