@@ -290,7 +290,7 @@ namespace Scripts.Pages{
                                 Urls.getUrlIngresarReferido(
                                     Session.codPais,
                                     Session.telefono,
-                                    Session.nombre,
+                                    referido.Text,
                                     numReferido.Text,
                                     nomReferido.Text,
                                     muestraPremios ? premios.chosenKey : " ",
