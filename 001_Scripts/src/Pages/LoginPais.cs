@@ -270,6 +270,8 @@ namespace Scripts.Pages
 				// chosenKey "0" is the placeholder option and is never in paisDictionary, so it
 				// falls through to the reset branch that restores the normal button text.
 				if(pais.chosenKey!=null && paisDictionary.ContainsKey(int.Parse(pais.chosenKey))) {
+					evaluado = false;
+					actualizar = false;
 					validarMigracion(paisDictionary, pais, textoBotonClienteCybeno, textoActualizarApp, pantalla);
 				}else if(int.Parse(pais.chosenKey)==0){
 						textoCybeno = pantalla.getEtiqueta ("soyClienteCybeno").valor;
@@ -278,9 +280,8 @@ namespace Scripts.Pages
 						}
 					textoBotonClienteCybeno.Text=textoCybeno;
 					textoActualizarApp.Text=string.Empty;
-					// evaluado is left as it was, so a later tap on the existing-customer button
-					// may skip the server check; validarMigracion is called again whenever a real
-					// country is picked.
+					// evaluado is left as it was here; it is cleared and validarMigracion is called
+					// again whenever a real country is picked.
 					actualizar = false;
 				}
 			};
