@@ -308,6 +308,8 @@ namespace Scripts.Pages
                 // The country is stored in the session before the request, so it stays the chosen
                 // one even if the request never answers.
                 Session.codPais = int.Parse(paisDropDown.chosenKey);
+                actualizar = false;
+                evaluado = false;
                 RequestUrlMigracion request = null;
                 // The delegate reads request after the constructor returns, which is why the
                 // variable is declared first and assigned in a second step.
