@@ -579,7 +579,9 @@ namespace Scripts.Pages
 							numeroNotificado.codigo_pais = paisEnumerado.codPais;
 							if(DataModels.Session.esCybenoTv != esCybenoTvState.ordenServicio)
 							{
-								numeroNotificado.telefono = int.Parse(DataModels.Session.numeroPiloto);
+								int telefonoPiloto;
+								if(int.TryParse(DataModels.Session.numeroPiloto, out telefonoPiloto))
+									numeroNotificado.telefono = telefonoPiloto;
 							}
 							
 							if(recordar.IsChecked)
@@ -726,7 +728,7 @@ namespace Scripts.Pages
 							
 							Bootstrap.Script.topBar.setBackgroundCybenoLogo();
 							
-							if(DataModels.Session.esCybenoTv != esCybenoTvState.ordenServicio && numeroRegistrado.telefono == 0 && numeroNotificado.notificacion == -1 && Platform.ActualRunningPlatform != Platform.RunningPlatform.WP8)
+							if(DataModels.Session.esCybenoTv != esCybenoTvState.ordenServicio && numeroNotificado.telefono != 0 && numeroRegistrado.telefono == 0 && numeroNotificado.notificacion == -1 && Platform.ActualRunningPlatform != Platform.RunningPlatform.WP8)
 							{
 								MyMessageBox.Question(new EtiquetasModel(CodPantalla.configuracion, Scripts.DataModels.Session.codPais, "preguntaNotificacion").valor).Callback+=(response) => {
 									
