@@ -7,6 +7,7 @@ using Scripts.Controls;
 using Scripts.DataModels;
 using Scripts.MyLibs;
 using System.Collections;
+using System.Globalization;
 
 namespace Scripts.Pages
 {
@@ -104,9 +105,9 @@ namespace Scripts.Pages
 				whiteLabel = Instantiate<CybenoWhiteTextBox>();
 
 				float montoPrepagar = 0f;
-				// An unparsable or null amount stays 0 and is shown as "0.00". TryParse follows
-				// the current culture.
-				float.TryParse(saldoPostpagoPrepagadoRootObject.saldoPospagoPrep.montoPagar, out montoPrepagar);
+				// An unparsable or null amount stays 0 and is shown as "0.00". TryParse reads
+				// the invariant culture.
+				float.TryParse(saldoPostpagoPrepagadoRootObject.saldoPospagoPrep.montoPagar, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out montoPrepagar);
 
 				whiteLabel.create(string.Format("{0} {1}",
 				                                saldoPostpagoPrepagadoRootObject.saldoPospagoPrep.moneda,
