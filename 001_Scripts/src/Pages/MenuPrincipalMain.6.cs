@@ -509,18 +509,21 @@ namespace Scripts.Pages
                             // INDIVIDUAL distribution, the amounts come from the line whose
                             // tipoLinea is PRINCIPAL, not from the entry itself. The excedente
                             // value stays 0 in that case.
-                            if (Regex.IsMatch(consumo.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") &&
+                            if (consumo.tipoConsumo != null && Regex.IsMatch(consumo.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") &&
                                 !string.IsNullOrEmpty(consumo.tipoDistribucion) && consumo.tipoDistribucion.ToUpperInvariant().Equals("INDIVIDUAL"))
                             {
                                 if (consumo.lineasSecundarias != null && consumo.lineasSecundarias.Count > 0)
                                 {
                                     // FirstOrDefault returns null when no line is PRINCIPAL, and
-                                    // the following TryParse calls read from that result.
+                                    // the following TryParse calls are skipped in that case.
                                     RequestMisConsumos.LineasSecundaria linea = consumo.lineasSecundarias.FirstOrDefault(x => x.tipoLinea.ToUpperInvariant().Equals("PRINCIPAL"));
 
 
-                                    float.TryParse(linea.cantidadConsumida, out consumido);
-                                    float.TryParse(linea.cantidadInicial, out disponible);
+                                    if (linea != null)
+                                    {
+                                        float.TryParse(linea.cantidadConsumida, out consumido);
+                                        float.TryParse(linea.cantidadInicial, out disponible);
+                                    }
                                 }
 
                             }
@@ -552,7 +555,7 @@ namespace Scripts.Pages
                             // The extra "asignados" label is passed only for shared, individually
                             // distributed entries, using the same test as above.
                             donut.create(porcentaje, consumo.etiqueta, consumo.formatoCantidadDisponible, "Textures/ElrevanTextures/Gradients/gradGreen", donutFontSize,
-                                (Regex.IsMatch(consumo.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") &&
+                                (consumo.tipoConsumo != null && Regex.IsMatch(consumo.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") &&
                                 !string.IsNullOrEmpty(consumo.tipoDistribucion) && consumo.tipoDistribucion.ToUpperInvariant().Equals("INDIVIDUAL") ?
                                 new EtiquetasModel(CodPantalla.planesFamilia, "asignadosLbl").valor : null), consumo);
                             donut.menuPlaceHolder = consumo;
@@ -564,7 +567,7 @@ namespace Scripts.Pages
                             chartWrapper.create(donut);
                             menuConsumos.Add(chartWrapper);
                             // Every shared type gets extra top spacing, whatever its distribution.
-                            if (Regex.IsMatch(consumo.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$"))
+                            if (consumo.tipoConsumo != null && Regex.IsMatch(consumo.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$"))
                             {
                                 chartWrapper.MarginProperty.Top = 0.03f;
                             }
