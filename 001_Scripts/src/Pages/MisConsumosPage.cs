@@ -47,11 +47,11 @@ public class MisConsumosPage : MyPage {
 		}
 
 		// The first pass only proves that some item has a label. This pass requires an item that
-		// also has a non-null initial amount and would produce a chart.
+		// would produce a chart.
 		if (group_exits) {
 			group_exits = false;
 			foreach (ConsumoGeneral item in rootObject.consumoGeneral) {
-				if (item.cantidadInicial != null) {
+				if (item.cantidadInicial != null || item.flagInfinito != null || item.flagGratuito != null) {
 					float cantidadInicialdata = 0;
 					float cantidadExcedentedata = 0;
 
