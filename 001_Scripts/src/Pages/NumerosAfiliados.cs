@@ -251,9 +251,13 @@ namespace Scripts.Pages
 								else if (numeroEliminado.Equals (Session.numeroPiloto) && numerosEncontrados.Count == 1) {
 									MyMessageBox.Question (pantalla.getEtiqueta ("labelAdvertenciaPiloto").valor).Callback += delegate (bool r) {
 										if (r) {
-											MyMessageBox.Notification (new EtiquetasModel (CodPantalla.numerosAfiliados, "eliminacionExitosa").valor, "Aceptar", "Cybeno").Callback += delegate (bool c) {
-												Coroutiner.StartCoroutine (Bootstrap.Script.logout ());
-											};
+											RequestEliminarNumeroAfiliado requestEliminarNumero = new RequestEliminarNumeroAfiliado (
+												                                                      Urls.getUrlEliminarNumeroAfiliado (numeroEliminado),
+												                                                      new Action (() => {
+												MyMessageBox.Notification (new EtiquetasModel (CodPantalla.numerosAfiliados, "eliminacionExitosa").valor, "Aceptar", "Cybeno").Callback += delegate (bool c) {
+													Coroutiner.StartCoroutine (Bootstrap.Script.logout ());
+												};
+											}), new EtiquetasModel (CodPantalla.configuracion, "loading").valor);
 										}
 									};
 								} 
