@@ -57,7 +57,7 @@ namespace Scripts.Pages
 				
 						// Edit pages only offer lists that already hold a valid saved number; the
 						// add button instead asks the server for the lists.
-						if (!listasDisponibles.ContainsKey (item.codLista)) {
+						if (item.codLista != null && !listasDisponibles.ContainsKey (item.codLista)) {
 							listasDisponibles.Add (item.codLista, item.lista);
 						}
 
