@@ -50,7 +50,7 @@ namespace Scripts.Pages
             // The same serialized body is sent to both card endpoints; only the URL and the
             // response shape differ by country.
             string requestJson = LitJson.JsonMapper.ToJson(post);
-            // Both callbacks fill this list, and the dropdown options are set from it below.
+            // Both callbacks fill this list, and set the dropdown options from it when the response arrives.
             List<BaseDropDown.DropDownOption> forDropDown = new List<BaseDropDown.DropDownOption>();
             // Country code 507 reads cards from its own endpoint. Every other country uses the PGP
             // endpoint, whose response uses different field names.
@@ -91,6 +91,10 @@ namespace Scripts.Pages
                     // The field is replaced as a whole, so a card missing from the new response
                     // disappears from the page.
                     tarjetasTokenizadas = parseTarjetas;
+                    // The first active card becomes the default. With no active cards the key is an empty
+                    // string, which the required-card validator rejects on save.
+                    tarjetasComboBox.setOptions(forDropDown, forDropDown.Count > 0 ? forDropDown[0].key : string.Empty, null, BaseDropDown.ButtonConfiguration.RegularWhite);
+                    tarjetasComboBox.setKey(forDropDown.Count > 0 ? forDropDown[0].key : string.Empty);
                 }, requestJson, new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor);
             }
             else
@@ -124,13 +128,12 @@ namespace Scripts.Pages
                         }
                     }
                     tarjetasTokenizadas = parseTarjetas;
+                    // The first active card becomes the default. With no active cards the key is an empty
+                    // string, which the required-card validator rejects on save.
+                    tarjetasComboBox.setOptions(forDropDown, forDropDown.Count > 0 ? forDropDown[0].key : string.Empty, null, BaseDropDown.ButtonConfiguration.RegularWhite);
+                    tarjetasComboBox.setKey(forDropDown.Count > 0 ? forDropDown[0].key : string.Empty);
                 }, LitJson.JsonMapper.ToJson(post), new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor);
             }
-
-            // The first active card becomes the default. With no active cards the key is an empty
-            // string, which the required-card validator rejects on save.
-            tarjetasComboBox.setOptions(forDropDown, forDropDown.Count > 0 ? forDropDown[0].key : string.Empty, null, BaseDropDown.ButtonConfiguration.RegularWhite);
-            tarjetasComboBox.setKey(forDropDown.Count > 0 ? forDropDown[0].key : string.Empty);
 
 
         }
