@@ -46,6 +46,8 @@ namespace Scripts.Pages
         private bool revalidar = true;
 
         private RequestFacturaConTarjetaAfiliada requestAfiliada = null;
+
+        private int intentoPagoPGP = 0;
         #endregion
 
         private double cantidadImporte;
@@ -995,8 +997,13 @@ namespace Scripts.Pages
                                                                   }
                                                                   postDataPGP.AppendFormat("IDUSUARIO={0}", rootObject1.parametros.idUsuario);
 
+                                                                  int intento = ++intentoPagoPGP;
                                                                   webView.OnCompleted += delegate (object webViewSender, Sharer.CompletedEventArgs webViewEventArgs)
                                                                   {
+                                                                      if (intento != intentoPagoPGP)
+                                                                      {
+                                                                          return;
+                                                                      }
                                                                       if (webViewEventArgs != null && webViewEventArgs.Object != null)
                                                                       {
                                                                           string urlCallBacked = (string)webViewEventArgs.Object;
@@ -1101,8 +1108,13 @@ namespace Scripts.Pages
                                                   }
                                                   postDataPGP.AppendFormat("IDUSUARIO={0}", rootObject.parametros.idUsuario);
 
+                                                  int intento = ++intentoPagoPGP;
                                                   webView.OnCompleted += delegate (object webViewSender, Sharer.CompletedEventArgs webViewEventArgs)
                                                   {
+                                                      if (intento != intentoPagoPGP)
+                                                      {
+                                                          return;
+                                                      }
                                                       if (webViewEventArgs != null && webViewEventArgs.Object != null)
                                                       {
                                                           string urlCallBacked = (string)webViewEventArgs.Object;
