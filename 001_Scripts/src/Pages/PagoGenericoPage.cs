@@ -43,6 +43,8 @@ namespace Scripts.Pages
 
         double monto;
 
+        int intentoPago;
+
         /// <summary>
         /// Cards shown in the right dropdown. navigatedBackToPage replaces this list when the card
         /// lookup returns, so it reflects edits made on the payment-methods page.
@@ -544,7 +546,7 @@ namespace Scripts.Pages
                             MisFormasPagoPage misFormasPagoPage = MyGameObject.Instantiate<MisFormasPagoPage>();
                             // Captures the field at tap time, so it sees any list replaced by
                             // navigatedBackToPage.
-                            misFormasPagoPage.create(tarjetasTokenizadas, rootDA);
+                            misFormasPagoPage.create(this.tarjetasTokenizadas, rootDA);
                             Navigation.navigateForwardTo(misFormasPagoPage, Navigation.Effect.HorizontalSlide);
                         }, null, "Cybeno", false);
                         
@@ -557,7 +559,7 @@ namespace Scripts.Pages
                 {
                     MyMessageBox.Loading(new EtiquetasModel(CodPantalla.editarFormasPago, "mensajeCargando").valor, delegate (Type t) {
                         MisFormasPagoPage misFormasPagoPage = MyGameObject.Instantiate<MisFormasPagoPage>();
-                        misFormasPagoPage.create(tarjetasTokenizadas, null);
+                        misFormasPagoPage.create(this.tarjetasTokenizadas, null);
                         Navigation.navigateForwardTo(misFormasPagoPage, Navigation.Effect.HorizontalSlide);
                     }, null, "Cybeno", false);
                 }
@@ -694,10 +696,15 @@ namespace Scripts.Pages
                         postBody.AppendFormat("DESTOKEN={0}&", rootObject.parametros.destoken);
                     postBody.AppendFormat("IDUSUARIO={0}", rootObject.parametros.idUsuario);
 
-                    // A handler is added on every payment attempt and never removed, so earlier
-                    // handlers also run on later completions.
+                    // A handler is added on every payment attempt; earlier handlers ignore
+                    // later completions because only the latest attempt number acts.
+                    int intento = ++intentoPago;
                     webView.OnCompleted += delegate (object webViewSender, Sharer.CompletedEventArgs webViewEventArgs)
                     {
+                        if (intento != intentoPago)
+                        {
+                            return;
+                        }
                         if (webViewEventArgs != null && webViewEventArgs.Object != null)
                         {
 
