@@ -5,6 +5,7 @@ using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Gui3D.Controls;
 using UnityEngine;
 using static Scripts.JsonModels.Operacion.RequestConsumoPaquetes;
@@ -93,21 +94,21 @@ namespace Scripts.Pages
                                     // A value that fails to parse stays 0. An initial amount of 0
                                     // then sends the allowance to the name-only list, which also
                                     // keeps the percentage below from dividing by zero.
-                                    // float.Parse uses the current culture, so the decimal
-                                    // separator depends on the device.
+                                    // float.Parse uses the invariant culture, so the decimal
+                                    // separator does not depend on the device.
                                     try
                                     {
-                                        cantidadInicial = float.Parse(bono.cantidadInicial);
+                                        cantidadInicial = float.Parse(bono.cantidadInicial, CultureInfo.InvariantCulture);
                                     }
                                     catch (Exception) { }
                                     try
                                     {
-                                        cantidadConsumida = float.Parse(bono.cantidadConsumida);
+                                        cantidadConsumida = float.Parse(bono.cantidadConsumida, CultureInfo.InvariantCulture);
                                     }
                                     catch (Exception) { }
                                     try
                                     {
-                                        cantidadExcedente = float.Parse(bono.cantidadExcedente);
+                                        cantidadExcedente = float.Parse(bono.cantidadExcedente, CultureInfo.InvariantCulture);
                                     }
                                     catch (Exception) { }
                                 }
