@@ -179,16 +179,16 @@ namespace Scripts.Pages
             hStack.HorizontalAligment = HorizontalStack.HorizontalAligmentOption.Left;
             menu.Add(hStack);
 
-            // These parse with the current culture, unlike step above. A value that fails to parse
+            // These parse with the invariant culture, like step above. A value that fails to parse
             // counts as 1, so with both failing the bar shows 50%.
             double part1;
-            if (!double.TryParse(principal ? consumo.contratadoLineaPrincipal : consumo.cantidadConsumida, out part1))
+            if (!double.TryParse(principal ? consumo.contratadoLineaPrincipal : consumo.cantidadConsumida, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out part1))
             {
                 part1 = 1;
             }
 
             double part2;
-            if (!double.TryParse(principal ? consumo.contratadoLineaSecundaria : consumo.cantidadDisponible, out part2))
+            if (!double.TryParse(principal ? consumo.contratadoLineaSecundaria : consumo.cantidadDisponible, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out part2))
             {
                 part2 = 1;
             }
@@ -236,12 +236,11 @@ namespace Scripts.Pages
                             Scripts.JsonModels.Operacion.DataSharing.RequestDataSharingObtenerInfo.RootObject info = (Scripts.JsonModels.Operacion.DataSharing.RequestDataSharingObtenerInfo.RootObject)requestInfo.rootObject;
                             // Picks the bonus whose code matches the codes of the first detail
                             // entry with grouping "3" and non-empty codes. If no such entry
-                            // exists, FirstOrDefault returns null and reading codigosTipBonos
-                            // throws.
-                            Scripts.JsonModels.Operacion.DataSharing.RequestDataSharingObtenerInfo.BonusList bonoData =
-                                info.infoDataSharing.bonusList.FirstOrDefault(x => x.bonus.Equals(
-                                    consumo.consumoDetalle.FirstOrDefault(bono => bono.tipoAgrupacion.Equals("3")
-                                        && !string.IsNullOrEmpty(bono.codigosTipBonos)).codigosTipBonos));
+                            // exists, no bonus is picked.
+                            var detalleBono = consumo.consumoDetalle.FirstOrDefault(bono => bono.tipoAgrupacion.Equals("3")
+                                        && !string.IsNullOrEmpty(bono.codigosTipBonos));
+                            Scripts.JsonModels.Operacion.DataSharing.RequestDataSharingObtenerInfo.BonusList bonoData = detalleBono == null ? null :
+                                info.infoDataSharing.bonusList.FirstOrDefault(x => x.bonus.Equals(detalleBono.codigosTipBonos));
 
                             // Without a matching bonus, nothing happens and no message is shown.
                             if (bonoData != null)
@@ -286,8 +285,8 @@ namespace Scripts.Pages
                     float consumido = 0;
                     float total = 0;
                     float porcUsado = 0;
-                    float.TryParse(linea.cantidadConsumida, out consumido);
-                    float.TryParse(linea.cantidadInicial, out total);
+                    float.TryParse(linea.cantidadConsumida, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out consumido);
+                    float.TryParse(linea.cantidadInicial, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out total);
                     // A zero or unparsable total becomes 1, which avoids dividing by zero. The
                     // percent is then the raw consumed amount times 100, with no clamping, so
                     // consuming 3 of an unparsable total yields 300.
