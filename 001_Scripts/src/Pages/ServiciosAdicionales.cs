@@ -100,7 +100,7 @@ namespace Scripts.Pages
 			Vector3 vector = new Vector3(verticalStack.ActualDimentions.x, 0.2f, 0f);
 			// Only a non-blank token replaces the session token, so an empty one keeps the
 			// previous session.
-			if (rootObject.token.Trim().Length > 0)
+			if (rootObject.token != null && rootObject.token.Trim().Length > 0)
 			{
 				Session.token = rootObject.token;
 			}
