@@ -46,6 +46,7 @@ public class PieChartMesh : MonoBehaviour {
 		this.Radius = radius;		
 		if(!gameObject.GetComponent("MeshRenderer")) { gameObject.AddComponent<MeshRenderer>(); }
 		this.Materials = materials;
+		gameObject.GetComponent<MeshRenderer>().materials = this.Materials;
 	}
 
 	public void Draw (float[] data)
