@@ -238,9 +238,9 @@ public class PopupTerminosYCondiciones : MyGameObject
         botonAceptar.create(labelBotonAceptar, MyColorButton.ButtonColor.Green, botonCancelar.ActualDimentions.x);
         botonAceptar.createColiderBackground();
         botonAceptar.MarginProperty.Left = 0.21f;
-        // The handler sits on the whole button row, so a tap anywhere in it, not just on the
-        // accept button, stores the checkbox state and either warns or runs the callback.
-        botonesContainer.TapEvent += delegate (MyGameObject sender, EventArgs e)
+        // The handler sits on the accept button; a tap on it stores the checkbox state and either
+        // warns or runs the callback.
+        botonAceptar.TapEvent += delegate (MyGameObject sender, EventArgs e)
         {
             FormsDataRegistroDTH.getInstance().terminosAceptados = chkTerminos.IsChecked;
             // wasChecked reflects the last confirmation, which is what lets close and cancel hide
