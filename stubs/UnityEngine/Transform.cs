@@ -87,10 +87,10 @@ namespace UnityEngine
         public void LookAt(Transform target) => rotation = Quaternion.LookRotation(target.position - position, Vector3.up);
 
         // ---- hierarchy ----
-        public Transform parent { get => parentT; set => SetParent(value); }
+        public Transform parent { get => parentT; set => SetParent(value, true); }
 
-        // the world position, rotation and scale stay
-        void SetParent(Transform newParent)
+        // worldPositionStays: the world position, rotation and scale stay; else the local ones do
+        public void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (newParent == this || (newParent is not null && newParent.IsChildOf(this))) return;
             Vector3 wPos = position, wScale = lossyScale;
@@ -98,6 +98,7 @@ namespace UnityEngine
             bool wasActive = gameObject.activeInHierarchy;
             AttachTo(newParent);
             if (wasActive != gameObject.activeInHierarchy) gameObject.RunActivation(!wasActive);
+            if (!worldPositionStays) return;
             position = wPos;
             rotation = wRot;
             if (parentT is null) { localScl = wScale; return; }

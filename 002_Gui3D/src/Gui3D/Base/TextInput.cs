@@ -244,10 +244,10 @@ namespace Gui3D.Base
 		public void create (string fontMaterialPath, string ccFontPath, Color fontColor, Vector3 backgroundDimentions, string backgroundPath)
 		{
 			backGroundGo = BackgroundGameObject (backgroundPath, backgroundDimentions);
-			backGroundGo.transform.parent = transform;
+			backGroundGo.transform.SetParent (transform, false);
 			
 			ccTextGo = CCTextGameObject (fontMaterialPath, ccFontPath, fontColor);
-			ccTextGo.transform.parent = transform;
+			ccTextGo.transform.SetParent (transform, false);
 
 			//For this to work, both scales must be one (cctextGo and parent where this script is attached) 
 			this.CCText.Width = this.ActualDimentions.x / ccTextGo.transform.localScale.x; 
