@@ -202,8 +202,8 @@ namespace Gui3D.Controls
 					// is centred. Example: widths 4 and 6 give -5.5, then centres at -3.5 and 2.5.
 					xPos = -(children [0].ActualDimentions.x + children [1].ActualDimentions.x + 1) / 2;
 				} else {
-					// With no children, this indexing throws.
-					xPos = -children [0].ActualDimentions.x / 2;
+					// With no children there is nothing to lay out, so the start is 0.
+					xPos = children.Count == 0 ? 0 : -children [0].ActualDimentions.x / 2;
 				}
 				foreach (MyGameObject elem in GetChildren()) {
 					Vector3 size = elem.ActualDimentions;
