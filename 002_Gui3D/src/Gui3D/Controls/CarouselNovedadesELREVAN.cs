@@ -37,6 +37,7 @@ namespace Gui3D.Controls{
 
 		private bool canAnimate;
 		private int contFinishedAnim;
+		private bool batchRunning;
 		private readonly float tiempoAnim = 1f;
 		
 		private bool mouseUp = true;
@@ -191,6 +192,7 @@ namespace Gui3D.Controls{
 			// The slots tween into place from wherever they were created; each call fires
 			// rotationComplete once, so this first layout also counts toward the three
 			// completions.
+			batchRunning = true;
 			positionLeft(img1);
 			positionRight(img3);
 			positionCenter(img2);
@@ -200,8 +202,9 @@ namespace Gui3D.Controls{
 			listadoGameObjectsImagenes.Add(img2);
 			listadoGameObjectsImagenes.Add(img3);	
 			
-			// Off-screen targets for an image leaving the ring, offset from the side slots; with z
-			// +31 added to a side z of 31 the leaving image ends far behind, at about 62.
+			// Targets for an image leaving the ring: the side images still stand where correctCenter
+			// laid them out (the tweens above have not moved them yet), so x 7, y 0, z -0.5 plus the
+			// offset gives (10,-2,30.5), the opposite side slot the leaving image ends in.
 			vecRightInitPos = new Vector3(img3.transform.localPosition.x + 3,img3.transform.localPosition.y - 2,img3.transform.localPosition.z + 31);
 			vecLeftInitPos = new Vector3(img1.transform.localPosition.x - 3,img1.transform.localPosition.y - 2,img1.transform.localPosition.z + 31);
 
@@ -445,6 +448,7 @@ namespace Gui3D.Controls{
 			{
 				canAnimate = false;
 				contFinishedAnim = 0;
+				batchRunning = false;
 			}
 		}
 
@@ -461,13 +465,14 @@ namespace Gui3D.Controls{
 		public override void OnMouseUpHandler(Vector3 mousePixelPosition)
 		{
 			mouseUp = true;
-			// Ignored while a batch is still running, since contFinishedAnim is then between 1 and
-			// 2.
-			if(canAnimate && contFinishedAnim == 0)
+			// Ignored while a batch is still running, until all three of its tweens have
+			// completed.
+			if(canAnimate && contFinishedAnim == 0 && !batchRunning)
 			{
 				canAnimate = false;
 				if(isAnimationLeft == 1)
 				{
+					batchRunning = true;
 					positionLeftToRight(listadoGameObjectsImagenes[0]);
 					// Pictures only need swapping when more exist than slots; with three or fewer
 					// the same images just circle.
@@ -491,6 +496,7 @@ namespace Gui3D.Controls{
 				}
 				else if(isAnimationLeft == 0)
 				{
+					batchRunning = true;
 					positionRightToLeft(listadoGameObjectsImagenes[2]);
 					if(listadoImagenes.Count > 3)
 					{
