@@ -39,7 +39,12 @@ namespace Gui3D.Controls
 			
 			EmptySpace iconSpace = Instantiate<EmptySpace>();
 			iconSpace.ActualDimentions = new Vector3(0.11f, 0.11f, 0.01f);
-			iconSpace.setBackground(iconPath, true);
+			// setBackground(string, bool) ignores its flag and always loads a resource; a URL goes
+			// through the download overload.
+			if (iconIsResource)
+				iconSpace.setBackground(iconPath, true);
+			else
+				iconSpace.setBackground(iconPath);
 			
 			iconSpace.MarginProperty.Left = 0.02f;
 			iconSpace.MarginProperty.Right = 0.02f;
