@@ -48,6 +48,7 @@ namespace Gui3D.Controls
 		private bool canAnimate;
 		
 		private int contFinishedAnim;
+		private bool swipeRunning;
 		/// <summary>
 		/// -1 means no swipe, 1 a swipe to the left and 0 a swipe to the right. Update sets it and
 		/// OnMouseUpHandler reads it.
@@ -499,6 +500,7 @@ namespace Gui3D.Controls
 			{
 				canAnimate = false;
 				contFinishedAnim = 0;
+				swipeRunning = false;
 				
 			}
 		}
@@ -516,8 +518,8 @@ namespace Gui3D.Controls
 			mouseUp = true;
 			
 			// A release is ignored while a previous swipe is still running, because
-			// contFinishedAnim is not 0 until all three tweens complete.
-			if(canAnimate && contFinishedAnim == 0)
+			// swipeRunning stays set until all three tweens complete.
+			if(canAnimate && contFinishedAnim == 0 && !swipeRunning)
 			{
 				canAnimate = false;
 				
@@ -528,6 +530,7 @@ namespace Gui3D.Controls
 					// The left slot leaves towards the right staging point while the others shift
 					// one step left. The list is then reordered so that index 0 is left, 1 is
 					// centre and 2 is right again.
+					swipeRunning = true;
 					positionLeftToRight(listadoGameObjectsImagenes[0]);		
 					
 					if(listadoImagenes.Count > 3)
@@ -554,6 +557,7 @@ namespace Gui3D.Controls
 
 					// This mirrors the left swipe: the right slot leaves towards the left staging
 					// point and the list is rotated the other way.
+					swipeRunning = true;
 					positionRightToLeft(listadoGameObjectsImagenes[2]);
 					
 					if(listadoImagenes.Count > 3)
