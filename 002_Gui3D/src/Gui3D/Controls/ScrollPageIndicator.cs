@@ -53,12 +53,12 @@ namespace Gui3D.Controls
 				this.indicators.Add (item);
 				Vector3 position = obj4.transform.position;
 				position.x = startX;
-				obj4.transform.position = position;
 				obj4.transform.parent = base.transform;
+				obj4.transform.localPosition = position;
 				position = item.transform.position;
 				position.x = startX;
-				item.transform.position = position;
 				item.transform.parent = base.transform;
+				item.transform.localPosition = position;
 				startX += imageMargins.x;
 			}
 			// An index outside 0..numPages-1 leaves every page showing the normal sprite.
