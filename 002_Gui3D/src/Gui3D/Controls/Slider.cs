@@ -34,8 +34,8 @@ namespace Gui3D.Controls
 			this.knobDimentions = ImageHandler.getImageWorldDimentions (this.knobImage);
 			this.ActualDimentions = new Vector3 (worldWidth, this.knobDimentions.y, 0.01f);
 			this.knobImage.transform.parent = base.transform;
-			// The knob starts at (percentage - 0.5) * width, so 0.5 places it at the centre.
-			this.knobImage.transform.localPosition = new Vector3 ((percentage - 0.5f) * worldWidth, 0f, -3f);
+			// The knob starts at (percentage - 0.5) * (width - knob), so 0.5 places it at the centre.
+			this.knobImage.transform.localPosition = new Vector3 ((percentage - 0.5f) * (worldWidth - this.knobDimentions.x), 0f, -3f);
 			BoxCollider component = this.knobImage.AddComponent<BoxCollider> ();
 			// The collider is 1.5 times the knob's size, to make it easier to grab.
 			component.size = (1.5f * new Vector3 (this.knobDimentions.x, this.knobDimentions.y, 0.01f));
