@@ -455,9 +455,9 @@ public class MyGameObject : MonoBehaviour {
                 if (myGOState != null && myGOState.child != null && myGOState.child.gameObject != null) {
                     myGOState.restore();
                     children.Add(myGOState.child);
-                    // Each restored child pops its own stack once, matching the single push that
-                    // saveState made on every child.
-                    myGOState.child.restorePrevState();
+                    // Each restored child pops as many snapshots as this object did, matching the
+                    // one push per saveState call on every child.
+                    myGOState.child.restorePrevState(numStates);
                 }
             }
             return true;
@@ -815,9 +815,14 @@ public class MyGameObject : MonoBehaviour {
         Texture2D tex = new Texture2D(1, 1, TextureFormat.ARGB32, false);
 
         backgroundRenderer.material.mainTexture = tex;
+        GameObject requestedPlane = backgroundPlaneGo;
 
         while (!www.isDone) {
             yield return www.progress;
+        }
+
+        if (backgroundPlaneGo != requestedPlane) {
+            yield break;
         }
 
         www.LoadImageIntoTexture(backgroundRenderer.material.mainTexture as Texture2D);
