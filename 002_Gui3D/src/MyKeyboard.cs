@@ -185,11 +185,13 @@ public class MyKeyboard : MonoBehaviour
         
 		if ( _currentTextInput != null )
 		{
-			// finally finally, make the callback
-			_currentTextInput.keyboardDoneCallback(keyboardString);
+			TextInput doneInput = _currentTextInput;
 
 			// Nullify references
 			_currentTextInput = null;
+
+			// finally finally, make the callback
+			doneInput.keyboardDoneCallback(keyboardString);
 		}
     }
 
