@@ -118,10 +118,11 @@ public class Navigation {
     public static void navigateBackwardToPageIndex(int pageIndex, bool animate = true)
     {
         // navigateBackward returns without popping when previousPage is null, a single page
-        // remains or a page state is restored, so a target that cannot be reached keeps this loop
-        // running.
+        // remains or a page state is restored, so the loop stops once no further pop is possible.
         while(true){
-            if (Navigation.CurrentNavigationStack.Count != pageIndex)
+            if (Navigation.CurrentNavigationStack.Count > pageIndex
+                && Navigation.CurrentNavigationStack.Count > 1
+                && Navigation.previousPage != null)
             {
                 try
                 {
@@ -213,9 +214,8 @@ public class Navigation {
         if (right != null)
             right.deactivateAll();
 
-        // After the other branches, left is the page being hidden, not the one shown, so
-        // navigatedToPage is called on the outgoing page.
-        left.navigatedToPage();
+        // navigatedToPage is called on the page now shown on top of the active stack.
+        Navigation.currentPage.navigatedToPage();
     }
 
     /// <summary>
