@@ -53,7 +53,7 @@ public class Page : MyGameObject {
 		gameObject.transform.parent =  BaseConfiguration.Script.orthographicCamera.transform;
 		// Z of 1000 matches the depth that navigateToStack uses for visible pages.
 		gameObject.transform.localPosition = new Vector3(0,0,1000); // it shouuld be odd z to be at the center.
-		gameObject.transform.localRotation = new Quaternion(0,0,0,0);
+		gameObject.transform.localRotation = Quaternion.identity;
 		
 		iTween.Init(gameObject);
     }
