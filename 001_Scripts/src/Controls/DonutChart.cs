@@ -150,7 +150,7 @@ namespace Scripts.Controls
                 // Only shared balance types that have secondary lines take their amount formats
                 // from the line whose type is PRINCIPAL. Every other balance uses the formats on
                 // the label itself.
-                if (Regex.IsMatch(etiqueta.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$")
+                if (etiqueta.tipoConsumo != null && Regex.IsMatch(etiqueta.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$")
                     && etiqueta.lineasSecundarias != null && etiqueta.lineasSecundarias.Count > 0)
                 {
                     LineasSecundaria linea = etiqueta.lineasSecundarias.FirstOrDefault(x =>
