@@ -45,12 +45,12 @@ namespace Scripts.JsonModels.Actualizacion
                     // replaces them.
                     if (servicios_hlr != null && servicios_hlr.retorno != null && servicios_hlr.retorno.Count > 0)
                     {
-                        ServiciosModel.deleteAll(catalogo.codPais);
+                        var nuevos = new List<ServiciosModel>();
                         foreach (var servicio_hlr in servicios_hlr.retorno)
                         {
                             ServiciosModel sm = new ServiciosModel();
                             // accion and the service id arrive as strings; a non-numeric value
-                            // throws and aborts the update after the delete already ran.
+                            // throws and aborts the update before anything is deleted.
                             sm.accion = int.Parse(servicio_hlr.accion);
                             sm.codPais = catalogo.codPais;
                             sm.codServicio = int.Parse(servicio_hlr.tcamtserviciohlrid);
@@ -62,7 +62,12 @@ namespace Scripts.JsonModels.Actualizacion
                             sm.activo = 1;
                             sm.codigo = servicio_hlr.codigoServicio;
                             sm.visible = 1;
-                            sm.insert();
+                            nuevos.Add(sm);
+                        }
+                        ServiciosModel.deleteAll(catalogo.codPais);
+                        foreach (var nuevo in nuevos)
+                        {
+                            nuevo.insert();
                         }
                     }
                     updateCompleted = true;
