@@ -44,17 +44,22 @@ namespace Scripts.JsonModels.Actualizacion
                     // least one type.
                     if (tipoFaq != null && tipoFaq.retorno != null && tipoFaq.retorno.Count > 0)
                     {
-                        TipoOpcionesModel.deleteAll(catalogo.codPais);
+                        var nuevos = new List<TipoOpcionesModel>();
                         foreach (var t in tipoFaq.retorno)
                         {
                             TipoOpcionesModel pm = new TipoOpcionesModel();
                             pm.codPais = catalogo.codPais;
                             pm.codTipoOpcion = t.tcamtfaqtipoid;
                             pm.nombre = t.nombretipo;
-                            // tipo_vista is sent as text; a non-numeric value throws after the old
-                            // rows were deleted.
+                            // tipo_vista is sent as text; a non-numeric value throws before the old
+                            // rows are deleted.
                             pm.tipo = int.Parse(t.tipo_vista);
-                            pm.insert();
+                            nuevos.Add(pm);
+                        }
+                        TipoOpcionesModel.deleteAll(catalogo.codPais);
+                        foreach (var nuevo in nuevos)
+                        {
+                            nuevo.insert();
                         }
                     }
                     updateCompleted = true;
