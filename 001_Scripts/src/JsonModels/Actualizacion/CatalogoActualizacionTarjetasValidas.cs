@@ -44,7 +44,7 @@ namespace Scripts.JsonModels.Actualizacion
                     // The card list is replaced only when the reply holds at least one card.
                     if (tarjetasObject != null && tarjetasObject.retorno != null && tarjetasObject.retorno.Count > 0)
                     {
-                        TarjetasModel.deleteAll(catalogo.codPais);
+                        var nuevos = new List<TarjetasModel>();
                         foreach (var tarjeta in tarjetasObject.retorno)
                         {
                             TarjetasModel tm = new TarjetasModel();
@@ -58,7 +58,12 @@ namespace Scripts.JsonModels.Actualizacion
                             // maximum digit counts.
                             tm.maxNumero = int.Parse(tarjeta.longitud_tarjeta);
                             tm.maxCVV = int.Parse(tarjeta.longitud_cvv);
-                            tm.insert();
+                            nuevos.Add(tm);
+                        }
+                        TarjetasModel.deleteAll(catalogo.codPais);
+                        foreach (var nuevo in nuevos)
+                        {
+                            nuevo.insert();
                         }
                     }
                     updateCompleted = true;
