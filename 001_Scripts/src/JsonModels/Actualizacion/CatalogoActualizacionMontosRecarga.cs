@@ -25,16 +25,21 @@ namespace Scripts.JsonModels.Actualizacion
                     {
                         // The country is taken from the catalog entry, not from the response. An
                         // empty response leaves the old amounts in place.
-                        RecargasModel.deleteAll(catalogo.codPais);
+                        List<RecargasModel> nuevos = new List<RecargasModel>();
                         foreach (CatalogoActualizacionMontosRecarga.Retorno itemRetorno in auxObject.retorno)
                         {
-                            new RecargasModel
+                            nuevos.Add(new RecargasModel
                             {
                                 codPais = catalogo.codPais,
                                 codMonto = Int32.Parse(itemRetorno.tcamtrecargaid),
                                 monto = itemRetorno.montoRecarga
-                            }.insert();
+                            });
 
+                        }
+                        RecargasModel.deleteAll(catalogo.codPais);
+                        foreach (RecargasModel nuevo in nuevos)
+                        {
+                            nuevo.insert();
                         }
                     }
                     updateCompleted = true;
