@@ -98,7 +98,7 @@ namespace Scripts.JsonModels.Actualizacion
                             // The previous banners for this country and device are cleared only
                             // once a screen bucket is known, so an unmatched screen keeps the old
                             // set instead of leaving none.
-                            NovedadesModel.deleteAll(catalogo.codPais, catalogo.codEquipo);
+                            var nuevas = new List<NovedadesModel>();
                             foreach (var novedad in novedades.retorno)
                             {
                                 // Only rows whose grouping name exactly matches the computed
@@ -126,8 +126,13 @@ namespace Scripts.JsonModels.Actualizacion
                                     // catalogue stored under another session type is tagged
                                     // differently.
                                     nm.canal = Session.esCybenoTv != esCybenoTvState.noCybenoTv ? "DTH" : "ELREVAN";
-                                    nm.insert();
+                                    nuevas.Add(nm);
                                 }
+                            }
+                            NovedadesModel.deleteAll(catalogo.codPais, catalogo.codEquipo);
+                            foreach (var nueva in nuevas)
+                            {
+                                nueva.insert();
                             }
                         }
                     }
