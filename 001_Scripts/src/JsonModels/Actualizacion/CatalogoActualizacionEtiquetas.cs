@@ -28,7 +28,7 @@ namespace Scripts.JsonModels.Actualizacion
                         // The channel is 0 for "ELREVAN", compared without case, and 1 for anything
                         // else. If areapais is not numeric, the exception is thrown before
                         // anything is deleted.
-                        EtiquetasModel.deleteAll(auxObject.retorno[0].nombrepantalla, Int32.Parse(auxObject.retorno[0].areapais), auxObject.retorno[0].nombrecanal.ToUpperInvariant().Equals("ELREVAN") ? 0 : 1);
+                        List<EtiquetasModel> nuevas = new List<EtiquetasModel>();
                         foreach (Retorno etiqueta in auxObject.retorno)
                         {
                             // Records with a zero screen id, an unknown screen or no product list
@@ -53,7 +53,7 @@ namespace Scripts.JsonModels.Actualizacion
                                     // product of that record.
                                     if (etiqueta.id_dispositivo != null)
                                     {
-                                        new EtiquetasModel
+                                        nuevas.Add(new EtiquetasModel
                                         {
                                             codEtiqueta = Int32.Parse(etiqueta.id_dispositivo),
                                             codPais = Int32.Parse(etiqueta.areapais),
@@ -66,14 +66,20 @@ namespace Scripts.JsonModels.Actualizacion
                                             canal = (etiqueta.nombrecanal.ToUpperInvariant().Equals("ELREVAN") ? 0 : 1),
                                             activoLateral = etiqueta.activoLateral,
                                             activo = etiqueta.activo
-                                        }.insertOrUpdate();
+                                        });
                                     }
                                 }
                             }
                         }
+                        EtiquetasModel.deleteAll(auxObject.retorno[0].nombrepantalla, Int32.Parse(auxObject.retorno[0].areapais), auxObject.retorno[0].nombrecanal.ToUpperInvariant().Equals("ELREVAN") ? 0 : 1);
+                        foreach (EtiquetasModel nueva in nuevas)
+                        {
+                            nueva.insertOrUpdate();
+                        }
                     }
-                    // An exception partway through leaves the labels already inserted in place,
-                    // but the catalog entry is kept so the update runs again.
+                    // A bad record throws before the old labels are deleted; a store failure
+                    // partway leaves the labels already inserted in place, but the catalog entry
+                    // is kept so the update runs again.
                     updateCompleted = true;
                 }
                 catch (Exception)
