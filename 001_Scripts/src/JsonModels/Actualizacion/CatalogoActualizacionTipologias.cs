@@ -63,13 +63,18 @@ namespace Scripts.JsonModels.Actualizacion
                     // root node.
                     if (tipologias != null && tipologias.retorno != null && tipologias.retorno.Count > 0)
                     {
-                        TipologiaModel.deleteAll(catalogo.codPais);
+                        var nuevos = new List<TipologiaModel>();
                         foreach (var t in tipologias.retorno)
                         {
                             // Every node, root or nested, becomes a flat row linked to its parent
                             // through codPadre.
-                            insertParent(t);
-                            insertChild(t.nodosHijos);
+                            insertParent(t, nuevos);
+                            insertChild(t.nodosHijos, nuevos);
+                        }
+                        TipologiaModel.deleteAll(catalogo.codPais);
+                        foreach (var nuevo in nuevos)
+                        {
+                            nuevo.insert();
                         }
                     }
                     updateCompleted = true;
@@ -94,10 +99,10 @@ namespace Scripts.JsonModels.Actualizacion
         }
 
         /// <summary>
-        /// Stores one node as a row. Optional numeric fields may arrive blank and then become 0; a
+        /// Builds one node's row and adds it to nuevos. Optional numeric fields may arrive blank and then become 0; a
         /// null field throws.
         /// </summary>
-        private void insertParent(Retorno t)
+        private void insertParent(Retorno t, List<TipologiaModel> nuevos)
         {
             TipologiaModel pm = new TipologiaModel();
             pm.codConsulta = t.tcamtnodostipoid;
@@ -121,19 +126,19 @@ namespace Scripts.JsonModels.Actualizacion
             
             pm.orden = t.orden;
             pm.tipologiaId = t.tcamttipologiaid.Trim().Length > 0 ? int.Parse(t.tcamttipologiaid) : 0;
-            pm.insert();
+            nuevos.Add(pm);
         }
 
         /// <summary>
-        /// Walks the children depth-first, so a parent is always inserted before its descendants. A
+        /// Walks the children depth-first, so a parent is always listed before its descendants. A
         /// null child list throws and fails the update.
         /// </summary>
-        private void insertChild(List<Retorno> child)
+        private void insertChild(List<Retorno> child, List<TipologiaModel> nuevos)
         {
             foreach (var t in child)
             {
-                insertParent(t);
-                insertChild(t.nodosHijos);
+                insertParent(t, nuevos);
+                insertChild(t.nodosHijos, nuevos);
             }
         }
     }
