@@ -63,16 +63,16 @@ namespace Scripts.JsonModels.Actualizacion
                   RootObject aplicaciones = (RootObject)this.rootObject;
                   if (aplicaciones != null && aplicaciones.retorno != null && aplicaciones.retorno.Count > 0)
                   {
-                     // ELIMINA TODAS LAS APPS DE DICHO PAIS.
-                     AplicacionesModel.deleteAll(int.Parse(aplicaciones.retorno[0].area));
+                     List<AplicacionesModel> nuevasApps = new List<AplicacionesModel>();
+                     List<AppBundlesModel> nuevosBundles = new List<AppBundlesModel>();
 
                      foreach (Retorno retorno in aplicaciones.retorno)
                      {
                         // APP
                         if (retorno.bundles != null && retorno.bundles.Count > 0)
                         {
-                           // Apps with no bundles are skipped, and since the country's apps were
-                           // all deleted above, they are left out of the table.
+                           // Apps with no bundles are skipped, and since the country's apps are
+                           // all deleted below, they are left out of the table.
                            AplicacionesModel ap = new AplicacionesModel
                                                      {
                                                         codAplicacion = retorno.tcamtportalappid,
@@ -87,7 +87,7 @@ namespace Scripts.JsonModels.Actualizacion
                            // orden defaults to 0 when the server sends none. pathIcono starts as
                            // the remote icon address so processCompleted downloads it and writes
                            // back a local path.
-                           ap.insertOrUpdate();
+                           nuevasApps.Add(ap);
 
                            // APP BUNDLES
                            foreach (Bundle b in retorno.bundles)
@@ -101,9 +101,20 @@ namespace Scripts.JsonModels.Actualizacion
                                                       };
                               // Bundles are only ever inserted, and nothing shown deletes them, so
                               // a repeated update may store the same bundle more than once.
-                              abm.insert();
+                              nuevosBundles.Add(abm);
                            }
                         }
+                     }
+
+                     // ELIMINA TODAS LAS APPS DE DICHO PAIS.
+                     AplicacionesModel.deleteAll(int.Parse(aplicaciones.retorno[0].area));
+                     foreach (AplicacionesModel nuevaApp in nuevasApps)
+                     {
+                        nuevaApp.insertOrUpdate();
+                     }
+                     foreach (AppBundlesModel nuevoBundle in nuevosBundles)
+                     {
+                        nuevoBundle.insert();
                      }
 
                      this.updateCompleted = true;
@@ -111,8 +122,9 @@ namespace Scripts.JsonModels.Actualizacion
                }
                catch (Exception)
                {
-                  // An exception partway through can leave the country's apps deleted and only
-                  // partly written again; the catalog row stays so the update is tried again.
+                  // A bad record throws before anything is deleted; a store failure partway can
+                  // still leave the apps partly written. The catalog row stays so the update is
+                  // tried again.
                   this.updateCompleted = false;
                }
             }
