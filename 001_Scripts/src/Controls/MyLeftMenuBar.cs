@@ -122,7 +122,7 @@ namespace Scripts.Controls
 							}
 							if(notifJSON!=null && notifJSON.retorno != null && notifJSON.retorno.Count>0)
 							{
-								if(notifJSON.retorno.Any(x => x.leido.Equals("NO")))
+								if(notifJSON.retorno.Any(x => "NO".Equals(x.leido)))
 								{
 									if(iconBuzonNotificaciones!=null)
 										iconBuzonNotificaciones.setBackground("Textures/ElrevanTextures/Icons/iconBuzonNotificacionesSinLeer",true);
