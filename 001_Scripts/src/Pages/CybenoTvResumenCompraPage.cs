@@ -323,7 +323,7 @@ namespace Scripts.Pages
                 itemText = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
                 // The currency shown comes from the selected decoder, not from the matched
                 // catalogue entry.
-                string precioDecosSimples = decodificador.moneda + " " + costoDecosSimples.ToString("0.00");
+                string precioDecosSimples = (decodificador != null ? decodificador.moneda : string.Empty) + " " + costoDecosSimples.ToString("0.00");
                 itemText.create(precioDecosSimples
                     , width * 0.9f * 0.3f, 0);
                 itemText.FontColor = MyColors.barGray;
@@ -357,7 +357,7 @@ namespace Scripts.Pages
                 itemText.FontColor = MyColors.barGray;
                 row.AddChildren(itemText);
                 itemText = MyGameObject.Instantiate<CybenoBoldWhiteTextBox>();
-                string precioDecosSimples = decodificador.moneda + " " + costoHibrido.ToString("0.00");
+                string precioDecosSimples = (decodificador != null ? decodificador.moneda : string.Empty) + " " + costoHibrido.ToString("0.00");
                 itemText.create(precioDecosSimples
                     , width * 0.9f * 0.3f, 0);
                 itemText.FontColor = MyColors.barGray;
