@@ -268,9 +268,9 @@ namespace Scripts.MyLibs
             if (Session.codPais != 507)
                 nombreTitular = "TITULAR";
             if (conValidacion)
-                return "/director/consultasaldos/pagarcuenta/" + Session.codPais + "/" + Session.telefono + "/" + telefono + "/" + Uri.EscapeDataString(importe.ToString("#00.00")) + "/" + numeroTarjeta + "/" + MyHelpers.cleanInput(Uri.EscapeDataString(nombreTitular)) + "/" + mes + "/" + anio + "/" + cvv + "/" + Uri.EscapeDataString(nombreTarjeta) + "/" + Uri.EscapeDataString(MyHelpers.getIpAddress()) + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + Uri.EscapeDataString(Session.token);
+                return "/director/consultasaldos/pagarcuenta/" + Session.codPais + "/" + Session.telefono + "/" + telefono + "/" + Uri.EscapeDataString(importe.ToString("#00.00", System.Globalization.CultureInfo.InvariantCulture)) + "/" + numeroTarjeta + "/" + MyHelpers.cleanInput(Uri.EscapeDataString(nombreTitular)) + "/" + mes + "/" + anio + "/" + cvv + "/" + Uri.EscapeDataString(nombreTarjeta) + "/" + Uri.EscapeDataString(MyHelpers.getIpAddress()) + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + Uri.EscapeDataString(Session.token);
 
-            return "/director/consultasaldos/pagarcuentasinverificar/" + Session.codPais + "/" + Session.telefono + "/" + telefono + "/" + Uri.EscapeDataString(importe.ToString("#00.00")) + "/" + numeroTarjeta + "/" + MyHelpers.cleanInput(Uri.EscapeDataString(nombreTitular)) + "/" + mes + "/" + anio + "/" + cvv + "/" + Uri.EscapeDataString(nombreTarjeta) + "/" + Uri.EscapeDataString(MyHelpers.getIpAddress()) + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + Uri.EscapeDataString(Session.token);
+            return "/director/consultasaldos/pagarcuentasinverificar/" + Session.codPais + "/" + Session.telefono + "/" + telefono + "/" + Uri.EscapeDataString(importe.ToString("#00.00", System.Globalization.CultureInfo.InvariantCulture)) + "/" + numeroTarjeta + "/" + MyHelpers.cleanInput(Uri.EscapeDataString(nombreTitular)) + "/" + mes + "/" + anio + "/" + cvv + "/" + Uri.EscapeDataString(nombreTarjeta) + "/" + Uri.EscapeDataString(MyHelpers.getIpAddress()) + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + Uri.EscapeDataString(Session.token);
         }
 
         public static string getUrlServiciosAdicionales()
@@ -698,7 +698,7 @@ namespace Scripts.MyLibs
 
         public static string getUrlParametrosPGPPagoFactura(double importe, string tipoTarjeta, int verificar)
         {
-            return "/director/consultasaldos/pagarcuenta/" + Session.codPais + "/" + Session.telefono + "/" + Session.telefono + "/" + Uri.EscapeDataString(importe.ToString("#00.00")) + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + Uri.EscapeDataString(Session.codCliente) + "/" + Uri.EscapeDataString(Session.email) + "/" + Uri.EscapeDataString(tipoTarjeta) + "/" + Uri.EscapeDataString(Session.token) + "/" + verificar;
+            return "/director/consultasaldos/pagarcuenta/" + Session.codPais + "/" + Session.telefono + "/" + Session.telefono + "/" + Uri.EscapeDataString(importe.ToString("#00.00", System.Globalization.CultureInfo.InvariantCulture)) + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + Uri.EscapeDataString(Session.codCliente) + "/" + Uri.EscapeDataString(Session.email) + "/" + Uri.EscapeDataString(tipoTarjeta) + "/" + Uri.EscapeDataString(Session.token) + "/" + verificar;
         }
 
         public static string getUrlParametrosPGPRecargas(string telefono, string codMonto, string tipoTarjeta, int verificar)
@@ -722,11 +722,11 @@ namespace Scripts.MyLibs
 
         public static string getUrlPagoFacturaTarjetaAfiliadaPGP(string telefono, double importe, string tokenTarjeta)
         {
-            return "/director/consultasaldos/pagoParcialTotalTokenPGP/" + Session.codPais + "/" + Session.telefono + "/" + telefono + "/" + Uri.EscapeDataString(importe.ToString("#00.00")) + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + Uri.EscapeDataString(Session.codCliente) + "/" + Uri.EscapeDataString(Session.email) + "/" + Uri.EscapeDataString(tokenTarjeta) + "/" + Uri.EscapeDataString(Session.token);
+            return "/director/consultasaldos/pagoParcialTotalTokenPGP/" + Session.codPais + "/" + Session.telefono + "/" + telefono + "/" + Uri.EscapeDataString(importe.ToString("#00.00", System.Globalization.CultureInfo.InvariantCulture)) + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + Uri.EscapeDataString(Session.codCliente) + "/" + Uri.EscapeDataString(Session.email) + "/" + Uri.EscapeDataString(tokenTarjeta) + "/" + Uri.EscapeDataString(Session.token);
         }
         public static string getUrlPagoFacturaTarjetaAfiliadaPGPVerificar(string telefono, double importe, string tokenTarjeta, int verificar)
         {
-            return "/director/consultasaldos/pagoParcialTotalTokenPGP/" + Session.codPais + "/" + Session.telefono + "/" + telefono + "/" + Uri.EscapeDataString(importe.ToString("#00.00")) + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + Uri.EscapeDataString(Session.codCliente) + "/" + Uri.EscapeDataString(Session.email) + "/" + Uri.EscapeDataString(tokenTarjeta) + "/" + Uri.EscapeDataString(Session.token) + "/" + verificar;
+            return "/director/consultasaldos/pagoParcialTotalTokenPGP/" + Session.codPais + "/" + Session.telefono + "/" + telefono + "/" + Uri.EscapeDataString(importe.ToString("#00.00", System.Globalization.CultureInfo.InvariantCulture)) + "/ELREVAN/" + Uri.EscapeDataString(MyHelpers.versionApp) + "/" + Uri.EscapeDataString(Session.codCliente) + "/" + Uri.EscapeDataString(Session.email) + "/" + Uri.EscapeDataString(tokenTarjeta) + "/" + Uri.EscapeDataString(Session.token) + "/" + verificar;
         }
 
         public static string getUrlAgregarTarjetaPGP()
