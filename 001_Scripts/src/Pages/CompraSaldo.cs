@@ -38,6 +38,7 @@ namespace Scripts.Pages
 		private RequestRecargaConTarjetaAfiliada requestAfiliada;
 		private RequestCompraSaldo request;
 		private List<TarjetaTokenizadaModel> tarjetasTokenizadas;
+		private int intentoPagoPGP = 0;
 
 		public CompraSaldo():
 			base()
@@ -875,7 +876,11 @@ namespace Scripts.Pages
 																	parametros.AppendFormat ("DESTOKEN={0}&", json1.parametros.destoken);
 																}
 																parametros.AppendFormat ("IDUSUARIO={0}", json1.parametros.idUsuario);
+																int intento = ++intentoPagoPGP;
 																webView.OnCompleted += delegate(object webViewSender, Sharer.CompletedEventArgs webViewEventArgs) {
+																	if (intento != intentoPagoPGP) {
+																		return;
+																	}
 																	if (webViewEventArgs != null && webViewEventArgs.Object != null) {
 																		string urlCallBacked = (string)webViewEventArgs.Object;
 																		string id = MyHelpers.getLogId (urlCallBacked);
@@ -958,7 +963,11 @@ namespace Scripts.Pages
 													parametros.AppendFormat ("IDUSUARIO={0}", json.parametros.idUsuario);
 													
 													
+													int intento = ++intentoPagoPGP;
 													webView.OnCompleted += delegate(object webViewSender, Sharer.CompletedEventArgs webViewEventArgs) {
+														if (intento != intentoPagoPGP) {
+															return;
+														}
 														if (webViewEventArgs != null && webViewEventArgs.Object != null) {
 															string urlCallBacked = (string)webViewEventArgs.Object;
 															string id = MyHelpers.getLogId (urlCallBacked);
