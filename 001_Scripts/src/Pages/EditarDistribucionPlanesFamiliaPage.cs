@@ -530,7 +530,7 @@ namespace Scripts.Pages
                         // Only secondary-line parts count toward the right-hand total.
                         sum += prevBarAmount;
 
-                        barra.setMaxText(string.Format("{0:0.0} {1}", maxPoints, bolsa.amountType));
+                        barra.setMaxText(string.Format("{0:0.0} {1}", maxPoints * step, bolsa.amountType));
                         barra.setMinText(string.Format("0 {0}", bolsa.amountType));
 
                         // Only secondary bars react to edits. The main bar follows them through
@@ -581,9 +581,9 @@ namespace Scripts.Pages
             // moved bar. It is computed before the moved distribution's quota is written.
             int sum = lineasDistribucion.GetComponentsInChildren<PlanesFamiliaBarContainer>().Where(x => x.editable).Sum(y => y.getActualBarParts());
             // The change is rolled back when the editable bars together exceed maxPoints, or when
-            // a single increase covers more than maxPoints after scaling back to quota units. On
+            // a single increase, in quota units, covers more than the whole allowance. On
             // rollback the bar snaps back to its previous position and nothing else is updated.
-            if (sum > maxPoints || (dif < 0 && (dif * step) * -1 > maxPoints))
+            if (sum > maxPoints || (dif < 0 && (dif * step) * -1 > maxPoints * step))
             {
                 barra.setBarActualParts(prevAmount);
                 return;
