@@ -138,8 +138,7 @@ public class OpcionesPaquetesPage : MyPage
     IEnumerator expandirOpcion(MyGameObject sender)
     {
         // A second tap while an expand or collapse is still running is dropped. isAnimating is
-        // cleared only when the collapse finishes, when the expand tween completes, or when the
-        // option is toggled closed.
+        // cleared only when the expand tween completes, or when the option is toggled closed.
         if (isAnimating)
         {
             yield break;
@@ -170,7 +169,6 @@ public class OpcionesPaquetesPage : MyPage
             this.correctCenter(false);
             GameObject.DestroyImmediate(pivot);
             wrapperExpandido = null;
-            isAnimating = false;
         }
 
         // Tapping the option that is already open only collapses it. Tapping any other option
