@@ -232,7 +232,6 @@ namespace Scripts.Pages
                 // accepted.
                 GameObject.DestroyImmediate(pivot);
                 this.wrapperExpandido = null;
-                this.isAnimating = false;
             }
             // The same sender means the user tapped the section that was just collapsed, so it
             // stays closed (the else branch). Any other sender opens a new section.
