@@ -174,7 +174,6 @@ namespace Scripts.Pages
                 this.correctCenter();
                 GameObject.DestroyImmediate(pivot);
                 this.wrapperExpandido = null;
-                isAnimating = false;
             }
 
             if (actualExpandido != sender)
