@@ -337,7 +337,7 @@ namespace Scripts.Pages
                 tieneConsumos = false;
                 foreach (RequestMisConsumos.ConsumoGeneral consumo in misConsumosRootObject.consumoGeneral)
                 {
-                    if (consumo.cantidadInicial != null)
+                    if (consumo.cantidadInicial != null || consumo.flagInfinito != null || consumo.flagGratuito != null)
                     {
 
                         float cantidadInicial = 0;
