@@ -61,9 +61,9 @@ namespace Scripts.Pages
 
             consumosGraficas.Clear();
             consumosSinGraficas.Clear();
-            // A non-blank token in the response replaces the session token. A null token would
-            // throw here.
-            if (rootObject.token.Trim().Length > 0)
+            // A non-blank token in the response replaces the session token. A null token keeps
+            // the previous one.
+            if (rootObject.token != null && rootObject.token.Trim().Length > 0)
             {
                 Session.token = rootObject.token;
             }
