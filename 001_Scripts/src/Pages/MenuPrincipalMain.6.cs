@@ -10,6 +10,7 @@ using Scripts.MyLibs.MyStyle;
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -345,8 +346,8 @@ namespace Scripts.Pages
 
                         // TryParse leaves 0 on null or unparsable text, so bad amounts count as
                         // zero rather than throwing.
-                        float.TryParse(consumo.cantidadInicial, out cantidadInicial);
-                        float.TryParse(consumo.cantidadExcedente, out cantidadExcedente);
+                        float.TryParse(consumo.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadInicial);
+                        float.TryParse(consumo.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadExcedente);
                         if (cantidadInicial > 0 || ((cantidadInicial == 0) && cantidadExcedente > 0) ||
                             ((consumo.flagInfinito != null && consumo.flagInfinito.Equals("1")) || (consumo.flagGratuito != null && consumo.flagGratuito.Equals("1"))))
                         {
@@ -475,9 +476,9 @@ namespace Scripts.Pages
                             float consumido = 0;
                             float disponible = 0;
                             float excedente = 0;
-                            float.TryParse(consumo.cantidadDisponible, out consumido);
-                            float.TryParse(consumo.cantidadInicial, out disponible);
-                            float.TryParse(consumo.cantidadExcedente, out excedente);
+                            float.TryParse(consumo.cantidadDisponible, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out consumido);
+                            float.TryParse(consumo.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out disponible);
+                            float.TryParse(consumo.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out excedente);
 
                             // INTEGRAL entries with no initial amount and no overage are skipped,
                             // so no chart is drawn for them.
@@ -521,17 +522,17 @@ namespace Scripts.Pages
 
                                     if (linea != null)
                                     {
-                                        float.TryParse(linea.cantidadConsumida, out consumido);
-                                        float.TryParse(linea.cantidadInicial, out disponible);
+                                        float.TryParse(linea.cantidadConsumida, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out consumido);
+                                        float.TryParse(linea.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out disponible);
                                     }
                                 }
 
                             }
                             else
                             {
-                                float.TryParse(consumo.cantidadDisponible, out consumido);
-                                float.TryParse(consumo.cantidadInicial, out disponible);
-                                float.TryParse(consumo.cantidadExcedente, out excedente);
+                                float.TryParse(consumo.cantidadDisponible, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out consumido);
+                                float.TryParse(consumo.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out disponible);
+                                float.TryParse(consumo.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out excedente);
                             }
                             // Entries with no initial amount and no overage are skipped. Checking
                             // this before the division below also keeps it from dividing by zero.
