@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Gui3D;
 using Gui3D.Base;
@@ -57,8 +58,8 @@ public class MisConsumosPage : MyPage {
 
 					// TryParse leaves 0 when the text is missing or unparseable, so such values
 					// count as zero.
-					Single.TryParse (item.cantidadInicial, out cantidadInicialdata);
-					Single.TryParse (item.cantidadExcedente, out cantidadExcedentedata);
+					Single.TryParse (item.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadInicialdata);
+					Single.TryParse (item.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadExcedentedata);
 
 					// An item counts as displayable if it has an initial amount, only excess, or
 					// the unlimited or free flag set. If none qualifies, the page shows the "no
@@ -176,9 +177,9 @@ public class MisConsumosPage : MyPage {
 						float percent = 0;
 						float cantidadExcedente = 0;
 
-						Single.TryParse (item.cantidadDisponible, out cantidadDisponible);
-						Single.TryParse (item.cantidadInicial, out cantidadInicial);
-						Single.TryParse (item.cantidadExcedente, out cantidadExcedente);
+						Single.TryParse (item.cantidadDisponible, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadDisponible);
+						Single.TryParse (item.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadInicial);
+						Single.TryParse (item.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadExcedente);
 
 						// This skips items with neither an initial amount nor any excess. It
 						// matches the check that decided group_exits, so such items never produce
