@@ -7,6 +7,7 @@ using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 namespace Scripts.Pages
 {
@@ -119,26 +120,27 @@ namespace Scripts.Pages
 					{
 						// The three amounts are parsed only when cantidadInicial is non-blank. A
 						// value that fails to parse stays 0 instead of aborting the screen.
-						// float.Parse follows the current culture's decimal separator.
+						// float.Parse uses the invariant culture, so the decimal separator does not
+						// depend on the device.
 						if (current.cantidadInicial != null && current.cantidadInicial.Trim().Length > 0)
 						{
 							try
 							{
-								num = float.Parse(current.cantidadInicial);
+								num = float.Parse(current.cantidadInicial, CultureInfo.InvariantCulture);
 							}
 							catch (Exception)
 							{
 							}
 							try
 							{
-								num2 = float.Parse(current.cantidadConsumida);
+								num2 = float.Parse(current.cantidadConsumida, CultureInfo.InvariantCulture);
 							}
 							catch (Exception)
 							{
 							}
 							try
 							{
-								num3 = float.Parse(current.cantidadExcedente);
+								num3 = float.Parse(current.cantidadExcedente, CultureInfo.InvariantCulture);
 							}
 							catch (Exception)
 							{
