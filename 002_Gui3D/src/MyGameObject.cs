@@ -871,10 +871,11 @@ public class MyGameObject : MonoBehaviour {
         if (loadingMsg != null) {
             mb = MessageBox.Loading(loadingMsg, null, null, "Cybeno");
         }
+        Renderer requestedRenderer = backgroundRenderer;
         yield return www;
         // Guards against the plane having been replaced or destroyed while the download was in
         // progress.
-        if (this.backgroundRenderer != null && this.backgroundRenderer.material != null && this.backgroundRenderer.material.mainTexture != null) {
+        if (this.backgroundRenderer != null && this.backgroundRenderer == requestedRenderer && this.backgroundRenderer.material != null && this.backgroundRenderer.material.mainTexture != null) {
             //This code is to address the following exception: A scripting exception has occured.
             //NullReferenceException If you have changed the loaded texture since issuing this method, make sure that the method is called again before drawing with the new texture. UnityEngine.WWW.LoadImageIntoTexture (UnityEngine.Texture2D tex)
             www.LoadImageIntoTexture(backgroundRenderer.material.mainTexture as Texture2D);
