@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Gui3D.Base;
 using Gui3D.Controls;
@@ -72,10 +73,10 @@ namespace Scripts.Pages
                     float exceso = 0;
                     float acumulada = 0;
 
-                    float.TryParse(_consumo.cantidadConsumida, out consumida);
-                    float.TryParse(_consumo.cantidadInicial, out inicial);
-                    float.TryParse(_consumo.cantidadExcedente, out exceso);
-                    float.TryParse(_consumo.cantidadAcumuladoDisponible, out acumulada);
+                    float.TryParse(_consumo.cantidadConsumida, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out consumida);
+                    float.TryParse(_consumo.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out inicial);
+                    float.TryParse(_consumo.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out exceso);
+                    float.TryParse(_consumo.cantidadAcumuladoDisponible, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out acumulada);
 
                     graficas grafica = new graficas();
                     grafica.nombre = _consumo.tipoConsumo;
@@ -133,7 +134,7 @@ namespace Scripts.Pages
                 {
                     float exceso = 0;
 
-                    float.TryParse(consumoPadre.cantidadExcedente, out exceso);
+                    float.TryParse(consumoPadre.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out exceso);
 
                     // The excess line is added to the menu before headerCenter, so it appears
                     // above the ring and title row. It shows only when the parsed excess is
@@ -204,9 +205,9 @@ namespace Scripts.Pages
                         float porcentajeDisponible = 0;
                         float exceso = 0;
 
-                        float.TryParse(consumoPadre.cantidadDisponible, out disponible);
-                        float.TryParse(consumoPadre.cantidadInicial, out inicial);
-                        float.TryParse(consumoPadre.cantidadExcedente, out exceso);
+                        float.TryParse(consumoPadre.cantidadDisponible, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out disponible);
+                        float.TryParse(consumoPadre.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out inicial);
+                        float.TryParse(consumoPadre.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out exceso);
 
                         // The ring shows the share still available, not the share used. For
                         // example, 2.5 available of 10 initial gives 25. An initial amount of zero
@@ -295,8 +296,8 @@ namespace Scripts.Pages
                     float consumida = 0;
                     float inicial = 0;
 
-                    float.TryParse(consumoPadre.cantidadConsumida, out consumida);
-                    float.TryParse(consumoPadre.cantidadInicial, out inicial);
+                    float.TryParse(consumoPadre.cantidadConsumida, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out consumida);
+                    float.TryParse(consumoPadre.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out inicial);
 
                     PercentageBarELREVAN bar = null;
 
