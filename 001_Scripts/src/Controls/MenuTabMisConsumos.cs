@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Gui3D.Controls;
@@ -56,8 +57,8 @@ namespace Scripts.Controls
 						// The locals are named the other way round: cantidadRestante holds
 						// cantidadInicial and cantidadInicial holds cantidadExcedente. A failed
 						// parse leaves zero.
-						float.TryParse(item.cantidadInicial, out cantidadRestante);
-						float.TryParse(item.cantidadExcedente, out cantidadInicial);
+						float.TryParse(item.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadRestante);
+						float.TryParse(item.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadInicial);
                         
                         if (cantidadRestante > 0
                             || (cantidadRestante == 0 && cantidadInicial > 0)
@@ -187,9 +188,9 @@ namespace Scripts.Controls
 	                        float cantidadDisponible = 0;
 	                        float cantidadInicial = 0;
 	                        float cantidadExedente = 0;
-	                        float.TryParse(i.cantidadDisponible, out cantidadDisponible);
-	                        float.TryParse(i.cantidadInicial, out cantidadInicial);
-	                        float.TryParse(i.cantidadExcedente, out cantidadExedente);
+	                        float.TryParse(i.cantidadDisponible, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadDisponible);
+	                        float.TryParse(i.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadInicial);
+	                        float.TryParse(i.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadExedente);
 
 	                        // A plan with both initial and excess at zero is skipped even though
 	                        // it has a label, so the list can end up empty after the notice was
