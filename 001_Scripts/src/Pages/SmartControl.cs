@@ -7,6 +7,7 @@ using Scripts.JsonModels.Operacion;
 using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Scripts.Pages
@@ -508,7 +509,7 @@ namespace Scripts.Pages
                             // For example, a credit of 1.50 on top of 2.25 available data shows
                             // 3.75. Values that do not parse count as 0.
                             float tragado = 0f;
-                            float.TryParse(r.aprovisionamientoPortacion.cantidadAcreditar, out tragado);
+                            float.TryParse(r.aprovisionamientoPortacion.cantidadAcreditar, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out tragado);
 
                             if (this.tipo == Tipo.VozADatos)
                             {
@@ -520,7 +521,7 @@ namespace Scripts.Pages
                                 this.labelChange.Text = string.Format("{0} {1}", r.aprovisionamientoPortacion.cantidadAcreditar, r.aprovisionamientoPortacion.unidadAcreditar);
 
                                 float disponibleRight = 0f;
-                                float.TryParse(this.rootObject.saldoDatosPortar.disponibleDatos, out disponibleRight);
+                                float.TryParse(this.rootObject.saldoDatosPortar.disponibleDatos, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out disponibleRight);
 
                                 this.labelRightTotal.Text = string.Format("{0} {1}", (tragado + disponibleRight).ToString("0.00"), r.aprovisionamientoPortacion.unidadAcreditar);
                             }
@@ -530,7 +531,7 @@ namespace Scripts.Pages
                                 this.labelChange.Text = string.Format("{0} {1}", r.aprovisionamientoPortacion.unidadAcreditar, r.aprovisionamientoPortacion.cantidadAcreditar);
 
                                 float disponibleLeft = 0f;
-                                float.TryParse(this.rootObject.saldoDatosPortar.disponibleDinero, out disponibleLeft);
+                                float.TryParse(this.rootObject.saldoDatosPortar.disponibleDinero, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out disponibleLeft);
 
                                 this.labelLeftTotal.Text = string.Format("{0} {1}", r.aprovisionamientoPortacion.unidadAcreditar, (disponibleLeft + tragado).ToString("0.00"));
                             }
