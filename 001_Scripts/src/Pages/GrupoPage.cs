@@ -1,6 +1,7 @@
 using Scripts.Controls;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 
@@ -41,7 +42,7 @@ namespace Scripts.Pages
         {
             asignacionNumeros = new Dictionary<string, double>();
 
-            double.TryParse(grupo.saldo_bolsa, out saldoCuenta);
+            double.TryParse(grupo.saldo_bolsa, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out saldoCuenta);
             p = new DataModels.PantallaModel(DataModels.CodPantalla.planesAlaMedida);
 
             // A phone number that appears twice keeps only its first amount in asignacionNumeros,
@@ -51,7 +52,7 @@ namespace Scripts.Pages
             {
                 double saldoTemporal = 0;
                 // An amount that is missing or does not parse counts as 0.
-                double.TryParse(dn.saldoDistribuido, out saldoTemporal);
+                double.TryParse(dn.saldoDistribuido, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out saldoTemporal);
                 if(!asignacionNumeros.ContainsKey(dn.telefono))
                 {
                     asignacionNumeros.Add(dn.telefono, saldoTemporal);
@@ -471,7 +472,7 @@ namespace Scripts.Pages
                 // currently proposed in asignacionNumeros.
                 if(x.saldoDistribuido != null)
                 {
-                    double.TryParse(x.saldoDistribuido, out saldoDistribuido);
+                    double.TryParse(x.saldoDistribuido, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out saldoDistribuido);
 
                 }
 
