@@ -79,8 +79,8 @@ namespace Scripts.Pages
 
                 float importe = 0;
                 // If parsing fails, importe stays 0 and the label shows 0.00. The float parse
-                // follows the device culture, so a decimal separator that doesn't match gives 0.
-                float.TryParse(rootObject.saldoPospagoPrep.montoPagar, out importe);
+                // uses the invariant culture, so the decimal separator does not depend on the device.
+                float.TryParse(rootObject.saldoPospagoPrep.montoPagar, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out importe);
                 label.create(string.Format("{0} {1}", rootObject.saldoPospagoPrep.moneda, importe.ToString("0.00")), this.ActualDimentions.x * 0.5f * 0.9f);
                 label.FontSize = 0.09f;
                 label.MarginProperty.Right = 0.02f;
@@ -284,7 +284,7 @@ namespace Scripts.Pages
                 // Paid is monto minus saldo, both taken from their text through
                 // obtenerNumeroRegExp. For example, monto 120.50 and saldo 20.50 show 100.00. A
                 // parse failure is swallowed and leaves 0.
-                importeTotal = float.Parse(importeSinPagarStr) - float.Parse(importeSinPagarContenido1Str);
+                importeTotal = float.Parse(importeSinPagarStr, CultureInfo.InvariantCulture) - float.Parse(importeSinPagarContenido1Str, CultureInfo.InvariantCulture);
             }
             catch (Exception) { }
 
@@ -350,7 +350,7 @@ namespace Scripts.Pages
                         // The date must be exactly dd/MM/yyyy in invariant culture. If either the
                         // date or the number fails to parse, the invoice is dropped before
                         // anything is added, so the lists stay aligned.
-                        if (DateTime.TryParseExact(f.fechaEmision, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out fechaEmision) && float.TryParse(aux, out monto))
+                        if (DateTime.TryParseExact(f.fechaEmision, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out fechaEmision) && float.TryParse(aux, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out monto))
                         {
                             values.Add(monto);
 
