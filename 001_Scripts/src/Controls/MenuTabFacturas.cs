@@ -189,7 +189,7 @@ namespace Scripts.Controls
 					// A bill is charted only when both its date and its amount parse. All four
 					// lists are appended together inside this block, so they always keep the same
 					// length and index order.
-					if (DateTime.TryParseExact(fac.fechaEmision, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal, out fecha) && float.TryParse(monto, out montoFloat))
+					if (DateTime.TryParseExact(fac.fechaEmision, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal, out fecha) && float.TryParse(monto, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out montoFloat))
 					{
 						montos.Add(montoFloat);
 
@@ -602,8 +602,8 @@ namespace Scripts.Controls
 				float monto = 0;
 
 				// If the amount does not parse, it stays 0 and shows as "0.00". The parse uses the
-				// device's current culture.
-				float.TryParse(rootObject.saldoPospagoPrep.montoPagar, out monto);
+				// invariant culture.
+				float.TryParse(rootObject.saldoPospagoPrep.montoPagar, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out monto);
 
 				textBox.create(string.Format("{0} {1}", rootObject.saldoPospagoPrep.moneda, monto.ToString("0.00")), width * 0.5f * 0.9f, 0f, 0f);
 				textBox.FontSize = 0.09f;
