@@ -226,13 +226,13 @@ namespace Scripts.Pages
                     if (factura.monto != null && factura.monto.Trim().Length > 0 && factura.fechaEmision != null && factura.fechaEmision.Trim().Length > 0 && factura.estado != null && factura.estado.Trim().Length > 0)
                     {
                         // The amount string is reduced to its numeric part before parsing.
-                        // float.TryParse uses the current culture, so the decimal separator
-                        // depends on device settings. If either parse fails, the bill is skipped
+                        // float.TryParse uses the invariant culture, so the decimal separator
+                        // does not depend on device settings. If either parse fails, the bill is skipped
                         // and the four lists stay the same length.
                         string montostr = MyHelpers.obtenerNumeroRegExp(factura.monto);
                         float monto = 0;
                         DateTime fechaEmision = DateTime.MinValue;
-                        if (DateTime.TryParseExact(factura.fechaEmision, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal, out fechaEmision) && float.TryParse(montostr, out monto))
+                        if (DateTime.TryParseExact(factura.fechaEmision, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal, out fechaEmision) && float.TryParse(montostr, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out monto))
                         {
                             values.Add(monto);
 
