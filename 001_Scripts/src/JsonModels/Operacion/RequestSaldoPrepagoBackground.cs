@@ -29,7 +29,7 @@ namespace Scripts.JsonModels.Operacion
 				{
 					float saldoFloat;
 					string replaceSaldoTotal = MyHelpers.obtenerNumeroRegExp(rootObjectCasted.saldoTotal);
-					Single.TryParse(replaceSaldoTotal, out saldoFloat);
+					Single.TryParse(replaceSaldoTotal, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out saldoFloat);
 					// Parsing gave 0 while the text lacks "0.00", so the raw text is treated as
 					// not numeric as given.
 					if (saldoFloat == 0 && !(rootObjectCasted.saldoTotal).Contains("0.00"))
