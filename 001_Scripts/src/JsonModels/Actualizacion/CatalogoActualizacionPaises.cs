@@ -49,7 +49,7 @@ namespace Scripts.JsonModels.Actualizacion
                                     url = itemRetorno.url_condiciones,
                                     cantVencimiento = Int32.Parse(itemRetorno.cantVencimiento),
                                     muestraRegistro = itemRetorno.registro != null ? Int32.Parse(itemRetorno.registro) : 0,
-                                    porcentajeTransacciones = double.Parse(itemRetorno.porc_encuesta)
+                                    porcentajeTransacciones = double.Parse(itemRetorno.porc_encuesta, System.Globalization.CultureInfo.InvariantCulture)
                                 }.insertOrUpdate();
                             }
                         }
