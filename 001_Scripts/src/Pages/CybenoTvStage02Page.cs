@@ -789,7 +789,7 @@ namespace Scripts.Pages
 					}
 				}
 			};
-			pagoPage.createForDTH (rootTarjetasPGP, string.Empty, double.Parse (precio_paquete));
+			pagoPage.createForDTH (rootTarjetasPGP, string.Empty, double.Parse (precio_paquete, System.Globalization.CultureInfo.InvariantCulture));
 			Navigation.navigateForwardTo (pagoPage);
 		}
 
