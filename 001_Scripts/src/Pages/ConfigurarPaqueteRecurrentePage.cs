@@ -309,7 +309,7 @@ namespace Scripts.Pages
                                                     {
                                                         try
                                                         {
-                                                            saldoTmp = float.Parse(MyHelpers.obtenerNumeroRegExp(bolsa.saldo));
+                                                            saldoTmp = float.Parse(MyHelpers.obtenerNumeroRegExp(bolsa.saldo), System.Globalization.CultureInfo.InvariantCulture);
                                                         }
                                                         catch (Exception ex)
                                                         {
