@@ -699,7 +699,7 @@ public class OpcionesPaquetesPage : MyPage
                                     {
                                         try
                                         {
-                                            temp = float.Parse(MyHelpers.obtenerNumeroRegExp(bolsa.saldo));
+                                            temp = float.Parse(MyHelpers.obtenerNumeroRegExp(bolsa.saldo), System.Globalization.CultureInfo.InvariantCulture);
                                         }
                                         catch (Exception)
                                         {
