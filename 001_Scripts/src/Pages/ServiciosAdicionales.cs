@@ -276,7 +276,7 @@ namespace Scripts.Pages
 				string text = MyHelpers.obtenerNumeroRegExp(graficas.formatoCantidadInicial);
 				string oldValue = graficas.formatoCantidadInicial.Replace(text, string.Empty);
 				float num = 0f;
-				if (float.TryParse(text, out num))
+				if (float.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out num))
 				{
 					// This scales the included amount by the animation percentage. For example,
 					// 40% of 500 labels "200.00" followed by the unit. If the number fails to
