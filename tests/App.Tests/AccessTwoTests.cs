@@ -61,6 +61,15 @@ namespace App.Tests
 		}
 
 		[Fact]
+		public void DeletingTheOnlyLineFromTheAffiliatedNumbersFreesItAndLogsOut()
+		{
+			using var session = new AppSession();
+			string screen = session.Play(AppSession.Home("Panam", "beto@cybeno.pa", Menu, Help, "tap numerosAfiliados", "tap 665 354", "tap SÍ", "tap SÍ", "tap ACEPTAR"));
+			Assert.Contains("soyClienteCybeno", screen);
+			Assert.Null(session.Backend.Line("62220002")["usuario"]);
+		}
+
+		[Fact]
 		public void AnAccountLeftWithoutLinesIsLoggedOutFromTheAffiliatedNumbers()
 		{
 			using var session = new AppSession();

@@ -220,6 +220,17 @@ namespace App.Tests
 		}
 
 		[Fact]
+		public void AnOpenAnswerThatDoesNotMatchTheQuestionsPatternIsNotSent()
+		{
+			using var session = new AppSession();
+			State(session, s => s["encuesta"]["preguntas"][1]["expresion_regular"] = "^[A-Za-z ]+$");
+			string screen = session.Play(AppSession.Home("El Salvador", "ines@cybeno.sv", BuyAPackage.Concat(new[] {
+				"tap SÍ", "tap Satisfecho", "tap 585 901", "tap CybenoTextInput", "type 123", "tap botonEnviar" }).ToArray()));
+			Assert.Contains("errorRespusestaInvalida", screen);
+			Assert.Null(State(session, s => s["respuestasEncuesta"]));
+		}
+
+		[Fact]
 		public void TheSurveyWantsAnAnswerAndDecliningItIsRecorded()
 		{
 			using var session = new AppSession();
