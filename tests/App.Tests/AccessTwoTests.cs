@@ -199,6 +199,17 @@ namespace App.Tests
 		}
 
 		[Fact]
+		public void AFaqAnswerWithALinkKeepsTheTextAfterIt()
+		{
+			using var session = new AppSession();
+			lock (session.Backend.State)
+				session.Backend.State["faq"][0]["opciones"][0]["hijos"][0]["descripcion"] = "Visite <a>www.cybeno.pa</a> o llame al 123.";
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", Menu, Help, "tap Preguntas Frecuentes", "tap Recargas", "tap recargo"));
+			Assert.Contains("www.cybeno.pa", screen);
+			Assert.Contains("o llame al 123.", screen);
+		}
+
+		[Fact]
 		public void TheStoresAreSearchedAndMappedAndTheStoresAppIsOpened()
 		{
 			using var session = new AppSession();
