@@ -455,9 +455,9 @@ public class MyGameObject : MonoBehaviour {
                 if (myGOState != null && myGOState.child != null && myGOState.child.gameObject != null) {
                     myGOState.restore();
                     children.Add(myGOState.child);
-                    // Each restored child pops its own stack once, matching the single push that
-                    // saveState made on every child.
-                    myGOState.child.restorePrevState();
+                    // Each restored child pops as many snapshots as this object did, matching the
+                    // one push per saveState call on every child.
+                    myGOState.child.restorePrevState(numStates);
                 }
             }
             return true;
@@ -815,9 +815,14 @@ public class MyGameObject : MonoBehaviour {
         Texture2D tex = new Texture2D(1, 1, TextureFormat.ARGB32, false);
 
         backgroundRenderer.material.mainTexture = tex;
+        GameObject requestedPlane = backgroundPlaneGo;
 
         while (!www.isDone) {
             yield return www.progress;
+        }
+
+        if (backgroundPlaneGo != requestedPlane) {
+            yield break;
         }
 
         www.LoadImageIntoTexture(backgroundRenderer.material.mainTexture as Texture2D);
@@ -866,10 +871,11 @@ public class MyGameObject : MonoBehaviour {
         if (loadingMsg != null) {
             mb = MessageBox.Loading(loadingMsg, null, null, "Cybeno");
         }
+        Renderer requestedRenderer = backgroundRenderer;
         yield return www;
         // Guards against the plane having been replaced or destroyed while the download was in
         // progress.
-        if (this.backgroundRenderer != null && this.backgroundRenderer.material != null && this.backgroundRenderer.material.mainTexture != null) {
+        if (this.backgroundRenderer != null && this.backgroundRenderer == requestedRenderer && this.backgroundRenderer.material != null && this.backgroundRenderer.material.mainTexture != null) {
             //This code is to address the following exception: A scripting exception has occured.
             //NullReferenceException If you have changed the loaded texture since issuing this method, make sure that the method is called again before drawing with the new texture. UnityEngine.WWW.LoadImageIntoTexture (UnityEngine.Texture2D tex)
             www.LoadImageIntoTexture(backgroundRenderer.material.mainTexture as Texture2D);

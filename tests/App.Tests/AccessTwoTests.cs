@@ -61,6 +61,15 @@ namespace App.Tests
 		}
 
 		[Fact]
+		public void DeletingTheOnlyLineFromTheAffiliatedNumbersFreesItAndLogsOut()
+		{
+			using var session = new AppSession();
+			string screen = session.Play(AppSession.Home("Panam", "beto@cybeno.pa", Menu, Help, "tap numerosAfiliados", "tap 665 354", "tap SÍ", "tap SÍ", "tap ACEPTAR"));
+			Assert.Contains("soyClienteCybeno", screen);
+			Assert.Null(session.Backend.Line("62220002")["usuario"]);
+		}
+
+		[Fact]
 		public void AnAccountLeftWithoutLinesIsLoggedOutFromTheAffiliatedNumbers()
 		{
 			using var session = new AppSession();
@@ -187,6 +196,17 @@ namespace App.Tests
 			Assert.True(screen.IndexOf("Recargas") < screen.IndexOf("Paquetes") && screen.IndexOf("Paquetes") < screen.IndexOf("Factura"), screen);
 			screen = session.Play(Menu, Help, "tap Preguntas Frecuentes", "tap Recargas", "tap recargo");
 			Assert.Contains("Desde la app en Recargas y pagos, con tarjeta o en puntos de venta.", screen);
+		}
+
+		[Fact]
+		public void AFaqAnswerWithALinkKeepsTheTextAfterIt()
+		{
+			using var session = new AppSession();
+			lock (session.Backend.State)
+				session.Backend.State["faq"][0]["opciones"][0]["hijos"][0]["descripcion"] = "Visite <a>www.cybeno.pa</a> o llame al 123.";
+			string screen = session.Play(AppSession.Home("Panam", "ana@cybeno.pa", Menu, Help, "tap Preguntas Frecuentes", "tap Recargas", "tap recargo"));
+			Assert.Contains("www.cybeno.pa", screen);
+			Assert.Contains("o llame al 123.", screen);
 		}
 
 		[Fact]

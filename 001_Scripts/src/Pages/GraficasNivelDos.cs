@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Gui3D.Base;
 using Gui3D.Controls;
@@ -72,10 +73,10 @@ namespace Scripts.Pages
                     float exceso = 0;
                     float acumulada = 0;
 
-                    float.TryParse(_consumo.cantidadConsumida, out consumida);
-                    float.TryParse(_consumo.cantidadInicial, out inicial);
-                    float.TryParse(_consumo.cantidadExcedente, out exceso);
-                    float.TryParse(_consumo.cantidadAcumuladoDisponible, out acumulada);
+                    float.TryParse(_consumo.cantidadConsumida, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out consumida);
+                    float.TryParse(_consumo.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out inicial);
+                    float.TryParse(_consumo.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out exceso);
+                    float.TryParse(_consumo.cantidadAcumuladoDisponible, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out acumulada);
 
                     graficas grafica = new graficas();
                     grafica.nombre = _consumo.tipoConsumo;
@@ -133,7 +134,7 @@ namespace Scripts.Pages
                 {
                     float exceso = 0;
 
-                    float.TryParse(consumoPadre.cantidadExcedente, out exceso);
+                    float.TryParse(consumoPadre.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out exceso);
 
                     // The excess line is added to the menu before headerCenter, so it appears
                     // above the ring and title row. It shows only when the parsed excess is
@@ -189,7 +190,7 @@ namespace Scripts.Pages
 
                         donut.createFree(string.Empty, string.Empty, "Textures/ElrevanTextures/Gradients/gradGreen", margin, consumoPadre);
                     }
-                    else if (consumoPadre.tipoConsumo.ToUpperInvariant().Equals("INTEGRAL"))
+                    else if (consumoPadre.tipoConsumo != null && consumoPadre.tipoConsumo.ToUpperInvariant().Equals("INTEGRAL"))
                     {
                         donut = DonutChart.Instantiate<DonutChart>();
                         // INTEGRAL parents get a text-only ring. Its font sizes are left unscaled,
@@ -204,9 +205,9 @@ namespace Scripts.Pages
                         float porcentajeDisponible = 0;
                         float exceso = 0;
 
-                        float.TryParse(consumoPadre.cantidadDisponible, out disponible);
-                        float.TryParse(consumoPadre.cantidadInicial, out inicial);
-                        float.TryParse(consumoPadre.cantidadExcedente, out exceso);
+                        float.TryParse(consumoPadre.cantidadDisponible, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out disponible);
+                        float.TryParse(consumoPadre.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out inicial);
+                        float.TryParse(consumoPadre.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out exceso);
 
                         // The ring shows the share still available, not the share used. For
                         // example, 2.5 available of 10 initial gives 25. An initial amount of zero
@@ -223,7 +224,7 @@ namespace Scripts.Pages
                         // For shared DATOS, VOZ, DINERO or SMS plans with individual distribution,
                         // an extra label argument is passed to the ring. The pattern is
                         // case-sensitive and must match the whole tipoConsumo string.
-                        donut.create(porcentajeDisponible, string.Empty, consumoPadre.formatoCantidadDisponible, "Textures/ElrevanTextures/Gradients/gradGreen", margin, Regex.IsMatch(consumoPadre.tipoConsumo, @"^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") && !string.IsNullOrEmpty(consumoPadre.tipoDistribucion) && consumoPadre.tipoDistribucion.Equals("INDIVIDUAL") ? " EAsignados" : null, consumoPadre);
+                        donut.create(porcentajeDisponible, string.Empty, consumoPadre.formatoCantidadDisponible, "Textures/ElrevanTextures/Gradients/gradGreen", margin, consumoPadre.tipoConsumo != null && Regex.IsMatch(consumoPadre.tipoConsumo, @"^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") && !string.IsNullOrEmpty(consumoPadre.tipoDistribucion) && consumoPadre.tipoDistribucion.Equals("INDIVIDUAL") ? " EAsignados" : null, consumoPadre);
                     }
 
                     if (donut != null)
@@ -274,7 +275,7 @@ namespace Scripts.Pages
 
                 // For shared plans with group distribution, a single bar for the whole parent
                 // replaces the per-item blocks. This branch and the per-item loop never both run.
-                if (consumoPadre != null && Regex.IsMatch(consumoPadre.tipoConsumo, @"^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") && !string.IsNullOrEmpty(consumoPadre.tipoDistribucion) && consumoPadre.tipoDistribucion.Equals("GRUPAL"))
+                if (consumoPadre != null && consumoPadre.tipoConsumo != null && Regex.IsMatch(consumoPadre.tipoConsumo, @"^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") && !string.IsNullOrEmpty(consumoPadre.tipoDistribucion) && consumoPadre.tipoDistribucion.Equals("GRUPAL"))
                 {
 
                     Vector3 tituloDim = new Vector3(ActualDimentions.x, 0.2f);
@@ -295,8 +296,8 @@ namespace Scripts.Pages
                     float consumida = 0;
                     float inicial = 0;
 
-                    float.TryParse(consumoPadre.cantidadConsumida, out consumida);
-                    float.TryParse(consumoPadre.cantidadInicial, out inicial);
+                    float.TryParse(consumoPadre.cantidadConsumida, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out consumida);
+                    float.TryParse(consumoPadre.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out inicial);
 
                     PercentageBarELREVAN bar = null;
 
@@ -1000,13 +1001,14 @@ namespace Scripts.Pages
             SuscripcionesActivasMTH placehoder = chart.menuPlaceHolder as SuscripcionesActivasMTH;
 
             DateTime vence;
-            // If parsing fails, vence keeps DateTime's default value. The field is overwritten at
-            // line 910 either way.
-            DateTime.TryParse(placehoder.subscriptionValidUntil, out vence);
+            // If parsing fails, the field keeps its original text.
+            bool fechaValida = DateTime.TryParse(placehoder.subscriptionValidUntil, out vence);
 
-            // Because the field is overwritten here with a formatted value, it is never empty at
-            // line 1014. The expiry column is therefore always filled.
-            placehoder.subscriptionValidUntil = vence.ToString("dd/MM/yyyy mm:ss tt");
+            // When parsing succeeds, the field is overwritten here with a formatted value.
+            if (fechaValida)
+            {
+                placehoder.subscriptionValidUntil = vence.ToString("dd/MM/yyyy hh:mm tt");
+            }
 
             // "@valor" in the title label is replaced by the promotion name.
             string titulo = new EtiquetasModel(CodPantalla.misConsumos, "tituloConsumosDetalle").valor.Trim().Replace("@valor", placehoder.promotion);
@@ -1371,6 +1373,10 @@ namespace Scripts.Pages
                                 if (mes_actual == 12)
                                 {
                                     resulr = 3;
+                                }
+                                else if (diaRenovacion > numDiasMes(mes_actual + 1, anio_actual))
+                                {
+                                    resulr = numDiasMes(mes_actual + 1, anio_actual) == 29 ? 8 : 7;
                                 }
                                 else
                                 {

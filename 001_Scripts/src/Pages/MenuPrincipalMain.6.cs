@@ -10,6 +10,7 @@ using Scripts.MyLibs.MyStyle;
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -337,7 +338,7 @@ namespace Scripts.Pages
                 tieneConsumos = false;
                 foreach (RequestMisConsumos.ConsumoGeneral consumo in misConsumosRootObject.consumoGeneral)
                 {
-                    if (consumo.cantidadInicial != null)
+                    if (consumo.cantidadInicial != null || consumo.flagInfinito != null || consumo.flagGratuito != null)
                     {
 
                         float cantidadInicial = 0;
@@ -345,8 +346,8 @@ namespace Scripts.Pages
 
                         // TryParse leaves 0 on null or unparsable text, so bad amounts count as
                         // zero rather than throwing.
-                        float.TryParse(consumo.cantidadInicial, out cantidadInicial);
-                        float.TryParse(consumo.cantidadExcedente, out cantidadExcedente);
+                        float.TryParse(consumo.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadInicial);
+                        float.TryParse(consumo.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadExcedente);
                         if (cantidadInicial > 0 || ((cantidadInicial == 0) && cantidadExcedente > 0) ||
                             ((consumo.flagInfinito != null && consumo.flagInfinito.Equals("1")) || (consumo.flagGratuito != null && consumo.flagGratuito.Equals("1"))))
                         {
@@ -475,9 +476,9 @@ namespace Scripts.Pages
                             float consumido = 0;
                             float disponible = 0;
                             float excedente = 0;
-                            float.TryParse(consumo.cantidadDisponible, out consumido);
-                            float.TryParse(consumo.cantidadInicial, out disponible);
-                            float.TryParse(consumo.cantidadExcedente, out excedente);
+                            float.TryParse(consumo.cantidadDisponible, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out consumido);
+                            float.TryParse(consumo.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out disponible);
+                            float.TryParse(consumo.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out excedente);
 
                             // INTEGRAL entries with no initial amount and no overage are skipped,
                             // so no chart is drawn for them.
@@ -509,26 +510,29 @@ namespace Scripts.Pages
                             // INDIVIDUAL distribution, the amounts come from the line whose
                             // tipoLinea is PRINCIPAL, not from the entry itself. The excedente
                             // value stays 0 in that case.
-                            if (Regex.IsMatch(consumo.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") &&
+                            if (consumo.tipoConsumo != null && Regex.IsMatch(consumo.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") &&
                                 !string.IsNullOrEmpty(consumo.tipoDistribucion) && consumo.tipoDistribucion.ToUpperInvariant().Equals("INDIVIDUAL"))
                             {
                                 if (consumo.lineasSecundarias != null && consumo.lineasSecundarias.Count > 0)
                                 {
                                     // FirstOrDefault returns null when no line is PRINCIPAL, and
-                                    // the following TryParse calls read from that result.
+                                    // the following TryParse calls are skipped in that case.
                                     RequestMisConsumos.LineasSecundaria linea = consumo.lineasSecundarias.FirstOrDefault(x => x.tipoLinea.ToUpperInvariant().Equals("PRINCIPAL"));
 
 
-                                    float.TryParse(linea.cantidadConsumida, out consumido);
-                                    float.TryParse(linea.cantidadInicial, out disponible);
+                                    if (linea != null)
+                                    {
+                                        float.TryParse(linea.cantidadConsumida, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out consumido);
+                                        float.TryParse(linea.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out disponible);
+                                    }
                                 }
 
                             }
                             else
                             {
-                                float.TryParse(consumo.cantidadDisponible, out consumido);
-                                float.TryParse(consumo.cantidadInicial, out disponible);
-                                float.TryParse(consumo.cantidadExcedente, out excedente);
+                                float.TryParse(consumo.cantidadDisponible, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out consumido);
+                                float.TryParse(consumo.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out disponible);
+                                float.TryParse(consumo.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out excedente);
                             }
                             // Entries with no initial amount and no overage are skipped. Checking
                             // this before the division below also keeps it from dividing by zero.
@@ -552,7 +556,7 @@ namespace Scripts.Pages
                             // The extra "asignados" label is passed only for shared, individually
                             // distributed entries, using the same test as above.
                             donut.create(porcentaje, consumo.etiqueta, consumo.formatoCantidadDisponible, "Textures/ElrevanTextures/Gradients/gradGreen", donutFontSize,
-                                (Regex.IsMatch(consumo.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") &&
+                                (consumo.tipoConsumo != null && Regex.IsMatch(consumo.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$") &&
                                 !string.IsNullOrEmpty(consumo.tipoDistribucion) && consumo.tipoDistribucion.ToUpperInvariant().Equals("INDIVIDUAL") ?
                                 new EtiquetasModel(CodPantalla.planesFamilia, "asignadosLbl").valor : null), consumo);
                             donut.menuPlaceHolder = consumo;
@@ -564,7 +568,7 @@ namespace Scripts.Pages
                             chartWrapper.create(donut);
                             menuConsumos.Add(chartWrapper);
                             // Every shared type gets extra top spacing, whatever its distribution.
-                            if (Regex.IsMatch(consumo.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$"))
+                            if (consumo.tipoConsumo != null && Regex.IsMatch(consumo.tipoConsumo.ToUpperInvariant(), "^((DATOS)|(VOZ)|(DINERO)|(SMS)) COMPARTIDOS$"))
                             {
                                 chartWrapper.MarginProperty.Top = 0.03f;
                             }

@@ -7,6 +7,7 @@ using Scripts.MyLibs;
 using Scripts.MyLibs.MyStyle;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 namespace Scripts.Pages
 {
@@ -100,7 +101,7 @@ namespace Scripts.Pages
 			Vector3 vector = new Vector3(verticalStack.ActualDimentions.x, 0.2f, 0f);
 			// Only a non-blank token replaces the session token, so an empty one keeps the
 			// previous session.
-			if (rootObject.token.Trim().Length > 0)
+			if (rootObject.token != null && rootObject.token.Trim().Length > 0)
 			{
 				Session.token = rootObject.token;
 			}
@@ -119,26 +120,27 @@ namespace Scripts.Pages
 					{
 						// The three amounts are parsed only when cantidadInicial is non-blank. A
 						// value that fails to parse stays 0 instead of aborting the screen.
-						// float.Parse follows the current culture's decimal separator.
+						// float.Parse uses the invariant culture, so the decimal separator does not
+						// depend on the device.
 						if (current.cantidadInicial != null && current.cantidadInicial.Trim().Length > 0)
 						{
 							try
 							{
-								num = float.Parse(current.cantidadInicial);
+								num = float.Parse(current.cantidadInicial, CultureInfo.InvariantCulture);
 							}
 							catch (Exception)
 							{
 							}
 							try
 							{
-								num2 = float.Parse(current.cantidadConsumida);
+								num2 = float.Parse(current.cantidadConsumida, CultureInfo.InvariantCulture);
 							}
 							catch (Exception)
 							{
 							}
 							try
 							{
-								num3 = float.Parse(current.cantidadExcedente);
+								num3 = float.Parse(current.cantidadExcedente, CultureInfo.InvariantCulture);
 							}
 							catch (Exception)
 							{
@@ -274,7 +276,7 @@ namespace Scripts.Pages
 				string text = MyHelpers.obtenerNumeroRegExp(graficas.formatoCantidadInicial);
 				string oldValue = graficas.formatoCantidadInicial.Replace(text, string.Empty);
 				float num = 0f;
-				if (float.TryParse(text, out num))
+				if (float.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out num))
 				{
 					// This scales the included amount by the animation percentage. For example,
 					// 40% of 500 labels "200.00" followed by the unit. If the number fails to
