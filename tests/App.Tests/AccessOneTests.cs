@@ -1,4 +1,4 @@
-// Access jobs (B.3-B.6): log in with the phone number through Mobile Connect, recover the password, register a
+// Access: log in with the phone number through Mobile Connect, recover the password, register a
 // user, validate the PIN of a line added to the account.
 using Xunit;
 

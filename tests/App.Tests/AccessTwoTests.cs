@@ -1,4 +1,4 @@
-// Access group two (jobs B.7–B.11, B.45–B.48): line switch, affiliated numbers, password change, settings,
+// Access, second group: line switch, affiliated numbers, password change, settings,
 // logout and session expiry, news, the portal of apps, FAQ and roaming, stores and payment points.
 using System.Text.Json.Nodes;
 using Xunit;

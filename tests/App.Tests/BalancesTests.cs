@@ -1,4 +1,4 @@
-// The balances jobs (B.12–B.17): the dashboard's tabs by line profile, my account, the consumption detail, the prepaid
+// The balances: the dashboard's tabs by line profile, my account, the consumption detail, the prepaid
 // balance, the postpaid bills (charges, e-mail, due-date alert) and the non-cyclic invoices.
 using Xunit;
 

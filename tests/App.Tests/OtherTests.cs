@@ -1,4 +1,4 @@
-// Other self-care jobs (B.36-B.41, B.53) and the help jobs (B.49-B.52) through the Player against the backend stand-in.
+// Other self-care features and the help pages through the Player against the backend stand-in.
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -18,7 +18,7 @@ namespace App.Tests
 				return read(session.Backend.State)?.DeepClone();
 		}
 
-		// ------------------------------------------------------------------ B.36 Smart Control
+		// ------------------------------------------------------------------ Smart Control
 
 		static readonly string[] ToSmartControl = { "tap saldosTab", "drag 360 1100 360 500", "tap smartControl" };
 
@@ -47,7 +47,7 @@ namespace App.Tests
 			Assert.Equal(12.5, (double)session.Backend.Line("71110001")["bolsas"][0]["saldo"]);
 		}
 
-		// ------------------------------------------------------------------ B.37 Referrals
+		// ------------------------------------------------------------------ Referrals
 
 		static readonly string[] ToReferralForm = { "tap Images", "tap referidos", "tap botonIngresoReferido" };
 
@@ -80,7 +80,7 @@ namespace App.Tests
 			Assert.Single(session.Backend.Line("61110001")["referidos"].AsArray());
 		}
 
-		// ------------------------------------------------------------------ B.38 Benefits
+		// ------------------------------------------------------------------ Benefits
 
 		[Fact]
 		public void RequestingTheBenefitOfThePlanIsConfirmed()
@@ -101,7 +101,7 @@ namespace App.Tests
 			Assert.Single(session.Backend.Line("61110001")["beneficiosSolicitados"].AsArray());
 		}
 
-		// ------------------------------------------------------------------ B.39 Cybeno code
+		// ------------------------------------------------------------------ Cybeno code
 
 		static readonly string[] ToCybenoCode = { "tap Images", "tap consultaServicios", "tap codigoCybeno" };
 
@@ -127,7 +127,7 @@ namespace App.Tests
 			Assert.Null(session.Backend.Line("61110001")["codigoCybeno"]);
 		}
 
-		// ------------------------------------------------------------------ B.40 Data sharing
+		// ------------------------------------------------------------------ Data sharing
 
 		static readonly string[] ToAssociation = { "tap Images", "tap consultaServicios", "tap botonDataSharing", "tap botonModificar" };
 
@@ -165,7 +165,7 @@ namespace App.Tests
 			Assert.Contains("mensajeNumerosExcedentes 3", screens[^1]);
 		}
 
-		// ------------------------------------------------------------------ B.41 Plans a la medida
+		// ------------------------------------------------------------------ Plans a la medida
 
 		[Fact]
 		public void BalanceIsAssignedToAGroupLineAndTheGroupRedistributed()
@@ -201,7 +201,7 @@ namespace App.Tests
 			Assert.Equal(20, (double)State(session, s => s["lineas"]["63330003"]["planMedida"]["disponible"]));
 		}
 
-		// ------------------------------------------------------------------ B.53 Satisfaction survey
+		// ------------------------------------------------------------------ Satisfaction survey
 
 		/// <summary>Inés buys the one-day Internet package from her balance; El Salvador offers the survey after every purchase.</summary>
 		static readonly string[] BuyAPackage = { "tap Images", "tap paquetes", "tap Internet", "tap botonCompra", "tap botonConSaldo", "tap SÍ", "tap ACEPTAR" };
@@ -243,7 +243,7 @@ namespace App.Tests
 			Assert.Equal("-999", (string)Assert.Single(respuestas)["respuestas"]);
 		}
 
-		// ------------------------------------------------------------------ B.49 Social networks, B.50 About, B.52 Support chat
+		// ------------------------------------------------------------------ Social networks, About, Support chat
 
 		[Fact]
 		public void ASocialNetworkOpensInTheBrowserOnceTheChargeNoticeIsAccepted()

@@ -1,4 +1,4 @@
-// Packages and services jobs (B.23-B.28) through the Player against the backend stand-in.
+// Packages and services through the Player against the backend stand-in.
 using System.Text.Json.Nodes;
 using Xunit;
 

@@ -1,5 +1,5 @@
-// The payment jobs through the Player: pay bill (B.18), top-up (B.19), last top-ups (B.20), SOS top-up (B.21) and
-// balance transfer (B.22). Card charges are declined unless a test sets Backend.PayCards.
+// The payments through the Player: pay bill, top-up, last top-ups, SOS top-up and
+// balance transfer. Card charges are declined unless a test sets Backend.PayCards.
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;

@@ -1,5 +1,5 @@
-// The services jobs through the Player: favourite numbers (B.29), last calls (B.30), notifications inbox and popup
-// (B.31), payment methods (B.32), recurrent bill payment (B.33), recurrent top-ups (B.34) and payment history (B.35).
+// The services through the Player: favourite numbers, last calls, notifications inbox and popup,
+// payment methods, recurrent bill payment, recurrent top-ups and payment history.
 // Card operations are declined unless a test sets Backend.PayCards.
 using System.Text.Json.Nodes;
 using Xunit;

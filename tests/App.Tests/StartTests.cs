@@ -1,4 +1,4 @@
-// The start job (issue #8): choose a country, reach the login page, log in, come back logged in.
+// The start: choose a country, reach the login page, log in, come back logged in.
 using Xunit;
 
 namespace App.Tests

@@ -1,5 +1,5 @@
-// The Cybeno TV (DTH) jobs: sign-up of a new customer (B.42), a TV customer's account (B.43), the state of a
-// pending service order (B.44).
+// Cybeno TV (DTH): sign-up of a new customer, a TV customer's account, the state of a
+// pending service order.
 using Xunit;
 
 namespace App.Tests
