@@ -1,4 +1,4 @@
-// The start: builds the objects the Unity scene held (JOBS A.1), runs the engine stand-in's frames and turns
+// The start: builds the objects the Unity scene held, runs the engine stand-in's frames and turns
 // typed commands into touches, key presses and keyboard text that go through the app's own input path.
 using System;
 using System.Collections.Generic;

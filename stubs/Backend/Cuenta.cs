@@ -6,7 +6,7 @@ namespace Backend
 {
     public partial class BackendServer
     {
-        // Result codes the app handles (JOBS.md A.10) and the ones this stand-in uses for plain refusals.
+        // Result codes the app handles and the ones this stand-in uses for plain refusals.
         const int ClaveIncorrecta = -9401, UsuarioNoExiste = -9404, Migrar = -9405, CambioClaveForzado = -9418, SinLineas = -9502,
                   CorreoRegistrado = -9406, ClaveNoCumple = -9407, NumeroAsociado = -9409, NumeroNoExiste = -9411, PinIncorrecto = -9412;
 
