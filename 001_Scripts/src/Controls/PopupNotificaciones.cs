@@ -98,7 +98,7 @@ namespace Scripts.Controls {
             EmptySpace botonCerrar = MyGameObject.Instantiate<EmptySpace>();
 			// The close button is square, with its side equal to the title row height, so it has
 			// to be created after the title text has been added.
-			botonCerrar.ActualDimentions = new Vector3((float)title.ActualDimentions.y, (float)title.ActualDimentions.y, 0.1f);
+			botonCerrar.ActualDimentions = new Vector3(title.ActualDimentions.y, title.ActualDimentions.y, 0.1f);
             botonCerrar.setBackground("Textures/ElrevanTextures/Button/popupNovedadesCerrarButton");
             botonCerrar.createColiderBackground();
             botonCerrar.TapEvent += (MyGameObject sender, System.EventArgs e) =>

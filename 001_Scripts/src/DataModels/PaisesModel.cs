@@ -195,13 +195,13 @@ namespace Scripts.DataModels
 
                 if (pais != null)
                 {
-                    diccionarioPassword.Add("clave_requiere_numero", (int)pais.clave_requiere_numero);
-                    diccionarioPassword.Add("clave_requiere_letra", (int)pais.clave_requiere_letra);
-                    diccionarioPassword.Add("clave_requiere_mayuscula", (int)pais.clave_requiere_mayuscula);
-                    diccionarioPassword.Add("clave_requiere_minuscula", (int)pais.clave_requiere_minuscula);
-                    diccionarioPassword.Add("clave_requiere_especial", (int)pais.clave_requiere_especial);
-                    diccionarioPassword.Add("clave_longitud_min", (int)pais.clave_longitud_min);
-                    diccionarioPassword.Add("clave_longitud_max", (int)pais.clave_longitud_max);
+                    diccionarioPassword.Add("clave_requiere_numero", pais.clave_requiere_numero);
+                    diccionarioPassword.Add("clave_requiere_letra", pais.clave_requiere_letra);
+                    diccionarioPassword.Add("clave_requiere_mayuscula", pais.clave_requiere_mayuscula);
+                    diccionarioPassword.Add("clave_requiere_minuscula", pais.clave_requiere_minuscula);
+                    diccionarioPassword.Add("clave_requiere_especial", pais.clave_requiere_especial);
+                    diccionarioPassword.Add("clave_longitud_min", pais.clave_longitud_min);
+                    diccionarioPassword.Add("clave_longitud_max", pais.clave_longitud_max);
                 }
 
             }

@@ -50,7 +50,7 @@ namespace Scripts.Pages
 			base.navigatedBackToPage ();
 			RequestConsultarTarjetasAfiliadas.PostRootObject postRootObject = new RequestConsultarTarjetasAfiliadas.PostRootObject ();
 			postRootObject.canal = "ELREVAN";
-			postRootObject.codArea = ((int)Session.codPais).ToString();
+			postRootObject.codArea = Session.codPais.ToString();
 			postRootObject.correoElectronico = Session.email;
 			postRootObject.numTelefono = Session.telefono;
 			postRootObject.token = Session.token;
@@ -761,7 +761,7 @@ namespace Scripts.Pages
 
 										RequestRecargaConTarjetaAfiliada.PostRootObject postRootObject = new RequestRecargaConTarjetaAfiliada.PostRootObject ();
 										postRootObject.canal = "ELREVAN";
-										postRootObject.codArea = ((int)Session.codPais).ToString();
+										postRootObject.codArea = Session.codPais.ToString();
 										postRootObject.codRecarga = importeRight.chosenKey;
 										postRootObject.correoElectronico	= Session.email;
 										postRootObject.numTelefono = Session.telefono;
@@ -1104,7 +1104,7 @@ namespace Scripts.Pages
 									TarjetaTokenizadaModel tarjetaTokenizada = (TarjetaTokenizadaModel)tarjetaRight.ChosenObject;
 									RequestRecargaConTarjetaAfiliada.PostRootObject postRootObject = new RequestRecargaConTarjetaAfiliada.PostRootObject ();
 									postRootObject.canal = "ELREVAN";
-									postRootObject.codArea = ((int)Session.codPais).ToString();
+									postRootObject.codArea = Session.codPais.ToString();
 									postRootObject.codRecarga = importeRight.chosenKey;
 									postRootObject.correoElectronico	= Session.email;
 									postRootObject.numTelefono = Session.telefono;

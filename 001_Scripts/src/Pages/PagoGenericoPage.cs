@@ -337,7 +337,7 @@ namespace Scripts.Pages
             tabbedController.create(
                 (!String.IsNullOrEmpty(tab1) ? tab1 : string.Empty),
                 (!String.IsNullOrEmpty(tab2) ? tab2 : string.Empty),
-                (float)menu.ActualDimentions.x * 0.485f, !showDerecha? TabbedController.ActiveTab.Left : TabbedController.ActiveTab.Right, delegate(TabbedController.ActiveTab activeTab)
+                menu.ActualDimentions.x * 0.485f, !showDerecha? TabbedController.ActiveTab.Left : TabbedController.ActiveTab.Right, delegate(TabbedController.ActiveTab activeTab)
             {
                 // Both Hidden and SetActive are toggled so that the hidden stack neither renders
                 // nor receives taps. The wrapper is then recentred because the visible stack

@@ -218,7 +218,7 @@ namespace Gui3D.Base
 					
 					this.CCText.Text = _text;
 					this.CCText.Width = (ActualDimentions.x / ccTextGo.transform.localScale.x) + 0.001f;
-					int MAX_LINE_COUNT = (int)Mathf.Max(1,Mathf.FloorToInt(_forcedDimentions.y / (this.CCText.LineHeight * ccTextGo.transform.localScale.y)));
+					int MAX_LINE_COUNT = Mathf.Max(1,Mathf.FloorToInt(_forcedDimentions.y / (this.CCText.LineHeight * ccTextGo.transform.localScale.y)));
 					
 					float valueTransform = ccTextGo.transform.localScale.y;
 					
