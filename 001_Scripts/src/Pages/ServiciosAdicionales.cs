@@ -93,54 +93,54 @@ namespace Scripts.Pages
 			menu.ActualDimentions = base.ActualDimentions;
 			VerticalStack verticalStack = MyGameObject.Instantiate<VerticalStack>();
 			verticalStack.MarginProperty.Top = Margins.MARGIN_TOP_FORMS;
-			// The content column is 85% of the menu width. Text widths below use vector.x, which
+			// The content column is 85% of the menu width. Text widths below use columna.x, which
 			// is this same width.
 			verticalStack.ActualDimentions = new Vector3(menu.ActualDimentions.x * 0.85f, verticalStack.ActualDimentions.y, verticalStack.ActualDimentions.z);
 			verticalStack.VerticalAligment = VerticalStack.VerticalAligmentOption.Center;
 			verticalStack.HorizontalAligment = VerticalStack.HorizontalAligmentOption.Left;
-			Vector3 vector = new Vector3(verticalStack.ActualDimentions.x, 0.2f, 0f);
+			Vector3 columna = new Vector3(verticalStack.ActualDimentions.x, 0.2f, 0f);
 			// Only a non-blank token replaces the session token, so an empty one keeps the
 			// previous session.
 			if (rootObject.token != null && rootObject.token.Trim().Length > 0)
 			{
 				Session.token = rootObject.token;
 			}
-			List<ServiciosAdicionales.graficas> list = new List<ServiciosAdicionales.graficas>();
-			List<ServiciosAdicionales.consumosNormales> list2 = new List<ServiciosAdicionales.consumosNormales>();
+			List<ServiciosAdicionales.graficas> consumosConGrafica = new List<ServiciosAdicionales.graficas>();
+			List<ServiciosAdicionales.consumosNormales> consumosSinGrafica = new List<ServiciosAdicionales.consumosNormales>();
 			if (rootObject.listado != null && rootObject.listado.Count > 0)
 			{
-				foreach (Listado current in rootObject.listado)
+				foreach (Listado servicio in rootObject.listado)
 				{
-					float num = 0f;
-					float num2 = 0f;
-					float num3 = 0f;
+					float inicial = 0f;
+					float consumida = 0f;
+					float excedente = 0f;
 					// Entries with a blank or null tipoConsumo are dropped entirely and appear in
 					// neither list.
-					if (current.tipoConsumo != null && current.tipoConsumo.Trim().Length > 0)
+					if (servicio.tipoConsumo != null && servicio.tipoConsumo.Trim().Length > 0)
 					{
 						// The three amounts are parsed only when cantidadInicial is non-blank. A
 						// value that fails to parse stays 0 instead of aborting the screen.
 						// float.Parse uses the invariant culture, so the decimal separator does not
 						// depend on the device.
-						if (current.cantidadInicial != null && current.cantidadInicial.Trim().Length > 0)
+						if (servicio.cantidadInicial != null && servicio.cantidadInicial.Trim().Length > 0)
 						{
 							try
 							{
-								num = float.Parse(current.cantidadInicial, CultureInfo.InvariantCulture);
+								inicial = float.Parse(servicio.cantidadInicial, CultureInfo.InvariantCulture);
 							}
 							catch (Exception)
 							{
 							}
 							try
 							{
-								num2 = float.Parse(current.cantidadConsumida, CultureInfo.InvariantCulture);
+								consumida = float.Parse(servicio.cantidadConsumida, CultureInfo.InvariantCulture);
 							}
 							catch (Exception)
 							{
 							}
 							try
 							{
-								num3 = float.Parse(current.cantidadExcedente, CultureInfo.InvariantCulture);
+								excedente = float.Parse(servicio.cantidadExcedente, CultureInfo.InvariantCulture);
 							}
 							catch (Exception)
 							{
@@ -149,31 +149,31 @@ namespace Scripts.Pages
 						// An entry becomes a metered chart only with a positive included amount
 						// and both display formats. Otherwise it falls back to a plain name in the
 						// "other services" list.
-						if (num > 0f && current.formatoCantidadConsumida != null && current.formatoCantidadConsumida.Trim().Length > 0 && current.formatoCantidadInicial != null && current.formatoCantidadInicial.Trim().Length > 0)
+						if (inicial > 0f && servicio.formatoCantidadConsumida != null && servicio.formatoCantidadConsumida.Trim().Length > 0 && servicio.formatoCantidadInicial != null && servicio.formatoCantidadInicial.Trim().Length > 0)
 						{
 							ServiciosAdicionales.graficas graficas = new ServiciosAdicionales.graficas();
-							graficas.nombre = current.tipoConsumo;
-							graficas.cantidadInicial = num;
-							graficas.cantidadExcedente = num3;
-							graficas.cantidadConsumida = num2;
-							graficas.formatoCantidadInicial = current.formatoCantidadInicial;
-							graficas.formatoCantidadConsumida = current.formatoCantidadConsumida;
-							graficas.formatoCantidadExcedente = current.formatoCantidadExcedente;
-							list.Add(graficas);
+							graficas.nombre = servicio.tipoConsumo;
+							graficas.cantidadInicial = inicial;
+							graficas.cantidadExcedente = excedente;
+							graficas.cantidadConsumida = consumida;
+							graficas.formatoCantidadInicial = servicio.formatoCantidadInicial;
+							graficas.formatoCantidadConsumida = servicio.formatoCantidadConsumida;
+							graficas.formatoCantidadExcedente = servicio.formatoCantidadExcedente;
+							consumosConGrafica.Add(graficas);
 						}
 						else
 						{
 							ServiciosAdicionales.consumosNormales item = new ServiciosAdicionales.consumosNormales
 							{
-								nombre = current.tipoConsumo
+								nombre = servicio.tipoConsumo
 							};
-							list2.Add(item);
+							consumosSinGrafica.Add(item);
 						}
 					}
 				}
 			}
 			// The "no services" notice appears only when both lists are empty.
-			if (list.Count == 0 && list2.Count == 0)
+			if (consumosConGrafica.Count == 0 && consumosSinGrafica.Count == 0)
 			{
 				CybenoBlackTextBox cybenoBlackTextBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
 				((TextBox)cybenoBlackTextBox).create(this.p.getEtiqueta("noServicios").valor, base.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
@@ -184,30 +184,30 @@ namespace Scripts.Pages
 			}
 			else
 			{
-				foreach (ServiciosAdicionales.graficas current2 in list)
+				foreach (ServiciosAdicionales.graficas grafica in consumosConGrafica)
 				{
-					// cantidadInicial is always above zero here, because line 141 only admits
-					// entries with num > 0, so the division cannot be by zero. For example, 750
-					// consumed of 1000 gives 75. Consumption above the included amount gives more
+					// cantidadInicial is always above zero here, because only entries with an initial
+					// amount above zero become charts, so the division cannot be by zero. For example,
+					// 750 consumed of 1000 gives 75. Consumption above the included amount gives more
 					// than 100. Math.Round uses banker's rounding, so 2.5 becomes 2.
-					int percentage = (int)Math.Round((double)(current2.cantidadConsumida / current2.cantidadInicial * 100f), 0);
-					CybenoBlackTextBox cybenoBlackTextBox2 = MyGameObject.Instantiate<CybenoBlackTextBox>();
-					((TextBox)cybenoBlackTextBox2).create(current2.nombre, vector.x, 0f, 0f);
-					cybenoBlackTextBox2.MarginProperty.Top = 0.05f;
-					cybenoBlackTextBox2.MarginProperty.Bottom = 0.05f;
-					verticalStack.AddChildren(cybenoBlackTextBox2);
-					CybenoBlackTextBox cybenoBlackTextBox3 = MyGameObject.Instantiate<CybenoBlackTextBox>();
-					((TextBox)cybenoBlackTextBox3).create(this.p.getEtiqueta("consumidosLabel").valor.Trim(), verticalStack.ActualDimentions.x, 0f, 0f);
-					((TextBox)cybenoBlackTextBox3).AligmentMode = CCText.AlignmentMode.Center;
-					((TextBox)cybenoBlackTextBox3).FontColor = MyColors.grayText;
-					verticalStack.AddChildren(cybenoBlackTextBox3);
-					cybenoBlackTextBox3 = MyGameObject.Instantiate<CybenoBlackTextBox>();
-					((TextBox)cybenoBlackTextBox3).create(current2.formatoCantidadConsumida + "/" + current2.formatoCantidadInicial, verticalStack.ActualDimentions.x, 0f, 0f);
-					((TextBox)cybenoBlackTextBox3).AligmentMode = CCText.AlignmentMode.Center;
-					cybenoBlackTextBox3.MarginProperty.Top = 0.005f;
-					((TextBox)cybenoBlackTextBox3).FontSize = 0.075f;
-					((TextBox)cybenoBlackTextBox3).FontColor = MyColors.blue;
-					verticalStack.AddChildren(cybenoBlackTextBox3);
+					int percentage = (int)Math.Round((double)(grafica.cantidadConsumida / grafica.cantidadInicial * 100f), 0);
+					CybenoBlackTextBox nombreTextBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
+					((TextBox)nombreTextBox).create(grafica.nombre, columna.x, 0f, 0f);
+					nombreTextBox.MarginProperty.Top = 0.05f;
+					nombreTextBox.MarginProperty.Bottom = 0.05f;
+					verticalStack.AddChildren(nombreTextBox);
+					CybenoBlackTextBox consumoTextBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
+					((TextBox)consumoTextBox).create(this.p.getEtiqueta("consumidosLabel").valor.Trim(), verticalStack.ActualDimentions.x, 0f, 0f);
+					((TextBox)consumoTextBox).AligmentMode = CCText.AlignmentMode.Center;
+					((TextBox)consumoTextBox).FontColor = MyColors.grayText;
+					verticalStack.AddChildren(consumoTextBox);
+					consumoTextBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
+					((TextBox)consumoTextBox).create(grafica.formatoCantidadConsumida + "/" + grafica.formatoCantidadInicial, verticalStack.ActualDimentions.x, 0f, 0f);
+					((TextBox)consumoTextBox).AligmentMode = CCText.AlignmentMode.Center;
+					consumoTextBox.MarginProperty.Top = 0.005f;
+					((TextBox)consumoTextBox).FontSize = 0.075f;
+					((TextBox)consumoTextBox).FontColor = MyColors.blue;
+					verticalStack.AddChildren(consumoTextBox);
 					PercentageBarELREVAN percentageBarELREVAN = MyGameObject.Instantiate<PercentageBarELREVAN>();
 					percentageBarELREVAN.create(percentage, MyColors.greenText, MyColors.barGray, true, true, true, true);
 					((TextBox)percentageBarELREVAN.label).FontColor = Color.white;
@@ -215,37 +215,37 @@ namespace Scripts.Pages
 					verticalStack.AddChildren(percentageBarELREVAN);
 					// Overage is shown only when the amount is positive and a display format
 					// exists.
-					if (current2.cantidadExcedente > 0f && !string.IsNullOrEmpty(current2.formatoCantidadExcedente))
+					if (grafica.cantidadExcedente > 0f && !string.IsNullOrEmpty(grafica.formatoCantidadExcedente))
 					{
 						CybenoBlackBoldTextBox cybenoBlackBoldTextBox = MyGameObject.Instantiate<CybenoBlackBoldTextBox>();
-						((TextBox)cybenoBlackBoldTextBox).create(this.p.getEtiqueta("excedentesLabel").valor.Trim() + " " + current2.formatoCantidadExcedente, base.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
+						((TextBox)cybenoBlackBoldTextBox).create(this.p.getEtiqueta("excedentesLabel").valor.Trim() + " " + grafica.formatoCantidadExcedente, base.ActualDimentions.x, Margins.MARGIN_LEFT_PAGES, Margins.MARGIN_RIGHT_PAGES);
 						cybenoBlackBoldTextBox.MarginProperty.Top = Margins.SEPARACION_CAMPOS_FORMULARIOS;
 						((TextBox)cybenoBlackBoldTextBox).AligmentMode = CCText.AlignmentMode.Right;
 						((TextBox)cybenoBlackBoldTextBox).FontColor = MyColors.grayText;
 						verticalStack.AddChildren(cybenoBlackBoldTextBox);
 					}
 				}
-				// This heading sits inside the else branch, which always runs when list2 has
-				// items, so the heading always precedes the plain items.
-				if (list2.Count > 0)
+				// This heading sits inside the else branch, which always runs when consumosSinGrafica
+				// has items, so the heading always precedes the plain items.
+				if (consumosSinGrafica.Count > 0)
 				{
-					CybenoBlackTextBox cybenoBlackTextBox4 = MyGameObject.Instantiate<CybenoBlackTextBox>();
-					((TextBox)cybenoBlackTextBox4).create(this.p.getEtiqueta("otrosServicios").valor, vector.x, 0f, 0f);
-					cybenoBlackTextBox4.MarginProperty.Bottom = 0.07f;
-					verticalStack.AddChildren(cybenoBlackTextBox4);
+					CybenoBlackTextBox otrosServiciosTextBox = MyGameObject.Instantiate<CybenoBlackTextBox>();
+					((TextBox)otrosServiciosTextBox).create(this.p.getEtiqueta("otrosServicios").valor, columna.x, 0f, 0f);
+					otrosServiciosTextBox.MarginProperty.Bottom = 0.07f;
+					verticalStack.AddChildren(otrosServiciosTextBox);
 				}
 			}
-			// This loop sits outside the branch above. When the notice was shown, list2 is empty
-			// and nothing is added.
-			foreach (ServiciosAdicionales.consumosNormales current3 in list2)
+			// This loop sits outside the branch above. When the notice was shown, consumosSinGrafica is
+			// empty and nothing is added.
+			foreach (ServiciosAdicionales.consumosNormales consumoNormal in consumosSinGrafica)
 			{
 				ServicioAdicionalItem servicioAdicionalItem = MyGameObject.Instantiate<ServicioAdicionalItem>();
-				servicioAdicionalItem.create(current3.nombre);
-				CybenoBlackTextBox componentInChildren = servicioAdicionalItem.gameObject.GetComponentInChildren<CybenoBlackTextBox>();
-				if (componentInChildren != null)
+				servicioAdicionalItem.create(consumoNormal.nombre);
+				CybenoBlackTextBox nombreItem = servicioAdicionalItem.gameObject.GetComponentInChildren<CybenoBlackTextBox>();
+				if (nombreItem != null)
 				{
-					componentInChildren.MarginProperty.Left = 0.08f;
-					((TextBox)componentInChildren).FontColor = MyColors.blue;
+					nombreItem.MarginProperty.Left = 0.08f;
+					((TextBox)nombreItem).FontColor = MyColors.blue;
 				}
 				// The item takes 90% of its width and gets a 0.1 left margin, so it sits indented
 				// under the heading.
@@ -271,18 +271,18 @@ namespace Scripts.Pages
 			if (sender != null && sender.menuPlaceHolder != null)
 			{
 				ServiciosAdicionales.graficas graficas = (ServiciosAdicionales.graficas)sender.menuPlaceHolder;
-				// text is the numeric part of the included format and oldValue is what remains,
-				// used as the unit suffix.
-				string text = MyHelpers.obtenerNumeroRegExp(graficas.formatoCantidadInicial);
-				string oldValue = graficas.formatoCantidadInicial.Replace(text, string.Empty);
-				float num = 0f;
-				if (float.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out num))
+				// numero is the numeric part of the included format and unidad is what remains, used
+				// as the unit suffix.
+				string numero = MyHelpers.obtenerNumeroRegExp(graficas.formatoCantidadInicial);
+				string unidad = graficas.formatoCantidadInicial.Replace(numero, string.Empty);
+				float cantidad = 0f;
+				if (float.TryParse(numero, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidad))
 				{
 					// This scales the included amount by the animation percentage. For example,
 					// 40% of 500 labels "200.00" followed by the unit. If the number fails to
 					// parse, the label is left unchanged for this step.
-					float num2 = percentage * num / 100f;
-					sender.label.Text = this.p.getEtiqueta("consumidosLabel").valor.Trim() + " " + num2.ToString("#0.00") + " " + oldValue;
+					float cantidadAnimada = percentage * cantidad / 100f;
+					sender.label.Text = this.p.getEtiqueta("consumidosLabel").valor.Trim() + " " + cantidadAnimada.ToString("#0.00") + " " + unidad;
 				}
 			}
 		}
