@@ -123,17 +123,15 @@ namespace Gui3D.Controls
 			Vector2 childrenCount = GridDimentions;
 			Vector3 m_dimentions = ActualDimentions;
 
-			// Despite the names, rowHeights holds column widths indexed by column, and colWidths
-			// holds row heights indexed by row.
-			float[] rowHeights = new float[(int)childrenCount.x];
-			float[] colWidths = new float[(int)childrenCount.y];
+			float[] colWidths = new float[(int)childrenCount.x];
+			float[] rowHeights = new float[(int)childrenCount.y];
 
-			for (int i = 0; i < rowHeights.Length; i++) {
-				rowHeights[i] = getColWidth(i);
+			for (int i = 0; i < colWidths.Length; i++) {
+				colWidths[i] = getColWidth(i);
 			}
 
-			for (int i=0; i < colWidths.Length; i++) {
-				colWidths[i] = getRowHeight(i);
+			for (int i=0; i < rowHeights.Length; i++) {
+				rowHeights[i] = getRowHeight(i);
 			}
 
 			// Layout runs from top-left, with each cell centred inside its slot. Two 0.2-wide
@@ -141,7 +139,7 @@ namespace Gui3D.Controls
 			float y = m_dimentions.y / 2f;
 
 			for(int r = 0; r < childrenCount.y; r++) {
-				float height = colWidths[r];				
+				float height = rowHeights[r];				
 				float x = -m_dimentions.x / 2f;
 				y -= height / 2f;
 				for(int c = 0; c < childrenCount.x; c++) {
@@ -153,7 +151,7 @@ namespace Gui3D.Controls
 					// the offsets are computed.
 					child.correctCenter(animated);
 					child.correctColliderSize();
-					float width = rowHeights[c];
+					float width = colWidths[c];
 					x += width / 2f;
 					
 					float horizontalOffset = 0;
