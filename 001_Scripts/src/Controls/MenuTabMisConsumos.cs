@@ -42,30 +42,28 @@ namespace Scripts.Controls
             }
             
             
-            // Despite the name, this becomes true as soon as any one labelled list has a plan
-            // worth drawing: balance above zero, excess above zero, or flagged infinite or free.
-            bool allPackagesAreInfinite = false;
+            // True as soon as any one labelled list has a plan worth drawing: balance above zero,
+            // excess above zero, or flagged infinite or free.
+            bool hayConsumoParaMostrar = false;
             if (tieneTextoEnEtiqueta) {
-                allPackagesAreInfinite = false;
+                hayConsumoParaMostrar = false;
                 foreach (ConsumoGeneral item in rootObject.consumoGeneral) {
                     
                     // Plans with a null cantidadInicial are never counted here, even if flagged
                     // infinite or free.
                     if (item.cantidadInicial != null) {
-                        float cantidadRestante = 0;
                         float cantidadInicial = 0;
-						// The locals are named the other way round: cantidadRestante holds
-						// cantidadInicial and cantidadInicial holds cantidadExcedente. A failed
-						// parse leaves zero.
-						float.TryParse(item.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadRestante);
-						float.TryParse(item.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadInicial);
+                        float cantidadExcedente = 0;
+						// A failed parse leaves zero.
+						float.TryParse(item.cantidadInicial, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadInicial);
+						float.TryParse(item.cantidadExcedente, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out cantidadExcedente);
                         
-                        if (cantidadRestante > 0
-                            || (cantidadRestante == 0 && cantidadInicial > 0)
+                        if (cantidadInicial > 0
+                            || (cantidadInicial == 0 && cantidadExcedente > 0)
                             || (item.flagInfinito != null && (item.flagInfinito.Equals("1")))
                             || (item.flagGratuito != null && (item.flagGratuito.Equals("1"))))
                         {
-                            allPackagesAreInfinite = true;
+                            hayConsumoParaMostrar = true;
                             break;
                         }
                     }
@@ -76,7 +74,7 @@ namespace Scripts.Controls
             // Longest trimmed formatoCantidadDisponible across all plans; it picks the chart font
             // so long counters fit.
             int maxCounterPerPackage = 0;
-            if (allPackagesAreInfinite) {
+            if (hayConsumoParaMostrar) {
                 foreach (var i in rootObject.consumoGeneral)	           
 	            {
                     if (i.formatoCantidadDisponible != null) {
@@ -100,7 +98,7 @@ namespace Scripts.Controls
             PantallaModel pantalla = new PantallaModel(CodPantalla.misConsumos);
             // Empty state: grey notice, a blue donut with no animation showing the logo, and an
             // optional buy button.
-            if (allPackagesAreInfinite==false)
+            if (hayConsumoParaMostrar==false)
             {
                 var hstack = MyGameObject.Instantiate<HorizontalStack>();
                 var etiqueta = MyGameObject.Instantiate<CybenoWhiteTextBox>();
