@@ -46,15 +46,15 @@ namespace Scripts.Controls
             this.button.ActualDimentions = new Vector3(y, y);
             // The first material is a one-pixel texture stretched into a solid blue fill; the
             // second draws the search icon over it.
-            Material[] array = new Material[2];
+            Material[] materials = new Material[2];
             Material material = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
             Texture2D texture2D = new Texture2D(1, 1, TextureFormat.RGB24, false);
             texture2D.SetPixel(0, 0, MyColors.blue);
             texture2D.Apply();
             material.mainTexture = texture2D;
-            array[0] = material;
-            array[1] = Resources.Load<Material>("Materials/iconBuscar");
-            this.button.setBackground(array);
+            materials[0] = material;
+            materials[1] = Resources.Load<Material>("Materials/iconBuscar");
+            this.button.setBackground(materials);
             this.button.createColiderBackground();
             this.horizontalStack.AddChildren(this.button);
             // The button is resized after it is added to the stack, turning the square into the
@@ -84,15 +84,15 @@ namespace Scripts.Controls
             this.horizontalStack.AddChildren(this.textInput);
             this.button = Instantiate<EmptySpace>();
             this.button.ActualDimentions = new Vector3(0.15f, 0.15f);
-            Material[] array = new Material[2];
+            Material[] materials = new Material[2];
             Material material = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
             Texture2D texture2D = new Texture2D(1, 1, TextureFormat.RGB24, false);
             texture2D.SetPixel(0, 0, MyColors.blue);
             texture2D.Apply();
             material.mainTexture = texture2D;
-            array[0] = material;
-            array[1] = Resources.Load<Material>("Materials/iconBuscar");
-            this.button.setBackground(array);
+            materials[0] = material;
+            materials[1] = Resources.Load<Material>("Materials/iconBuscar");
+            this.button.setBackground(materials);
             this.button.MarginProperty.Left = 0.02f;
             this.button.MarginProperty.Top = 0.04f;
             this.button.createColiderBackground();

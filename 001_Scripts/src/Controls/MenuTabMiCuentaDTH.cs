@@ -30,8 +30,8 @@ namespace Scripts.Controls
       if (rootObject == null || rootObject.mensaje == null || rootObject.mensaje.codResultado == null || !rootObject.mensaje.codResultado.Equals("0"))
       {
         CybenoWhiteTextBox title = MyGameObject.Instantiate<CybenoWhiteTextBox>();
-        string str2 = pantalla.getEtiqueta("miCuentaMensajeErrorServicio").valor;
-        title.create(str2, (menu.ActualDimentions.x) * 0.9f);
+        string mensajeError = pantalla.getEtiqueta("miCuentaMensajeErrorServicio").valor;
+        title.create(mensajeError, (menu.ActualDimentions.x) * 0.9f);
         title.FontColor = MyColors.barGray;
         title.FontSize = 0.1f;
         title.MarginProperty.Top = Margins.LARGE;

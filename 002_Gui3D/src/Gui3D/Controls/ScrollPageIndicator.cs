@@ -47,18 +47,18 @@ namespace Gui3D.Controls
 			// 0.1.
 			float startX = -numPages * imageMargins.x / 2f;
 			for (int i = 0; i < this.numPages; i++) {
-				GameObject obj4 = UnityEngine.GameObject.Instantiate (this.choosedPageIndicator) as GameObject;
-				this.chosedIndicators.Add (obj4);
-				GameObject item = UnityEngine.GameObject.Instantiate (this.pageIndicator) as GameObject;
-				this.indicators.Add (item);
-				Vector3 position = obj4.transform.position;
+				GameObject chosenIndicator = UnityEngine.GameObject.Instantiate (this.choosedPageIndicator) as GameObject;
+				this.chosedIndicators.Add (chosenIndicator);
+				GameObject indicator = UnityEngine.GameObject.Instantiate (this.pageIndicator) as GameObject;
+				this.indicators.Add (indicator);
+				Vector3 position = chosenIndicator.transform.position;
 				position.x = startX;
-				obj4.transform.parent = base.transform;
-				obj4.transform.localPosition = position;
-				position = item.transform.position;
+				chosenIndicator.transform.parent = base.transform;
+				chosenIndicator.transform.localPosition = position;
+				position = indicator.transform.position;
 				position.x = startX;
-				item.transform.parent = base.transform;
-				item.transform.localPosition = position;
+				indicator.transform.parent = base.transform;
+				indicator.transform.localPosition = position;
 				startX += imageMargins.x;
 			}
 			// An index outside 0..numPages-1 leaves every page showing the normal sprite.
