@@ -255,7 +255,7 @@ namespace Scripts.Pages
 				optsExpirationDate = new List<BaseDropDown.DropDownOption>();
 				// Eleven years are offered, the current one through ten ahead. Each is shown as
 				// its last two digits. For example, 2025 gives "25" and 2035 gives "35". The "20"
-				// prefix added at line 272 relies on this.
+				// prefix the month check below adds back relies on this.
 				for (int i = anioActual; i <= anioActual + 10; i++)
 				{
 					optsExpirationDate.Add(new SingleSpriteDropDown.DropDownOption(i.ToString().Substring(2), i.ToString().Substring(2)));

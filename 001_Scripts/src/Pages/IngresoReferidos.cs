@@ -56,14 +56,14 @@ namespace Scripts.Pages{
                 foreach (PremioResponse premio in r.premioResponse)
 	            {
                     // Prizes with a null or whitespace-only id or description are dropped. If
-                    // every prize is dropped, line 56 turns the prize row back off.
+                    // every prize is dropped, the check after the loop turns the prize row back off.
                     if(premio.tcreferidopremioid != null && premio.tcreferidopremioid.Trim().Length > 0
                         && premio.descripcion != null  && premio.descripcion.Trim().Length > 0){
 		                pr.Add(new DropDownOption(premio.tcreferidopremioid, premio.descripcion));
                     }
 	            }
                 // This covers a non-empty response whose entries were all rejected. Without it,
-                // line 223 would index an empty list.
+                // the prize dropdown below would index an empty list (pr[0]).
                 if(pr.Count == 0){
                     muestraPremios = false;
                 }
