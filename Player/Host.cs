@@ -24,11 +24,11 @@ namespace Player
 		{
 			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
 			{
-				string path = Path.Combine(dir.FullName, "001_Scripts", "StreamingAssets");
+				string path = Path.Combine(dir.FullName, "Assets", "StreamingAssets");
 				if (Directory.Exists(path))
 					return path;
 			}
-			throw new DirectoryNotFoundException("001_Scripts/StreamingAssets not found");
+			throw new DirectoryNotFoundException("Assets/StreamingAssets not found");
 		}
 
 		public void Start(string persistentDataPath, string streamingAssetsPath)
