@@ -665,7 +665,7 @@ namespace Scripts.Pages
                 RequestPagoPasarelaDTH requestPGP = null;
 
                 // The final argument is sent as "0". The amount is formatted to two decimals.
-                requestPGP = new RequestPagoPasarelaDTH(Urls.getUrlPagoTecnocomDTH(tarjetaLeft.ChosenKey.ToString(), monto.ToString("0.00"), Session.email, "0"), delegate
+                requestPGP = new RequestPagoPasarelaDTH(Urls.getUrlPagoTecnocomDTH(tarjetaLeft.ChosenKey.ToString(), monto.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), Session.email, "0"), delegate
                 {
 
                     RequestPagoPasarelaDTH.RootObject rootObject = (RequestPagoPasarelaDTH.RootObject)requestPGP.rootObject;
@@ -778,7 +778,7 @@ namespace Scripts.Pages
                 if (pagarCon != null)
                 {
                     RequestPagoTarjetaAfiliadaDTH pagoAfiliada = null;
-                    pagoAfiliada = new RequestPagoTarjetaAfiliadaDTH(Urls.getUrlPagoTarjetaRegistradaDTH(monto.ToString("0.00"), Session.email, pagarCon.token), delegate
+                    pagoAfiliada = new RequestPagoTarjetaAfiliadaDTH(Urls.getUrlPagoTarjetaRegistradaDTH(monto.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), Session.email, pagarCon.token), delegate
                     {
                         RequestPagoTarjetaAfiliadaDTH.RootObject rootObject = (RequestPagoTarjetaAfiliadaDTH.RootObject)pagoAfiliada.rootObject;
 
