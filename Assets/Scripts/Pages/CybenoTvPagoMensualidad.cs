@@ -381,7 +381,7 @@ namespace Scripts.Pages
 			if (Session.codPais != 507) {
 				TarjetaTokenizadaModel pagarCon = (TarjetaTokenizadaModel)tarjetaRight.ChosenObject;
 				if (pagarCon != null) {
-					RequestPagoTarjetaAfiliadaDTH request = new RequestPagoTarjetaAfiliadaDTH(Urls.getUrlPagoTarjetaRegistradaDTH(monto.ToString("0.00"),Session.logueado?Session.email:formularioVenta.cuentaCorreo,pagarCon.token),()=>{
+					RequestPagoTarjetaAfiliadaDTH request = new RequestPagoTarjetaAfiliadaDTH(Urls.getUrlPagoTarjetaRegistradaDTH(monto.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture),Session.logueado?Session.email:formularioVenta.cuentaCorreo,pagarCon.token),()=>{
 						formularioVenta.mensualidadPagada = true;
 						formularioVenta.registrarTarjeta(pagarCon.mascara,pagarCon.fechaVencimiento,pagarCon.tipoTarjeta,pagarCon.numeroTarjeta,pagarCon.token);
 						RequestObtenerPeriodosFinanciamiento planesRequest = null;
@@ -402,7 +402,7 @@ namespace Scripts.Pages
 			FormsDataRegistroDTH formularioVenta = FormsDataRegistroDTH.getInstance ();
 			if (Session.codPais != 507) {
 				RequestPagoPasarelaDTH requestPGP = null;
-				requestPGP = new RequestPagoPasarelaDTH(Urls.getUrlPagoTecnocomDTH (tarjetaLeft.ChosenKey.ToString(), formularioVenta.getTotalPlan().ToString("0.00"), Session.logueado ?Session.email:formularioVenta.cuentaCorreo,"1"),()=>{
+				requestPGP = new RequestPagoPasarelaDTH(Urls.getUrlPagoTecnocomDTH (tarjetaLeft.ChosenKey.ToString(), formularioVenta.getTotalPlan().ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), Session.logueado ?Session.email:formularioVenta.cuentaCorreo,"1"),()=>{
 					RequestPagoPasarelaDTH.RootObject requestPGPRootObject = (RequestPagoPasarelaDTH.RootObject)requestPGP.rootObject;
 					StringBuilder postParameters = new StringBuilder ();
 					postParameters.AppendFormat ("IDVERSION={0}&", requestPGPRootObject.parametros.idVersion);
