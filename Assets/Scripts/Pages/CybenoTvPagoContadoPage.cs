@@ -929,7 +929,7 @@ namespace Scripts.Pages
             if (Session.codPais != 507)
             {
                 RequestPagoPasarelaDTH requestPGP = null;
-                requestPGP = new RequestPagoPasarelaDTH(Urls.getUrlPagoTecnocomDTH(tarjetaLeft.ChosenKey.ToString(), monto.ToString("0.00"), Session.logueado ? Session.email : formularioVenta.cuentaCorreo, "1"),
+                requestPGP = new RequestPagoPasarelaDTH(Urls.getUrlPagoTecnocomDTH(tarjetaLeft.ChosenKey.ToString(), monto.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), Session.logueado ? Session.email : formularioVenta.cuentaCorreo, "1"),
                     () =>
                     {
                         var response = (RequestPagoPasarelaDTH.RootObject)requestPGP.rootObject;
@@ -1131,7 +1131,7 @@ namespace Scripts.Pages
 
                 if (pagarCon != null)
                 {
-                    new RequestPagoTarjetaAfiliadaDTH(Urls.getUrlPagoTarjetaRegistradaDTH(monto.ToString("0.00"), Session.logueado ? Session.email : formularioVenta.cuentaCorreo, pagarCon.token),
+                    new RequestPagoTarjetaAfiliadaDTH(Urls.getUrlPagoTarjetaRegistradaDTH(monto.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), Session.logueado ? Session.email : formularioVenta.cuentaCorreo, pagarCon.token),
                         () =>
                         {
                             // As in the gateway flow, a customer who already paid the monthly fee
