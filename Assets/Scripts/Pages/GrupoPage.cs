@@ -308,7 +308,7 @@ namespace Scripts.Pages
                                 {
                                     // Dictionary order is not defined, so the order of the pairs
                                     // must not matter to the receiver.
-                                    s.Append(String.Format("{0}-{1}|",par.Key,par.Value.ToString("0.00")));
+                                    s.Append(String.Format("{0}-{1}|",par.Key,par.Value.ToString("0.00", CultureInfo.InvariantCulture)));
                                 }
                                 string saldosDistribuidos = s.ToString();
 
