@@ -48,6 +48,18 @@ namespace App.Tests
 		}
 
 		[Fact]
+		public void DeletingWithATvOrderChosenInThePickerAsksForALine()
+		{
+			using var session = new AppSession();
+			lock (session.Backend.State)
+				session.Backend.User("tv@cybeno.cr")["ordenesServicio"] = JsonNode.Parse("[{\"id_orden_servicio\": \"OS501\", \"id_venta\": \"880501\", \"estado\": \"PENDIENTE\", \"creado_el\": \"30/05/2025\"}]");
+			// The picker lists the line 22220001, then the order; the delete icon is the second beside Continue.
+			string screen = session.Play(AppSession.Home("Costa Rica", "tv@cybeno.cr", "tap tituloCybenoTv", "tap 350 735", "tap 496 874"));
+			Assert.Contains("errorDebeElegirPiloto", screen);
+			Assert.Equal("tv@cybeno.cr", (string)session.Backend.Line("22220001")["usuario"]);
+		}
+
+		[Fact]
 		public void TheAffiliatedNumbersPageSearchesAndDeletesALine()
 		{
 			using var session = new AppSession();

@@ -472,11 +472,11 @@ namespace Scripts.Controls
                 deleteNumber.AddChildren(iconAdd);
                 deleteNumber.createColiderBackground();
                 deleteNumber.MarginProperty.Right = 0.03F;
-                // Delete uses the selected row as a Retorno, so a selected TV order gives a null
-                // num here.
+                // Delete acts on a line only: a selected TV order row gets the same message as no
+                // selection.
                 deleteNumber.TapEvent += delegate(MyGameObject sender, System.EventArgs e)
                 {
-                    if (formulario.isValid() && numerosList != null)
+                    if (formulario.isValid() && numerosList != null && numerosList.getSelected().menuPlaceHolder is Retorno)
                     {
                         Retorno num = numerosList.getSelected().menuPlaceHolder as Retorno;
                         MyMessageBox.Question(new EtiquetasModel(CodPantalla.numerosAfiliados, "deseaEliminar").valor.Replace("@valor", num.num_celular.ToString())).Callback += delegate(bool response)
@@ -517,11 +517,10 @@ namespace Scripts.Controls
                                         MyMessageBox.Notification(new EtiquetasModel(CodPantalla.numerosAfiliados, "eliminacionExitosa").valor).Callback += delegate (bool conf)
                                         {
                                             Destroy(this.gameObject);
-                                            // Otherwise, deleting the session pilot or the current
-                                            // line logs out, but only when the assigned pilot
-                                            // count is not 1. Deleting any other line just closes
-                                            // the popup.
-                                            if ((num.num_celular.ToString().Equals(Session.numeroPiloto) && numerosAsignadosCount != 1) || (num.num_celular.ToString().Equals(Session.telefono) && numerosAsignadosCount != 1))
+                                            // Otherwise, deleting the session pilot (when it is
+                                            // not the only assigned one) or the current line logs
+                                            // out. Deleting any other line just closes the popup.
+                                            if ((num.num_celular.ToString().Equals(Session.numeroPiloto) && numerosAsignadosCount != 1) || num.num_celular.ToString().Equals(Session.telefono))
                                             {
                                                 Coroutiner.StartCoroutine(Script.logout());
                                             }
