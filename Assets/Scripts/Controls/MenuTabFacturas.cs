@@ -141,6 +141,10 @@ namespace Scripts.Controls
 				// A null or empty bill list throws here, which leaves the currency as an empty
 				// string.
 				moneda = rootObject.factura[0].moneda;
+				// As on the postpaid balance page, the paid amount is monto minus saldo of the first
+				// "FACTURA" or "FACTURA CICLO" bill; with none, it stays at zero.
+				var factura = rootObject.factura.Find(x => x.tipoDocumento.Equals("FACTURA") || x.tipoDocumento.Equals("FACTURA CICLO"));
+				montoPagado = float.Parse(MyHelpers.obtenerNumeroRegExp(factura.monto), System.Globalization.CultureInfo.InvariantCulture) - float.Parse(MyHelpers.obtenerNumeroRegExp(factura.saldo), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch (Exception) { }
 

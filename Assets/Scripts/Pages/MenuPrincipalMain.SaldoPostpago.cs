@@ -170,8 +170,8 @@ namespace Scripts.Pages
             wrapper.ActualDimentions = new Vector3(wrapper.ActualDimentions.x, topHs.ActualDimentions.y, 0.1f);
             bottomHs.AddChildren(wrapper);
 
-            // The paid amount is never added to here. The label below always shows the currency
-            // followed by "0.00".
+            // The paid amount, as on the postpaid balance page: monto minus saldo of the first
+            // "FACTURA" or "FACTURA CICLO" bill; with none, it stays at zero.
             float totalPagar = 0;
 
             string moneda = string.Empty;
@@ -181,6 +181,8 @@ namespace Scripts.Pages
             try
             {
                 moneda = saldoPostpagoRoot.factura[0].moneda;
+                var factura = saldoPostpagoRoot.factura.Find(x => x.tipoDocumento.Equals("FACTURA") || x.tipoDocumento.Equals("FACTURA CICLO"));
+                totalPagar = float.Parse(MyHelpers.obtenerNumeroRegExp(factura.monto), System.Globalization.CultureInfo.InvariantCulture) - float.Parse(MyHelpers.obtenerNumeroRegExp(factura.saldo), System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
