@@ -23,9 +23,10 @@ namespace Scripts.JsonModels.Operacion
                 genericHandler(new GenericRootObject(null, null, null,
                     null, CacheModel.OperationType.None), callback);
             }
-            // Beyond the handler, callback is called directly whenever a result code is present,
-            // so with a non-null code it can run twice: once from the handler and once here.
-            if(o!=null && o.mensaje!=null && o.mensaje.codResultado!=null && callback!=null){
+            // The handler runs callback for a success code; for an error code (below zero) it is
+            // called here as well, so the caller can clear its input.
+            int codResultado;
+            if(o!=null && o.mensaje!=null && int.TryParse(o.mensaje.codResultado, out codResultado) && codResultado<0 && callback!=null){
                 callback();
             }
             // Cleared only after the direct call above, because that call relies on callback still
