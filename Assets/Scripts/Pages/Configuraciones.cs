@@ -267,9 +267,9 @@ namespace Scripts.Pages
 				}
 				else//volvmos al estado anterior
 				{
-					// The two branches invert the switch. Since the tap handlers were cleared
-					// earlier, the switch should not have changed before this runs.
-					if(pushNotificationsCheckBox.IsChecked)
+					// The tap does not move the switch (its tap handlers were cleared), so it is
+					// set back to the stored state: on only while the number is registered.
+					if(notificacion.registrado!=1)
 					{
 						pushNotificationsCheckBox.IsChecked=false;
 					}
