@@ -1131,9 +1131,17 @@ namespace Scripts.Pages
 
                 if (pagarCon != null)
                 {
-                    new RequestPagoTarjetaAfiliadaDTH(Urls.getUrlPagoTarjetaRegistradaDTH(monto.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), Session.logueado ? Session.email : formularioVenta.cuentaCorreo, pagarCon.token),
+                    RequestPagoTarjetaAfiliadaDTH requestPago = null;
+                    requestPago = new RequestPagoTarjetaAfiliadaDTH(Urls.getUrlPagoTarjetaRegistradaDTH(monto.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), Session.logueado ? Session.email : formularioVenta.cuentaCorreo, pagarCon.token),
                         () =>
                         {
+                            // The request runs this after its notice for a refused charge too
+                            // (cod_error other than "0" or "-3"); then no sale is registered.
+                            var respuestaPago = requestPago.rootObject as RequestPagoTarjetaAfiliadaDTH.RootObject;
+                            if (respuestaPago != null && respuestaPago.respAcreditacion != null && respuestaPago.respAcreditacion.cod_error != null && !respuestaPago.respAcreditacion.cod_error.Equals("0") && !respuestaPago.respAcreditacion.cod_error.Equals("-3"))
+                            {
+                                return;
+                            }
                             // As in the gateway flow, a customer who already paid the monthly fee
                             // is reported with the card stored in the form.
                             if (formularioVenta.mensualidadPagada)

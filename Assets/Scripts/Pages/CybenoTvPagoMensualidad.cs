@@ -381,7 +381,14 @@ namespace Scripts.Pages
 			if (Session.codPais != 507) {
 				TarjetaTokenizadaModel pagarCon = (TarjetaTokenizadaModel)tarjetaRight.ChosenObject;
 				if (pagarCon != null) {
-					RequestPagoTarjetaAfiliadaDTH request = new RequestPagoTarjetaAfiliadaDTH(Urls.getUrlPagoTarjetaRegistradaDTH(monto.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture),Session.logueado?Session.email:formularioVenta.cuentaCorreo,pagarCon.token),()=>{
+					RequestPagoTarjetaAfiliadaDTH request = null;
+					request = new RequestPagoTarjetaAfiliadaDTH(Urls.getUrlPagoTarjetaRegistradaDTH(monto.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture),Session.logueado?Session.email:formularioVenta.cuentaCorreo,pagarCon.token),()=>{
+						// The request runs this after its notice for a refused charge too (cod_error
+						// other than "0" or "-3"); then the fee is not marked paid.
+						RequestPagoTarjetaAfiliadaDTH.RootObject respuestaPago = request.rootObject as RequestPagoTarjetaAfiliadaDTH.RootObject;
+						if (respuestaPago != null && respuestaPago.respAcreditacion != null && respuestaPago.respAcreditacion.cod_error != null && !respuestaPago.respAcreditacion.cod_error.Equals("0") && !respuestaPago.respAcreditacion.cod_error.Equals("-3")) {
+							return;
+						}
 						formularioVenta.mensualidadPagada = true;
 						formularioVenta.registrarTarjeta(pagarCon.mascara,pagarCon.fechaVencimiento,pagarCon.tipoTarjeta,pagarCon.numeroTarjeta,pagarCon.token);
 						RequestObtenerPeriodosFinanciamiento planesRequest = null;
