@@ -141,8 +141,7 @@ namespace AssemblyCSharp
 			var doRequestOp = true;
 
 
-			// Unlike the background class, forceSaveCache alone does not trigger a cache read
-			// here, only cacheable does.
+			// forceSaveCache alone does not trigger a cache read here, only cacheable does.
 			if (cacheable) {
 				//intentar traer de cache
 				try {

@@ -215,7 +215,8 @@ namespace Scripts.Data
 			// Reads servidores[servidorActual] even on the cache path, so an empty server list
 			// throws here before the cache is checked.
 			if(servidores!=null){MyHelpers.WriteLog (servidores [servidorActual].direccion + uri);}
-			if (cacheable || forceSaveCache) {
+			// Only cacheable reads the cache; forceSaveCache only saves the reply below.
+			if (cacheable) {
 				//intentar traer de cache
 				try {
 					
@@ -334,7 +335,7 @@ namespace Scripts.Data
 					this.rootObject = null;
 				}
 
-				if (cacheable) {
+				if (cacheable || forceSaveCache) {
 					//SAVE CACHE
 					try {
 						CacheModel cache = new CacheModel {
