@@ -236,10 +236,9 @@ namespace Scripts.Pages
                 bar = Instantiate<MyBar>();
                 if (esIndividual)
                 {
-                    // This relies on principal being non-null in individual mode. The purple share
-                    // is the main quota over main plus secondary quotas, so a main quota of 3 with
-                    // secondary quotas of 7 gives 30.
-                    bar.create(MyColors.purple, MyColors.blue, ActualDimentions.x * margin, 0.07f, (int)(100 * (principal._quota / (principal._quota + sum))), true);
+                    // The purple share is the main quota over main plus secondary quotas, so a main
+                    // quota of 3 with secondary quotas of 7 gives 30; with no main line it is 0.
+                    bar.create(MyColors.purple, MyColors.blue, ActualDimentions.x * margin, 0.07f, principal != null ? (int)(100 * (principal._quota / (principal._quota + sum))) : 0, true);
                 }
                 else
                 {
